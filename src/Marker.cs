@@ -1,0 +1,11 @@
+using kairo.unity.ui;
+using kairo.unity.util;
+using util;
+
+/// <summary>
+/// This class has no members and no behaviour.
+/// </summary>
+class Marker {
+    public Marker() {
+    }
+}
