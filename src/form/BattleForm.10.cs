@@ -6,13 +6,13 @@ namespace form {
 	using game;
 	using java.lang;
 	using java.util;
-	using bririlin.unity;
-	using bririlin.unity.graph;
-	using bririlin.unity.gui;
-	using bririlin.unity.m3d4.util3d;
-	using bririlin.unity.math;
-	using bririlin.unity.sound;
-	using bririlin.unity.util;
+	using kairo.unity;
+	using kairo.unity.graph;
+	using kairo.unity.gui;
+	using kairo.unity.m3d4.util3d;
+	using kairo.unity.math;
+	using kairo.unity.sound;
+	using kairo.unity.util;
 	using pages;
 	using UnityEngine;
 	
@@ -96,7 +96,7 @@ namespace form {
 							// -h.
 							int xx = (int)dstRect[0] + Util.Random((int)dstRect[2]); // 矩形IN
 							int hh = (int)dstRect[1] + Util.Random((int)dstRect[3]); // 矩形IN
-							bool isIn = BririlinMath.IsContainPoint(hitDomain, xx, hh);
+							bool isIn = KairoMath.IsContainPoint(hitDomain, xx, hh);
 							if (isIn) {
 								x = xx;
 								h = -hh;
@@ -149,7 +149,7 @@ namespace form {
 							} else if (rotateAdd > 10) { // 後退
 								hh = (int)fy + height + Util.Random(30);
 							}
-							bool isIn = BririlinMath.IsContainPoint(hitDomain, xx, hh);
+							bool isIn = KairoMath.IsContainPoint(hitDomain, xx, hh);
 							// Only points outside the hit polygon are kept, so a miss never lands
 							// on the target.
 							if (! isIn) {
@@ -204,7 +204,7 @@ namespace form {
 								preBullet.x_ += preBullet.vx_ * ratio;
 								preBullet.y_ += preBullet.vy_ * ratio;
 								preBullet.h_ += preBullet.vh_ * ratio;
-								bool isNear = BririlinMath.CheckHitPointCircle(new Vector3D(preBullet.x_, preBullet.y_, preBullet.h_), new Vector3D(x, y, h), 5);
+								bool isNear = KairoMath.CheckHitPointCircle(new Vector3D(preBullet.x_, preBullet.y_, preBullet.h_), new Vector3D(x, y, h), 5);
 								if (! isNear) {
 									travel = -1;
 								}
@@ -265,7 +265,7 @@ namespace form {
 					from = bullet.GetMoveVector();
 					// The domain is rotated by this angle so the bullet travels along the x axis;
 					// the smallest x crossing is then the first contact.
-					float transformAngle = 90f - BririlinMath.VecToAngle(from[0], from[2]);
+					float transformAngle = 90f - KairoMath.VecToAngle(from[0], from[2]);
 					float sin = FastMath.Sin(transformAngle);
 					float cos = FastMath.Cos(transformAngle);
 					sIndex = SCR_PROCESS_BATTLE_SCRIPT;
@@ -312,7 +312,7 @@ namespace form {
 								if (h < fromY && h < toY || fromY < h && toY < h) {
 									continue;
 								}
-								Vector3D a = BririlinMath.GetCrossLine(0, h, 100, h, fromX, fromY, toX, toY);
+								Vector3D a = KairoMath.GetCrossLine(0, h, 100, h, fromX, fromY, toX, toY);
 								if (a == null) {
 									continue;
 								}

@@ -5,10 +5,10 @@ namespace form
     using game.room;
     using java.lang;
     using java.util;
-    using bririlin.common.cfg;
-    using bririlin.unity.form;
-    using bririlin.unity.ui;
-    using bririlin.unity.util;
+    using kairo.common.cfg;
+    using kairo.unity.form;
+    using kairo.unity.ui;
+    using kairo.unity.util;
     using main;
     using system;
     using system.form;
@@ -229,7 +229,7 @@ namespace form
                 {
                     if (closedDialog.result_ == 0)
                     {
-                        bririlin.unity.native.BririlinPlugin.jumpNotificationSettings();
+                        kairo.unity.native.KairoPlugin.jumpNotificationSettings();
                     }
                     // Both answers end the frame here, so the normal update waits for the next
                     // frame.
@@ -433,7 +433,7 @@ namespace form
                     if (this.openTask_ == 5)
                     {
                         this.openTask_++;
-                        if (BririlinService.GetInstance().GetAsyncConnectNum() > 0)
+                        if (KairoService.GetInstance().GetAsyncConnectNum() > 0)
                         {
                             this.ThreadStart(2);
                             return true;

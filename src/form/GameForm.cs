@@ -9,13 +9,13 @@ using main.zext;
 using game;
 using RoomObject = game.room.RoomObject;
 using Viewport = game.@field.Viewport;
-using bririlin.unity.util;
-using bririlin.unity.ui;
-using bririlin.unity.graphics;
-using bririlin.unity.native;
-using bririlin.unity.m3d4;
-using bririlin.unity.m3d4.util3d;
-using bririlin.unity.sound;
+using kairo.unity.util;
+using kairo.unity.ui;
+using kairo.unity.graphics;
+using kairo.unity.native;
+using kairo.unity.m3d4;
+using kairo.unity.m3d4.util3d;
+using kairo.unity.sound;
 using java.util;
 using System.Linq;
 
@@ -265,7 +265,7 @@ namespace form
 		public override bool Init()
 		{
 			base.Init();
-			if (!bririlin.common.cfg.Config.DEBUG)
+			if (!kairo.common.cfg.Config.DEBUG)
 			{
 				apdat_.frmBoot_ = null;
 				apdat_.frmTitle_ = null;
@@ -277,7 +277,7 @@ namespace form
 
 			// プッシュ通知紹介をチェック
 			pushIntro_ = false;
-			if (!BririlinPlugin.CheckNotification())
+			if (!KairoPlugin.CheckNotification())
 			{
 				// プッシュ通知が許可されていない場合
 				if ((int) apdat_.sysSave_.ints[2] == 0)

@@ -23,11 +23,11 @@ namespace form {
 						// rank-ups, row 0 the turn count and row 3 the money. Column 0 of each row
 						// is the value counted up so far.
 						stage_.achieveRatio_ = qlist2_[2][0];
-						apdat_.save_.ints[40] = (bririlin.unity.util.SecureInt)qlist2_[1][0];
+						apdat_.save_.ints[40] = (kairo.unity.util.SecureInt)qlist2_[1][0];
 						// At the top rank GetNextRankPoint returns -1, so leftover rank points are
 						// stored as zero instead of building up.
 						if (apdat_.GetNextRankPoint() == -1) {
-							apdat_.save_.ints[40] = (bririlin.unity.util.SecureInt)0;
+							apdat_.save_.ints[40] = (kairo.unity.util.SecureInt)0;
 						}
 						// -1 marks a stage with no recorded best; otherwise a lower turn count
 						// replaces the record.
@@ -171,13 +171,13 @@ namespace form {
 				}
 			} else if (type_ == TYPE_SALVAGE) {
 				// サルベージ
-				if (bririlin.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
 					// The debug key jumps the salvage animation to its ready frame, 17.
 					frame_ = 17;
 				}
 				if (frame_ >= 17) {
 					apdat_.resCom_.seb[42].Frame();
-					if (canvas_.CheckKeyPulse(1048576) || (bririlin.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
+					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
 						select_++;
 						if (select_ >= ary1_.Size()) {
 							// Events 462 and 593 are each run only once, for the first salvaged
@@ -740,7 +740,7 @@ namespace form {
 				if (close) {
 					// Stores the town's character before running event 292, which may depend on
 					// it.
-					apdat_.save_.ints[6] = (bririlin.unity.util.SecureInt)town_.chara_;
+					apdat_.save_.ints[6] = (kairo.unity.util.SecureInt)town_.chara_;
 					apdat_.ExecEvent(292);
 					return base.Pop();
 				}
@@ -1250,7 +1250,7 @@ namespace form {
 							apdat_.AddPoint(pack.opt_[0]);
 						} else if (bonus.id_ == 20) {
 							apdat_.AddMedal(pack.opt_[0], 2, new int[0]);
-							apdat_.save_.ints[TYPE_BELL_STAGE] = (bririlin.unity.util.SecureInt)((int)apdat_.save_.ints[TYPE_BELL_STAGE] + pack.opt_[0]);
+							apdat_.save_.ints[TYPE_BELL_STAGE] = (kairo.unity.util.SecureInt)((int)apdat_.save_.ints[TYPE_BELL_STAGE] + pack.opt_[0]);
 						} else {
 							bonus.AddStock(pack.opt_[0]);
 						}
@@ -1260,12 +1260,12 @@ namespace form {
 				}
 			} else if (type_ == 43) {
 				// クエスト報酬
-				if (bririlin.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
 					frame_ = 17;
 				}
 				if (frame_ >= 17) {
 					apdat_.resCom_.seb[42].Frame();
-					if (canvas_.CheckKeyPulse(1048576) || (bririlin.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
+					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
 						// Only the first prize is granted, and only when the quest has no prize
 						// text.
 						if (java.lang.StringEx.Length(quest_.data_.prizeText_) == 0 && quest_.GetPrizeList().Length > 0) {

@@ -1,20 +1,20 @@
 using java.util;
 using game;
 using game.battle;
-using bririlin.unity.ui;
-using bririlin.unity.graphics;
-using bririlin.unity.graph;
+using kairo.unity.ui;
+using kairo.unity.graphics;
+using kairo.unity.graph;
 using main;
 using playerDataManager;
 using data;
 using mainGame = game.main;
 using java.lang;
-using bririlin.unity.sound;
-using bririlin.unity.ui.widget.menu;
-using bririlin.unity.io;
-using bririlin;
+using kairo.unity.sound;
+using kairo.unity.ui.widget.menu;
+using kairo.unity.io;
+using kairo;
 using android.googleplay;
-using bririlin.unity.system;
+using kairo.unity.system;
 using data.item;
 using data.play;
 using game.map;
@@ -119,7 +119,7 @@ namespace form
 						/// Builds an object and fixes its initial depth from layer, y and
 						/// depthOffset, using the same formula that Update later keeps current.
 						/// </summary>
-						public MyObject Add (int type, int id, float x, float y, float h = 0, int layer = 0, int depthOffset = 0, bririlin.unity.ui.Seb seb = null, int frame = 0, int wait = -1)
+						public MyObject Add (int type, int id, float x, float y, float h = 0, int layer = 0, int depthOffset = 0, kairo.unity.ui.Seb seb = null, int frame = 0, int wait = -1)
 						{
 								MyObject obj = new MyObject ();
 								obj.type = type;
@@ -163,7 +163,7 @@ namespace form
 						public float vh;
 						public float speed;
 						public int sebId = -1;
-						public bririlin.unity.ui.Seb seb;
+						public kairo.unity.ui.Seb seb;
 						public int state;
 						public int frame;
 						public int wait;
@@ -230,9 +230,9 @@ namespace form
 						}
 				}
 
-				private bririlin.unity.graphics.Offscreen offscreen_;
+				private kairo.unity.graphics.Offscreen offscreen_;
 
-				bool DynamicRender (bririlin.unity.ui.Graphics g, bririlin.unity.graphics.Offscreen offscreen)
+				bool DynamicRender (kairo.unity.ui.Graphics g, kairo.unity.graphics.Offscreen offscreen)
 				{
 						// Once the offscreen has content, an inactive form skips redrawing so the
 						// last image stays on screen.
@@ -256,7 +256,7 @@ namespace form
 								// earlier ones, so this order sets the layering.
 								if (type_ == TYPE_RATING_UP || type_ == TYPE_ENDING) {
 										int loser = 4;
-										bririlin.unity.ui.ResourceManager res = resEvents_ [loser];
+										kairo.unity.ui.ResourceManager res = resEvents_ [loser];
 										int wx = TYPE_TOWN_SHOP;
 										int baseX = 0;
 										int baseY = 0;
@@ -376,7 +376,7 @@ namespace form
 										if (type_ == TYPE_ACQUIRE_DECORATION) {
 												DecorationData d = decoration_;
 												int loser = 4;
-												bririlin.unity.ui.ResourceManager res = resEvents_ [loser];
+												kairo.unity.ui.ResourceManager res = resEvents_ [loser];
 												int baseX = 0;
 												int baseY = 0;
 												int w = TYPE_KIYAKU;
@@ -618,11 +618,11 @@ namespace form
 				/// height in screen pixels. The returned array is shared between calls, so callers
 				/// must copy it before drawing another button.
 				/// </summary>
-				public static int[] DrawButton (bririlin.unity.ui.Graphics g, string text, int x, int y, bririlin.unity.ui.Seb seb, int frame, int scale = 100, bool focus = false, int anchor = 17)
+				public static int[] DrawButton (kairo.unity.ui.Graphics g, string text, int x, int y, kairo.unity.ui.Seb seb, int frame, int scale = 100, bool focus = false, int anchor = 17)
 				{
 						int[] size = seb.GetBoundingRect ();
 						float mpf = scale / 100f;
-						float[] pos = bririlin.unity.ui.Graphics.GetAnchorPositionF (x, y, size [2] * mpf, size [3] * mpf, anchor);
+						float[] pos = kairo.unity.ui.Graphics.GetAnchorPositionF (x, y, size [2] * mpf, size [3] * mpf, anchor);
 						g.PushMatrix (Matrix.Scale (mpf, mpf, 0, 0));
 						seb.DrawFrame (g, pos [0], pos [1], seb.GetManager ().img, frame);
 						g.PopMatrix ();
@@ -654,7 +654,7 @@ namespace form
 						return DrawButton_Result;
 				}
 
-				bool StaticRender (bririlin.unity.ui.Graphics g, bririlin.unity.graphics.Offscreen offscreen)
+				bool StaticRender (kairo.unity.ui.Graphics g, kairo.unity.graphics.Offscreen offscreen)
 				{
 						return true;
 				}

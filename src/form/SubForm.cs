@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 
-using bririlin.unity.form;
+using kairo.unity.form;
 
 using main;
 using data;
 using game;
 using game.room;
-using cfg = bririlin.common.cfg;
+using cfg = kairo.common.cfg;
 
 
 namespace form
@@ -90,7 +90,7 @@ namespace form
             // the HTTP request; any exception from the interrupt is ignored.
             if (thState_ == 1 && apdat_.IsPushSoftLabel(TYPE_DYMMY2)) {
                 try {
-                    bririlin.unity.io.Http.Interrupt();
+                    kairo.unity.io.Http.Interrupt();
                 } catch (Exception) {
                 }
             }
@@ -104,7 +104,7 @@ namespace form
                     return true;
                 }
 
-                system.BririlinService service = system.BririlinService.GetInstance();
+                system.KairoService service = system.KairoService.GetInstance();
 
                 // The finally block below resets the thread state once the result has been
                 // handled, whichever branch returns.
@@ -397,8 +397,8 @@ namespace form
                             }
                             system.form.FriendForm friendForm = new system.form.FriendForm(5);
                             friendForm.friend_ = new system.friend.ui.Friend();
-                            friendForm.friend_.friendId_ = new bririlin.unity.util.SecureString(chara_.GetBelongTeamId());
-                            friendForm.friend_.name_ = new bririlin.unity.util.SecureString(chara_.GetBelongTeamName());
+                            friendForm.friend_.friendId_ = new kairo.unity.util.SecureString(chara_.GetBelongTeamId());
+                            friendForm.friend_.name_ = new kairo.unity.util.SecureString(chara_.GetBelongTeamName());
                             return base.Push(friendForm);
 
                         } else if (thMode_ == 8) {
@@ -444,13 +444,13 @@ namespace form
                             dialog_.value3_ = value3_;
                             // The task result is an object array: element 0 holds the lobby list
                             // records, element 1 the co-op partner record.
-                            dialog_.lobbyList_ = LobbyPlayer.MakePlayer((bririlin.unity.system.GameDataRecord[])((object[])thResult_)[0]);
-                            dialog_.lobbyCoop_ = LobbyPlayer.MakePlayer((bririlin.unity.system.GameDataRecord)((object[])thResult_)[1]);
+                            dialog_.lobbyList_ = LobbyPlayer.MakePlayer((kairo.unity.system.GameDataRecord[])((object[])thResult_)[0]);
+                            dialog_.lobbyCoop_ = LobbyPlayer.MakePlayer((kairo.unity.system.GameDataRecord)((object[])thResult_)[1]);
                             return base.Push(dialog_);
 
                         } else if (thMode_ == 15) {
-                            lobbyList_ = LobbyPlayer.MakePlayer((bririlin.unity.system.GameDataRecord[])((object[])thResult_)[0]);
-                            lobbyCoop_ = LobbyPlayer.MakePlayer((bririlin.unity.system.GameDataRecord)((object[])thResult_)[1]);
+                            lobbyList_ = LobbyPlayer.MakePlayer((kairo.unity.system.GameDataRecord[])((object[])thResult_)[0]);
+                            lobbyCoop_ = LobbyPlayer.MakePlayer((kairo.unity.system.GameDataRecord)((object[])thResult_)[1]);
                             // With an empty lobby list ClampMax gives -1, so the next check puts
                             // the cursor back at 0.
                             select_ = main.AppData.ClampMax(0, lobbyList_.Length - 1);
@@ -484,7 +484,7 @@ namespace form
                                 lobbyCoopFrame_ = 0;
                             } else {
                                 LobbyPlayer oldLobbyCoop = lobbyCoop_;
-                                lobbyCoop_ = new LobbyPlayer((bririlin.unity.system.GameDataRecord)thResult_);
+                                lobbyCoop_ = new LobbyPlayer((kairo.unity.system.GameDataRecord)thResult_);
                                 apdat_.save_.ints[TYPE_TOWN_GROWTH] = lobbyCoop_.friendId_;
 
                                 // The partner animation restarts only when a partner appears where
@@ -584,7 +584,7 @@ namespace form
                             return true;
                         }
                         if (thMode_ == 7) {
-                            return base.Push(system.form.FriendForm.MakeErrorDialog(bririlin.unity.io.Http.PopErrorText(), chara_.GetBelongTeamName(), system.friend.MyFriend.GetInstance()));
+                            return base.Push(system.form.FriendForm.MakeErrorDialog(kairo.unity.io.Http.PopErrorText(), chara_.GetBelongTeamName(), system.friend.MyFriend.GetInstance()));
                         }
                         // A medal shop that fails to reach the server shows the owner's four-line
                         // explanation once; service flag 65536 records that it was shown.
@@ -599,8 +599,8 @@ namespace form
                             }
                         }
                         // Mode 22 errors with this code show the server's own error text.
-                        if (thMode_ == 22 && bririlin.unity.io.Http.PopErrorCode() == TYPE_ARENA_EXPLAIN) {
-                            return base.Push(MakeDialog(bririlin.unity.io.Http.PopErrorText()));
+                        if (thMode_ == 22 && kairo.unity.io.Http.PopErrorCode() == TYPE_ARENA_EXPLAIN) {
+                            return base.Push(MakeDialog(kairo.unity.io.Http.PopErrorText()));
                         }
                         if (thMode_ == 20 && type_ != TYPE_MEDAL_SHOP && type_ != TYPE_MEDAL_SHOP2) {
                             return base.Pop();
@@ -627,10 +627,10 @@ namespace form
                             if (type_ == TYPE_ARENA_PLAN) {
                                 return base.Pop();
                             }
-                        } else if (bririlin.unity.io.Http.GetErrorCode() == 0) {
+                        } else if (kairo.unity.io.Http.GetErrorCode() == 0) {
                             Push(MyFormBase.LT("エラーが発生しました"));
-                        } else if (bririlin.unity.io.Http.GetErrorCode() == 2) {
-                            Push(bririlin.unity.io.Http.GetErrorText());
+                        } else if (kairo.unity.io.Http.GetErrorCode() == 2) {
+                            Push(kairo.unity.io.Http.GetErrorText());
                         } else {
                             Push(MyFormBase.LT("通信エラーが発生しました"));
                         }
@@ -731,10 +731,10 @@ namespace form
                         }
                         return Push(MyFormBase.LT("<0>を<1>枚使って、\n購入します", "青空ﾒﾀﾞﾙ\t" + value1_), MyFormBase.LT(BUTTONSTR_HAI_IIE));
                     } else if (type_ == TYPE_DIALOG_INSTALL && select_ == 0) {
-                        bririlin.unity.ui.Canvas.OpenBrowser((string)object_);
+                        kairo.unity.ui.Canvas.OpenBrowser((string)object_);
                         return Pop(select_);
                     } else if (type_ == 14 && select_ == 0) {
-                        bririlin.unity.ui.Canvas.OpenBrowser(cfg.Config.URL_SITE);
+                        kairo.unity.ui.Canvas.OpenBrowser(cfg.Config.URL_SITE);
                     }
                     // All other confirmed choices close the dialog with the chosen button index as
                     // result.
@@ -872,7 +872,7 @@ namespace form
                     return apdat_.RemoveAllMenuForms();
                 }
                 if (apdat_.IsPushSoftLabel(11)) {
-                    bririlin.unity.ui.Canvas.OpenBrowser(cfg.Config.URL_SITE);
+                    kairo.unity.ui.Canvas.OpenBrowser(cfg.Config.URL_SITE);
                 }
 
             } else if (type_ == 6) {
@@ -1043,7 +1043,7 @@ namespace form
                             // talk index, then the text pages.
                             string desc = main.AppData.talks_[nextIndex_];
                             desc = apdat_.Replace(desc, talkArg_);
-                            string[] talkDatas = bririlin.unity.util.StringUtil.Split(desc, "\t");
+                            string[] talkDatas = kairo.unity.util.StringUtil.Split(desc, "\t");
                             int id = java.lang.JInteger.ParseInt(talkDatas[0]);
                             // A speaker of -1 falls back to the second field, then to the
                             // character id in save slot 6, and finally to 0.
@@ -1092,7 +1092,7 @@ namespace form
                                 SetEvent(page_);
                             } catch (Exception e) {
                                 if (cfg.Config.PRINT) {
-                                    bririlin.unity.util.Log.Info(e);
+                                    kairo.unity.util.Log.Info(e);
                                 }
                                 return base.Pop();
                             }
@@ -1164,7 +1164,7 @@ namespace form
                         apdat_.SaveSystem();
                     } catch (Exception e) {
                         if (cfg.Config.PRINT) {
-                            bririlin.unity.util.Log.Info(e);
+                            kairo.unity.util.Log.Info(e);
                         }
                     }
                     return base.Pop();
@@ -1212,7 +1212,7 @@ namespace form
                         text_ = MyFormBase.LT("ゲームセーブ完了");
                     } catch (Exception e) {
                         if (cfg.Config.PRINT) {
-                            bririlin.unity.util.Log.Info(e);
+                            kairo.unity.util.Log.Info(e);
                         }
                         // The failure text holds the save line reached and the exception.
                         text_ = MyFormBase.LT("セーブに失敗しました【<0>】<1>", main.AppData.saveLine_ + "\t" + e);
@@ -2957,7 +2957,7 @@ namespace form
                                             system.BririlinText.LT("あー、残念ながら<br>そちらは<co=60,100,200>売り切れ</co>です。<br>他の商品もご覧下さいませ。"),
                                             java.lang.JString.ValueOf(-1)));
                                 }
-                                system.BririlinService service = system.BririlinService.GetInstance();
+                                system.KairoService service = system.KairoService.GetInstance();
                                 // The real-money notice is shown once and saved with service flag
                                 // 524288; any save error is ignored.
                                 if (!service.Check(524288)) {
@@ -3056,7 +3056,7 @@ namespace form
                             }
                             url += "/faq";
                             url += "/faq_gm" + cfg.Config.PID + ".html#billing";
-                            bririlin.unity.ui.Canvas.OpenBrowser(url);
+                            kairo.unity.ui.Canvas.OpenBrowser(url);
                         }
                     }
                 }
@@ -4862,8 +4862,8 @@ namespace form
                         // A failure may give a random status bonus; the chance drops with each
                         // failure and rises with the medals spent.
                         if (value1_ == 0) {
-                            int ratio = bririlin.unity.graph.Graph.Easing(50, 5, 10, (int)chara_.failedAcquireBonus_, 0);
-                            ratio = ratio * bririlin.unity.graph.Graph.Easing(TYPE_TRIAL_LIST, 400, 10, acquireSKillMedal_, 0) / TYPE_PAWN_SHOP;
+                            int ratio = kairo.unity.graph.Graph.Easing(50, 5, 10, (int)chara_.failedAcquireBonus_, 0);
+                            ratio = ratio * kairo.unity.graph.Graph.Easing(TYPE_TRIAL_LIST, 400, 10, acquireSKillMedal_, 0) / TYPE_PAWN_SHOP;
                             if (main.Util.Random(TYPE_PAWN_SHOP) < ratio) {
                                 int stIndex = Character.MAIN_STATUS[main.Util.Random(Character.MAIN_STATUS.Length)];
                                 int value = 3 + main.Util.Random(4);

@@ -20,7 +20,7 @@ namespace form
 	/**
 	 * フィールド用フォーム.
 	 */
-	public class FieldForm : MyFormBase
+	public partial class FieldForm : MyFormBase
 	{
 		/// <summary>
 		/// Screen states held in state_; ToString reports the raw number.

@@ -1,6 +1,6 @@
 namespace main
 {
-    public partial class AppData : bririlin.unity.ui.SaveRecorder
+    public partial class AppData : kairo.unity.ui.SaveRecorder
     {
         /// <summary>
         /// Ids below 100 have no default file. Others use id - 100, formatted to two places with
@@ -13,7 +13,7 @@ namespace main
                     return null;
                 } else
                 {
-                    return "en_" + bririlin.unity.util.StringUtil.FormatString(java.lang.JString.ValueOf(id - 100), 2, '0');
+                    return "en_" + kairo.unity.util.StringUtil.FormatString(java.lang.JString.ValueOf(id - 100), 2, '0');
                 }
         }
         public string GetDefaultCreatureImageFile(int id)
@@ -23,7 +23,7 @@ namespace main
                     return null;
                 } else
                 {
-                    return "en_" + bririlin.unity.util.StringUtil.FormatString(java.lang.JString.ValueOf(id - 100), 2, '0') + ".gif";
+                    return "en_" + kairo.unity.util.StringUtil.FormatString(java.lang.JString.ValueOf(id - 100), 2, '0') + ".gif";
                 }
         }
         public long GetPlayTime()
@@ -36,13 +36,13 @@ namespace main
                 }
                 return (long)save_.lngs[15] + (GetTimeMillis() - (long)save_.lngs[14]);
         }
-        public void DrawCardMini(bririlin.unity.ui.Graphics g, int x, int y, int type, int value)
+        public void DrawCardMini(kairo.unity.ui.Graphics g, int x, int y, int type, int value)
         {
                 DrawCardMini(g, x, y, type, value, 17);
         }
-        public void DrawCardMini(bririlin.unity.ui.Graphics g, int x, int y, int type, int value, int anchor)
+        public void DrawCardMini(kairo.unity.ui.Graphics g, int x, int y, int type, int value, int anchor)
         {
-                int[] rect = bririlin.unity.ui.Graphics.GetAnchorPosition(x, y, 12, 14, anchor);
+                int[] rect = kairo.unity.ui.Graphics.GetAnchorPosition(x, y, 12, 14, anchor);
                 resCom_.DrawSeb(g, rect[0], rect[1], 97, type);
                 // Card values start at 1, so the value frame is value - 1.
                 resCom_.DrawSeb(g, rect[0] + 2, rect[1] + 3, 98, value - 1);
@@ -122,8 +122,8 @@ namespace main
                 save_.ints[SAVEI_LASTUSE_CARD_VALUE3] = save_.ints[112];
                 save_.ints[111] = save_.ints[73];
                 save_.ints[112] = save_.ints[74];
-                save_.ints[73] = (bririlin.unity.util.SecureInt)type;
-                save_.ints[74] = (bririlin.unity.util.SecureInt)value;
+                save_.ints[73] = (kairo.unity.util.SecureInt)type;
+                save_.ints[74] = (kairo.unity.util.SecureInt)value;
         }
         /// <summary>
         /// Planes still at id -1 receive ids from the counter in save slot 30. The counter advances
@@ -169,7 +169,7 @@ namespace main
         /// </summary>
         public static float[] GetTransPoint(int x, int y, float scaleX, float scaleY, float rotate, float localX, float localY)
         {
-                bririlin.unity.ui.Matrix matrix = getTransPoint_matrix;
+                kairo.unity.ui.Matrix matrix = getTransPoint_matrix;
                 matrix.SetTranslate(localX, localY);
                 matrix.PostScale(scaleX, scaleY, 0, 0);
                 matrix.PostRotate(rotate, 0, 0);
@@ -184,10 +184,10 @@ namespace main
         /// [2]-[5] and the draw offset at [6]-[7]. A width or height of -1 keeps the sprite's own
         /// size.
         /// </summary>
-        public void DrawSebScale(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Seb seb, int frame, int width, int height) 
+        public void DrawSebScale(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Seb seb, int frame, int width, int height) 
         
         {
-                bririlin.unity.ui.ResourceManager manager = seb.GetManager();
+                kairo.unity.ui.ResourceManager manager = seb.GetManager();
                 foreach (int[] sprite in seb.GetSprites(frame))
                 {
                     if (sprite[1] < 0) continue;
@@ -196,7 +196,7 @@ namespace main
                     if (dstWidth == -1) dstWidth = sprite[4];
                     if (dstHeight == -1) dstHeight = sprite[5];
 
-                    bririlin.unity.ui.Image image = manager.img[sprite[1]];
+                    kairo.unity.ui.Image image = manager.img[sprite[1]];
 
                     g.DrawScaledImage(image, x + sprite[6], y + sprite[7], dstWidth, dstHeight, sprite[2], sprite[3], sprite[4], sprite[5]);
                 }//foreach
@@ -204,10 +204,10 @@ namespace main
         /// <summary>
         /// Any source-rect argument given as -1 falls back to that sprite's own value.
         /// </summary>
-        public void DrawSebScale(bririlin.unity.ui.Graphics g, int x, int y, int width, int height, bririlin.unity.ui.Seb seb, int frame, int sx, int sy, int swidth, int sheight) 
+        public void DrawSebScale(kairo.unity.ui.Graphics g, int x, int y, int width, int height, kairo.unity.ui.Seb seb, int frame, int sx, int sy, int swidth, int sheight) 
         
         {
-                bririlin.unity.ui.ResourceManager manager = seb.GetManager();
+                kairo.unity.ui.ResourceManager manager = seb.GetManager();
                 foreach (int[] sprite in seb.GetSprites(frame))
                 {
                     if (sprite[1] < 0) continue;
@@ -219,7 +219,7 @@ namespace main
                     int srcWidth = swidth == -1 ? sprite[4] : swidth;
                     int srcHeight = sheight == -1 ? sprite[5] : sheight;
 
-                    bririlin.unity.ui.Image image = manager.img[sprite[1]];
+                    kairo.unity.ui.Image image = manager.img[sprite[1]];
 
                     g.DrawScaledImage(image, x + sprite[6], y + sprite[7], dstWidth, dstHeight, srcX, srcY, srcWidth, srcHeight);
                 }//foreach
@@ -322,10 +322,10 @@ namespace main
                 area[3] = maxY - minY;
                 return area;
         }
-        public void DrawTargetRange(bririlin.unity.ui.Graphics g, game.field.BattleTarget target, int xi, int yi)
+        public void DrawTargetRange(kairo.unity.ui.Graphics g, game.field.BattleTarget target, int xi, int yi)
         {
                 form.FormManager formManager = form.FormManager.GetInstance();
-                bririlin.unity.form.FormBase topForm = formManager.GetTopForm();
+                kairo.unity.form.FormBase topForm = formManager.GetTopForm();
                 form.SubForm subform = null;
                 if (topForm.GetId() == 6)
                 {
@@ -355,10 +355,10 @@ namespace main
                 {
                     // The ushort cast keeps the joined xi/yi in the low 16 bits, so it cannot
                     // spill into the constant ORed above them.
-                    surface.GameView.AddTouch(g, 31, range[0] - 1, range[1] - 1, range[2] + 2, range[3] + 2, 983040 | (ushort)bririlin.unity.util.BitUtil.Join((sbyte)xi, (sbyte)yi));
+                    surface.GameView.AddTouch(g, 31, range[0] - 1, range[1] - 1, range[2] + 2, range[3] + 2, 983040 | (ushort)kairo.unity.util.BitUtil.Join((sbyte)xi, (sbyte)yi));
                 }//if
         }
-        public void DrawTargetFrame(bririlin.unity.ui.Graphics g, int x, int y, int width, int height, bool focus, int spread = 0, bool midframe = true)
+        public void DrawTargetFrame(kairo.unity.ui.Graphics g, int x, int y, int width, int height, bool focus, int spread = 0, bool midframe = true)
         {
                 // Focused frames use frames 10-17 of sprite 24, unfocused ones 0-7: four corners,
                 // then top/bottom and left/right edge marks.
@@ -403,10 +403,10 @@ namespace main
         {
                 return 3;
         }
-        public void DrawNew(bririlin.unity.ui.Graphics g, int x, int y, int anchor = 0, float scale = 0.67f)
+        public void DrawNew(kairo.unity.ui.Graphics g, int x, int y, int anchor = 0, float scale = 0.67f)
         
         {
-                g.PushMatrix(bririlin.unity.ui.Matrix.Scale(scale, scale, 0, 0));
+                g.PushMatrix(kairo.unity.ui.Matrix.Scale(scale, scale, 0, 0));
                 if (anchor == 0)
                 {
                     resCom_.DrawSeb(g, x + 3, y, 15, 0);
@@ -499,7 +499,7 @@ namespace main
                 result = result / 5 * 5;
                 return result;
         }
-        public bririlin.unity.ui.Image MakePhoto(data.CreatureData creature, data.StageData stage, int rank)
+        public kairo.unity.ui.Image MakePhoto(data.CreatureData creature, data.StageData stage, int rank)
         
         {
                 // Keeps only the shape this creature uses. Other loaded shapes are released, and
@@ -532,7 +532,7 @@ namespace main
                 else
                 {
                     //SEB別
-                    bririlin.unity.ui.Seb seb = creature.GetSeb();
+                    kairo.unity.ui.Seb seb = creature.GetSeb();
                     int frames = seb.GetMaxFrame();
                     for (int i = 0; i < frames; ++i)
                     {
@@ -552,10 +552,10 @@ namespace main
 
                 if (loadImageIndexList.Count > 0)
                 {
-                    bririlin.unity.util.JarInflater jarInflater = null;
+                    kairo.unity.util.JarInflater jarInflater = null;
                     try
                     {
-                        jarInflater = new bririlin.unity.util.JarInflater("creature");
+                        jarInflater = new kairo.unity.util.JarInflater("creature");
                         for (int i = 0; i < loadImageIndexList.Count; ++i)
                         {
                             string imageFile = creatureImageFiles_[loadImageIndexList[i]];
@@ -565,7 +565,7 @@ namespace main
                             {
                                 imageFile = GetDefaultCreatureImageFile(loadImageIndexList[i]);
                             }//if
-                            bririlin.unity.ui.Image image = bririlin.unity.ui.Image.Load(jarInflater.GetData(imageFile), unchecked((bririlin.unity.ui.Image.Format)(-1)), unchecked((bririlin.unity.ui.Image.Filter)(-1)));
+                            kairo.unity.ui.Image image = kairo.unity.ui.Image.Load(jarInflater.GetData(imageFile), unchecked((kairo.unity.ui.Image.Format)(-1)), unchecked((kairo.unity.ui.Image.Filter)(-1)));
                             string optName = Util.GetFileNameWithoutExtension(imageFile) + ".opt";
                             if (jarInflater.Exist(optName))
                             {
@@ -596,7 +596,7 @@ namespace main
                     int[] sebFiles = field.GetUsingSebList();
                     for (int i = 0; i < sebFiles.Length; ++i)
                     {
-                        bririlin.unity.ui.Seb seb = resStage_.seb[sebFiles[i]];
+                        kairo.unity.ui.Seb seb = resStage_.seb[sebFiles[i]];
                         int frames = seb.GetMaxFrame();
                         for (int n = 0; n < frames; ++n)
                         {
@@ -618,14 +618,14 @@ namespace main
                     // Any exception while loading stage images is caught and dropped, so the photo
                     // renders with whatever stage images did load. Creature image loading above
                     // has no catch and lets errors escape.
-                    bririlin.unity.util.JarInflater jarInflater = null;
+                    kairo.unity.util.JarInflater jarInflater = null;
                     try
                     {
-                        jarInflater = new bririlin.unity.util.JarInflater(bririlin.unity.io.RecordStore.ReadRecord(1, 4));
+                        jarInflater = new kairo.unity.util.JarInflater(kairo.unity.io.RecordStore.ReadRecord(1, 4));
                         for (int i = 0; i < loadStageImageIndexList.Count; ++i)
                         {
                             string imageFile = stageImageFiles_[loadStageImageIndexList[i]];
-                            bririlin.unity.ui.Image image = bririlin.unity.ui.Image.Load(jarInflater.GetData(imageFile), unchecked((bririlin.unity.ui.Image.Format)(-1)), unchecked((bririlin.unity.ui.Image.Filter)(-1)));
+                            kairo.unity.ui.Image image = kairo.unity.ui.Image.Load(jarInflater.GetData(imageFile), unchecked((kairo.unity.ui.Image.Format)(-1)), unchecked((kairo.unity.ui.Image.Filter)(-1)));
                             imageFile = Util.GetFileNameWithoutExtension(imageFile) + ".opt";
                             if (jarInflater.Exist(imageFile))
                             {
@@ -693,7 +693,7 @@ namespace main
                     viewport.EndUpdate();
                 }
 
-                bririlin.unity.ui.Image offscreen = null;
+                kairo.unity.ui.Image offscreen = null;
 
                 // The fighter is registered in fighters_ only while the photo renders. The finally
                 // block removes the last element, so nothing else may be appended to fighters_ in
@@ -737,7 +737,7 @@ namespace main
                         int ratioY = ClampMin((bottom - y) * 100 / 76, 100);
                         int ratio = (ratioX > ratioY) ? ratioX : ratioY;
                         int w = 77 * ratio / 100, h = 76 * ratio / 100;
-                        offscreen = bririlin.unity.ui.Image.CreateImage(w, h, (bririlin.unity.ui.Image.Format)3, unchecked((bririlin.unity.ui.Image.Filter)(-1)));
+                        offscreen = kairo.unity.ui.Image.CreateImage(w, h, (kairo.unity.ui.Image.Format)3, unchecked((kairo.unity.ui.Image.Filter)(-1)));
                         viewport.SetViewportRect(0, 0, w, h);
                         rect = viewport.GetViewRect();
                         ofsX = (int)((int)(rect[0] + rect[2] / 2) - viewport.camera_[0]);
@@ -761,7 +761,7 @@ namespace main
                     }
                     else
                     {
-                        offscreen = bririlin.unity.ui.Image.CreateImage(77, 76, (bririlin.unity.ui.Image.Format)3, unchecked((bririlin.unity.ui.Image.Filter)(-1)));
+                        offscreen = kairo.unity.ui.Image.CreateImage(77, 76, (kairo.unity.ui.Image.Format)3, unchecked((kairo.unity.ui.Image.Filter)(-1)));
                     }//if
 
                     // Rank 0 shifts the creature right by half the view width, and rank 3 freezes
@@ -784,7 +784,7 @@ namespace main
                     }//if
                     // The background is depth-sorted and drawn first, then the list is cleared, so
                     // the fighter's own objects are sorted and drawn on top.
-                    bririlin.unity.graphics.Offscreen.Render(offscreen, new bririlin.unity.graphics.Offscreen.RenderMethod((g, screen) =>
+                    kairo.unity.graphics.Offscreen.Render(offscreen, new kairo.unity.graphics.Offscreen.RenderMethod((g, screen) =>
                     {
                         RenderZBackGround(viewport, field, 0);
                         Zsort(0);
@@ -891,14 +891,14 @@ namespace main
 
                 return offscreen;
         }
-        public int[] DrawPhotoFrame(bririlin.unity.ui.Graphics g, int x, int y, bririlin.unity.ui.Image image, int width = 88, int height = 108)
+        public int[] DrawPhotoFrame(kairo.unity.ui.Graphics g, int x, int y, kairo.unity.ui.Image image, int width = 88, int height = 108)
         {
                 // With a local matrix, drawing is translated and done at 0,0; otherwise offsets
                 // are added by hand. The two conditional pops below match the two conditional
                 // pushes.
                 if (g.CheckLocalMatrix())
                 {
-                    g.PushMatrix(bririlin.unity.ui.Matrix.Translate(x, y));
+                    g.PushMatrix(kairo.unity.ui.Matrix.Translate(x, y));
                     x = y = 0;
                 }//if
 
@@ -916,7 +916,7 @@ namespace main
                 DrawPhotoFrame_reuslt[3] = 76;
                 if (g.CheckLocalMatrix())
                 {
-                    g.PushMatrix(bririlin.unity.ui.Matrix.Translate(gx, gy));
+                    g.PushMatrix(kairo.unity.ui.Matrix.Translate(gx, gy));
                 }//if
                 else
                 {
@@ -932,7 +932,7 @@ namespace main
 
                 if (image != null)
                 {
-                    g.PushMatrix(bririlin.unity.ui.Matrix.Scale(0.5f, 0.5f, 0, 0));
+                    g.PushMatrix(kairo.unity.ui.Matrix.Scale(0.5f, 0.5f, 0, 0));
                     g.DrawImage(image, gx, gy);
                     g.PopMatrix();
                 }//if
@@ -949,7 +949,7 @@ namespace main
 
                 return DrawPhotoFrame_reuslt;
         }
-        public void DrawPhotoGauge(bririlin.unity.ui.Graphics g, int x, int y, int width, int point, int max, int anchor = 0)
+        public void DrawPhotoGauge(kairo.unity.ui.Graphics g, int x, int y, int width, int point, int max, int anchor = 0)
         
         {
                 const int BAR_WIDTH = 5;
@@ -958,14 +958,14 @@ namespace main
                 // fit exactly. For example, 40 becomes 6 bars and 37 px.
                 int dotCount = (width - 1) / (BAR_WIDTH + 1);
                 width = 1 + dotCount * (BAR_WIDTH + 1);
-                int[] rect = bririlin.unity.ui.Graphics.GetAnchorPosition(x, y, width, 9, anchor);
+                int[] rect = kairo.unity.ui.Graphics.GetAnchorPosition(x, y, width, 9, anchor);
                 int drawX = rect[0] + 1;
                 int drawY = rect[1] + 3;
                 int gaugeWidth = width - 2;
                 DrawSebRepeat(g, resCom_, drawX, drawY, 200, 2, gaugeWidth);
                 if (point > 0)
                 {
-                    gaugeWidth = bririlin.unity.graph.Graph.Easing(1, gaugeWidth, max - 1, point - 1, 0);
+                    gaugeWidth = kairo.unity.graph.Graph.Easing(1, gaugeWidth, max - 1, point - 1, 0);
                     // A full gauge (point >= max) uses a different fill frame. With point <= 0
                     // only the empty track is drawn.
                     if (point < max)
@@ -1048,7 +1048,7 @@ namespace main
         /// The counters are laid out leftwards from the right edge: 63 px for medals and 53 for
         /// points, so with both shown x starts at width - 116.
         /// </summary>
-        public void DrawMedalPoint(bririlin.unity.ui.Graphics g, int y, bool medal = true, bool point = true)
+        public void DrawMedalPoint(kairo.unity.ui.Graphics g, int y, bool medal = true, bool point = true)
         {
                 surface.GameView gameView = surface.GameView.GetInstance();
                 int x = gameView.GetGameWidth();
@@ -1078,7 +1078,7 @@ namespace main
                             resCom_.DrawSeb(g, x, sy, RESCOM_MEDAL_BG, 1);
                             g.SetRenderMode();
                         }//if
-                        surface.GameView.AddTouch(g, 39, x - 5, sy - 5, 80, 25, 0, bririlin.unity.surface.TouchOption.Create(4));
+                        surface.GameView.AddTouch(g, 39, x - 5, sy - 5, 80, 25, 0, kairo.unity.surface.TouchOption.Create(4));
                     }//if
                     x += 63;
                 }//if

@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using bririlin.unity.ui;
-using bririlin.unity.util;
-using bririlin.unity.surface;
-using bririlin.unity.graph;
+using kairo.unity.ui;
+using kairo.unity.util;
+using kairo.unity.surface;
+using kairo.unity.graph;
 
 namespace main
 {
@@ -25,7 +25,7 @@ namespace main
 
 			int x = view.GetGameWidth ();
 			int y = 0;
-			bririlin.unity.form.FormBase current = manager.GetForm (0);
+			kairo.unity.form.FormBase current = manager.GetForm (0);
 			// Form 2 moves the icon down and left by 15 px for each active item icon. Form 7
 			// anywhere in the stack puts it back at the top.
 			if (current.GetId () == 2) {

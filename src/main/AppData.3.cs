@@ -21,7 +21,7 @@ using Font = kairo.unity.ui.Font;
 
 namespace main
 {
-    public class AppData : kairo.unity.ui.SaveRecorder
+    public partial class AppData : kairo.unity.ui.SaveRecorder
     {
         public const int RESCOM_NUM_WEIGHT1 = 192;
         public const int RESCOM_MARK_ATTRIBUTE = 214;

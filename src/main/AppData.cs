@@ -1,10 +1,10 @@
 namespace main
 {
 	using System;
-	using bririlin.common.cfg;
-	using bririlin.unity.form;
-	using bririlin.unity.ui;
-	using bririlin.unity.util;
+	using kairo.common.cfg;
+	using kairo.unity.form;
+	using kairo.unity.ui;
+	using kairo.unity.util;
 	using java.lang;
 	using java.util;
 	using data;
@@ -929,7 +929,7 @@ namespace main
 			case 23:
 				break;
 			case 24:
-				BririlinService service = BririlinService.GetInstance();
+				KairoService service = KairoService.GetInstance();
 				val = service.GetArgumentInt(a [ai++]);
 				b = val == a [ai++];
 				break;

@@ -1,5 +1,5 @@
 using System;
-using bririlin.unity.ui;
+using kairo.unity.ui;
 
 namespace main
 {
@@ -23,16 +23,16 @@ namespace main
             int size = gameObjectSize_[zlist];
             int[][] this_gameObjects = gameObjects_[zlist];
 
-            bririlin.unity.graphics.MeshManager mm = g.GetMeshManager();
+            kairo.unity.graphics.MeshManager mm = g.GetMeshManager();
 
             for (int i = 0; i < size; i++) {
                 int[] p = this_gameObjects[i];
 
-                if (!bririlin.unity.util.BitUtil.Check(typeBits, 1 << p[0])) {
+                if (!kairo.unity.util.BitUtil.Check(typeBits, 1 << p[0])) {
                     continue;
                 }
 
-                bool shadow = bririlin.unity.util.BitUtil.Check(p[7], 1);
+                bool shadow = kairo.unity.util.BitUtil.Check(p[7], 1);
                 if (shadow && drawShadow)        continue;
                 // Objects with bit 2 of p[7] are left out of passes that use operator 1 with a
                 // source ratio below 255.
@@ -120,7 +120,7 @@ namespace main
                     //	共通
                     case 4:
                         if (p[8] == -1) {
-                            if (bririlin.unity.util.Language.GetLanguageCode() == "zh-CN" && p[3] == 124)
+                            if (kairo.unity.util.Language.GetLanguageCode() == "zh-CN" && p[3] == 124)
                             {
                                 g.PushFont(8);
                                 g.SetColor(252, 224, 154);
@@ -263,7 +263,7 @@ namespace main
                             // bytes. Example: p[3] = 0x0203 gives 2 and 3.
                             int sfcNum = form.DebugForm.SURFACE_ENABLE ? ((p[4] & 0xff0000) >> 16) : 0;
 
-                            bririlin.unity.ui.Image hImg = null;
+                            kairo.unity.ui.Image hImg = null;
                             hImg = GetEmblemImage(p[1], (p[3] & 0xff00) >> 8, (p[3] & 0x00ff), sfcNum, (p[4] & 0xff00) >> 8, (p[4] & 0x00ff));
                             if (hImg != null) {
                                 int op = g.GetRenderModeOperator();
@@ -289,9 +289,9 @@ namespace main
                         // 派遣エフェクト
                     case 17:
                         {
-                            short[] end = bririlin.unity.util.BitUtil.Split(p[3]);
+                            short[] end = kairo.unity.util.BitUtil.Split(p[3]);
 
-                            int a = (int)bririlin.unity.graph.Graph.Easing(200, 0, 30, p[4], 60);
+                            int a = (int)kairo.unity.graph.Graph.Easing(200, 0, 30, p[4], 60);
                             g.PushRenderMode(1, a, 255 - a);
                             g.SetColor(255, 255, 255);
                             g.DrawLine(p[5], p[6], end[0], end[1], 1);
@@ -302,8 +302,8 @@ namespace main
                         // 抽選エフェクト
                     case 18:
                         {
-                            int an = (int)bririlin.unity.graph.Graph.Easing(0, 80, 40, p[4], -50) + (p[4] % 2 * 20);
-                            int a1 = (int)bririlin.unity.graph.Graph.Easing(0, 200, 80, p[4] % 80, 0);
+                            int an = (int)kairo.unity.graph.Graph.Easing(0, 80, 40, p[4], -50) + (p[4] % 2 * 20);
+                            int a1 = (int)kairo.unity.graph.Graph.Easing(0, 200, 80, p[4] % 80, 0);
                             if (a1 > 100)       a1 = 100 - (a1 - 100);
                             int a = (int)(an * a1 / 100);
                             g.PushRenderMode(1, a, 255 - (a * 75 / 100));
@@ -395,7 +395,7 @@ namespace main
                             // first two source rows are drawn at the top. The bottom top - 2 rows
                             // of the source are then drawn one pixel lower.
                             int[] spr = resHangar_.seb[p[3]].GetSprite(0, 0);
-                            int top = (int)bririlin.unity.graph.Graph.Easing(0, spr[5], 30, p[4], 0);
+                            int top = (int)kairo.unity.graph.Graph.Easing(0, spr[5], 30, p[4], 0);
                             if (top > 0) {
                                 g.DrawImage(resHangar_.img[spr[1]], p[5] + spr[6], p[6] + spr[7], spr[2], spr[3], spr[4], 2);
                                 top -= 2;
@@ -451,7 +451,7 @@ namespace main
                     case 30:
                         // p[1] packs one header character and one footer character. p[8] is passed
                         // on as the anchor.
-                        short[] xy = bririlin.unity.util.BitUtil.Split(p[1]);
+                        short[] xy = kairo.unity.util.BitUtil.Split(p[1]);
                         DrawNumImage(g, p[3], "" + (char)xy[0], p[4], "" + (char)xy[1], p[5], p[6], 0, p[8]);
                         break;
 
@@ -517,7 +517,7 @@ namespace main
                         {
                             // floorId[1] selects the first index of floors_ and floorId[0] the
                             // second.
-                            short[] floorId = bririlin.unity.util.BitUtil.Split(p[1]);
+                            short[] floorId = kairo.unity.util.BitUtil.Split(p[1]);
                             game.room.HangarFloor f = (game.room.HangarFloor)hangar_.floors_[floorId[1]][floorId[0]];
                             DrawBuildMessage(g, p[5], p[6], f);
                         }
@@ -525,7 +525,7 @@ namespace main
                     }
                 }
                 catch (System.Exception e) {
-                    bririlin.unity.util.Log.Info(e);
+                    kairo.unity.util.Log.Info(e);
                 }
                 finally
                 {
@@ -590,14 +590,14 @@ namespace main
                         // Other styles use a fixed 240-pixel band with no flash.
                         if (image[2] <= 1) {
                             //	1st
-                            height = (int)bririlin.unity.graph.Graph.Easing(0, 16, 8, frame, 0);
+                            height = (int)kairo.unity.graph.Graph.Easing(0, 16, 8, frame, 0);
 
                             //	2nd
                             if (frame > 21) {
-                                height = (int)bririlin.unity.graph.Graph.Easing(16, 0, 2, frame - 21, 0);
+                                height = (int)kairo.unity.graph.Graph.Easing(16, 0, 2, frame - 21, 0);
                             }
 
-                            lumin = (int)bririlin.unity.graph.Graph.Easing(255, 0, 5, frame - 5, 0);
+                            lumin = (int)kairo.unity.graph.Graph.Easing(255, 0, 5, frame - 5, 0);
                         }
 
                         if (height > 0) {
@@ -625,7 +625,7 @@ namespace main
                             {
                                 g.SetColor(ClampMax(246 + lumin, 255), ClampMax(22 + lumin, 255), ClampMax(17 + lumin, 255));
                             }
-                            g.DrawStringBold("" + s, x, y, bririlin.unity.ui.Graphics.GetColorOfRGB(255, 255, 255), 34);
+                            g.DrawStringBold("" + s, x, y, kairo.unity.ui.Graphics.GetColorOfRGB(255, 255, 255), 34);
 
                             g.PopClip();
                         }
@@ -834,11 +834,11 @@ namespace main
                 }
                 else {
                     g.SetMatrix(Matrix.Translate(x + 1, y + 1));
-                    g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(255, 255, 255));
+                    g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(255, 255, 255));
                     g.DrawString("-", ax + 1f, ay + 1f);
 
                     g.SetMatrix(Matrix.Translate(x, y));
-                    g.SetColor(bririlin.unity.ui.Graphics.GetColorOfRGB(0, 0, 0));
+                    g.SetColor(kairo.unity.ui.Graphics.GetColorOfRGB(0, 0, 0));
                     g.DrawString("-", ax, ay);
                 }
 
@@ -997,12 +997,12 @@ namespace main
         // 回転運動
         public int RotaryMotion(int angle, int scale)
         {
-            float v = bririlin.unity.m3d4.util3d.FastMath.Sin(angle) * scale;
+            float v = kairo.unity.m3d4.util3d.FastMath.Sin(angle) * scale;
             if (v == 0) {
                 return 0;
             }
 
-            float abs = bririlin.unity.m3d4.util3d.FastMath.Abs(v);
+            float abs = kairo.unity.m3d4.util3d.FastMath.Abs(v);
             int sign = v >= 0 ? 1 : -1;
 
             // Rounds half away from zero, so 2.5 becomes 3 and -2.5 becomes -3.

@@ -1,11 +1,11 @@
 namespace main.zext
 {
-	using Config = bririlin.common.cfg.Config;
+	using Config = kairo.common.cfg.Config;
 	using JMath = java.lang.JMath;
 	using JSystem = java.lang.JSystem;
-	using Log = bririlin.unity.util.Log;
-	using Language = bririlin.unity.util.Language;
-	using Graphics = bririlin.unity.ui.Graphics;
+	using Log = kairo.unity.util.Log;
+	using Language = kairo.unity.util.Language;
+	using Graphics = kairo.unity.ui.Graphics;
 	using JTool = java.util.JTool;
 
 	/// <summary>
