@@ -1,6 +1,5 @@
 using kairo.unity.ui;
 using kairo.unity.util;
-using util;
 
 /// <summary>
 /// This class has no members and no behaviour.

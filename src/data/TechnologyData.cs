@@ -2,13 +2,10 @@ using java.lang;
 using java.io;
 
 using kairo.unity.util;
-using LDS = kairo.unity.util.LittleDualStr.LittleDual;
 using main;
 using kairo.unity.graphics;
-using kairo.unity.m3d4.core;
 using kairo.unity.m3d4.util3d;
 using kairo.unity.surface;
-using game.view;
 using Graphics = kairo.unity.ui.Graphics;
 using Font = kairo.unity.ui.Font;
 
@@ -144,7 +141,7 @@ namespace data
 		public void Find(bool popup)
 		{
 			ChangeState(STATE_FINDED);
-			apdat_.ExecuteScript(findsScript_, popup, name_, null);
+			apdat_.ExecuteScript(findsScript_, popup, name_, null, 0);
 		}
 	}
 }

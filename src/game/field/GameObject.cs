@@ -1,4 +1,3 @@
-using KairoLibrary.Src;
 using UnityEngine;
 
 namespace game.@field

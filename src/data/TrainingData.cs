@@ -1,0 +1,174 @@
+namespace data
+{
+	using StreamUtil = kairo.unity.util.StreamUtil;
+	using StringUtil = kairo.unity.util.StringUtil;
+	using JInteger = java.lang.JInteger;
+	using InputStream = java.io.InputStream;
+	using OutputStream = java.io.OutputStream;
+
+	/// <summary>
+	/// 訓練データ
+	/// </summary>
+	public class TrainingData : BaseData
+	{
+		/// <summary>
+		/// 初期フラグ:発見された
+		/// </summary>
+		public const int FLAG_INIT_FIND = 0x00000001;
+		/// <summary>
+		/// 発見ステータス
+		/// </summary>
+		public const int STATE_UNFINDED = 0;
+		public const int STATE_FINDED = 1;
+
+		/// <summary>
+		/// 参照データ
+		/// </summary>
+		public static main.AppData apdat_;
+
+		/// <summary>
+		/// 訓練名
+		/// </summary>
+		public string name_;
+		/// <summary>
+		/// 発見チェックのタイミング
+		/// </summary>
+		public int timing_;
+		/// <summary>
+		/// 発見条件スクリプト
+		/// </summary>
+		public int[][] termsScript_;
+		/// <summary>
+		/// 発見時スクリプト
+		/// </summary>
+		public int[][] findsScript_;
+
+		///* 動的データ *///
+		/// <summary>
+		/// 発見状態
+		/// </summary>
+		public int state_;
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public TrainingData()
+		{
+		}
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		/// <param name="src"> 情報ソース </param>
+		public TrainingData(string src)
+		{
+			if ((object) apdat_ == null)
+			{
+				apdat_ = main.AppData.GetInstance();
+			}
+			this.Load(src);
+		}
+
+		/// <summary>
+		/// 代入処理
+		/// </summary>
+		/// <param name="src"> 代入ソース </param>
+		public void Load(string src)
+		{
+			int c = 0;
+
+			string[] strs = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(strs[c++]);
+			name_ = strs[c++];
+			timing_ = JInteger.ParseInt(strs[c++]);
+			termsScript_ = EventData.ReadScript(strs[c++]);
+			findsScript_ = EventData.ReadScript(strs[c++]);
+			flag_ = JInteger.ParseInt(strs[c++]);
+		}
+
+		/// <summary>
+		/// 状態の変更
+		/// </summary>
+		/// <param name="state"> 状態 </param>
+		public void ChangeState(int state)
+		{
+			state_ = state;
+		}
+
+		/// <summary>
+		/// 初期化処理
+		/// </summary>
+		public override void NewGame()
+		{
+			ChangeState(STATE_UNFINDED);
+			if (this.Check(FLAG_INIT_FIND))
+			{
+				ChangeState(STATE_FINDED);
+			}
+		}
+
+		/// <summary>
+		/// 復元
+		/// </summary>
+		public override void Deserialize(InputStream stream)
+		{
+			state_ = StreamUtil.ReadByte(stream);
+		}
+
+		/// <summary>
+		/// 保存
+		/// </summary>
+		public override void Serialize(OutputStream os)
+		{
+			StreamUtil.WriteByte(os, state_);
+		}
+
+		/// <summary>
+		/// 発見チェックのタイミング
+		/// </summary>
+		public override int GetTiming()
+		{
+			return timing_;
+		}
+
+		/// <summary>
+		/// 発見条件を満たせば発見する
+		/// </summary>
+		public override bool CheckTerm()
+		{
+			bool ret = apdat_.CheckTermScript(termsScript_);
+			if (ret)
+			{
+				Find();
+			}
+			return ret;
+		}
+
+		/// <summary>
+		/// 未発見か否か
+		/// </summary>
+		public override bool CheckNotFind()
+		{
+			return state_ == STATE_UNFINDED;
+		}
+
+		/// <summary>
+		/// 発見する
+		/// </summary>
+		public void Find()
+		{
+			Find(true);
+		}
+
+		/// <summary>
+		/// 発見する
+		/// </summary>
+		/// <param name="popup"> 発見のポップアップを出すか </param>
+		public void Find(bool popup)
+		{
+			ChangeState(STATE_FINDED);
+			apdat_.ExecuteScript(findsScript_, popup, name_, null, 0);
+		}
+	}
+
+}

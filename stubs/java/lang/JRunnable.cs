@@ -1,0 +1,8 @@
+// Stand-in for java.lang.Runnable: work a JThread runs.
+namespace java.lang
+{
+    public interface JRunnable
+    {
+        void Run();
+    }
+}

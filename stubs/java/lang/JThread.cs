@@ -1,0 +1,24 @@
+// Stand-in for java.lang.Thread: runs a JRunnable on a real background thread.
+namespace java.lang
+{
+    public class JThread
+    {
+        private readonly System.Threading.Thread thread_;
+
+        public JThread(JRunnable target)
+        {
+            thread_ = new System.Threading.Thread(target.Run);
+            thread_.IsBackground = true;
+        }
+
+        public void Start()
+        {
+            thread_.Start();
+        }
+
+        public static void Sleep(long millis)
+        {
+            System.Threading.Thread.Sleep(System.TimeSpan.FromMilliseconds(millis));
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the framework's Language: the game ships no translation tables, so a key's text
+// is the key itself (the game's own Japanese text) and the language is Japanese. LT fills <0>,
+// <1>... in it from the tab-separated arguments.
+namespace kairo.unity.util
+{
+    public static class Language
+    {
+        private const string CODE = "ja-JP";
+
+        public static string LT(string key)
+        {
+            return key;
+        }
+
+        // args is turned into text (numbers are passed too) and split on tabs.
+        public static string LT(string key, object args)
+        {
+            return StringUtil.Replace(key, args == null ? null : args.ToString());
+        }
+
+        public static string GetLanguageCode()
+        {
+            return CODE;
+        }
+
+        public static bool English()
+        {
+            return CODE.StartsWith("en");
+        }
+
+        public static bool Japanese()
+        {
+            return CODE.StartsWith("ja");
+        }
+    }
+}
