@@ -66,16 +66,13 @@ namespace kairo.unity.form
             return top != null && Pop(top);
         }
 
-        // Removes form and the forms pushed from it, then resumes the new top form.
+        // Removes form alone (the game pushes a new form and then pops the one that pushed it),
+        // then resumes the new top form.
         public bool Pop(FormBase form)
         {
             if (!forms_.Contains(form)) return false;
             FormBase oldTop = GetTopForm();
-            for (int i = forms_.Count - 1; i >= 0; i--)
-            {
-                FormBase f = forms_[i];
-                if (IsDescendant(f, form)) Remove(f);
-            }
+            Remove(form);
             FormBase newTop = GetTopForm();
             if (newTop != null && newTop != oldTop) Run(newTop, () => newTop.Resume());
             return true;
@@ -174,17 +171,6 @@ namespace kairo.unity.form
             {
                 current_ = saved;
             }
-        }
-
-        private static bool IsDescendant(FormBase form, FormBase ancestor)
-        {
-            // The step limit guards against a parent chain that loops.
-            int steps = 0;
-            for (FormBase f = form; f != null && steps < 1000; f = f.parent_, steps++)
-            {
-                if (f == ancestor) return true;
-            }
-            return false;
         }
     }
 }
