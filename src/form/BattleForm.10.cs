@@ -8,12 +8,9 @@ namespace form {
 	using java.util;
 	using kairo.unity;
 	using kairo.unity.graph;
-	using kairo.unity.gui;
 	using kairo.unity.m3d4.util3d;
 	using kairo.unity.math;
-	using kairo.unity.sound;
 	using kairo.unity.util;
-	using pages;
 	using UnityEngine;
 	
 	public partial class BattleForm : MyFormBase {

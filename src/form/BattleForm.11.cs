@@ -1,14 +1,10 @@
 namespace form{
 
-using ui;
 using main;
 using data;
 using game;
-using mathdata;
 using kairo.unity;
-using kairo.unity.gui;
 using graph = kairo.unity.graph.Graph;
-using camera = kairo.unity.cameradesign.Camera;
 using java.lang;
 using java.util;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using KairoLibrary.Src;
 using UnityEngine;
 using game;
 using game.@field;

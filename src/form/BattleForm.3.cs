@@ -4,24 +4,20 @@ using System.Runtime.CompilerServices;
 
 using UnityEngine;
 
-using kairo.unity.sys;
 using kairo.unity.ui;
 using kairo.unity.form;
 using kairo.unity.io;
 using kairo.unity.graphics;
 using kairo.unity.graph;
-using kairo.unity.scene;
 
 using main;
 using game;
 using data;
 using form;
-using page;
 
 using game.field;
 
 using java.util;
-using ExternalDefinition;
 
 using Graphics = kairo.unity.ui.Graphics;
 

@@ -1,11 +1,8 @@
 using System;
-using kairo.common.attribute;
 using kairo.unity.ui;
-using kairo.common.game;
 using kairo.unity.graphics;
 using kairo.unity.util;
 using kairo.unity.graph;
-using kairo.unity.skillscript;
 using kairo.unity.form;
 using java;
 using java.lang;

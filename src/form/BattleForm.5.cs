@@ -6,17 +6,12 @@ using kairo.unity.system;
 using data;
 using game;
 using form;
-using game.other;
 using game.@field;
 using java.lang;
 using java.util;
-using kairo.data;
-using kairo.unity.gui;
 using kairo.unity.ui;
 using kairo.unity.util;
 using main;
-using main.objects;
-using Tapjoy;
 using UnityEngine;
 using Random = System.Random;
 

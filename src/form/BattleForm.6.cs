@@ -6,7 +6,6 @@ using kairo.unity.graph;
 using kairo.unity;
 using kairo.unity.ui;
 using kairo.unity.form;
-using kairo.resources;
 using main;
 
 using game;
@@ -14,8 +13,6 @@ using game.field;
 using java.lang;
 using java.util;
 
-using test2;
-using menu;
 using kairo.unity.util;
 using kairo.common.cfg;
 

@@ -1,7 +1,6 @@
 using data;
 using game;
 using game.field;
-using game.order;
 using kairo.unity;
 using kairo.unity.form;
 using kairo.unity.graph;

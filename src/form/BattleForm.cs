@@ -1,8 +1,6 @@
 namespace form{
 using kairo;
 using game;
-using Manager;
-using xlsx;
 public partial class BattleForm : MyFormBase{
 // 状態
 //---------------------------------------------------------

@@ -1,17 +1,13 @@
 namespace form {
 
-using common;
 using data;
-using def;
 using game.field;
 using game;
 using java.lang;
 using java.util;
 using kairo.unity.form;
-using kairo.unity.unity;
 using kairo.unity.util;
 using main;
-using stream;
 using System;
 
 public partial class FieldForm : MyFormBase {

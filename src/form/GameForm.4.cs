@@ -7,18 +7,11 @@ namespace form
 	using JRunnable = java.lang.JRunnable;
 	using JSystem = java.lang.JSystem;
 	using JMath = java.lang.JMath;
-	using Thread = java.lang.Thread;
 	using Vector = java.util.Vector;
-	using Activity = android.app.Activity;
-	using MotionEvent = android.view.MotionEvent;
-	using TextView = android.widget.TextView;
-	using IapManager = game.IapManager;
-	using QuestData = game.QuestData;
 	using ArenaLog = game.ArenaLog;
 	using RoomObject = game.room.RoomObject;
 	using ItemData = data.ItemData;
 	using Character = data.Character;
-	using EnemyMember = data.EnemyMember;
 	using Matrix = kairo.unity.ui.Matrix;
 	using Graphics = kairo.unity.ui.Graphics;
 	using ResourceManager = kairo.unity.ui.ResourceManager;
@@ -27,7 +20,6 @@ namespace form
 	using Graph = kairo.unity.graph.Graph;
 	using GameView = surface.GameView;
 	using TouchOption = kairo.unity.surface.TouchOption;
-	using global::util;
 
 	using global::kairo.unity.m3d4.util3d;
 

@@ -3,17 +3,11 @@ namespace form
 	using data;
 	using game;
 	using game.room;
-	using kairo.unity.Drawing;
 	using kairo.unity.form;
 	using kairo.unity.util;
 	using main;
-	using main.buyservice;
-	using sound;
-	using std.graphics;
-	using sub;
 	using system;
 	using system.friend;
-	using Cmn;
 	using java.lang;
     using java.util;
     using UnityEngine;

@@ -1,20 +1,14 @@
 using System;
 
-using kairo.main;
-using kairo.middle;
-using kairo.scene;
 using kairo.unity.math;
 
 using data;
 using form;
 using game;
 using game.room;
-using game.@object;
 using main;
 
 using UnityEngine;
-using Stores;
-using game.data;
 
 
 namespace form

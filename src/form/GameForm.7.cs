@@ -3,7 +3,6 @@ using System;
 using java.io;
 using java.util;
 using java.lang;
-using java.net;
 
 using kairo.common.cfg;
 using kairo.unity.graphics;
@@ -11,15 +10,11 @@ using kairo.unity.surface;
 using kairo.unity.ui;
 using kairo.unity.util;
 using kairo.unity.form;
-using kairo.unity.graphics.tess;
-using kairo.unity.m3d4.core;
 using kairo.unity.m3d4.util3d;
 using kairo.unity.system;
 using system.friend;
 using main;
-using LDS = kairo.unity.util.LittleDualStr.LittleDual;
 using Graphics = kairo.unity.ui.Graphics;
-using Graphics2D = kairo.unity.graphics.Graphics2D;
 using Font = kairo.unity.ui.Font;
 
 namespace form

@@ -15,7 +15,6 @@ using kairo.unity.graphics;
 using kairo.unity.native;
 using kairo.unity.m3d4;
 using kairo.unity.m3d4.util3d;
-using kairo.unity.sound;
 using java.util;
 using System.Linq;
 

@@ -1,23 +1,14 @@
 using java.util;
 using game;
-using game.battle;
 using kairo.unity.ui;
 using kairo.unity.graphics;
 using kairo.unity.graph;
 using main;
-using playerDataManager;
 using data;
-using mainGame = game.main;
 using java.lang;
-using kairo.unity.sound;
-using kairo.unity.ui.widget.menu;
 using kairo.unity.io;
 using kairo;
-using android.googleplay;
 using kairo.unity.system;
-using data.item;
-using data.play;
-using game.map;
 
 /// <summary>
 /// サブフォーム

@@ -1,17 +1,12 @@
 using System;
-using kairo.util;
 using kairo.unity;
 using kairo.unity.ui;
-using kairo.unity.ui.sound;
 using kairo.unity.util;
 using game;
 using data;
-using mathx.geom;
-using mathx.vector;
 using form;
 using java.io;
 using java.util;
-using platform;
 
 namespace main
 {

@@ -2,19 +2,14 @@ using game;
 using kairo.unity.io;
 using kairo.unity.form;
 using System;
-using kairo.unity.appworks;
 using java.io;
 using kairo.unity.native;
 using kairo.unity.ui;
 using kairo.unity.util;
 using java.util;
 using java.lang;
-using java.util.concurrent;
-using kairo.unity.i18n;
-using kairo.unity.converter;
 using data;
 using kairo.unity;
-using dto;
 
 namespace main
 {

@@ -8,7 +8,6 @@ using kairo.unity.graph;
 using kairo.unity.system;
 using kairo.unity.ui;
 using kairo.unity.util;
-using util;
 using game;
 using data;
 using system;

@@ -1,21 +1,11 @@
 using UnityEngine;
 using System;
-using La.Oyatsu.StringStore;
-using Code.Stores;
-using tapjoyUnitySDK;
-using Tapjoy;
 using kairo;
 using kairo.unity;
-using kairo.unity.net;
 using kairo.unity.form;
 using kairo.unity.util;
 using kairo.unity.ui;
 using kairo.unity.graph;
-using kairo.unity.debug;
-using kairo.unity.primitive;
-using kairo.unity.opengl;
-using kairo.unity.opengl.renderer;
-using kairo.unity.viewanim;
 using Graphics = kairo.unity.ui.Graphics;
 using Font = kairo.unity.ui.Font;
 

@@ -6,7 +6,6 @@ using kairo.unity.graph;
 using kairo.unity.util;
 using kairo.common.cfg;
 using System;
-using kairo.application;
 using kairo.unity.math;
 using java.util;
 

@@ -9,9 +9,6 @@ using java.lang;
 using game;
 using game.field;
 using game.room;
-using game.offer;
-using game.secret;
-using main.form;
 using data;
 using kairo.unity.graph;
 
