@@ -35,7 +35,7 @@ namespace form {
 		public const int TYPE_TEAM_INFO = 55;
 		public const int TYPE_SALE_PLANE_SELECT = 56;
 		public const int TYPE_EMPLOY = 57;
-		public const int TYPE_MEDAL_SHOP = 58;
+		public const int TYPE_DYMMY2 = 58; // also the soft label that stops a task
 		public const int TYPE_RANKUP = 59;
 		public const int TYPE_NEW_FIELD = 60; // also 60
 		public const int TYPE_ADVENTURE_PLAN = 61;
@@ -56,7 +56,7 @@ namespace form {
 		public const int TYPE_DIALOG_STAMINA = 76;
 		public const int TYPE_ANALYZE = 77;
 		public const int TYPE_INVENTORY_SELECT = 78;
-		public const int TYPE_DYMMY2 = 79;
+		public const int TYPE_MEDAL_SHOP = 79;
 		public const int TYPE_LVUP_TECHNOLOGY_CONFIRM = 80; // also 80
 		public const int TYPE_BELONGINGS = 81;
 		public const int TYPE_BILLING_ERR = 82;
@@ -749,6 +749,14 @@ namespace form {
 			string desc = apdat.Replace(talkData, args);
 			string[] datas = StringUtil.Split(desc, "\t");
 			SubForm form = new SubForm(0);
+			form.talkArg_ = args;
+			if (datas.Length < 4) {
+				// Not talk data: the whole text is one page said by the character in slot 6.
+				form.humanCharaIndex_ = AppData.ClampMin((int)apdat.save_.ints[6], 0);
+				form.nextIndex_ = -1;
+				form.textAry_ = new string[] { desc };
+				return form;
+			}
 			int id = JInteger.ParseInt(datas[0]);
 			if (id == -1) {
 				id = JInteger.ParseInt(datas[1]);
@@ -765,7 +773,6 @@ namespace form {
 				form.talkType_ = 2;
 			}
 			form.nextIndex_ = JInteger.ParseInt(datas[3]);
-			form.talkArg_ = args;
 			form.textAry_ = new string[AppData.ClampMin(datas.Length - 4, 1)];
 			form.textAry_[0] = "";
 			JSystem.Arraycopy(datas, 4, form.textAry_, 0, datas.Length - 4);
@@ -2054,6 +2061,10 @@ namespace form {
 					? 0 : AppData.Clamp(item.medalshopGroup_, 0, aryList_.Length - 1);
 				aryList_[floor].AddElement(new DataPack(item).SetOption(1));
 			}
+			if (aryList_[0].Size() == 0) {
+				// With nothing on sale the first floor keeps the install guide (a null row).
+				aryList_[0].AddElement(null);
+			}
 			page_ = AppData.Clamp(page_, 0, aryList_.Length - 1);
 			select_ = AppData.Clamp(select_, 0, AppData.ClampMin(aryList_[page_].Size() - 1, 0));
 		}
@@ -2225,7 +2236,8 @@ namespace form {
 			} else if (type_ == 45) {
 				center = 16;
 			}
-			SetSoftLabel(left, right, center, extra);
+			int labels = AppData.softLabels_.Length;
+			SetSoftLabel(left < labels ? left : -1, right < labels ? right : -1, center < labels ? center : -1, extra < labels ? extra : -1);
 		}
 
 		// The notices that close with confirm only.

@@ -225,11 +225,13 @@ namespace main
 		/// <summary> セーブデータ / システムセーブ (既定値の並び) </summary>
 		public SecureProperty save_;
 		public SecureProperty sysSave_;
-		public SecureProperty[] defSaveP_ = new SecureProperty[0];
-		public int[] defSaveI_ = new int[0];
-		public long[] defSaveL_ = new long[0];
-		public string[] defSaveS_ = new string[0];
-		public byte[][] defSaveB_ = new byte[0][];
+		// The default layout covers every index the pieces use (ints to 166, lngs to 36, strs to 2,
+		// bins to 59, pros[0] for the event counts). ints the pieces test against -1 start at -1.
+		public SecureProperty[] defSaveP_ = { new SecureProperty(null, null, null, null, null) };
+		public int[] defSaveI_ = MakeDefaultInts(200, new int[] { 6, 27, 28, 29, 49, 62, 63, 64, 72, 75, 91, 97, 117, 130, 142, 166 });
+		public long[] defSaveL_ = new long[40];
+		public string[] defSaveS_ = { string.Empty, string.Empty, string.Empty, string.Empty };
+		public byte[][] defSaveB_ = new byte[64][];
 		/// <summary> 使っているセーブスロット </summary>
 		public int currentSaveSlot_;
 		/// <summary> イベントの実行回数 (イベントID ごと。save_.pros[0].ints に保存) </summary>
@@ -377,7 +379,7 @@ namespace main
 		// 戦闘・フィールド・演出
 		//------------------------------
 		public game.@field.Field field_;
-		public StatusBox[] statusBox_ = new StatusBox[0];
+		public StatusBox[] statusBox_ = new StatusBox[game.@field.FieldGroup.UNIT_MAX];
 		/// <summary> 表示窓 (Viewport) </summary>
 		public Vector viewportList_ = new Vector();
 		/// <summary> 戦闘機 (Fighter)、弾 (Bullet) </summary>
@@ -524,7 +526,7 @@ namespace main
 		private const int VAPOUR_SIZE = 12;
 
 		// ポップアップ (popupMessages_ の object[]{string 文, int[] 情報}): 情報は
-		// [0]種類 [1]キー [2]値 [3]アイコンのSEB [4]待ちフレーム [5]音 [6]キャラID [7]経過フレーム
+		// [0]種類 [1]キー [2]値 [3]アイコンのSEB [4]待ちフレーム [5]滑り出すか [6]キャラID [7]経過フレーム
 		private const int POPUP_FRAMES = 90;
 		private const int POPUP_HEIGHT = 30;
 
@@ -546,6 +548,16 @@ namespace main
 				labels[i] = "softlabel" + i;
 			}
 			return labels;
+		}
+
+		private static int[] MakeDefaultInts(int num, int[] minusOnes)
+		{
+			int[] ints = new int[num];
+			foreach (int i in minusOnes)
+			{
+				ints[i] = -1;
+			}
+			return ints;
 		}
 
 		private static int[][] MakeTable(int rows, int cols)
@@ -795,15 +807,15 @@ namespace main
 		/// <param name="value">値</param>
 		/// <param name="seb">アイコンの resCom_ の SEB (-1:なし)</param>
 		/// <param name="wait">出すまでのフレーム</param>
-		/// <param name="sound">出すとき音を鳴らすか</param>
+		/// <param name="slide">下から滑り出すか (false はすぐ出る)</param>
 		/// <param name="chara">話すキャラID (-1:なし)</param>
-		public void AddPopupMessage(int type, string message, int key, int value, int seb, int wait, bool sound, int chara)
+		public void AddPopupMessage(int type, string message, int key, int value, int seb, int wait, bool slide, int chara)
 		{
 			if (message == null)
 			{
 				message = string.Empty;
 			}
-			int[] info = new int[] { type, key, value, seb, wait, sound ? 1 : 0, chara, 0 };
+			int[] info = new int[] { type, key, value, seb, wait, slide ? 1 : 0, chara, 0 };
 			popupMessages_.AddElement(new object[] { message, info });
 		}
 
@@ -821,10 +833,6 @@ namespace main
 			{
 				info[4]--;
 				return;
-			}
-			if (info[7] == 0 && info[5] == 1)
-			{
-				PlaySe(18);
 			}
 			info[7]++;
 			if (info[7] >= POPUP_FRAMES)
@@ -851,7 +859,7 @@ namespace main
 			}
 			int w = surface.GameView.GetInstance().GetGameWidth() - 8;
 			// Slides up over 5 frames and back down over the last 5.
-			int slide = Math.Min(Math.Min(info[7], POPUP_FRAMES - info[7]), 5);
+			int slide = info[5] == 1 ? Math.Min(Math.Min(info[7], POPUP_FRAMES - info[7]), 5) : 5;
 			int y = bottom - POPUP_HEIGHT * slide / 5;
 			DrawGradationBox(g, 4, y, w, POPUP_HEIGHT, INFO_BAR_COLOR_BLUE, DEF_GRADATION_START_COLORS[INFO_BAR_COLOR_BLUE], DEF_GRADATION_END_COLORS[INFO_BAR_COLOR_BLUE]);
 			int tx = 8;
@@ -1437,6 +1445,10 @@ namespace main
 			{
 				Fighter fighter = new Fighter();
 				fighter.Init(coordType, plane, pattern, pilot, color, propeller, scale, shadow, dir);
+				if (renderArms)
+				{
+					fighter.SetShapeParts();
+				}
 				cache.Fighter = fighter;
 			}
 			cache.Fighter.propeller_ = propeller;
