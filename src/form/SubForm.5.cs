@@ -2878,8 +2878,8 @@ namespace form {
 				if (!apdat_.CheckMoney(value1_)) {
 					return Push(LT("お金が足りません"));
 				}
-				apdat_.SubMoney(value1_);
 				StartLaboTask();
+				apdat_.SubMoney(value1_);
 				apdat_.AutoSave();
 				return Pop(0);
 			} else if (apdat_.IsPushSoftLabel(3)) {
