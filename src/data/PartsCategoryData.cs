@@ -9,6 +9,10 @@ namespace data
 	public class PartsCategoryData : BaseData
 	{
 		/// <summary>
+		/// カテゴリ名
+		/// </summary>
+		public string name_;
+		/// <summary>
 		/// アイコン番号(resCom_ 71 のフレーム、-1:アイコンなし)
 		/// </summary>
 		public int icon_;
@@ -43,6 +47,7 @@ namespace data
 
 			string[] strs = StringUtil.Split(src, "\t");
 			id_ = JInteger.ParseInt(strs[c++]);
+			name_ = strs[c++];
 			icon_ = JInteger.ParseInt(strs[c++]);
 			iconBg_ = JInteger.ParseInt(strs[c++]);
 		}

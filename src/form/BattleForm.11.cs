@@ -696,7 +696,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 								// Skills without a battle transition resolve at once and move to
 								// state 4. Others are queued as a battle-mode script.
 								if(!skill.CheckTransitionBattle()){
-									ExecuteSkill(unit,skill,(Vector)null,btttt,pilot.skillLevel_[(int)skill.id_],btttt.item_);
+									ExecuteSkill(unit,skill,(Parts)null,btttt,pilot.skillLevel_[(int)skill.id_],btttt.item_);
 									ChangeState(4);
 								}else{
 									AddScriptBattleMode(unit,btttt,null);//スキルと兵装で条件が変わっている可能性があるのにitemをここで使って大丈夫なのだろうか
@@ -966,7 +966,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 						// An action with actionData[0] of -1 always executes at once, even for a
 						// transition skill.
 						if(!skill.CheckTransitionBattle() || actionData[0]==-1){
-							ExecuteSkill(unit,skill,(Vector)null,bt,fighter.GetCreatureActionPower(choiced),bt.item_);
+							ExecuteSkill(unit,skill,(Parts)null,bt,fighter.GetCreatureActionPower(choiced),bt.item_);
 							ChangeState(4);
 						}else{
 							AddScriptBattleMode(unit,bt,null);//スキルと兵装で条件が変わっている可能性があるのにitemをここで使って大丈夫なのだろうか

@@ -48,7 +48,7 @@ namespace form {
 			if(state_ == 5){
 				DrawViewport(g);
 			}else if(state_ == 0){
-				RenderViewport(g, commandView_[1], VIEW_X, VIEW_Y);
+				RenderViewport(g, commandView_[1], VIEW_X, VIEW_Y, false);
 			}else{
 				//右側背景
 				g.DrawImage(offEnemy_.Image,

@@ -155,11 +155,11 @@ namespace form
 						{
 							if(tukumi1.unit_.type_==2)
 							{
-								AddScriptMessage(Replace(LT("<co=0,112,192><0></co>を撃破!!"),tukumi1.GetNameP()));
+								AddScriptMessage(StringUtil.Replace(LT("<co=0,112,192><0></co>を撃破!!"),tukumi1.GetNameP()));
 							}
 							else
 							{
-								AddScriptMessage(Replace(LT("<co=0,112,192><0></co>は<co=255,0,0>墜落</co>した…"),tukumi1.GetNameP()));
+								AddScriptMessage(StringUtil.Replace(LT("<co=0,112,192><0></co>は<co=255,0,0>墜落</co>した…"),tukumi1.GetNameP()));
 							}
 							AddScriptMessageWait();
 						}
@@ -741,11 +741,11 @@ namespace form
 								targetUnit.fighter_.CrashMode(state_==5);
 								if(targetUnit.type_==2)
 								{
-									AddScriptMessage(Replace(LT("<co=0,112,192><0></co>を撃破!!"),targetFighter.GetNameP()));
+									AddScriptMessage(StringUtil.Replace(LT("<co=0,112,192><0></co>を撃破!!"),targetFighter.GetNameP()));
 								}
 								else
 								{
-									AddScriptMessage(Replace(LT("<co=0,112,192><0></co>は<co=255,0,0>墜落</co>した…"),targetFighter.GetNameP()));
+									AddScriptMessage(StringUtil.Replace(LT("<co=0,112,192><0></co>は<co=255,0,0>墜落</co>した…"),targetFighter.GetNameP()));
 								}
 								eff=true;
 								// A downed target gets none of the pending enchants.

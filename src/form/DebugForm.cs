@@ -1706,7 +1706,7 @@ namespace form
 							for (int i = 0; i < 3; i++)
 							{
 								int type = main.Util.RandomChoice(weights);
-								if (apdat_.save_.strs[1].Length() > 0)
+								if (apdat_.save_.strs[1].Length > 0)
 								{
 									apdat_.save_.strs[1] = apdat_.save_.strs[1] + ",";
 								}

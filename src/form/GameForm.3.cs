@@ -236,9 +236,9 @@ namespace form
                     return true;
                 }
             }
-            if (this.pushIntro_)
+            if (pushIntro_)
             {
-                this.pushIntro_ = false;
+                pushIntro_ = false;
                 // pushIntro_ is a one-shot flag. It is cleared before the dialog is pushed, so the
                 // dialog appears only once for each time the flag is set.
                 this.dialog_ = SubForm.MakeDialog(MyFormBase.LT("プッシュ通知をONにしていると<br>プレゼントがもらえたり<br>カイロ社の新作ゲームやセール情報が届くかも"), "はい\tいいえ", 1);

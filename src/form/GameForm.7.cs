@@ -759,7 +759,7 @@ namespace form
 			{
 				data.Character ch = apdat_.characters_[(int) apdat_.save_.ints[64]];
 				int spawnBattle = 0;
-				AddRoomObject(8, new game.DataPack(ch), 202, 46, 0, spawnBattle, 0, 1);
+				AddRoomObject(8, new game.DataPack(ch), 202, 46, 0, spawnBattle, 0, 1, null);
 			}
 		}
 

@@ -1141,7 +1141,7 @@ namespace form {
 						base.SetSoftLabel(string.Empty, string.Empty, null, null);
 						canvas_.UpdateSoftLabel();
 						panel.MainPanel input = new panel.MainPanel(MyFormBase.LT("チームの名前(全角５文字)"), text_, 10);
-						input.Show(canvas_, new dalviren.panel.MainPanel.OnFinishMethod(OnTeamNameFinish));
+						input.Show(canvas_, new panel.MainPanel.OnFinishMethod(OnTeamNameFinish));
 						return true;
 					}
 					if (select_ == 1 || select_ == 2) {

@@ -7,11 +7,12 @@ using main;
 using data;
 using game;
 using game.room;
-using cfg = kairo.common.cfg;
 
 
 namespace form
 {
+    using cfg = kairo.common.cfg;
+
     public partial class SubForm : MyFormBase, java.lang.JRunnable
     {
         /// <summary>
@@ -559,7 +560,7 @@ namespace form
                                     // Only with the LTCHECK setting, one of three random cases is
                                     // forced on the first team or the list, to exercise those
                                     // display paths.
-                                    if (cfg.MyConfig.LTCHECK) {
+                                    if (global::cfg.MyConfig.LTCHECK) {
                                         int random = main.Util.Random(3);
                                         if (random == 0) {
                                             arenaTeams_[0].score_ = 1000;

@@ -155,6 +155,15 @@ namespace game
         }
 
         /// <summary>
+        /// 分析にかかる費用（お金）。slots は分析台に並べた全アイテムの番号で、費用はアイテムごとに足される
+        /// </summary>
+        public int GetAnalyzeCost(int[] slots)
+        {
+            int v = GetValue();
+            return 100 + v * v * 50;
+        }
+
+        /// <summary>
         /// パーツの強化スロットに入れられるか
         /// </summary>
         public bool IsReinforceParts()

@@ -1260,7 +1260,7 @@ namespace main
                             // Skips indexes without a file name or with a shape already loaded. An
                             // empty name falls back to the default file name.
                             if (airplaneShapeFiles_[index] == null || airplaneShape_[index] != null) continue;
-							String file = (airplaneShapeFiles_[index].Length() == 0) ? GetDefaultAirplaneShapeFile(index) : airplaneShapeFiles_[index];
+							String file = (airplaneShapeFiles_[index].Length == 0) ? GetDefaultAirplaneShapeFile(index) : airplaneShapeFiles_[index];
 							ShapeData shape = new ShapeData();
 							shape.Load(jar.GetData(file + ".bin"));
 							shape.UpdateSeb(resAirplane_.seb[index]);
@@ -1274,7 +1274,7 @@ namespace main
 						{
 							int index = indicies[i];
                             if (creatureShapeFiles_[index] == null || creatureShape_[index] != null) continue;
-							String file = (creatureShapeFiles_[index].Length() == 0) ? GetDefaultCreatureShapeFile(index) : creatureShapeFiles_[index];
+							String file = (creatureShapeFiles_[index].Length == 0) ? GetDefaultCreatureShapeFile(index) : creatureShapeFiles_[index];
 							ShapeData shape = new ShapeData();
 							shape.Load(jar.GetData(file + ".bin"));
 							shape.UpdateSeb(resCreature_.seb[index]);

@@ -10,6 +10,7 @@ using game;
 using game.field;
 using game.room;
 using data;
+using form;
 using kairo.unity.graph;
 
 namespace main {

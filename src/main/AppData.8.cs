@@ -746,7 +746,7 @@ namespace main
 					for (int i = 0; i < 3; i++)
 					{
 						int r = Util.RandomChoice(slots);
-						if (save_.strs[1].Length() > 0)
+						if (save_.strs[1].Length > 0)
 						{
 							save_.strs[1] += ",";
 						}

@@ -1078,7 +1078,7 @@ namespace main
 		public static string GetOmitName(string name)
 		{
 			Font font=new Font();
-			if (name.Length() > 0)
+			if (name.Length > 0)
 			{
 				// A wide first glyph (8 px or more) limits the name to 24 px, otherwise 30 px.
 				// Characters are trimmed from the end until the name fits.
@@ -1090,7 +1090,7 @@ namespace main
 				}
 				while (font.StringWidth(name) > num)
 				{
-					name=name.SubstringJ(0, name.Length() - 1);
+					name=name.SubstringJ(0, name.Length - 1);
 				}
 			}
 			return name;

@@ -7,6 +7,89 @@ namespace Program.Tests
     // The table rows as the game reads them: tab-separated columns in Load's order.
     public class DataTableTests
     {
+        // id, field, name, mapchip, chara, items, growthRevise, findsScript, flag
+        private static TownData Town(string items, int flag = 0)
+        {
+            return new TownData("3\t-1\ttown3\t0\t0\t" + items + "\t0\t\t" + flag);
+        }
+
+        [Fact]
+        public void TownRowFillsMinusOneDefaults()
+        {
+            TownData town = Town("5,0,-1,-1,-1,-1,-1,-1/6,1,10,2,-1,-1,50,-1");
+            Assert.Equal(new[] { 5, 0, 0, 1, 0, 1, 100, 100 }, town.items_[0]);
+            // The end growth and end count default to the start values, not to 0 and 1.
+            Assert.Equal(new[] { 6, 1, 10, 2, 10, 2, 50, 100 }, town.items_[1]);
+            Assert.Null(town.GetField());
+        }
+
+        [Fact]
+        public void TownStockGrowsLinearlyBetweenThresholds()
+        {
+            TownData town = Town("5,0,20,2,40,12,100,100");
+            Assert.Equal(0, town.GetItemMax(0, 1900));
+            Assert.Equal(2, town.GetItemMax(0, 2000));
+            Assert.Equal(7, town.GetItemMax(0, 3000));
+            Assert.Equal(12, town.GetItemMax(0, 9000));
+            // The inverse rounds up to the growth that stocks at least that many.
+            Assert.Equal(3000, town.GetItemTownGrowth(0, 7));
+            Assert.Equal(3400, town.GetItemTownGrowth(0, 9));
+        }
+
+        [Fact]
+        public void TownNewGameStartsFoundOnlyWithInitFlag()
+        {
+            TownData hidden = Town("5,0,0,1,0,1,100,100");
+            hidden.NewGame();
+            Assert.Equal(TownData.STATE_UNFINDED, hidden.state_);
+            TownData found = Town("5,0,0,1,0,1,100,100", TownData.FLAG_INIT_FIND);
+            found.NewGame();
+            Assert.Equal(TownData.STATE_FINDED, found.state_);
+            Assert.Equal(-1, found.stage_);
+            Assert.Null(found.GetStage());
+        }
+
+        [Fact]
+        public void TownStateSurvivesSerialize()
+        {
+            TownData town = Town("5,0,0,1,0,1,100,100/6,0,0,1,0,1,100,100");
+            town.NewGame();
+            town.ChangeState(TownData.STATE_FINDED);
+            town.growth_ = 4321;
+            town.arrivalNoticeMsg_ = true;
+            town.buyItemNum_[1] = 3;
+            town.salesNum_[0] = 7;
+            town.salesTotal_[1] = 99;
+            ByteArrayOutputStream os = new ByteArrayOutputStream();
+            town.Serialize(os);
+
+            TownData back = Town("5,0,0,1,0,1,100,100/6,0,0,1,0,1,100,100");
+            back.NewGame();
+            back.Deserialize(new ByteArrayInputStream(os.ToByteArray()));
+            Assert.Equal(TownData.STATE_FINDED, back.state_);
+            Assert.Equal(4321, back.GetGrowth());
+            Assert.True(back.arrivalNoticeMsg_);
+            Assert.Equal(new[] { 0, 3 }, back.buyItemNum_);
+            Assert.Equal(new[] { 7, 0 }, back.salesNum_);
+            Assert.Equal(new[] { 0, 99 }, back.salesTotal_);
+        }
+
+        [Fact]
+        public void TownFiniteStockGainsOnlyTheGrowthOfItsMaximum()
+        {
+            TownData town = Town("5,0,0,2,100,12,100,100");
+            town.NewGame();
+            town.growth_ = 5000;
+            town.UpdateSaleItems();
+            Assert.Equal(7, town.salesNum_[0]);
+            town.salesNum_[0] = 1;
+            town.growth_ = 10000;
+            town.UpdateSaleItems();
+            // Sold stock is not refilled: only the 5 more that the higher growth allows arrive.
+            Assert.Equal(6, town.salesNum_[0]);
+            Assert.Equal(12, town.salesTotal_[0]);
+        }
+
         [Fact]
         public void AttributeRowSpreadsEnchantPairsByAttributeId()
         {

@@ -16,6 +16,12 @@ namespace java.lang
             thread_.Start();
         }
 
+        // Wakes the thread from a sleep or wait with an exception, as Java's interrupt does.
+        public void Interrupt()
+        {
+            thread_.Interrupt();
+        }
+
         public static void Sleep(long millis)
         {
             System.Threading.Thread.Sleep(System.TimeSpan.FromMilliseconds(millis));

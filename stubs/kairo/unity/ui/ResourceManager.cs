@@ -6,9 +6,11 @@ namespace kairo.unity.ui
     {
         private const int SEB_COUNT = 1024;
         private const int IMAGE_COUNT = 64;
+        private const int SOUND_COUNT = 64;
 
         public Seb[] seb;
         public Image[] img;
+        public SoundBase[] sound;
 
         // The framework's seven loader arguments; every caller passes null and nothing here reads them.
         public ResourceManager(object a1, object a2, object a3, object a4, object a5, object a6, object a7)
@@ -74,6 +76,8 @@ namespace kairo.unity.ui
             for (int i = 0; i < seb.Length; i++) seb[i] = new Seb(this);
             img = new Image[IMAGE_COUNT];
             LoadJarImages();
+            sound = new SoundBase[SOUND_COUNT];
+            for (int i = 0; i < sound.Length; i++) sound[i] = new SoundBase("sound" + i + ".ogg");
         }
     }
 }

@@ -64,6 +64,12 @@ namespace kairo.unity.util
             return Volatile.Read(ref totalFrames_);
         }
 
+        // The screen's orientation for the orientation lock: the game view is portrait (1).
+        public int GetOrientation()
+        {
+            return 1;
+        }
+
         public string GetPackageName()
         {
             System.Reflection.Assembly a = System.Reflection.Assembly.GetEntryAssembly();
