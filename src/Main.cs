@@ -1,4 +1,5 @@
 using kairo.unity.ui;
+using main;
 
 /// <summary>
 /// The game's start: the one place that owns the application-wide state outside AppData.
@@ -8,6 +9,22 @@ public class Main
 	/// <summary> The jingle playing now, and the frames it still holds the BGM back </summary>
 	private static SoundBase jingle_;
 	private static int jingleWait_;
+
+	/// <summary>
+	/// Starts the game: the data hub with its resources and tables, the system data, the forms of
+	/// a game (AllInit), and the boot screen, which leads to the title.
+	/// </summary>
+	public static void Start()
+	{
+		AppData app = AppData.GetInstance();
+		app.LoadResources();
+		app.LoadTables();
+		app.LoadSystem();
+		app.NewGame();
+		app.AllInit();
+		app.frmBoot_ = new form.BootForm();
+		form.FormManager.GetInstance().ChangeCurrentForm(app.frmBoot_, false);
+	}
 
 	public static SoundBase GetJingle()
 	{

@@ -139,36 +139,33 @@ namespace form
 		// After the fade out: readies the game chosen and changes to the game screen.
 		private bool StartGame()
 		{
+			// The per-game forms and buffers are made anew first; the new or loaded game fills them.
+			bool played = apdat_.reservedAllInit_;
+			apdat_.AllInit();
 			if (next_ == MENU_NEW)
 			{
 				NewGame();
 			}
-			else if (!apdat_.reservedAllInit_)
+			else if (!played)
 			{
+				// A return to the title left the game played in memory, saved on the way: it is the
+				// one continued.
 				LoadGame();
 			}
-			// A return to the title reserved the reset of the per-game forms and buffers; the game
-			// left then was saved on the way (it is the one continued).
-			apdat_.AllInit();
 			return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
 		}
 
-		// A new game starts from the save's default layouts, on the tables as loaded at start.
+		// A new game starts from the tables as shipped and the save's default layouts.
 		private void NewGame()
 		{
-			if (apdat_.reservedAllInit_)
-			{
-				// A game was played since the start: its state is in the tables, and loading them
-				// anew is the start's (Main) work.
-				throw new System.NotImplementedException();
-			}
-			apdat_.save_ = new SecureProperty(apdat_.defSaveP_, apdat_.defSaveI_, apdat_.defSaveL_, apdat_.defSaveS_, apdat_.defSaveB_);
+			apdat_.LoadTables();
+			apdat_.NewGame();
 		}
 
 		// Reads the saved game of the current slot back (the reverse of AppData.OnSaveGame).
 		private void LoadGame()
 		{
-			throw new System.NotImplementedException();
+			apdat_.LoadGame();
 		}
 
 		public override int GetTouchValue(int type, int index)

@@ -1,6 +1,9 @@
 namespace main
 {
+	using System;
+	using System.Collections.Generic;
 	using kairo.unity.ui;
+	using kairo.unity.util;
 	using data;
 
 	/// <summary>
@@ -29,6 +32,21 @@ namespace main
 		/// </summary>
 
 		/// <summary>
+		/// Zオーダ描画の5つのリストを用意する
+		/// </summary>
+		public AppData()
+		{
+			gameObjectSize_ = new int[5];
+			gameObjects_ = new int[5][][];
+			gameObjectArguments_ = new FastVector[5];
+			for (int i = 0; i < gameObjects_.Length; i++)
+			{
+				gameObjects_[i] = new int[0][];
+			}
+			gameObjectDepth_ = new long[0];
+		}
+
+		/// <summary>
 		/// インスタンスの取得 (初回に生成する)
 		/// </summary>
 		public static AppData GetInstance()
@@ -41,11 +59,317 @@ namespace main
 		}
 
 		/// <summary>
-		/// スクリプトを指定行から実行する
+		/// データテーブルを res/data/&lt;クラス名&gt;.txt から読み込む (1行1件、タブ区切り)
 		/// </summary>
+		public void LoadTables()
+		{
+			JarInflater jar = new JarInflater("data");
+			try
+			{
+				characters_ = (Character[])AdjustDataList(ReadTable(jar, "Character", s => new Character(s)), 0);
+				eventData_ = (EventData[])AdjustDataList(ReadTable(jar, "EventData", s => new EventData(s)), 2);
+				airplaneData_ = (AirplaneData[])AdjustDataList(ReadTable(jar, "AirplaneData", s => new AirplaneData(s)), 3);
+				partsData_ = (PartsData[])AdjustDataList(ReadTable(jar, "PartsData", s => new PartsData(s)), 4);
+				creatureData_ = (CreatureData[])AdjustDataList(ReadTable(jar, "CreatureData", s => new CreatureData(s)), 5);
+				skillData_ = (SkillData[])AdjustDataList(ReadTable(jar, "SkillData", s => new SkillData(s)), 6);
+				partsCategoryData_ = (PartsCategoryData[])AdjustDataList(ReadTable(jar, "PartsCategoryData", s => new PartsCategoryData(s)), 7);
+				areaData_ = (AreaData[])AdjustDataList(ReadTable(jar, "AreaData", s => new AreaData(s)), 8);
+				effectData_ = (EffectData[])AdjustDataList(ReadTable(jar, "EffectData", s => new EffectData(s)), 9);
+				questData_ = (QuestData[])AdjustDataList(ReadTable(jar, "QuestData", s => new QuestData(s)), 10);
+				specialEffectData_ = (SpecialEffectData[])AdjustDataList(ReadTable(jar, "SpecialEffectData", s => new SpecialEffectData(s)), 11);
+				randomEventData_ = (RandomEventData[])AdjustDataList(ReadTable(jar, "RandomEventData", s => new RandomEventData(s)), 12);
+				itemData_ = (ItemData[])AdjustDataList(ReadTable(jar, "ItemData", s => new ItemData(s)), 13);
+				mapEventData_ = (MapEventData[])AdjustDataList(ReadTable(jar, "MapEventData", s => new MapEventData(s)), 14);
+				floorData_ = (FloorData[])AdjustDataList(ReadTable(jar, "FloorData", s => new FloorData(s)), 16);
+				townData_ = (TownData[])AdjustDataList(ReadTable(jar, "TownData", s => new TownData(s)), 17);
+				decorationData_ = (DecorationData[])AdjustDataList(ReadTable(jar, "DecorationData", s => new DecorationData(s)), 18);
+				residentTalkData_ = (ResidentTalkData[])AdjustDataList(ReadTable(jar, "ResidentTalkData", s => new ResidentTalkData(s)), 19);
+				stageData_ = (StageData[])AdjustDataList(ReadTable(jar, "StageData", s => new StageData(s)), 20);
+				photoBonusData_ = (PhotoBonusData[])AdjustDataList(ReadTable(jar, "PhotoBonusData", s => new PhotoBonusData(s)), 21);
+				wappenData_ = (WappenData[])AdjustDataList(ReadTable(jar, "WappenData", s => new WappenData(s)), 22);
+				campaignData_ = (CampaignData[])AdjustDataList(ReadTable(jar, "CampaignData", s => new CampaignData(s)), 23);
+				lotData_ = (LotData[])AdjustDataList(ReadTable(jar, "LotData", s => new LotData(s)), 24);
+				trialData_ = (TrialData[])AdjustDataList(ReadTable(jar, "TrialData", s => new TrialData(s)), 25);
+				gameData_ = (GameData[])AdjustDataList(ReadTable(jar, "GameData", s => new GameData(s)), 26);
+				// 以下は行番号が ID になる
+				jobData_ = ReadTable(jar, "JobData", s => new JobData(s));
+				trainingData_ = ReadTable(jar, "TrainingData", s => new TrainingData(s));
+				attributeData_ = ReadNumberedTable(jar, "AttributeData", (i, s) => new AttributeData(i, s));
+				bulletData_ = ReadNumberedTable(jar, "BulletData", (i, s) => new BulletData(i, s));
+				technologyData_ = ReadNumberedTable(jar, "TechnologyData", (i, s) => new TechnologyData(i, s));
+			}
+			finally
+			{
+				jar.Close();
+			}
+
+			// アイテムのカテゴリ別テーブル
+			int categories = 0;
+			for (int i = 0; i < itemData_.Length; i++)
+			{
+				if (itemData_[i] != null) categories = Math.Max(categories, itemData_[i].category_ + 1);
+			}
+			List<ItemData>[] table = new List<ItemData>[categories];
+			for (int i = 0; i < categories; i++) table[i] = new List<ItemData>();
+			for (int i = 0; i < itemData_.Length; i++)
+			{
+				if (itemData_[i] != null) table[itemData_[i].category_].Add(itemData_[i]);
+			}
+			itemDataTable_ = new ItemData[categories][];
+			for (int i = 0; i < categories; i++) itemDataTable_[i] = table[i].ToArray();
+		}
+
+		/// <summary>
+		/// 新しいゲームの状態にする (テーブル、セーブデータ、所持品、格納庫)
+		/// </summary>
+		public void NewGame()
+		{
+			NewGameTables();
+			save_ = new SecureProperty(defSaveP_, defSaveI_, defSaveL_, defSaveS_, defSaveB_);
+			// プレイ時間はここから数える
+			save_.lngs[14] = GetTimeMillis();
+			recordReports_ = new long[2][][];
+			for (int i = 0; i < recordReports_.Length; i++)
+			{
+				recordReports_[i] = new long[2][];
+				for (int j = 0; j < recordReports_[i].Length; j++) recordReports_[i][j] = new long[REPORT_NUM];
+			}
+			eventNum_ = new int[eventData_.Length];
+			airplanes_ = new java.util.Vector();
+			salvageAirplanes_ = new java.util.Vector();
+			trunkAirplanes_ = new java.util.Vector();
+			parts_ = new java.util.Vector();
+			members_ = new java.util.Vector();
+			pupilList_ = new java.util.Vector();
+			questList_ = new java.util.Vector();
+			delayEvents_ = new java.util.Vector();
+			hangar_ = new game.room.Hangar();
+			popupScriptBuffer_ = new java.util.Vector();
+			shopGoods_ = new java.util.Vector();
+			checkScriptWait_ = 0;
+			checkScriptIndex_ = new int[CHECK_SCRIPT_TIMINGS];
+			MakeItems();
+			MakeCheckScriptData();
+		}
+
+		/// <summary>
+		/// 収支レポートの項目数 (recordReports_[期間][収入・支出][項目])
+		/// </summary>
+		public const int REPORT_NUM = 16;
+
+		/// <summary>
+		/// 発見チェックのタイミングの数 (checkScriptIndex_ の長さ)
+		/// </summary>
+		public const int CHECK_SCRIPT_TIMINGS = 7;
+
+		/// <summary>
+		/// 発見チェックするデータをタイミングごとにまとめる (checkScriptData_[タイミング])
+		/// </summary>
+		public void MakeCheckScriptData()
+		{
+			List<BaseData>[] lists = new List<BaseData>[CHECK_SCRIPT_TIMINGS];
+			for (int i = 0; i < lists.Length; i++) lists[i] = new List<BaseData>();
+			object[][] dataList = GetDataList();
+			for (int i = 0; i < dataList.Length; i++)
+			{
+				foreach (BaseData data in (BaseData[])dataList[i][0])
+				{
+					if (data != null && data.GetTiming() > 0 && data.GetTiming() < lists.Length) lists[data.GetTiming()].Add(data);
+				}
+			}
+			checkScriptData_ = new BaseData[lists.Length][];
+			for (int i = 0; i < lists.Length; i++) checkScriptData_[i] = lists[i].ToArray();
+		}
+
+		/// <summary>
+		/// 所持アイテムの表: アイテムデータと品質の組ごとに一つ (items_, itemTable_, itemIndexTable_)
+		/// </summary>
+		private void MakeItems()
+		{
+			List<game.Item> items = new List<game.Item>();
+			itemTable_ = new game.Item[itemData_.Length][];
+			itemIndexTable_ = new int[itemData_.Length][];
+			for (int i = 0; i < itemData_.Length; i++)
+			{
+				if (itemData_[i] == null) continue;
+				itemTable_[i] = new game.Item[game.Item.QUALITY_MAX + 1];
+				itemIndexTable_[i] = new int[game.Item.QUALITY_MAX + 1];
+				for (int q = 0; q <= game.Item.QUALITY_MAX; q++)
+				{
+					game.Item item = new game.Item(itemData_[i]);
+					item.quality_ = q;
+					item.id_ = items.Count;
+					itemTable_[i][q] = item;
+					itemIndexTable_[i][q] = items.Count;
+					items.Add(item);
+				}
+			}
+			items_ = items.ToArray();
+		}
+
+		/// <summary>
+		/// 全データテーブルを新しいゲームの状態にする
+		/// </summary>
+		public void NewGameTables()
+		{
+			object[][] dataList = GetDataList();
+			for (int i = 0; i < dataList.Length; i++)
+			{
+				BaseData[] datas = (BaseData[])dataList[i][0];
+				for (int j = 0; j < datas.Length; j++)
+				{
+					if (datas[j] != null) datas[j].NewGame();
+				}
+			}
+		}
+
+		/// <summary>
+		/// データテーブルの状態をセーブデータから戻す (OnSaveGame の対になる)
+		/// </summary>
+		public void LoadTablesState()
+		{
+			object[][] dataList = GetDataList();
+			for (int i = 0; i < dataList.Length; i++)
+			{
+				BaseData[] datas = (BaseData[])dataList[i][0];
+				int savei = ((java.lang.JInteger)dataList[i][1]).IntValue();
+				if (savei == -1 || datas == null || save_.bins[savei] == null || save_.bins[savei].Length == 0) continue;
+				java.io.ByteArrayInputStream bi = new java.io.ByteArrayInputStream(save_.bins[savei]);
+				int count = StreamUtil.ReadShort(bi);
+				for (int k = 0; k < count; k++)
+				{
+					int j = StreamUtil.ReadShort(bi);
+					byte[] entry = new byte[StreamUtil.ReadInt(bi)];
+					for (int n = 0; n < entry.Length; n++) entry[n] = (byte)bi.Read();
+					// 今のテーブルに無い番号の記録は読み飛ばす
+					if (j < datas.Length && datas[j] != null)
+					{
+						datas[j].Deserialize(new java.io.ByteArrayInputStream(entry));
+					}
+				}
+			}
+		}
+
+		private static string[] ReadRows(JarInflater jar, string name)
+		{
+			byte[] bytes = jar.GetData(name + ".txt");
+			if (bytes == null)
+			{
+				return new string[0];
+			}
+			List<string> rows = new List<string>();
+			foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
+			{
+				string row = line.TrimEnd('\r');
+				if (row.Length > 0) rows.Add(row);
+			}
+			return rows.ToArray();
+		}
+
+		private static T[] ReadTable<T>(JarInflater jar, string name, Func<string, T> make)
+		{
+			return ReadNumberedTable(jar, name, (i, s) => make(s));
+		}
+
+		private static T[] ReadNumberedTable<T>(JarInflater jar, string name, Func<int, string, T> make)
+		{
+			string[] rows = ReadRows(jar, name);
+			T[] list = new T[rows.Length];
+			for (int i = 0; i < rows.Length; i++)
+			{
+				list[i] = make(i, rows[i]);
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// システムデータ (記録 0 の 0 番) を読む。無ければ初期状態
+		/// </summary>
+		public void LoadSystem()
+		{
+			sysSave_ = new SecureProperty(null, new int[64], new long[8], new string[16], new byte[4][]);
+			for (int i = 0; i < sysSave_.strs.Length; i++) sysSave_.strs[i] = string.Empty;
+			try
+			{
+				sysSave_.Load(kairo.unity.io.RecordStore.ReadRecord(0, 0));
+			}
+			catch (System.IO.FileNotFoundException)
+			{
+				// 初回起動
+			}
+		}
+
+		/// <summary>
+		/// リソースを用意する (絵と音はプレースホルダ)
+		/// </summary>
+		public void LoadResources()
+		{
+			resCom_ = new ResourceManager(null, null, null, null, null, null, null);
+			resGame_ = new ResourceManager(null, null, null, null, null, null, null);
+			resBattle_ = new ResourceManager(null, null, null, null, null, null, null);
+			resStage_ = new ResourceManager(null, null, null, null, null, null, null);
+			resHangar_ = new ResourceManager(null, null, null, null, null, null, null);
+			resSound_ = new ResourceManager(null, null, null, null, null, null, null);
+			resRunway_ = new ResourceManager(null, null, null, null, null, null, null);
+			resResult_ = new ResourceManager(null, null, null, null, null, null, null);
+			resPub_ = new ResourceManager(null, null, null, null, null, null, null);
+			resDeco_ = new ResourceManager(null, null, null, null, null, null, null);
+			resMapChip_ = new ResourceManager(null, null, null, null, null, null, null);
+			resParts_ = new ResourceManager(null, null, null, null, null, null, null);
+			resAirplane_ = new ResourceManager(null, null, null, null, null, null, null);
+			resResident_ = new ResourceManager(null, null, null, null, null, null, null);
+			resLottery_ = new ResourceManager(null, null, null, null, null, null, null);
+			resConnect_ = new ResourceManager(null, null, null, null, null, null, null);
+			resBody_ = new ResourceManager(null, null, null, null, null, null, null);
+			resHead_ = new ResourceManager(null, null, null, null, null, null, null);
+			resCreature_ = new ResourceManager(null, null, null, null, null, null, null);
+			resBilling_ = new ResourceManager(null, null, null, null, null, null, null);
+			resField_ = new ResourceManager(null, null, null, null, null, null, null);
+			resEffect_ = new ResourceManager(null, null, null, null, null, null, null);
+			resBullet_ = new ResourceManager(null, null, null, null, null, null, null);
+			resBulletDomains_ = new int[resBullet_.seb.Length][][];
+			for (int i = 0; i < resBulletDomains_.Length; i++) resBulletDomains_[i] = new int[0][];
+		}
+
+		/// <summary>
+		/// スクリプトの遅延命令 (6: 待ちフレーム数[, ゲーム内の時]): 残りの行を遅延イベントにする
+		/// </summary>
+		public const int SCRIPT_DELAY = 6;
+
+		/// <summary>
+		/// スクリプトを指定行から実行する。遅延命令があれば、その次の行からを遅延イベントとして待たせる
+		/// </summary>
+		/// <returns>最後に開いたフォーム</returns>
 		public kairo.unity.form.FormBase ExecuteScript(int[][] script, bool popup, string args, int[] argi, int line)
 		{
-			throw new System.NotImplementedException();
+			kairo.unity.form.FormBase form = null;
+			if (script == null)
+			{
+				return null;
+			}
+			for (int i = line; i < script.Length; i++)
+			{
+				int[] scr = script[i];
+				if (scr.Length > 0 && scr[0] == SCRIPT_DELAY)
+				{
+					game.DelayEvent delay = new game.DelayEvent();
+					delay.wait_ = 1 < scr.Length ? scr[1] : 0;
+					delay.hour_ = 2 < scr.Length ? scr[2] : -1;
+					delay.chara_ = save_.ints[6];
+					delay.script_ = script;
+					delay.args_ = args;
+					delay.argi_ = argi;
+					delay.line_ = i + 1;
+					delayEvents_.AddElement(delay);
+					break;
+				}
+				kairo.unity.form.FormBase f = ExecuteScript(scr, popup, args, argi, script);
+				if (f != null)
+				{
+					form = f;
+				}
+			}
+			return form;
 		}
 
 		public static int Clamp(int value, int min, int max)

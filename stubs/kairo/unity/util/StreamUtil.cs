@@ -147,5 +147,77 @@ namespace kairo.unity.util
             for (int i = 0; i < len; i++) b[i] = (byte)Next(s);
             return Encoding.UTF8.GetString(b);
         }
+
+        // The raw bytes, no length (the reverse of Write(os, b)).
+        public static byte[] ReadBytes(InputStream s, int length)
+        {
+            byte[] b = new byte[length];
+            for (int i = 0; i < length; i++) b[i] = (byte)Next(s);
+            return b;
+        }
+
+        // An int length (-1 for null), then the bytes (the reverse of Write(os, b, true)).
+        public static byte[] ReadBytes(InputStream s)
+        {
+            int len = ReadInt(s);
+            return len < 0 ? null : ReadBytes(s, len);
+        }
+
+        // The readers of WriteArray: an int count (-1: null array) followed by the elements.
+        public static int[] ReadIntArray(InputStream s)
+        {
+            int n = ReadInt(s);
+            if (n < 0) return null;
+            int[] a = new int[n];
+            for (int i = 0; i < n; i++) a[i] = ReadInt(s);
+            return a;
+        }
+
+        public static long[] ReadLongArray(InputStream s)
+        {
+            int n = ReadInt(s);
+            if (n < 0) return null;
+            long[] a = new long[n];
+            for (int i = 0; i < n; i++) a[i] = ReadLong(s);
+            return a;
+        }
+
+        public static int[][] ReadIntArray2(InputStream s)
+        {
+            int n = ReadInt(s);
+            if (n < 0) return null;
+            int[][] a = new int[n][];
+            for (int i = 0; i < n; i++) a[i] = ReadIntArray(s);
+            return a;
+        }
+
+        public static long[][] ReadLongArray2(InputStream s)
+        {
+            int n = ReadInt(s);
+            if (n < 0) return null;
+            long[][] a = new long[n][];
+            for (int i = 0; i < n; i++) a[i] = ReadLongArray(s);
+            return a;
+        }
+
+        // Arrays of game objects (the reverse of WriteArray<T>): each element is a presence flag,
+        // then, when present, an object made by create that reads itself with its own
+        // Deserialize(java.io.InputStream). Absent elements stay null.
+        public static T[] ReadArray<T>(InputStream s, Func<T> create) where T : class
+        {
+            int n = ReadInt(s);
+            if (n < 0) return null;
+            T[] a = new T[n];
+            for (int i = 0; i < n; i++)
+            {
+                if (!ReadBoolean(s)) continue;
+                T v = create();
+                MethodInfo m = v.GetType().GetMethod("Deserialize", new Type[] { typeof(InputStream) });
+                if (m == null) throw new ArgumentException("StreamUtil.ReadArray: " + v.GetType() + " has no Deserialize(InputStream)");
+                m.Invoke(v, new object[] { s });
+                a[i] = v;
+            }
+            return a;
+        }
     }
 }

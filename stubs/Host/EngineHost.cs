@@ -1,0 +1,91 @@
+// Stand-in for the engine's host: the entry point and the frame loop, driven by typed commands.
+// It starts the game (Main.Start), then reads commands from standard input:
+//   frames N    run N frames
+//   tap X Y     tap the screen at X,Y (game coordinates), then run a frame
+//   key NAME    press a key (up, down, left, right, select, soft1, soft2, or a number), then run a frame
+//   quit        pause the game (it saves as on leaving the app) and stop
+// After each command it prints the top form, the text drawn in the last frame with its position,
+// and the touch areas registered (id and rectangle). `--debug` turns Config.DEBUG on.
+using System;
+using System.Collections.Generic;
+using kairo.unity.form;
+using kairo.unity.ui;
+
+public static class EngineHost
+{
+    private static readonly Dictionary<string, int> Keys = new Dictionary<string, int>
+    {
+        { "up", 0x20000 }, { "down", 0x80000 }, { "left", 0x10000 }, { "right", 0x40000 },
+        { "select", 0x100000 }, { "soft1", 0x200000 }, { "soft2", 0x400000 },
+    };
+
+    public static int Main(string[] args)
+    {
+        kairo.common.cfg.Config.DEBUG = Array.IndexOf(args, "--debug") >= 0;
+        global::Main.Start();
+        RunFrames(1);
+        Print();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            switch (words[0])
+            {
+                case "frames":
+                    RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
+                    break;
+                case "tap":
+                    surface.GameView.GetInstance().Tap(int.Parse(words[1]), int.Parse(words[2]));
+                    RunFrames(1);
+                    break;
+                case "key":
+                    int key;
+                    if (!Keys.TryGetValue(words[1], out key)) key = int.Parse(words[1]);
+                    Canvas.GetInstance().KeyClick(key);
+                    RunFrames(1);
+                    break;
+                case "quit":
+                    form.FormManager.GetInstance().ProcessEvent(new AppEvent(AppEventType.PAUSE));
+                    return 0;
+                default:
+                    Console.WriteLine("? frames N | tap X Y | key NAME | quit");
+                    continue;
+            }
+            Print();
+        }
+        return 0;
+    }
+
+    // Runs frames at the game's target rate, so that its own threads keep pace as on a device.
+    private static void RunFrames(int n)
+    {
+        form.FormManager manager = form.FormManager.GetInstance();
+        for (int i = 0; i < n; i++)
+        {
+            long start = Environment.TickCount64;
+            kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
+            manager.RunFrame();
+            if (!kairo.common.cfg.Config.FPS_UNLIMITED)
+            {
+                long wait = 1000 / Math.Max(1, manager.GetTargetFps()) - (Environment.TickCount64 - start);
+                if (wait > 0) System.Threading.Thread.Sleep((int)wait);
+            }
+        }
+    }
+
+    private static void Print()
+    {
+        FormBase top = form.FormManager.GetInstance().GetTopForm();
+        Console.WriteLine("== " + (top == null ? "(no form)" : top.GetType().Name));
+        foreach (var t in Graphics.DrawnText)
+        {
+            Console.WriteLine("  text " + t.x + "," + t.y + " " + t.text.Replace("\n", "\\n"));
+        }
+        foreach (kairo.unity.surface.TouchComponent c in surface.GameView.GetInstance().GetTouchAreas())
+        {
+            Console.WriteLine("  touch " + c.id + " " + c.x + "," + c.y + " " + c.width + "x" + c.height);
+        }
+        Console.Out.Flush();
+    }
+}
