@@ -1,0 +1,67 @@
+using System.Threading;
+using form;
+using kairo.unity.form;
+using kairo.unity.ui;
+using main;
+using Xunit;
+
+namespace Program.Tests
+{
+    // The program as a player runs it: Main's start, the boot and title screens, the main screen,
+    // and a save that the next start continues.
+    public class StartTests
+    {
+        private const int SELECT = 0x100000;
+
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
+                FormManager.GetInstance().RunFrame();
+                // The main screen starts on its own thread, which waits for frames to pass.
+                Thread.Sleep(5);
+            }
+        }
+
+        private static FormBase StartAndChoose(int menuIndex)
+        {
+            Main.Start();
+            Frames(60);
+            Assert.IsType<TitleForm>(FormManager.GetInstance().GetTopForm());
+            for (int i = 0; i < menuIndex; i++)
+            {
+                Canvas.GetInstance().KeyClick(0x80000);
+                Frames(1);
+            }
+            Canvas.GetInstance().KeyClick(SELECT);
+            Frames(40);
+            return FormManager.GetInstance().GetCurrentForm();
+        }
+
+        [Fact]
+        public void StartReachesTheMainScreenAndASaveLoadsBack()
+        {
+            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
+            AppData app = AppData.GetInstance();
+
+            // A new game: the only menu entry on a first start.
+            StartAndChoose(0);
+            Assert.Same(app.frmGame_, FormManager.GetInstance().GetForm(0));
+
+            app.AddMoney(12345);
+            app.save_.ints[1] = 7;
+            app.townData_[2].growth_ = 4321;
+            app.SaveGame();
+
+            // The next start offers to continue, first in the menu.
+            app.save_.ints[1] = 0;
+            app.townData_[2].growth_ = 0;
+            StartAndChoose(0);
+            Assert.Same(app.frmGame_, FormManager.GetInstance().GetForm(0));
+            Assert.Equal(12345L, (long)app.save_.lngs[1]);
+            Assert.Equal(7, (int)app.save_.ints[1]);
+            Assert.Equal(4321, app.townData_[2].growth_);
+        }
+    }
+}
