@@ -127,5 +127,31 @@ namespace Program.Tests
             Assert.Equal(2, back.level_);
             Assert.False(back.new_);
         }
+
+        [Fact]
+        public void ScriptColumnsKeepTextInTheStringTableAndArgumentsAsReferences()
+        {
+            int[][] script = EventData.ReadScript("2,5,\"say \"\"hi\"\"\"/0,$1,6");
+            Assert.Equal(2, script.Length);
+            Assert.Equal(new[] { 2, 5 }, new[] { script[0][0], script[0][1] });
+            Assert.Equal("say \"hi\"", EventData.stringTable_[script[0][2]]);
+            // The same text reuses its entry.
+            Assert.Equal(script[0][2], EventData.ReadScript("2,5,\"say \"\"hi\"\"\"")[0][2]);
+            Assert.Equal(new[] { 0, int.MinValue + 1, 6 }, script[1]);
+        }
+
+        [Fact]
+        public void StageWithoutItsOwnLandformUsesItsArea()
+        {
+            main.AppData app = main.AppData.GetInstance();
+            app.LoadResources();
+            app.LoadTables();
+            StageData stage = app.stageData_[1];
+            app.areaData_[stage.area_].baseLandform_ = 4;
+            stage.landform_ = -1;
+            Assert.Equal(4, stage.GetLandform());
+            stage.landform_ = 2;
+            Assert.Equal(2, stage.GetLandform());
+        }
     }
 }
