@@ -862,7 +862,7 @@ namespace form
                         apdat_.AutoSave();
                         // Returning to the title requests a full reset of the app data.
                         apdat_.reservedAllInit_ = true;
-                        return formMan_.ChangeCurrentForm(apdat_.frmTitle_, false);
+                        return formMan_.ChangeCurrentForm(apdat_.frmTitle_ ?? (apdat_.frmTitle_ = new TitleForm()), false);
                     } else if (select1 == 36) {
                         apdat_.AutoSave();
                         SpForm spForm = new SpForm();
