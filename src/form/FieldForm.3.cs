@@ -499,7 +499,7 @@ public partial class FieldForm : MyFormBase {
 					dialog_ = SubForm.MakeDialog(LT("依頼失敗になりますが、\nよろしいですか？"), LT("はい\tいいえ"));
 				}
 				else {
-					dialog_ = SubForm.MakeDialog(LT("探検を中止します"), LT("はい\tいいえ"));
+					dialog_ = SubForm.MakeDialog(LT("fieldform text 1"), LT("はい\tいいえ"));
 				}
 				dialog_.dialogId_ = DLGID_RETREAT;
 				return Push(dialog_);
@@ -1273,7 +1273,7 @@ public partial class FieldForm : MyFormBase {
 					int num = status[2];
 					if (count == 0) {
 						GiveItem(item, num);
-						SetNoticeMessage(LT("<0>を手に入れた!!", item.GetName()), false);
+						SetNoticeMessage(LT("fieldform text 2 <0>", item.GetName()), false);
 						noticeData_ = item;
 						noticeDataNum_ = num;
 					}

@@ -1134,7 +1134,7 @@ namespace form
                     string message = (string) entry[2];
                     // A script with no message text is run on its own. With a message, the popup
                     // carries the script's timing values.
-                    this.apdat_.ExecuteScript((int[]) entry[0], 0 == StringEx.Length(message), null, null);
+                    this.apdat_.ExecuteScript((int[]) entry[0], 0 == StringEx.Length(message), null, null, null);
                     if (StringEx.Length(message) > 0)
                     {
                         int messageType = ((JInteger) entry[1]).IntValue();

@@ -108,7 +108,7 @@ namespace form
 
 			int y = 20;
 			g.SetColor(255, 255, 255);
-			g.DrawString(LT("Netランキング"), w / 2, y, 34);
+			g.DrawString(LT("rankform title"), w / 2, y, 34);
 			y += LINE_H * 2;
 
 			// The player's own record: the best play points (sent or not) or the furthest

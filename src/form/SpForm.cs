@@ -12,7 +12,7 @@ namespace form
 
 		private const int MENU_SEND = 0;
 		private const int MENU_BACK = 1;
-		private static readonly string[] MENU_NAMES = { "お問合せデータ送信", "戻る" };
+		private static readonly string[] MENU_NAMES = { "spform menu send", "spform menu back" };
 
 		private const int MENU_Y = 60;
 		private const int MENU_STEP = 24;

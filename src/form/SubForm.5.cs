@@ -192,7 +192,7 @@ namespace form {
 		//------------------------------
 		// Each setting is kept as a touch value of its own type (upper 16 bits). Index 3 is the
 		// screen orientation lock; 720896 (0xB0000) is the setting tied to the reward item.
-		public static readonly string[] CONFIG_NAMES = { "BGM", "効果音", "バイブレーション", "画面の向きを固定", "広告の表示" };
+		public static readonly string[] CONFIG_NAMES = { "BGM", "config 1", "config 2", "config 3", "config 4" };
 		public static readonly int[] CONFIG_VALUES = { 0x50000, 0x60000, 0x70000, 0x80000, 0xB0000 };
 		public static readonly int[] CONFIG_VALUE_MAX = { 2, 2, 2, 2, 2 };
 		// Reversed settings are stored flipped (1 is off).
@@ -205,21 +205,21 @@ namespace form {
 		// 求人 (TYPE_MERCENARY_REQUIRE)
 		//------------------------------
 		// One choice table per condition row; list1_[row] is the index chosen.
-		public static readonly string[] MERCENARYREQUIRE_NAMES = { "職業", "レベル" };
+		public static readonly string[] MERCENARYREQUIRE_NAMES = { "mercenary require 0", "レベル" };
 		public static readonly string[][] MERCENARYREQUIRETABLES = {
-			new string[] { "指定なし", "1", "2", "3", "4", "5", "6", "7", "8" },
-			new string[] { "指定なし", "10", "20", "30", "40", "50" } };
+			new string[] { "mercenary require any", "1", "2", "3", "4", "5", "6", "7", "8" },
+			new string[] { "mercenary require any", "10", "20", "30", "40", "50" } };
 
 		//------------------------------
 		// メニュー (types 2 to 6 and the command menus)
 		//------------------------------
 		// Labels of the menu items by id (FrameMenu returns the id of the chosen one).
 		public static readonly string[] MENU_TEXTS = {
-			"システム", "ゲームセーブ", "設定", "遊び方", "Netランキング", "ゲーム終了", "やめる", "セーブ", "ロード", "タイトルへ",
-			"キャラクター", "探検", "求人", "", "飛行機", "パーツ改良", "施設", "データ", "フレンド", "チーム情報",
-			"所持品", "飛行機リスト", "解析", "技術の進化", "飛行機図鑑", "", "", "解雇", "", "",
-			"", "", "", "", "", "", "その他のアプリ", "特殊効果図鑑", "属性表", "ツール使用",
-			"合成", "飛行機の合成", "パーツの合成", "接敵情報", "昇進試験", "回収", "削除" };
+			"menu 0", "menu 1", "menu 2", "menu 3", "menu 4", "menu 5", "menu 6", "menu 7", "menu 8", "menu 9",
+			"menu 10", "menu 11", "menu 12", "", "menu 14", "menu 15", "menu 16", "menu 17", "menu 18", "menu 19",
+			"menu 20", "menu 21", "menu 22", "menu 23", "menu 24", "", "", "menu 27", "", "",
+			"", "", "", "", "", "", "menu 36", "menu 37", "menu 38", "menu 39",
+			"menu 40", "menu 41", "menu 42", "menu 43", "menu 44", "menu 45", "menu 46" };
 		// Menu item ids of each menu type.
 		public static readonly int[] MENU_MAIN = { 10, 11, 14, 40, 16, 17, 0 };
 		public static readonly int[] MENU_SYSTEM = { 1, 2, 3, 4, 18, 38, 36, 9, 5 };
@@ -397,7 +397,7 @@ namespace form {
 			} else if (type_ == 1 || type_ == 14 || type_ == TYPE_DIALOG_STAMINA || type_ == TYPE_DIALOG_MONEY
 				|| type_ == TYPE_DIALOG_INSTALL || type_ == TYPE_DIALOG_MEDAL) {
 				if (type_ == 14 && text_ == null) {
-					text_ = LT("公式サイトを開きます");
+					text_ = LT("subform text 1");
 					selectButtons_ = StringUtil.Split(LT(BUTTONSTR_HAI_IIE), "\t");
 				}
 				if (selectButtons_ == null || selectButtons_.Length == 0) {
@@ -706,7 +706,7 @@ namespace form {
 		public static SubForm MakeMoneyDialog(long price) {
 			SubForm form = new SubForm(TYPE_DIALOG_MONEY);
 			form.text_ = LT("お金が足りません");
-			form.selectButtons_ = new string[] { LT("やめる"), LT("ﾒﾀﾞﾙで購入") };
+			form.selectButtons_ = new string[] { LT("subform text 2"), LT("subform text 3") };
 			form.value1_ = GetMedalPrice(price);
 			return form;
 		}
@@ -720,8 +720,8 @@ namespace form {
 		// Not enough stamina: button 1 refills it with medals (item 450).
 		public static SubForm MakeStaminaDialog() {
 			SubForm form = new SubForm(TYPE_DIALOG_STAMINA);
-			form.text_ = LT("スタミナが足りません");
-			form.selectButtons_ = new string[] { LT("やめる"), LT("回復する") };
+			form.text_ = LT("subform text 4");
+			form.selectButtons_ = new string[] { LT("subform text 2"), LT("subform text 5") };
 			return form;
 		}
 
@@ -1115,7 +1115,7 @@ namespace form {
 				}
 				all.AddElement(parts);
 			}
-			ary1_.AddElement(new object[] { LT("すべて"), all });
+			ary1_.AddElement(new object[] { LT("subform text 6"), all });
 			if (parts_ != null) {
 				select_ = AppData.ClampMin(all.IndexOf(parts_), 0);
 			}
@@ -1398,7 +1398,7 @@ namespace form {
 		// The login news text: today's date and the game's notice of the day.
 		private string GetLoginNewsText() {
 			string date = list1_ != null && list1_.Length >= 3 ? list1_[0] + "/" + list1_[1] + "/" + list1_[2] : "";
-			return LT("<0>のおしらせ", date);
+			return LT("subform text 7 <0>", date);
 		}
 
 		// Lotteries: qlist1_[row][col] lottery ids shown in a grid.
@@ -1505,8 +1505,8 @@ namespace form {
 					parts.AddElement(new DataPack(p));
 				}
 			}
-			ary1_.AddElement(new object[] { LT("アイテム"), items });
-			ary1_.AddElement(new object[] { LT("パーツ"), parts });
+			ary1_.AddElement(new object[] { LT("subform text 8"), items });
+			ary1_.AddElement(new object[] { LT("subform text 9"), parts });
 		}
 
 		// Emblem categories: qlist1_ rows of 2 emblem ids (-1 clears).
@@ -2781,7 +2781,7 @@ namespace form {
 					chara_ = new Character();
 					chara_.NewGame();
 					chara_.type_ = 4;
-					chara_.name_ = LT("見習い");
+					chara_.name_ = LT("subform text 10");
 					chara_.omit_ = chara_.name_;
 					chara_.ChangeJob(list1_[select_]);
 					return Pop(list1_[select_]);
@@ -2794,7 +2794,7 @@ namespace form {
 				} else if (type_ == TYPE_TOWN_INFO) {
 					return base.Pop();
 				} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-					return Push(LT("合成に使う素材を選びました"));
+					return Push(LT("subform text 11"));
 				}
 				return base.Pop();
 			} else if (apdat_.IsPushSoftLabel(3)) {
@@ -2871,7 +2871,7 @@ namespace form {
 				} else if (type_ == TYPE_BUY_BILLING_ITEM || type_ == TYPE_WAPPEN_DETAIL) {
 					// The store answers that nothing was paid.
 					base.Pop();
-					return Push(LT("購入できませんでした"));
+					return Push(LT("subform text 12"));
 				} else if (type_ == TYPE_FRIEND_INVITE) {
 					return base.Pop();
 				}
@@ -3078,7 +3078,7 @@ namespace form {
 				pilots.Add(apdat_.characters_[qlist1_[i][0]]);
 			}
 			if (pilots.Count == 0) {
-				return Push(LT("機体とﾊﾟｲﾛｯﾄを編成してください"));
+				return Push(LT("subform text 13"));
 			}
 			int stamina = type_ == TYPE_ARENA_PLAN ? apdat_.GetArenaCost(arenaTeam_)
 				: quest_ != null ? quest_.GetStaminaCost() : stage_ == null ? 0 : stage_.GetStaminaCost();
@@ -3308,7 +3308,7 @@ namespace form {
 			}
 			if (rows.Length == 0) {
 				g.SetColor(COLOR_TEXT);
-				g.DrawString(LT("ありません"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
+				g.DrawString(LT("subform text 14"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
 			}
 			DrawRows(g, pos, rows, values, visible, rowH);
 			return pos;
@@ -3323,7 +3323,7 @@ namespace form {
 
 		private string PlaneName(int listId) {
 			if (listId == -1) {
-				return LT("はずす");
+				return LT("subform text 15");
 			}
 			Airplane plane = GetPlane(listId);
 			return plane == null ? "" : plane.GetName();
@@ -3341,10 +3341,10 @@ namespace form {
 				|| type_ == TYPE_DIALOG_INSTALL || type_ == TYPE_DIALOG_MEDAL) {
 				List<string> lines = new List<string>(Lines(text_));
 				if (type_ == TYPE_DIALOG_MEDAL || type_ == TYPE_DIALOG_MONEY || type_ == TYPE_DIALOG_STAMINA) {
-					lines.Add(LT("所持 <0>枚", "" + apdat_.GetMedal()));
+					lines.Add(LT("subform text 16 <0>", "" + apdat_.GetMedal()));
 				}
 				if (type_ == TYPE_DIALOG_MONEY) {
-					lines.Add(LT("<0>枚で購入できます", "" + value1_));
+					lines.Add(LT("subform text 17 <0>", "" + value1_));
 				}
 				int[] pos = DrawWindow(g, 200, 50 + lines.Count * 14, "", 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
@@ -3385,9 +3385,9 @@ namespace form {
 			} else if (type_ == 11) {
 				string text = textAry_ != null && page_ < textAry_.Length ? textAry_[page_] : "";
 				string[] lines = Lines(text);
-				int[] pos = DrawWindow(g, 218, 90 + lines.Length * 14, LT("ニュース"), 8, 8, 21, 0, page_, pagesNum_);
+				int[] pos = DrawWindow(g, 218, 90 + lines.Length * 14, LT("news title"), 8, 8, 21, 0, page_, pagesNum_);
 				DrawLines(g, pos, lines, 0);
-				DrawOkButton(g, pos, page_ + 1 < pagesNum_ ? LT("次へ") : LT("閉じる"));
+				DrawOkButton(g, pos, page_ + 1 < pagesNum_ ? LT("subform text 18") : LT("subform text 19"));
 			} else if (type_ == 12) {
 				// Only the wait; the forms below stay on the screen.
 			} else if (type_ == 32) {
@@ -3411,7 +3411,7 @@ namespace form {
 		private void DrawMenu(Graphics g) {
 			string[] names;
 			if (type_ == TYPE_PLANE_SORT_MENU) {
-				names = new string[] { LT("そのまま"), LT("名前順"), LT("種類順"), LT("耐久度順") };
+				names = new string[] { LT("subform text 20"), LT("subform text 21"), LT("subform text 22"), LT("subform text 23") };
 			} else {
 				names = new string[list1_.Length];
 				for (int i = 0; i < list1_.Length; i++) {
@@ -3444,7 +3444,7 @@ namespace form {
 			}
 			if (type_ == 2 && harvestPanel_ != null && harvestPanel_.Size() > 0) {
 				g.SetColor(COLOR_TEXT);
-				g.DrawString(LT("収穫 <0>", "" + harvestPanel_.Size()), x, y + names.Length * rowH + 10);
+				g.DrawString(LT("subform text 24 <0>", "" + harvestPanel_.Size()), x, y + names.Length * rowH + 10);
 			}
 		}
 
@@ -3466,13 +3466,13 @@ namespace form {
 					}
 					values[i] = CONFIG_VALUE_NAMES[i][AppData.Clamp(value, 0, CONFIG_VALUE_NAMES[i].Length - 1)];
 				}
-				DrawList(g, LT("設定"), LT("左右で切り替えます"), rows, values, rows.Length);
+				DrawList(g, LT("subform text 25"), LT("subform text 26"), rows, values, rows.Length);
 			} else if (type_ == 9) {
-				int[] pos = DrawWindow(g, 218, 230, LT("遊び方"), 8, 8, 21, 0, page_, apdat_.manualTexts_.Length);
+				int[] pos = DrawWindow(g, 218, 230, LT("subform text 27"), 8, 8, 21, 0, page_, apdat_.manualTexts_.Length);
 				if (textLay_ != null) {
 					textLay_.Draw(g, pos[9] + 8, pos[6] + 4, 0);
 				}
-				string[] rows = { LT("次へ"), LT("属性表") };
+				string[] rows = { LT("subform text 18"), LT("subform text 28") };
 				int y = GetBoxFooterY(pos[8]);
 				for (int i = 0; i < rows.Length; i++) {
 					int[] area = apdat_.GetEvenlyDivisionArea(pos[9], pos[7], 0, i, rows.Length);
@@ -3480,8 +3480,8 @@ namespace form {
 					surface.GameView.AddTouch(g, 13, xy[0], xy[1], xy[2], xy[3], 0x20000 | i);
 				}
 			} else if (type_ == 10) {
-				string text = saveState_ == 2 ? text_ : LT("セーブしています…");
-				int[] pos = DrawWindow(g, 200, 70, LT("ゲームセーブ"), 8, 8, 21, 0);
+				string text = saveState_ == 2 ? text_ : LT("subform text 29");
+				int[] pos = DrawWindow(g, 200, 70, LT("subform text 30"), 8, 8, 21, 0);
 				DrawLines(g, pos, Lines(text), 0);
 				if (saveState_ == 2) {
 					DrawOkButton(g, pos, LT("OK"));
@@ -3497,14 +3497,14 @@ namespace form {
 				string[] values = new string[list1_.Length];
 				for (int i = 0; i < list1_.Length; i++) {
 					if (list1_[i] == -1) {
-						rows[i] = LT("新しい弟子を迎える");
+						rows[i] = LT("subform text 31");
 						continue;
 					}
 					Character c = apdat_.characters_[list1_[i]];
 					rows[i] = c.name_;
 					values[i] = "Lv." + c.level_;
 				}
-				string title = type_ == 18 ? LT("キャラクター") : type_ == TYPE_PUPIL_SELECT_LIST ? LT("弟子の選択") : LT("弟子の削除");
+				string title = type_ == 18 ? LT("subform text 32") : type_ == TYPE_PUPIL_SELECT_LIST ? LT("subform text 33") : LT("subform text 34");
 				DrawList(g, title, null, rows, values, type_ == 18 ? 6 : 4);
 			} else if (type_ == TYPE_RECRUIT_LIST) {
 				string[] rows = new string[ary1_.Size()];
@@ -3515,15 +3515,15 @@ namespace form {
 					rows[i] = c.name_;
 					values[i] = pack.opt_ != null && pack.opt_.Length > 0 ? YEN(pack.opt_[0]) : "";
 				}
-				DrawList(g, LT("応募者"), LT("契約する人を選んでください"), rows, values, 6);
+				DrawList(g, LT("subform text 35"), LT("subform text 36"), rows, values, 6);
 			} else if (type_ == TYPE_ARENA_AIRPLANE_INFO) {
 				Character c = (Character)ary1_.ElementAt(page_);
 				string[] lines = {
 					c.name_, "Lv." + c.level_,
 					arenaTeam_ != null ? arenaTeam_.teamName_ : "" };
-				int[] pos = DrawWindow(g, 218, 120, LT("対戦相手"), 8, 8, 21, 0, page_, ary1_.Size());
+				int[] pos = DrawWindow(g, 218, 120, LT("subform text 37"), 8, 8, 21, 0, page_, ary1_.Size());
 				DrawLines(g, pos, lines, 0);
-				DrawOkButton(g, pos, LT("詳しく"));
+				DrawOkButton(g, pos, LT("subform text 38"));
 			} else {
 				_draw3(g);
 			}
@@ -3542,9 +3542,9 @@ namespace form {
 			} else if (list1_.Length > 0 && list1_[page_] != -1) {
 				c = apdat_.characters_[list1_[page_]];
 			}
-			string title = type_ == 16 ? LT("応募者") : type_ == 17 ? LT("解約") : type_ == TYPE_MERCENARY_EXPIRED ? LT("契約期限")
-				: type_ == TYPE_CHARA_JOB ? LT("転職") : type_ == 44 ? LT("パイロット選択") : type_ == TYPE_USE_TOOL_CHARA ? LT("ツール使用")
-				: LT("キャラクター");
+			string title = type_ == 16 ? LT("subform text 35") : type_ == 17 ? LT("subform text 39") : type_ == TYPE_MERCENARY_EXPIRED ? LT("subform text 40")
+				: type_ == TYPE_CHARA_JOB ? LT("subform text 41") : type_ == 44 ? LT("subform text 42") : type_ == TYPE_USE_TOOL_CHARA ? LT("subform text 43")
+				: LT("subform text 32");
 			int[] pos = DrawWindow(g, 218, 230, title, 8, 24, 21, 0, page_, list1_.Length);
 			if (c == null) {
 				return;
@@ -3554,46 +3554,46 @@ namespace form {
 			g.DrawString("Lv." + c.level_, pos[7] - 8, GetBoxHeaderY(pos[6]), Graphics.RIGHT);
 			List<string> lines = new List<string>();
 			JobData job = c.GetJob();
-			lines.Add(LT("職業") + " " + (job == null ? "" : job.name_));
-			lines.Add(LT("元気") + " " + c.energy_ + "/" + c.GetEnergyMax());
+			lines.Add(LT("subform text 44") + " " + (job == null ? "" : job.name_));
+			lines.Add(LT("subform text 45") + " " + c.energy_ + "/" + c.GetEnergyMax());
 			if (fee != null) {
-				lines.Add(LT("契約金") + " " + fee);
+				lines.Add(LT("subform text 46") + " " + fee);
 			}
 			if (type_ == TYPE_MERCENARY_EXPIRED && value1_ > 0) {
-				lines.Add(LT("更新料") + " " + YEN(value1_));
+				lines.Add(LT("subform text 47") + " " + YEN(value1_));
 			}
 			if (c.IsMercenary()) {
-				lines.Add(LT("残り出撃回数") + " " + c.GetSortieRemain());
+				lines.Add(LT("subform text 48") + " " + c.GetSortieRemain());
 			}
 			int tab = tabs_ == null ? 0 : tabs_[AppData.Clamp(scrollValue_, 0, tabs_.Length - 1)];
 			if (type_ == TYPE_USE_TOOL_CHARA && mode_ == 1) {
 				for (int i = 0; qlist1_ != null && i < qlist1_.Length; i++) {
 					int kind = qlist1_[i][0];
-					string name = kind == -1 ? LT("元気") : kind == -2 ? LT("闘気") : Character.STATUSNAME[kind];
+					string name = kind == -1 ? LT("subform text 45") : kind == -2 ? LT("subform text 49") : Character.STATUSNAME[kind];
 					lines.Add(name + " +" + (qlist1_[i][2] - qlist1_[i][1]));
 				}
 			} else if (tab == 0) {
-				lines.Add("[" + LT("スキル") + "]");
+				lines.Add("[" + LT("subform text 50") + "]");
 				for (int i = 0; i < c.equipSkill_.Length; i++) {
 					string name = c.equipSkill_[i] == -1 ? "-" : apdat_.skillData_[c.equipSkill_[i]].name_;
 					lines.Add((scrollSelect_ == i ? "> " : "  ") + name);
 				}
 			} else if (tab == 1) {
-				lines.Add("[" + LT("アイテム") + "]");
+				lines.Add("[" + LT("subform text 8") + "]");
 				for (int i = 0; i < c.equips_.Length; i++) {
 					lines.Add((scrollSelect_ == i ? "> " : "  ") + (c.equips_[i] == null ? "-" : c.equips_[i].GetName()));
 				}
 			} else {
-				lines.Add("[" + LT("能力") + "]");
+				lines.Add("[" + LT("subform text 51") + "]");
 				for (int i = 0; i < Character.MAIN_STATUS.Length; i++) {
 					int item = Character.MAIN_STATUS[i];
 					lines.Add(Character.STATUSNAME[item] + " " + c.GetStatus(item));
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
-			string command = type_ == 16 ? LT("契約する") : type_ == 17 ? LT("解約する") : type_ == TYPE_MERCENARY_EXPIRED ? LT("更新する")
-				: type_ == 44 ? LT("決定") : type_ == TYPE_PUPIL_SELECT ? LT("交代する") : type_ == TYPE_PUPIL_DELETE ? LT("削除する")
-				: type_ == TYPE_USE_TOOL_CHARA ? (mode_ == 1 ? (switch1_ ? LT("OK") : null) : LT("使う")) : LT("決定");
+			string command = type_ == 16 ? LT("subform text 52") : type_ == 17 ? LT("subform text 53") : type_ == TYPE_MERCENARY_EXPIRED ? LT("subform text 54")
+				: type_ == 44 ? LT("subform text 55") : type_ == TYPE_PUPIL_SELECT ? LT("subform text 56") : type_ == TYPE_PUPIL_DELETE ? LT("subform text 57")
+				: type_ == TYPE_USE_TOOL_CHARA ? (mode_ == 1 ? (switch1_ ? LT("OK") : null) : LT("subform text 58")) : LT("subform text 55");
 			if (command != null) {
 				DrawOkButton(g, pos, command);
 			}
@@ -3617,16 +3617,16 @@ namespace form {
 						values[i] = plane.durability_ + "/" + plane.GetDurabilityMax(true);
 					}
 				}
-				string title = type_ == TYPE_SALEPLANE_LIST ? LT("飛行機の売却") : type_ == TYPE_TRUNK_PUSH_LIST ? LT("預ける")
-					: type_ == TYPE_TRUNK_POP_LIST ? LT("引き出す") : LT("飛行機リスト");
-				DrawList(g, title, LT("<0>/<1>機", apdat_.airplanes_.Size() + "\t" + apdat_.GetAirplaneMax()), rows, values, 6);
+				string title = type_ == TYPE_SALEPLANE_LIST ? LT("subform text 59") : type_ == TYPE_TRUNK_PUSH_LIST ? LT("subform text 60")
+					: type_ == TYPE_TRUNK_POP_LIST ? LT("subform text 61") : LT("subform text 62");
+				DrawList(g, title, LT("subform text 63 <0> <1>", apdat_.airplanes_.Size() + "\t" + apdat_.GetAirplaneMax()), rows, values, 6);
 			} else if (type_ == TYPE_BUY_PLANE_SELECT) {
 				Airplane plane = (Airplane)ary1_.ElementAt(page_);
-				string[] lines = { plane.GetName(), LT("価格") + " " + YEN(plane.GetPrice()),
-					LT("耐久力") + " " + plane.GetDurabilityMax(true) };
-				int[] pos = DrawWindow(g, 218, 120, LT("飛行機の購入"), 8, 8, 21, 0, page_, ary1_.Size());
+				string[] lines = { plane.GetName(), LT("subform text 64") + " " + YEN(plane.GetPrice()),
+					LT("subform text 65") + " " + plane.GetDurabilityMax(true) };
+				int[] pos = DrawWindow(g, 218, 120, LT("subform text 66"), 8, 8, 21, 0, page_, ary1_.Size());
 				DrawLines(g, pos, lines, 0);
-				DrawOkButton(g, pos, LT("購入する"));
+				DrawOkButton(g, pos, LT("subform text 67"));
 			} else if (type_ == 21 || type_ == TYPE_TOWN_SHOP || type_ == TYPE_PLANE_SHOP || type_ == TYPE_WEAPON_SHOP
 				|| type_ == 99 || type_ == TYPE_PAWN_SHOP || type_ == TYPE_TOOL_SHOP || type_ == TYPE_MEDAL_SHOP || type_ == TYPE_MEDAL_SHOP2) {
 				DrawShop(g);
@@ -3637,54 +3637,54 @@ namespace form {
 
 		// A plane page: name, state, durability and the tab (arms, parts or status).
 		private void DrawPlanePage(Graphics g) {
-			string title = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("飛行機の売却")
-				: type_ == TYPE_PAINT_PLANE ? LT("塗装") : type_ == TYPE_LOST_PLANE ? LT("墜落した機体")
-				: type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("飛行機の合成") : type_ == 23 ? LT("機体の選択") : LT("飛行機");
+			string title = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("subform text 59")
+				: type_ == TYPE_PAINT_PLANE ? LT("subform text 68") : type_ == TYPE_LOST_PLANE ? LT("subform text 69")
+				: type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("subform text 70") : type_ == 23 ? LT("subform text 71") : LT("subform text 72");
 			int[] pos = DrawWindow(g, 218, 230, title, 8, 24, 21, 0, page_, list1_.Length);
 			if (list1_.Length == 0 || list1_[page_] == -1) {
 				g.SetColor(COLOR_TEXT);
-				g.DrawString(LT("飛行機がありません"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
+				g.DrawString(LT("subform text 73"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
 				return;
 			}
 			Airplane plane = GetPlane(list1_[page_]);
 			g.SetColor(COLOR_TEXT);
 			g.DrawString(plane.GetName(), pos[9] + 8, GetBoxHeaderY(pos[6]));
 			List<string> lines = new List<string>();
-			lines.Add(LT("耐久力") + " " + plane.durability_ + "/" + plane.GetDurabilityMax(true));
+			lines.Add(LT("subform text 65") + " " + plane.durability_ + "/" + plane.GetDurabilityMax(true));
 			if (plane.state_ == 1) {
-				lines.Add(LT("回収費用") + " " + YEN(plane.GetSalvageCost()));
+				lines.Add(LT("subform text 74") + " " + YEN(plane.GetSalvageCost()));
 				if (type_ == TYPE_LOST_PLANE) {
-					lines.Add(LT("回収ﾒﾀﾞﾙ") + " " + plane.GetSalvageMedal());
+					lines.Add(LT("subform text 75") + " " + plane.GetSalvageMedal());
 				}
 			} else if (type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2) {
-				lines.Add(LT("売却額") + " " + YEN(plane.GetPurchasePrice()));
+				lines.Add(LT("subform text 76") + " " + YEN(plane.GetPurchasePrice()));
 			} else if (type_ == 19) {
-				lines.Add(LT("修理費用") + " " + plane.GetRepairCost() + "P");
+				lines.Add(LT("subform text 77") + " " + plane.GetRepairCost() + "P");
 			}
 			int tab = tabs_[AppData.Clamp(scrollValue_, 0, tabs_.Length - 1)];
 			if (tab == 0) {
-				lines.Add("[" + LT("武装") + "]");
+				lines.Add("[" + LT("subform text 78") + "]");
 				for (int i = 0; i < plane.parts_[1].Length; i++) {
 					Parts parts = plane.parts_[1][i];
 					lines.Add((mode_ == 1 && scrollSelect_ == i ? "> " : "  ") + (parts == null ? "-" : parts.GetName() + " " + parts.GetUseMax()));
 				}
 			} else if (tab == 1) {
-				lines.Add("[" + LT("パーツ") + "]");
+				lines.Add("[" + LT("subform text 9") + "]");
 				for (int i = 0; i < plane.parts_[0].Length; i++) {
 					Parts parts = plane.parts_[0][i];
 					lines.Add("  " + (parts == null ? "-" : parts.GetName()));
 				}
 			} else {
-				lines.Add("[" + LT("性能") + "]");
+				lines.Add("[" + LT("subform text 79") + "]");
 				for (int i = 0; i < 5; i++) {
 					lines.Add("  " + plane.GetSpeck(i));
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
-			string command = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("売却する")
-				: type_ == TYPE_PAINT_PLANE ? LT("塗装する") : type_ == TYPE_LOST_PLANE || plane.state_ == 1 ? LT("回収する")
-				: type_ == TYPE_TRUNK_PUSH_SELECT ? LT("預ける") : type_ == TYPE_TRUNK_POP_SELECT ? LT("引き出す")
-				: type_ == 23 || type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("決定") : tab == 0 ? LT("修理") : LT("改良");
+			string command = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("subform text 80")
+				: type_ == TYPE_PAINT_PLANE ? LT("subform text 81") : type_ == TYPE_LOST_PLANE || plane.state_ == 1 ? LT("subform text 82")
+				: type_ == TYPE_TRUNK_PUSH_SELECT ? LT("subform text 60") : type_ == TYPE_TRUNK_POP_SELECT ? LT("subform text 61")
+				: type_ == 23 || type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("subform text 55") : tab == 0 ? LT("修理") : LT("subform text 83");
 			DrawOkButton(g, pos, command);
 		}
 
@@ -3697,11 +3697,11 @@ namespace form {
 			for (int i = 0; i < rows.Length; i++) {
 				DataPack pack = (DataPack)goods.ElementAt(i);
 				if (pack == null) {
-					rows[i] = LT("その他のアプリ");
+					rows[i] = LT("subform text 84");
 				} else if (pack.type_ == -1) {
-					rows[i] = LT("売却する");
+					rows[i] = LT("subform text 80");
 				} else if (pack.type_ == 7) {
-					rows[i] = LT("くじを引く");
+					rows[i] = LT("subform text 85");
 				} else {
 					rows[i] = pack.GetName();
 					if (medal) {
@@ -3717,10 +3717,10 @@ namespace form {
 					}
 				}
 			}
-			string title = type_ == TYPE_PAWN_SHOP ? LT("売却") : medal ? LT("メダルショップ") : LT("ショップ");
+			string title = type_ == TYPE_PAWN_SHOP ? LT("subform text 86") : medal ? LT("subform text 87") : LT("subform text 88");
 			int[] pos = DrawList(g, title, null, rows, values, medal ? SHOW_MEDALSHOP_H : 5);
 			g.SetColor(COLOR_TEXT);
-			string money = medal ? LT("所持 <0>枚", "" + apdat_.GetMedal()) : YEN((long)apdat_.save_.lngs[1]);
+			string money = medal ? LT("subform text 16 <0>", "" + apdat_.GetMedal()) : YEN((long)apdat_.save_.lngs[1]);
 			g.DrawString(money, pos[7], pos[8] + 4, Graphics.RIGHT);
 			if (chara_ != null) {
 				g.DrawString(chara_.name_, pos[9], pos[8] + 4);
@@ -3742,24 +3742,24 @@ namespace form {
 				|| type_ == TYPE_KIYAKU || type_ == TYPE_CONTACT || type_ == TYPE_ARENA_EXPLAIN) {
 				DrawNotice(g, NoticeTitle(), NoticeLines());
 			} else if (type_ == TYPE_REPAIR_FINISH) {
-				string[] lines = { airplane_.GetName(), LT("耐久力") + " " + airplane_.durability_ + "/" + airplane_.GetDurabilityMax(true),
-					mode_ == 2 ? LT("修理が完了しました") : LT("修理しています…") };
+				string[] lines = { airplane_.GetName(), LT("subform text 65") + " " + airplane_.durability_ + "/" + airplane_.GetDurabilityMax(true),
+					mode_ == 2 ? LT("subform text 89") : LT("subform text 90") };
 				int[] pos = DrawWindow(g, 218, 110, LT("修理"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines, 0);
 				if (mode_ == 2) {
 					DrawOkButton(g, pos, LT("OK"));
 				}
 			} else if (type_ == TYPE_ADVENTURE_RESULT) {
-				string[] names = { LT("ターン"), LT("ランクポイント"), LT("達成率"), LT("報酬") };
+				string[] names = { LT("subform text 91"), LT("subform text 92"), LT("subform text 93"), LT("subform text 94") };
 				string[] lines = new string[qlist2_.Length + 1];
 				lines[0] = stage_ == null ? "" : stage_.name_;
 				for (int i = 0; i < qlist2_.Length; i++) {
 					string value = i == 2 ? (qlist2_[i][0] / 100) + "%" : i == 3 ? YEN(qlist2_[i][0]) : "" + qlist2_[i][0];
 					lines[i + 1] = names[i] + "  " + value;
 				}
-				int[] pos = DrawWindow(g, 218, 140, LT("探検結果"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 140, LT("subform text 95"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines, 0);
-				DrawOkButton(g, pos, switch1_ ? LT("OK") : LT("次へ"));
+				DrawOkButton(g, pos, switch1_ ? LT("OK") : LT("subform text 18"));
 			} else if (type_ == 24 || type_ == 25 || type_ == 37 || type_ == TYPE_COMPOSE_PARTS_SELECT) {
 				object[] page = (object[])ary1_.ElementAt(page_);
 				java.util.Vector parts = (java.util.Vector)page[1];
@@ -3767,10 +3767,10 @@ namespace form {
 				string[] values = new string[parts.Size()];
 				for (int i = 0; i < rows.Length; i++) {
 					Parts p = (Parts)parts.ElementAt(i);
-					rows[i] = p == null ? LT("はずす") : p.GetName();
+					rows[i] = p == null ? LT("subform text 15") : p.GetName();
 					values[i] = p == null ? "" : type_ == 37 ? YEN(p.GetImproveCost()) : "";
 				}
-				string title = type_ == 37 ? LT("パーツ改良") : type_ == TYPE_COMPOSE_PARTS_SELECT ? LT("パーツの合成") : LT("パーツの装着");
+				string title = type_ == 37 ? LT("subform text 96") : type_ == TYPE_COMPOSE_PARTS_SELECT ? LT("subform text 97") : LT("subform text 98");
 				DrawList(g, title + " " + (string)page[0], null, rows, values, 6);
 			} else if (type_ == 26 || type_ == TYPE_BELL_FIELD) {
 				int[] list = qlist1_[page_];
@@ -3778,30 +3778,30 @@ namespace form {
 				for (int i = 0; i < list.Length; i++) {
 					rows[i] = list[i] == -1 ? LT("闘技場") : apdat_.areaData_[list[i]].name_;
 				}
-				string title = type_ == TYPE_BELL_FIELD ? LT("ベル") : LT("探検");
+				string title = type_ == TYPE_BELL_FIELD ? LT("subform text 99") : LT("subform text 100");
 				int[] pos = DrawList(g, title, qlist1_.Length > 1 ? LT("<0>/<1>", (page_ + 1) + "\t" + qlist1_.Length) : null, rows, null, 4);
 				if (type_ == 26 && (int)apdat_.save_.ints[TYPE_NEW_LUNCH] == 1) {
 					g.SetColor(COLOR_HINT);
-					g.DrawString(LT("挑戦券 <0>枚", "" + (int)apdat_.save_.ints[TYPE_PARTS_LIST]), pos[9], pos[8] + 4);
+					g.DrawString(LT("subform text 101 <0>", "" + (int)apdat_.save_.ints[TYPE_PARTS_LIST]), pos[9], pos[8] + 4);
 				}
 			} else if (type_ == 27 || type_ == TYPE_BELL_STAGE || type_ == TYPE_CHALLENGE_AREA) {
 				DrawStage(g);
 			} else if (type_ == 30) {
-				string[] tabNames = { LT("受注中"), LT("依頼"), LT("完了") };
+				string[] tabNames = { LT("subform text 102"), LT("subform text 103"), LT("subform text 104") };
 				java.util.Vector list = aryList_[page_];
 				string[] rows = new string[list.Size()];
 				for (int i = 0; i < rows.Length; i++) {
 					object o = list.ElementAt(i);
-					rows[i] = o is Quest ? ((Quest)o).GetName() : o == null ? "?" : LT("依頼");
+					rows[i] = o is Quest ? ((Quest)o).GetName() : o == null ? "?" : LT("subform text 103");
 				}
-				DrawList(g, LT("依頼") + " " + tabNames[page_], null, rows, null, page_ == 2 ? 8 : 4);
+				DrawList(g, LT("subform text 103") + " " + tabNames[page_], null, rows, null, page_ == 2 ? 8 : 4);
 			} else if (type_ == 31) {
 				Quest quest = (Quest)ary1_.ElementAt(page_);
-				string[] lines = { quest.GetName(), LT("依頼主") + " " + CharaName(quest.client_),
-					quest.CheckClear() ? LT("達成できます") : quest.state_ == 1 ? LT("受注中") : "" };
-				int[] pos = DrawWindow(g, 218, 130, LT("依頼"), 8, 8, 21, 0, page_, ary1_.Size());
+				string[] lines = { quest.GetName(), LT("subform text 105") + " " + CharaName(quest.client_),
+					quest.CheckClear() ? LT("subform text 106") : quest.state_ == 1 ? LT("subform text 102") : "" };
+				int[] pos = DrawWindow(g, 218, 130, LT("subform text 103"), 8, 8, 21, 0, page_, ary1_.Size());
 				DrawLines(g, pos, lines, 0);
-				DrawOkButton(g, pos, quest.CheckClear() ? LT("達成") : quest.state_ == 0 ? LT("受注する") : LT("キャンセル"));
+				DrawOkButton(g, pos, quest.CheckClear() ? LT("subform text 107") : quest.state_ == 0 ? LT("subform text 108") : LT("subform text 109"));
 			} else if (type_ == 35) {
 				List<string> rows = new List<string>();
 				int size = ary1_.Size();
@@ -3809,35 +3809,35 @@ namespace form {
 					Parts p = airplane_.parts_[0][i];
 					rows.Add(p == null ? "-" : p.GetName());
 				}
-				rows.Add(LT("改良を始める"));
-				DrawList(g, LT("機体の改良") + " " + airplane_.GetName(), null, rows.ToArray(), null, 6);
+				rows.Add(LT("subform text 110"));
+				DrawList(g, LT("subform text 111") + " " + airplane_.GetName(), null, rows.ToArray(), null, 6);
 			} else if (type_ == 36) {
 				DrawNotice(g, "", Lines(text_));
 			} else if (type_ == 38) {
 				int[] list = qlist1_[page_];
 				string[] rows = new string[list.Length];
 				for (int i = 0; i < list.Length; i++) {
-					rows[i] = list[i] == -1 ? LT("はずす") : apdat_.items_[list[i]].GetName();
+					rows[i] = list[i] == -1 ? LT("subform text 15") : apdat_.items_[list[i]].GetName();
 				}
-				DrawList(g, LT("アイテムの選択"), null, rows, null, 6);
+				DrawList(g, LT("subform text 112"), null, rows, null, 6);
 			} else if (type_ == 39) {
 				List<string> rows = new List<string>();
 				for (int i = 0; i < qlist1_.Length; i++) {
 					rows.Add(qlist1_[i][0] == -1 ? "-" : apdat_.items_[qlist1_[i][0]].GetName());
 				}
-				rows.Add(LT("改良を始める"));
-				DrawList(g, LT("パーツの改良") + " " + parts_.GetName(), LT("ﾏｲﾙﾎﾟｲﾝﾄ <0>P", "" + (int)apdat_.save_.ints[15]), rows.ToArray(), null, 6);
+				rows.Add(LT("subform text 110"));
+				DrawList(g, LT("subform text 113") + " " + parts_.GetName(), LT("subform text 114 <0>", "" + (int)apdat_.save_.ints[15]), rows.ToArray(), null, 6);
 			} else if (type_ == 40) {
-				string[] rows = apdat_.Check(67108864L) ? new string[] { LT("取り外す"), LT("修復して戻す") } : new string[] { LT("取り外す") };
+				string[] rows = apdat_.Check(67108864L) ? new string[] { LT("subform text 115"), LT("subform text 116") } : new string[] { LT("subform text 115") };
 				string[] values = { "", item_.GetRecycleCost() + "P" };
 				DrawList(g, item_.GetName(), null, rows, values, rows.Length);
 			} else if (type_ == 41) {
 				List<string> lines = new List<string>();
 				lines.Add(parts_.GetName());
 				for (int i = 0; i < qlist2_.Length && i < 6; i++) {
-					lines.Add(LT("性能") + (i + 1) + " " + qlist2_[i][0]);
+					lines.Add(LT("subform text 79") + (i + 1) + " " + qlist2_[i][0]);
 				}
-				int[] pos = DrawWindow(g, 218, 150, LT("改良"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 150, LT("subform text 83"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (mode_ == 2) {
 					DrawOkButton(g, pos, LT("OK"));
@@ -3847,13 +3847,13 @@ namespace form {
 				for (int i = 0; i < rows.Length; i++) {
 					rows[i] = consortList_[i].name_;
 				}
-				DrawList(g, LT("同行者"), LT("一緒に行く人を選んでください"), rows, null, 5);
+				DrawList(g, LT("subform text 117"), LT("subform text 118"), rows, null, 5);
 			} else if (type_ == 46) {
 				string[] rows = new string[list1_.Length];
 				for (int i = 0; i < rows.Length; i++) {
-					rows[i] = list1_[i] == -1 ? LT("はずす") : apdat_.skillData_[list1_[i]].name_;
+					rows[i] = list1_[i] == -1 ? LT("subform text 15") : apdat_.skillData_[list1_[i]].name_;
 				}
-				DrawList(g, LT("スキルの装備"), chara_.name_, rows, null, 6);
+				DrawList(g, LT("subform text 119"), chara_.name_, rows, null, 6);
 			} else if (type_ == 47) {
 				int[] list = qlist1_[page_];
 				string[] rows = new string[list.Length];
@@ -3868,24 +3868,24 @@ namespace form {
 					rows[i] = skill.name_ + " Lv." + level;
 					values[i] = level < chara_.skillLevelMax_[list[i]] ? skill.GetAcquirePoint(level + 1) + "P" : "MAX";
 				}
-				DrawList(g, LT("スキル習得"), LT("ﾏｲﾙﾎﾟｲﾝﾄ <0>P", "" + (int)apdat_.save_.ints[15]), rows, values, 5);
+				DrawList(g, LT("subform text 120"), LT("subform text 114 <0>", "" + (int)apdat_.save_.ints[15]), rows, values, 5);
 			} else if (type_ == TYPE_ACQUIRE_SKILL_TRY) {
 				List<string> lines = new List<string>();
 				lines.Add(skill_.name_);
 				if (mode_ == 0) {
 					int[] ratio = chara_.GetAcquireSkillRatio(skill_.id_, value3_);
-					lines.Add(LT("成功率") + " " + ratio[1] + "%");
-					lines.Add(LT("使う青空ﾒﾀﾞﾙ") + " " + value3_);
+					lines.Add(LT("subform text 121") + " " + ratio[1] + "%");
+					lines.Add(LT("subform text 122") + " " + value3_);
 				} else if (frame_ >= 120) {
-					lines.Add(value1_ == 1 ? LT("習得しました!!") : LT("失敗しました…"));
+					lines.Add(value1_ == 1 ? LT("subform text 123") : LT("subform text 124"));
 					switch1_ = true;
 				} else {
-					lines.Add(LT("挑戦中…"));
+					lines.Add(LT("subform text 125"));
 				}
-				int[] pos = DrawWindow(g, 218, 110, LT("スキル習得"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 110, LT("subform text 120"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (mode_ == 0 || switch1_) {
-					DrawOkButton(g, pos, mode_ == 0 ? LT("挑戦する") : LT("OK"));
+					DrawOkButton(g, pos, mode_ == 0 ? LT("subform text 126") : LT("OK"));
 				}
 			} else if (type_ == 50) {
 				if (mode_ == 0) {
@@ -3896,7 +3896,7 @@ namespace form {
 						rows[i] = job == null ? "-" : job.name_;
 						values[i] = job == null || job.cost_ <= 0 ? "" : job.cost_ + "P";
 					}
-					DrawList(g, LT("転職"), chara_.name_, rows, values, 6);
+					DrawList(g, LT("subform text 41"), chara_.name_, rows, values, 6);
 				} else {
 					List<string> lines = new List<string>();
 					lines.Add(chara_.name_ + " " + (chara_.GetJob() == null ? "" : chara_.GetJob().name_));
@@ -3905,7 +3905,7 @@ namespace form {
 							lines.Add(Character.STATUSNAME[i] + " " + (qlist1_[i][2] > 0 ? "+" : "") + qlist1_[i][2]);
 						}
 					}
-					int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("転職"), 8, 8, 21, 0);
+					int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("subform text 41"), 8, 8, 21, 0);
 					DrawLines(g, pos, lines.ToArray(), 0);
 					if (mode_ == 2 && frame_ > TYPE_SALE_PLANE_SELECT) {
 						DrawOkButton(g, pos, LT("OK"));
@@ -3921,7 +3921,7 @@ namespace form {
 						rows[i] = list1_[i] == -1 ? "-" : apdat_.skillData_[list1_[i]].name_;
 					}
 				}
-				DrawList(g, type_ == TYPE_SKILL_SELECT ? LT("スキル") : LT("アイテム"), fighter_ == null ? null : fighter_.name_, rows, null, 5);
+				DrawList(g, type_ == TYPE_SKILL_SELECT ? LT("subform text 50") : LT("subform text 8"), fighter_ == null ? null : fighter_.name_, rows, null, 5);
 			} else if (type_ == TYPE_ARMS_SELECT) {
 				string[] rows = new string[qlist1_.Length];
 				string[] values = new string[qlist1_.Length];
@@ -3930,14 +3930,14 @@ namespace form {
 					rows[i] = p == null ? "-" : p.GetName();
 					values[i] = p == null ? "" : "" + p.useNum_;
 				}
-				DrawList(g, LT("武器の選択"), null, rows, values, 4);
+				DrawList(g, LT("subform text 127"), null, rows, values, 4);
 			} else if (type_ == TYPE_TARGET_SELECT) {
 				BattleTarget target = GetSelectTarget();
 				int y = 4;
 				g.SetColor(COLOR_WINDOW);
 				g.FillRect(0, y, view_.GetGameWidth(), 18);
 				g.SetColor(COLOR_TEXT);
-				g.DrawString(LT("目標を選んでください"), view_.GetGameWidth() / 2, y + 3, Graphics.HCENTER);
+				g.DrawString(LT("subform text 128"), view_.GetGameWidth() / 2, y + 3, Graphics.HCENTER);
 				if (target != null && target.units_.Size() > 0) {
 					FieldUnit unit = (FieldUnit)target.units_.FirstElement();
 					g.DrawString(unit.fighter_.name_ ?? "", view_.GetGameWidth() / 2, y + 20, Graphics.HCENTER);
@@ -3948,7 +3948,7 @@ namespace form {
 				for (int i = 0; i < rows.Length; i++) {
 					rows[i] = fighters_[i].name_;
 				}
-				DrawList(g, LT("スキルを使う人"), null, rows, null, 4);
+				DrawList(g, LT("subform text 129"), null, rows, null, 4);
 			} else if (!DrawFacility(g)) {
 				_draw4b(g);
 			}
@@ -3965,16 +3965,16 @@ namespace form {
 			StageData stage = apdat_.stageData_[list1_[page_]];
 			minimapScale_ = DrawMiniMap(g, pos[9] + 4, pos[6] + 4, pos[10] - 8, 70, 0, 0, stage, clist1_[page_]);
 			List<string> lines = new List<string>();
-			lines.Add(LT("スタミナ") + " " + stage.GetStaminaCost());
-			lines.Add(LT("出発費用") + " " + YEN(stage.GetDepartCost()));
+			lines.Add(LT("subform text 130") + " " + stage.GetStaminaCost());
+			lines.Add(LT("subform text 131") + " " + YEN(stage.GetDepartCost()));
 			if (type_ == TYPE_BELL_STAGE) {
-				lines.Add(LT("ベル") + " " + YEN(stage.GetBellCost()));
+				lines.Add(LT("subform text 99") + " " + YEN(stage.GetBellCost()));
 			}
 			if (type_ == TYPE_CHALLENGE_AREA) {
 				lines.Add(LT("レベル") + " " + (clist2_[page_][list3_[page_]][0] + 1));
 			}
 			DrawLines(g, pos, lines.ToArray(), 78);
-			DrawOkButton(g, pos, type_ == TYPE_BELL_STAGE ? LT("ベルを鳴らす") : LT("出発"));
+			DrawOkButton(g, pos, type_ == TYPE_BELL_STAGE ? LT("subform text 132") : LT("subform text 133"));
 		}
 
 		// The name of picture index of an emblem (the first for the category).
@@ -3988,45 +3988,45 @@ namespace form {
 		// The title of a notice type.
 		private string NoticeTitle() {
 			if (type_ == 22 || type_ == TYPE_NEW_AIRPLANE) {
-				return LT("新しい飛行機");
+				return LT("subform text 134");
 			} else if (type_ == TYPE_NEW_FLOOR || type_ == TYPE_ADD_FLOOR || type_ == TYPE_BUILD_FINISH) {
-				return LT("フロア");
+				return LT("subform text 135");
 			} else if (type_ == TYPE_NEW_LUNCH) {
-				return LT("お弁当");
+				return LT("subform text 136");
 			} else if (type_ == TYPE_NEW_TRAINING) {
 				return LT("特別指導");
 			} else if (type_ == TYPE_NEW_PARTS) {
-				return LT("新しいパーツ");
+				return LT("subform text 137");
 			} else if (type_ == TYPE_GIFT || type_ == TYPE_WAIRO_GIFT || type_ == TYPE_PHOTO_BONUS || type_ == TYPE_ADV_SPECIAL_BONUS) {
-				return LT("プレゼント");
+				return LT("subform text 138");
 			} else if (type_ == TYPE_GUEST) {
 				return LT("訪問者");
 			} else if (type_ == TYPE_ARENA_RESULT) {
-				return LT("防衛戦");
+				return LT("subform text 139");
 			} else if (type_ == TYPE_SALVAGE) {
-				return LT("回収");
+				return LT("subform text 140");
 			} else if (type_ == 43) {
-				return LT("依頼達成");
+				return LT("subform text 141");
 			} else if (type_ == TYPE_RANKUP) {
-				return LT("ランクアップ");
+				return LT("subform text 142");
 			} else if (type_ == TYPE_NEW_FIELD) {
-				return LT("新しい探検地");
+				return LT("subform text 143");
 			} else if (type_ == TYPE_EMPLOY || type_ == TYPE_CONTRACT_CONTINUE) {
-				return LT("契約");
+				return LT("subform text 144");
 			} else if (type_ == TYPE_TOWN_GROWTH) {
-				return LT("町の発展");
+				return LT("subform text 145");
 			} else if (type_ == TYPE_TECHNOLOGY_LVUP) {
-				return LT("技術の進化");
+				return LT("subform text 146");
 			} else if (type_ == TYPE_ACQUIRE_DECORATION || type_ == TYPE_DECORATION_INFO) {
-				return LT("勲章");
+				return LT("subform text 147");
 			} else if (type_ == TYPE_RATING_UP) {
 				return LT("昇格");
 			} else if (type_ == TYPE_LOGIN_BONUS) {
-				return LT("ログインボーナス");
+				return LT("subform text 148");
 			} else if (type_ == TYPE_BELL_EXEC) {
-				return LT("ベル");
+				return LT("subform text 99");
 			} else if (type_ == TYPE_CONSORT_RESULT) {
-				return LT("同行者");
+				return LT("subform text 117");
 			} else if (type_ == TYPE_BILLING_ERR) {
 				return LT("エラー");
 			}
@@ -4038,10 +4038,10 @@ namespace form {
 			List<string> lines = new List<string>();
 			if (type_ == 22 && airplane_ != null) {
 				lines.Add(airplane_.GetName());
-				lines.Add(LT("を手に入れました"));
+				lines.Add(LT("subform text 149"));
 			} else if ((type_ == TYPE_NEW_FLOOR || type_ == TYPE_ADD_FLOOR) && floorData_ != null) {
 				lines.Add(floorData_.name_);
-				lines.Add(type_ == TYPE_NEW_FLOOR ? LT("が完成しました") : LT("が建設できるようになりました"));
+				lines.Add(type_ == TYPE_NEW_FLOOR ? LT("subform text 150") : LT("subform text 151"));
 			} else if (type_ == TYPE_NEW_LUNCH && itemData_ != null) {
 				lines.Add(itemData_.name_);
 			} else if (type_ == TYPE_NEW_TRAINING && training_ != null) {
@@ -4063,7 +4063,7 @@ namespace form {
 			} else if (type_ == 43 && quest_ != null) {
 				lines.Add(quest_.GetName());
 			} else if (type_ == TYPE_RANKUP) {
-				lines.Add(LT("ランク <0> → <1>", value1_ + "\t" + value2_));
+				lines.Add(LT("subform text 152 <0> <1>", value1_ + "\t" + value2_));
 			} else if (type_ == TYPE_NEW_FIELD && area_ != null) {
 				lines.Add(area_.name_);
 			} else if (type_ == TYPE_TOWN_GROWTH && town_ != null) {
@@ -4091,7 +4091,7 @@ namespace form {
 		// The town, lab and team screens; false for the other types.
 		private bool DrawFacility(Graphics g) {
 			if (type_ == TYPE_TOWN) {
-				string[] names = { LT("お店"), LT("燃料補給"), "", "", LT("出発") };
+				string[] names = { LT("subform text 153"), LT("subform text 154"), "", "", LT("subform text 133") };
 				string[] rows = new string[list1_.Length];
 				for (int i = 0; i < rows.Length; i++) {
 					rows[i] = names[list1_[i]];
@@ -4102,23 +4102,23 @@ namespace form {
 				for (int i = 0; i < rows.Length; i++) {
 					rows[i] = list1_[i] == -1 ? "-" : apdat_.items_[list1_[i]].GetName();
 				}
-				int[] pos = DrawList(g, LT("解析"), null, rows, null, rows.Length);
-				DrawOkButton(g, pos, LT("解析を始める"));
+				int[] pos = DrawList(g, LT("subform text 155"), null, rows, null, rows.Length);
+				DrawOkButton(g, pos, LT("subform text 156"));
 			} else if (type_ == TYPE_ANALYZE_ITEM) {
 				int[] list = qlist1_[page_];
 				string[] rows = new string[list.Length];
 				for (int i = 0; i < rows.Length; i++) {
 					rows[i] = list[i] == -1 ? "-" : apdat_.items_[list[i]].GetName();
 				}
-				DrawList(g, LT("解析するアイテム"), null, rows, null, 6);
+				DrawList(g, LT("subform text 157"), null, rows, null, 6);
 			} else if (type_ == TYPE_ANALYZE_FINISH) {
 				List<string> lines = new List<string>();
 				int[][] results = floor_.laboTask_.analyzeResult_;
 				for (int i = 0; i < results.Length; i++) {
 					string name = apdat_.itemData_[results[i][0]].name_;
-					lines.Add(name + " " + (qlist1_[i][0] <= 1 ? "…" : results[i][2] == 1 ? LT("成功") : LT("失敗")));
+					lines.Add(name + " " + (qlist1_[i][0] <= 1 ? "…" : results[i][2] == 1 ? LT("subform text 158") : LT("失敗")));
 				}
-				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("解析結果"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("subform text 159"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (switch1_) {
 					DrawOkButton(g, pos, LT("OK"));
@@ -4128,10 +4128,10 @@ namespace form {
 				List<string> lines = new List<string>();
 				if (page_ == 0) {
 					lines.Add(apdat_.save_.strs[0] ?? "");
-					lines.Add(LT("ランク") + " " + (int)apdat_.save_.ints[24]);
+					lines.Add(LT("subform text 160") + " " + (int)apdat_.save_.ints[24]);
 				} else if (page_ == 1) {
-					lines.Add(LT("メンバー") + " " + apdat_.members_.Size());
-					lines.Add(LT("飛行機") + " " + apdat_.airplanes_.Size());
+					lines.Add(LT("subform text 161") + " " + apdat_.members_.Size());
+					lines.Add(LT("subform text 72") + " " + apdat_.airplanes_.Size());
 				} else {
 					for (int row = 0; row < qlist1_.Length; row++) {
 						string line = "";
@@ -4143,7 +4143,7 @@ namespace form {
 						lines.Add(line);
 					}
 				}
-				int[] pos = DrawWindow(g, 218, 200, LT("チーム情報"), 8, 8, 8, 0, page_, 3);
+				int[] pos = DrawWindow(g, 218, 200, LT("subform text 162"), 8, 8, 8, 0, page_, 3);
 				DrawLines(g, pos, lines.ToArray(), 0);
 			} else if (type_ == TYPE_LVUP_TECHNOLOGY_LIST) {
 				int[] list = qlist1_[page_];
@@ -4154,7 +4154,7 @@ namespace form {
 					rows[i] = tech == null ? "-" : tech.name_;
 					values[i] = tech == null ? "" : "Lv." + tech.level_;
 				}
-				DrawList(g, LT("技術の進化"), null, rows, values, 6);
+				DrawList(g, LT("subform text 146"), null, rows, values, 6);
 			} else if (type_ == TYPE_BELONGINGS || type_ == TYPE_SWEEP_ITEM) {
 				object[] page = (object[])ary1_.ElementAt(page_);
 				java.util.Vector packs = (java.util.Vector)page[1];
@@ -4165,7 +4165,7 @@ namespace form {
 					rows[i] = pack.GetName();
 					values[i] = pack.type_ == 10 ? "x" + pack.GetItemData(true).GetStock() : "";
 				}
-				DrawList(g, LT("所持品") + " " + (string)page[0], null, rows, values, 6);
+				DrawList(g, LT("subform text 163") + " " + (string)page[0], null, rows, values, 6);
 			} else if (type_ == TYPE_MERCENARY_REQUIRE) {
 				string[] rows = new string[MERCENARYREQUIRETABLES.Length + 1];
 				string[] values = new string[rows.Length];
@@ -4174,13 +4174,13 @@ namespace form {
 					int value = mode_ == 1 && select_ == i ? select2_ : list1_[i];
 					values[i] = LT(MERCENARYREQUIRETABLES[i][value]);
 				}
-				rows[rows.Length - 1] = LT("求人を貼りだす");
+				rows[rows.Length - 1] = LT("subform text 164");
 				values[rows.Length - 1] = YEN(GetMercenaryRequireCost());
-				DrawList(g, LT("求人"), null, rows, values, rows.Length);
+				DrawList(g, LT("subform text 165"), null, rows, values, rows.Length);
 			} else if (type_ == TYPE_TEAM_REGIST) {
-				string[] rows = { LT("チームの名前"), LT("エンブレム1"), LT("エンブレム2"), LT("登録する") };
+				string[] rows = { LT("subform text 166"), LT("subform text 167"), LT("subform text 168"), LT("subform text 169") };
 				string[] values = { text_, "" + list1_[0], "" + list1_[1], "" };
-				DrawList(g, LT("チーム登録"), null, rows, values, rows.Length);
+				DrawList(g, LT("subform text 170"), null, rows, values, rows.Length);
 			} else if (type_ == TYPE_EMBLEM_SELECT) {
 				int[][] table = mode_ == 0 ? qlist1_ : qlist2_;
 				List<string> lines = new List<string>();
@@ -4194,7 +4194,7 @@ namespace form {
 					}
 					lines.Add(line);
 				}
-				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("エンブレム"), 8, 8, 8, 0);
+				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("subform text 171"), 8, 8, 8, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 			} else if (type_ == TYPE_LOGIN) {
 				List<string> lines = new List<string>();
@@ -4202,38 +4202,38 @@ namespace form {
 					DataPack pack = (DataPack)ary1_.ElementAt(i);
 					lines.Add(pack.GetName() + " x" + (pack.opt_ == null || pack.opt_.Length == 0 ? 1 : pack.opt_[0]));
 				}
-				int[] pos = DrawWindow(g, 218, 110, LT("ログインボーナス"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 110, LT("subform text 148"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
-				DrawOkButton(g, pos, LT("受け取る"));
+				DrawOkButton(g, pos, LT("subform text 172"));
 			} else if (type_ == TYPE_LOTTERY_SELECT) {
 				List<string> lines = new List<string>();
 				for (int row = 0; row < qlist1_.Length; row++) {
 					for (int col = 0; col < qlist1_[row].Length; col++) {
 						bool cursor = selects_[0] == col && selects_[1] == row;
-						lines.Add((cursor ? "> " : "  ") + LT("くじ") + (qlist1_[row][col] + 1));
+						lines.Add((cursor ? "> " : "  ") + LT("subform text 173") + (qlist1_[row][col] + 1));
 					}
 				}
-				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("くじ"), 8, 8, 8, 0);
+				int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("subform text 173"), 8, 8, 8, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 			} else if (type_ == TYPE_LOTTERY) {
 				List<string> lines = new List<string>();
 				if (mode_ == 1) {
-					string[] pays = { LT("ﾏｲﾙﾎﾟｲﾝﾄ"), LT("青空ﾒﾀﾞﾙ"), LT("チケット") };
+					string[] pays = { LT("ﾏｲﾙﾎﾟｲﾝﾄ"), LT("青空ﾒﾀﾞﾙ"), LT("subform text 174") };
 					int[] row = qlist3_[selects_[1]];
 					lines.Add(pays[row[0]] + " x" + row[1]);
-					lines.Add(selects_[0] == 1 ? LT("> くじを引く") : LT("  くじを引く"));
+					lines.Add(selects_[0] == 1 ? LT("> subform text 85") : LT("  subform text 85"));
 				} else if (mode_ == 2 || mode_ == 3) {
-					lines.Add(LT("レバーを引いてください"));
+					lines.Add(LT("subform text 175"));
 				} else if (mode_ == 4 || mode_ == 5) {
 					for (int i = 0; ary1_ != null && i < ary1_.Size(); i++) {
 						lines.Add(((DataPack)((object[])ary1_.ElementAt(i))[0]).GetName());
 					}
 					switch1_ = mode_ == 5 && frame_ >= 10;
 				}
-				int[] pos = DrawWindow(g, 218, 60 + AppData.ClampMin(lines.Count, 1) * 14, LT("くじ"), 8, 8, 21, 0);
+				int[] pos = DrawWindow(g, 218, 60 + AppData.ClampMin(lines.Count, 1) * 14, LT("subform text 173"), 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (mode_ == 1 || mode_ == 3 || switch1_) {
-					DrawOkButton(g, pos, mode_ == 3 ? LT("引く") : LT("OK"));
+					DrawOkButton(g, pos, mode_ == 3 ? LT("subform text 176") : LT("OK"));
 				}
 			} else {
 				return false;
@@ -4251,7 +4251,7 @@ namespace form {
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
 				string[] rows = ChoiceRows();
 				if (type_ == TYPE_TOWN_INFO) {
-					int[] pos = DrawWindow(g, 218, 100, LT("町の情報"), 8, 8, 21, 0, page_, list1_.Length);
+					int[] pos = DrawWindow(g, 218, 100, LT("subform text 177"), 8, 8, 21, 0, page_, list1_.Length);
 					DrawLines(g, pos, new string[] { list1_.Length == 0 ? "" : rows[page_] }, 0);
 					DrawOkButton(g, pos, LT("OK"));
 				} else {
@@ -4263,12 +4263,12 @@ namespace form {
 				List<string> lines = new List<string>();
 				if (type_ == TYPE_USE_TOOL && itemData_ != null) {
 					lines.Add(itemData_.name_);
-					lines.Add(LT("を使います"));
+					lines.Add(LT("subform text 178"));
 				} else if ((type_ == TYPE_BUY_BILLING_ITEM || type_ == TYPE_WAPPEN_DETAIL) && billingItem_ != null) {
 					lines.Add(billingItem_.GetName());
-					lines.Add(LT("を購入します"));
+					lines.Add(LT("subform text 179"));
 				} else if (type_ == TYPE_FRIEND_INVITE) {
-					lines.Add(LT("友達を紹介します"));
+					lines.Add(LT("subform text 180"));
 				} else {
 					if (object_ is TechnologyData) {
 						lines.Add(((TechnologyData)object_).name_);
@@ -4278,7 +4278,7 @@ namespace form {
 						lines.Add(parts_.GetName());
 					}
 					lines.Add(LT("費用") + " " + YEN(value1_));
-					lines.Add(LT("始めますか？"));
+					lines.Add(LT("subform text 181"));
 				}
 				int[] pos = DrawWindow(g, 200, 60 + lines.Count * 14, "", 8, 8, 21, 0);
 				DrawLines(g, pos, lines.ToArray(), 0);
@@ -4293,12 +4293,12 @@ namespace form {
 				if (arenaTeams_ != null && arenaTeams_.Length > 0) {
 					lines.Add(arenaTeams_[page_].teamName_);
 				} else {
-					lines.Add(thState_ == 1 ? LT("対戦相手を探しています…") : LT("対戦相手がいません"));
+					lines.Add(thState_ == 1 ? LT("subform text 182") : LT("subform text 183"));
 				}
 				int[] pos = DrawWindow(g, 218, 90, LT("闘技場"), 8, 8, 21, 0, page_, arenaTeams_ == null ? 1 : arenaTeams_.Length);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (arenaTeams_ != null && arenaTeams_.Length > 0) {
-					DrawOkButton(g, pos, LT("対戦する"));
+					DrawOkButton(g, pos, LT("subform text 184"));
 				}
 			} else {
 				// Any other type shows its text with a close button.
@@ -4311,33 +4311,33 @@ namespace form {
 
 		private string ChoiceTitle() {
 			if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE) {
-				return LT("属性の選択");
+				return LT("subform text 185");
 			} else if (type_ == TYPE_CHOOSE_PARTS_SE) {
-				return LT("特殊効果の選択");
+				return LT("subform text 186");
 			} else if (type_ == TYPE_PAINT_COLOR) {
-				return LT("色の選択");
+				return LT("subform text 187");
 			} else if (type_ == TYPE_USE_TOOL_SELECT) {
-				return LT("ツール使用");
+				return LT("subform text 43");
 			} else if (type_ == TYPE_FLOOR_INFO) {
-				return LT("フロア");
+				return LT("subform text 135");
 			} else if (type_ == TYPE_CREATE_PUPIL) {
-				return LT("弟子の職業");
+				return LT("subform text 188");
 			} else if (type_ == TYPE_TRAINING) {
 				return LT("特別指導");
 			} else if (type_ == TYPE_ATTRIBUTE_CHART) {
-				return LT("属性表");
+				return LT("subform text 28");
 			} else if (type_ == TYPE_AIRPLANE_BOOKLIST) {
-				return LT("飛行機図鑑");
+				return LT("subform text 189");
 			} else if (type_ == TYPE_CREATURE_LIST) {
-				return LT("接敵情報");
+				return LT("subform text 190");
 			} else if (type_ == TYPE_SE_BOOK) {
-				return LT("特殊効果図鑑");
+				return LT("subform text 191");
 			} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-				return LT("素材の選択");
+				return LT("subform text 192");
 			} else if (type_ == TYPE_LOBBY) {
-				return LT("待合室");
+				return LT("subform text 193");
 			}
-			return LT("購入履歴");
+			return LT("subform text 194");
 		}
 
 		// The row texts of the one-list screens.
@@ -4355,7 +4355,7 @@ namespace form {
 				if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_ATTRIBUTE_CHART) {
 					rows[i] = apdat_.attributeData_[id].name_;
 				} else if (type_ == TYPE_PAINT_COLOR) {
-					rows[i] = LT("カラー") + (id + 1);
+					rows[i] = LT("subform text 195") + (id + 1);
 				} else if (type_ == TYPE_USE_TOOL_SELECT) {
 					rows[i] = apdat_.itemData_[id].name_;
 				} else if (type_ == TYPE_FLOOR_INFO) {

@@ -18,7 +18,7 @@ namespace form
 
 		private const int MENU_CONTINUE = 0;
 		private const int MENU_NEW = 1;
-		private static readonly string[] MENU_NAMES = { "つづきから", "はじめから" };
+		private static readonly string[] MENU_NAMES = { "title continue", "title new game" };
 
 		private const int FADE_FRAMES = 10;
 		private const int MENU_Y = 40;

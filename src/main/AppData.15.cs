@@ -299,34 +299,39 @@ namespace main
 			}
 		}
 
+		private static ResourceManager NewResource()
+		{
+			return new ResourceManager(null, null, null, null, null, null, null);
+		}
+
 		/// <summary>
 		/// リソースを用意する (絵と音はプレースホルダ)
 		/// </summary>
 		public void LoadResources()
 		{
-			resCom_ = new ResourceManager(null, null, null, null, null, null, null);
-			resGame_ = new ResourceManager(null, null, null, null, null, null, null);
-			resBattle_ = new ResourceManager(null, null, null, null, null, null, null);
-			resStage_ = new ResourceManager(null, null, null, null, null, null, null);
-			resHangar_ = new ResourceManager(null, null, null, null, null, null, null);
-			resSound_ = new ResourceManager(null, null, null, null, null, null, null);
-			resRunway_ = new ResourceManager(null, null, null, null, null, null, null);
-			resResult_ = new ResourceManager(null, null, null, null, null, null, null);
-			resPub_ = new ResourceManager(null, null, null, null, null, null, null);
-			resDeco_ = new ResourceManager(null, null, null, null, null, null, null);
-			resMapChip_ = new ResourceManager(null, null, null, null, null, null, null);
-			resParts_ = new ResourceManager(null, null, null, null, null, null, null);
-			resAirplane_ = new ResourceManager(null, null, null, null, null, null, null);
-			resResident_ = new ResourceManager(null, null, null, null, null, null, null);
-			resLottery_ = new ResourceManager(null, null, null, null, null, null, null);
-			resConnect_ = new ResourceManager(null, null, null, null, null, null, null);
-			resBody_ = new ResourceManager(null, null, null, null, null, null, null);
-			resHead_ = new ResourceManager(null, null, null, null, null, null, null);
-			resCreature_ = new ResourceManager(null, null, null, null, null, null, null);
-			resBilling_ = new ResourceManager(null, null, null, null, null, null, null);
-			resField_ = new ResourceManager(null, null, null, null, null, null, null);
-			resEffect_ = new ResourceManager(null, null, null, null, null, null, null);
-			resBullet_ = new ResourceManager(null, null, null, null, null, null, null);
+			resCom_ = NewResource();
+			resGame_ = NewResource();
+			resBattle_ = NewResource();
+			resStage_ = NewResource();
+			resHangar_ = NewResource();
+			resSound_ = NewResource();
+			resRunway_ = NewResource();
+			resResult_ = NewResource();
+			resPub_ = NewResource();
+			resDeco_ = NewResource();
+			resMapChip_ = NewResource();
+			resParts_ = NewResource();
+			resAirplane_ = NewResource();
+			resResident_ = NewResource();
+			resLottery_ = NewResource();
+			resConnect_ = NewResource();
+			resBody_ = NewResource();
+			resHead_ = NewResource();
+			resCreature_ = NewResource();
+			resBilling_ = NewResource();
+			resField_ = NewResource();
+			resEffect_ = NewResource();
+			resBullet_ = NewResource();
 			resBulletDomains_ = new int[resBullet_.seb.Length][][];
 			for (int i = 0; i < resBulletDomains_.Length; i++) resBulletDomains_[i] = new int[0][];
 		}

@@ -32,7 +32,7 @@ namespace main
 		/// <summary> 画質設定 (save_.ints[8]) の高画質 </summary>
 		public const int QUALITY_HIGH = 1;
 		/// <summary> ニュースのダイアログの見出し (言語キー) </summary>
-		public const string NEWS_NAME = "ニュース";
+		public const string NEWS_NAME = "news title";
 
 		/// <summary> ランダムマップの地形 </summary>
 		public const int TOPOGRAPHY_NORMAL = 0;
@@ -1599,14 +1599,6 @@ namespace main
 					objects_.RemoveElementAt(i);
 				}
 			}
-		}
-
-		/// <summary>
-		/// スクリプトの1行を実行する (スクリプト全体なし)
-		/// </summary>
-		public FormBase ExecuteScript(int[] scr, bool popup, string args, int[] argi)
-		{
-			return ExecuteScript(scr, popup, args, argi, null);
 		}
 
 		/// <summary>
