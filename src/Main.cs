@@ -6,9 +6,8 @@ using main;
 /// </summary>
 public class Main
 {
-	/// <summary> The jingle playing now, and the frames it still holds the BGM back </summary>
+	/// <summary> The jingle playing now </summary>
 	private static SoundBase jingle_;
-	private static int jingleWait_;
 
 	/// <summary>
 	/// Starts the game: the data hub with its resources and tables, the system data, the forms of
@@ -32,7 +31,8 @@ public class Main
 	}
 
 	/// <summary>
-	/// Plays a jingle in place of the one before it.
+	/// Plays a jingle in place of the one before it. The sound is silent, so the frames it would
+	/// hold the BGM back (wait) change nothing.
 	/// </summary>
 	public static void SetJingle(SoundBase jingle, int wait)
 	{
@@ -42,7 +42,6 @@ public class Main
 			player.Stop(jingle_);
 		}
 		jingle_ = jingle;
-		jingleWait_ = wait;
 		player.Play(jingle);
 	}
 }

@@ -28,10 +28,6 @@ namespace main
 		public int[][][] resBulletDomains_;
 
 		/// <summary>
-		/// データテーブル
-		/// </summary>
-
-		/// <summary>
 		/// Zオーダ描画の5つのリストを用意する
 		/// </summary>
 		public AppData()
@@ -239,8 +235,7 @@ namespace main
 				for (int k = 0; k < count; k++)
 				{
 					int j = StreamUtil.ReadShort(bi);
-					byte[] entry = new byte[StreamUtil.ReadInt(bi)];
-					for (int n = 0; n < entry.Length; n++) entry[n] = (byte)bi.Read();
+					byte[] entry = StreamUtil.ReadBytes(bi, StreamUtil.ReadInt(bi));
 					// 今のテーブルに無い番号の記録は読み飛ばす
 					if (j < datas.Length && datas[j] != null)
 					{
