@@ -23,8 +23,7 @@ namespace form
 		// What the form ended with (Pop(result)); -1 while nothing was chosen.
 		public int result_ = -1;
 
-		// Soft labels: left, right, center, extra. Canvas shows left and right; center and extra
-		// are kept here for the screens that show more buttons.
+		// Soft labels: left, right, center, extra; the canvas shows those of the top form.
 		public string[] softLabelTexts_ = new string[4];
 
 		// Touch values of the types the form does not keep itself (type in the upper 16 bits).
@@ -131,7 +130,7 @@ namespace form
 
 		private void ShowSoftLabel()
 		{
-			canvas_.SetSoftLabel(softLabelTexts_[0], softLabelTexts_[1]);
+			canvas_.SetSoftLabel(softLabelTexts_[0], softLabelTexts_[1], softLabelTexts_[2], softLabelTexts_[3]);
 			canvas_.UpdateSoftLabel();
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for the game's text input panel (the device keyboard over the game, e.g. for a team
-// or plane name): there is no keyboard, so the panel answers at once with answer_, which is
-// null (cancelled) unless a test sets it.
+// or plane name): it opens the canvas keyboard, and the text the player types (the host's `text`
+// command) is handed back, cut to maxLength; null when the input was cancelled.
 using kairo.unity.ui;
 
 namespace panel
@@ -9,9 +9,6 @@ namespace panel
 	{
 		// Called with the text entered, or null when the input was cancelled.
 		public delegate void OnFinishMethod(string text);
-
-		// What every panel answers; null answers as cancelled. Only a test sets it.
-		public static string answer_;
 
 		private readonly string title_;
 		private readonly string text_;
@@ -27,15 +24,17 @@ namespace panel
 
 		public void Show(Canvas canvas, OnFinishMethod onFinish)
 		{
-			string text = answer_;
-			if (text != null && text.Length > maxLength_)
+			canvas.ShowTextInput(title_, text =>
 			{
-				text = text.Substring(0, maxLength_);
-			}
-			if (onFinish != null)
-			{
-				onFinish(text);
-			}
+				if (text != null && text.Length > maxLength_)
+				{
+					text = text.Substring(0, maxLength_);
+				}
+				if (onFinish != null)
+				{
+					onFinish(text);
+				}
+			});
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for the game view (the surface the game is drawn on): the size of the game area and
 // where it sits on the device, the touch areas the forms register while they draw (AddTouch,
 // kept for the frame they were drawn in), and the taps the host feeds, hit-tested against the
-// touch areas of the top form and handed to it as TouchEvents.
+// touch areas of the top form and handed to it as TouchEvents. Below the game area the device
+// shows the soft keys (left, center, extra, right), which a tap there presses.
 using System;
 using System.Collections.Generic;
 using kairo.unity.form;
@@ -13,9 +14,17 @@ namespace surface
 	public class GameView
 	{
 		// The game area: the forms lay out on a width of 240 (VIEW_W, centred on 120) and a height
-		// of at least 240; 360 gives the 2:3 screen.
+		// of at least 240; 427 gives the 9:16 screen, on which the deepest menu (the system menu,
+		// pushed at 39 + 25 * 6 with nine rows of 25) ends at 418.
 		private const int GAME_WIDTH = 240;
-		private const int GAME_HEIGHT = 360;
+		private const int GAME_HEIGHT = 427;
+
+		// The soft-key bar under the game area: four keys of SOFTKEY_WIDTH, left to right the left,
+		// center, extra and right soft keys (their indexes in Canvas.GetSoftLabel, and their keys).
+		public const int SOFTKEY_WIDTH = 60;
+		public const int SOFTKEY_HEIGHT = 24;
+		public static readonly int[] SOFTKEY_ORDER = { 0, 2, 3, 1 };
+		private static readonly int[] SOFTKEY_KEYS = { 0x200000, 0x400000, 0x800000, 0x1000000 };
 
 		// Touch event types as the forms read them: 0 pressed, 1 released, 5 clicked (pressed
 		// and released in place), 8 moved.
@@ -196,8 +205,11 @@ namespace surface
 		#endregion
 
 		#region taps
-		// A tap from the host at x,y in game coordinates. The area drawn last (uppermost) that
-		// holds the point gets it: the top form is sent pressed, released and clicked. A click
+		// A tap from the host at x,y in game coordinates. Under the game area it presses the soft
+		// key there, if it has a label. Else the smallest area that holds the point gets it (a
+		// button over a larger area it was drawn with; of two alike, the one drawn last; an area's
+		// margins count only where no area holds the point): the top form is sent pressed,
+		// released and clicked. A click
 		// the form leaves unhandled (OnTouchEvent true) does what the area is for: its value
 		// (type in the upper 16 bits, index in the lower) is set into the form, and its keys are
 		// clicked. A scroll bar (an area with values) is only moved by dragging, which the host
@@ -206,12 +218,15 @@ namespace surface
 		{
 			FormBase top = form.FormManager.GetInstance().GetTopForm();
 			if (top == null) return false;
-			TouchComponent[] list = GetTouchAreas();
-			TouchComponent c = null;
-			for (int i = list.Length - 1; i >= 0 && c == null; i--)
+			if (y >= GAME_HEIGHT)
 			{
-				if (Hit(list[i], x, y)) c = list[i];
+				int index = SOFTKEY_ORDER[Math.Clamp(x / SOFTKEY_WIDTH, 0, SOFTKEY_ORDER.Length - 1)];
+				if (Canvas.GetInstance().GetSoftLabel(index).Length == 0) return false;
+				Canvas.GetInstance().KeyClick(SOFTKEY_KEYS[index]);
+				return true;
 			}
+			TouchComponent[] list = GetTouchAreas();
+			TouchComponent c = Smallest(list, x, y, false) ?? Smallest(list, x, y, true);
 			if (c == null) return false;
 
 			touchX_ = x;
@@ -245,11 +260,27 @@ namespace surface
 			return true;
 		}
 
+		// The smallest of the areas that hold the point (with margins: grown by them), the last
+		// drawn of equal ones.
+		private static TouchComponent Smallest(TouchComponent[] list, int x, int y, bool margins)
+		{
+			TouchComponent found = null;
+			foreach (TouchComponent c in list)
+			{
+				if (Hit(c, x, y, margins) && (found == null || (long)c.width * c.height <= (long)found.width * found.height))
+				{
+					found = c;
+				}
+			}
+			return found;
+		}
+
 		// Inside the area, or inside it grown by its margins (left, top, right, bottom); a negative
 		// margin does not take away any of the area itself.
-		private static bool Hit(TouchComponent c, int x, int y)
+		private static bool Hit(TouchComponent c, int x, int y, bool margins)
 		{
 			if (x >= c.x && x < c.x + c.width && y >= c.y && y < c.y + c.height) return true;
+			if (!margins) return false;
 			int[] m = c.option != null ? c.option.margin : new int[4];
 			return x >= c.x - m[0] && x < c.x + c.width + m[2] && y >= c.y - m[1] && y < c.y + c.height + m[3];
 		}

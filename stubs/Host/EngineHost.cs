@@ -2,10 +2,13 @@
 // It starts the game (Main.Start), then reads commands from standard input:
 //   frames N    run N frames
 //   tap X Y     tap the screen at X,Y (game coordinates), then run a frame
-//   key NAME    press a key (up, down, left, right, select, soft1, soft2, or a number), then run a frame
+//   key NAME    press a key (up, down, left, right, select, soft1 left, soft2 right, soft3 center,
+//               soft4 extra, or a number), then run a frame
+//   text WORDS  type WORDS into the keyboard the game opened (text alone cancels), then run a frame
 //   quit        pause the game (it saves as on leaving the app) and stop
 // After each command it prints the top form, the text drawn in the last frame with its position,
-// and the touch areas registered (id and rectangle). `--debug` turns Config.DEBUG on.
+// the touch areas registered (id and rectangle), the soft keys with a label (under the game area)
+// and the keyboard, if one is open. `--debug` turns Config.DEBUG on.
 using System;
 using System.Collections.Generic;
 using kairo.unity.form;
@@ -16,7 +19,8 @@ public static class EngineHost
     private static readonly Dictionary<string, int> Keys = new Dictionary<string, int>
     {
         { "up", 0x20000 }, { "down", 0x80000 }, { "left", 0x10000 }, { "right", 0x40000 },
-        { "select", 0x100000 }, { "soft1", 0x200000 }, { "soft2", 0x400000 },
+        { "select", 0x100000 }, { "soft1", 0x200000 }, { "soft2", 0x400000 }, { "soft3", 0x800000 },
+        { "soft4", 0x1000000 },
     };
 
     public static int Main(string[] args)
@@ -45,11 +49,16 @@ public static class EngineHost
                     Canvas.GetInstance().KeyClick(key);
                     RunFrames(1);
                     break;
+                case "text":
+                    string typed = line.Trim().Length > 4 ? line.Trim().Substring(5) : null;
+                    if (!Canvas.GetInstance().TypeText(typed)) Console.WriteLine("? no keyboard is open");
+                    RunFrames(1);
+                    break;
                 case "quit":
                     form.FormManager.GetInstance().ProcessEvent(new AppEvent(AppEventType.PAUSE));
                     return 0;
                 default:
-                    Console.WriteLine("? frames N | tap X Y | key NAME | quit");
+                    Console.WriteLine("? frames N | tap X Y | key NAME | text WORDS | quit");
                     continue;
             }
             Print();
@@ -86,6 +95,16 @@ public static class EngineHost
         {
             Console.WriteLine("  touch " + c.id + " " + c.x + "," + c.y + " " + c.width + "x" + c.height);
         }
+        int height = surface.GameView.GetInstance().GetGameHeight();
+        for (int i = 0; i < surface.GameView.SOFTKEY_ORDER.Length; i++)
+        {
+            string label = Canvas.GetInstance().GetSoftLabel(surface.GameView.SOFTKEY_ORDER[i]);
+            if (label.Length == 0) continue;
+            Console.WriteLine("  soft" + (surface.GameView.SOFTKEY_ORDER[i] + 1) + " " + i * surface.GameView.SOFTKEY_WIDTH + "," + height
+                + " " + surface.GameView.SOFTKEY_WIDTH + "x" + surface.GameView.SOFTKEY_HEIGHT + " " + label);
+        }
+        string input = Canvas.GetInstance().GetTextInputTitle();
+        if (input != null) Console.WriteLine("  keyboard " + input.Replace("\n", "\\n") + " (text WORDS)");
         Console.Out.Flush();
     }
 }

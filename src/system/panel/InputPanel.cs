@@ -1,6 +1,6 @@
 // Stand-in for the game's input panel with a message and a title (e.g. the support shop code):
-// there is no keyboard, so the panel answers at once with answer_, which is null (cancelled)
-// unless a test sets it.
+// it opens the canvas keyboard, and the text the player types (the host's `text` command) is
+// handed back, cut to maxLength; null when the input was cancelled.
 using kairo.unity.ui;
 
 namespace system.panel
@@ -9,9 +9,6 @@ namespace system.panel
 	{
 		// Called with the text entered, or null when the input was cancelled.
 		public delegate void OnFinishMethod(string text);
-
-		// What every panel answers; null answers as cancelled. Only a test sets it.
-		public static string answer_;
 
 		private readonly string message_;
 		private readonly string text_;
@@ -32,15 +29,17 @@ namespace system.panel
 
 		public void Show(Canvas canvas, OnFinishMethod onFinish)
 		{
-			string text = answer_;
-			if (text != null && text.Length > maxLength_)
+			canvas.ShowTextInput(title_, text =>
 			{
-				text = text.Substring(0, maxLength_);
-			}
-			if (onFinish != null)
-			{
-				onFinish(text);
-			}
+				if (text != null && text.Length > maxLength_)
+				{
+					text = text.Substring(0, maxLength_);
+				}
+				if (onFinish != null)
+				{
+					onFinish(text);
+				}
+			});
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for the framework's form stack, the base of the game's form.FormManager (which adds
-// GetInstance). Forms are kept bottom (index 0) to top. Each frame RunFrame updates every form,
-// bottom first, then DrawAllForms draws them all onto the screen graphics. GetCurrentForm is the
-// form being initialised, updated or drawn at the moment (the top form otherwise).
+// GetInstance). Forms are kept bottom (index 0) to top. Each frame RunFrame updates the top form
+// alone (it takes the keys and taps; the forms under it wait for it to close), then DrawAllForms
+// draws them all onto the screen graphics. GetCurrentForm is the form being initialised, updated
+// or drawn at the moment (the top form otherwise).
 using System.Collections.Generic;
 using kairo.unity.ui;
 
@@ -50,12 +51,15 @@ namespace kairo.unity.form
             return Push(GetCurrentForm(), form);
         }
 
-        // Puts form on top as a child of parent and initialises it.
+        // Puts form right above parent and initialises it: forms that one parent pushes one after
+        // another show in that order (the first on top, the next when it closes). A form whose
+        // parent is not on the stack goes on top.
         public bool Push(FormBase parent, FormBase form)
         {
             form.parent_ = parent;
             form.alive_ = true;
-            forms_.Add(form);
+            int index = parent == null ? -1 : forms_.IndexOf(parent);
+            forms_.Insert(index < 0 ? forms_.Count : index + 1, form);
             Run(form, () => form.Init());
             return true;
         }
@@ -111,16 +115,14 @@ namespace kairo.unity.form
             return targetFps_;
         }
 
-        // One frame: the keys fed since the last frame become this frame's input, every form is
-        // updated (bottom first; forms pushed during the frame start next frame), then all are drawn.
+        // One frame: the keys fed since the last frame become this frame's input, the top form is
+        // updated (forms pushed during the frame start next frame), then all are drawn.
         public void RunFrame()
         {
             Canvas.GetInstance().UpdateKeys();
             loopCounter_ = (loopCounter_ + 1) % int.MaxValue;
-            foreach (FormBase form in forms_.ToArray())
-            {
-                if (form.alive_) Run(form, () => form.Update());
-            }
+            FormBase top = GetTopForm();
+            if (top != null) Run(top, () => top.Update());
             DrawAllForms();
         }
 

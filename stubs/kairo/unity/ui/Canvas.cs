@@ -1,7 +1,8 @@
 // Stand-in for the framework's Canvas: the key input (bit masks) the forms check, fed by
 // KeyClick (from the host or the game) and turned into one frame's input by UpdateKeys, which the
-// form stack calls at the start of each frame; the soft-key labels; and the browser, which only
-// prints the address.
+// form stack calls at the start of each frame; the soft-key labels (left, right, center, extra:
+// keys 0x200000, 0x400000, 0x800000, 0x1000000); the device keyboard, which waits for the text
+// the host types; and the browser, which only prints the address.
 using System;
 
 namespace kairo.unity.ui
@@ -14,8 +15,11 @@ namespace kairo.unity.ui
         private int state_;
         private int pulse_;
         private int repeat_;
-        private string softLabelL_ = string.Empty;
-        private string softLabelR_ = string.Empty;
+        // Left, right, center, extra.
+        private readonly string[] softLabels_ = { string.Empty, string.Empty, string.Empty, string.Empty };
+        // The keyboard open now: its title, and what is called with the text typed (null: closed).
+        private string inputTitle_;
+        private Action<string> onInput_;
 
         public static Canvas GetInstance()
         {
@@ -65,15 +69,46 @@ namespace kairo.unity.ui
             clicks_ = state_ = pulse_ = repeat_ = 0;
         }
 
-        public void SetSoftLabel(string left, string right)
+        public void SetSoftLabel(string left, string right, string center, string extra)
         {
-            softLabelL_ = left ?? string.Empty;
-            softLabelR_ = right ?? string.Empty;
+            softLabels_[0] = left ?? string.Empty;
+            softLabels_[1] = right ?? string.Empty;
+            softLabels_[2] = center ?? string.Empty;
+            softLabels_[3] = extra ?? string.Empty;
         }
 
         public string GetSoftLabelR()
         {
-            return softLabelR_;
+            return softLabels_[1];
+        }
+
+        // The label of soft key index (0 left, 1 right, 2 center, 3 extra); empty for none.
+        public string GetSoftLabel(int index)
+        {
+            return softLabels_[index];
+        }
+
+        // Opens the keyboard: the text the host types next (TypeText) goes to onInput.
+        public void ShowTextInput(string title, Action<string> onInput)
+        {
+            inputTitle_ = title ?? string.Empty;
+            onInput_ = onInput;
+        }
+
+        // The title of the keyboard open now, or null.
+        public string GetTextInputTitle()
+        {
+            return onInput_ == null ? null : inputTitle_;
+        }
+
+        // The text typed into the open keyboard (null cancels); false when none is open.
+        public bool TypeText(string text)
+        {
+            Action<string> onInput = onInput_;
+            if (onInput == null) return false;
+            onInput_ = null;
+            onInput(text);
+            return true;
         }
 
         // Shows the labels again; nothing is shown in the stand-in.
