@@ -244,6 +244,12 @@ namespace form
                             }
 
                             apdat_.save_.ints[TYPE_PUPIL_DELETE_LIST] = 0;
+                            // GameForm reads the sortie's area, stage and quest back from ints[26..28].
+                            if (stage_ != null) {
+                                apdat_.save_.ints[26] = stage_.area_;
+                                apdat_.save_.ints[27] = stage_.id_;
+                                apdat_.save_.ints[28] = quest_ == null ? -1 : quest_.id_;
+                            }
 
                             if (area_ != null && area_.IsGuellira()) {
                                 main.Counter.CountUp(main.Counter.Type.Guerrilla, 1, area_);

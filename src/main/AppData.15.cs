@@ -122,8 +122,9 @@ namespace main
 		{
 			NewGameTables();
 			save_ = new SecureProperty(defSaveP_, defSaveI_, defSaveL_, defSaveS_, defSaveB_);
-			// プレイ時間はここから数える
-			save_.lngs[14] = GetTimeMillis();
+			// ゲームを始めた時刻 (lngs[13])。プレイ時間はここから数える (lngs[14])
+			save_.lngs[13] = GetTimeMillis();
+			save_.lngs[14] = save_.lngs[13];
 			recordReports_ = new long[2][][];
 			for (int i = 0; i < recordReports_.Length; i++)
 			{

@@ -43,22 +43,29 @@ namespace main
 		public const long FLAG_QUEST = 1L << 0;
 		public const long FLAG_QUEST_RANDOM = 1L << 1;
 		public const long FLAG_CUSTOM_SHOP = 1L << 5;
-		public const long FLAG_ARENA = 1L << 7;
-		public const long FLAG_DURABILITY_UP = 1L << 9;
 		public const long FLAG_FREE_MERCENARY = 1L << 11;
 		public const long FLAG_PHOTO_REQUEST = 1L << 13;
 		public const long FLAG_CLEARPOINT = 1L << 14;
+		/// <summary> 耐久度技術 (ビット 45: GameForm.cs、DebugForm.cs)、闘技場 (ビット 48: GameForm.3/4.cs、DebugForm.cs) </summary>
+		public const long FLAG_DURABILITY_UP = 1L << 45;
+		public const long FLAG_ARENA = 1L << 48;
 
-		/// <summary> セーブの番号 (save_.ints) </summary>
+		/// <summary> セーブの番号 (save_.ints。同じ番号を SubForm は TYPE_* の名で、GameForm は数で読み書きする) </summary>
 		public const int SAVEI_LEVELCAP = 4;
-		public const int SAVEI_TRUNK_EXPAND = 5;
 		public const int SAVEI_RECOVERY_COUNT = 7;
-		public const int SAVEI_ARENA_COUNT = 10;
-		public const int SAVEI_CHALLENGE_TICKET = 11;
-		public const int SAVEI_CHALLENGE_MEDAL = 14;
-		public const int SAVEI_GET_USETOOL = 33;
 		public const int SAVEI_CHALLENGE_WANTED = 17;
-		public const int SAVEI_CHALLENGE_CLOSE = 48;
+		/// <summary> 使用中のツール (SubForm.TYPE_ADD_FLOOR。床の入手の画面の番号でもある) </summary>
+		public const int SAVEI_GET_USETOOL = 118;
+		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.3.cs の 0x77。お弁当の画面と依頼完了のイベントの番号でもある) </summary>
+		public const int SAVEI_CHALLENGE_CLOSE = 119;
+		/// <summary> 挑戦の再開の回数 (SubForm.TYPE_AUTO_SAVE、GameForm.3.cs の 0x7d) </summary>
+		public const int SAVEI_CHALLENGE_MEDAL = 125;
+		/// <summary> 預かり所の拡張の回数 (SubForm.TYPE_EQUIP_ITEM) </summary>
+		public const int SAVEI_TRUNK_EXPAND = 150;
+		/// <summary> 挑戦券 (SubForm.TYPE_PARTS_LIST、GameForm.3.cs の 0x9f) </summary>
+		public const int SAVEI_CHALLENGE_TICKET = 159;
+		/// <summary> 闘技場の戦いの回数 (GameForm.cs が戦いのあと ints[161]++) </summary>
+		public const int SAVEI_ARENA_COUNT = 161;
 		public const int SAVEI_FRIEND_BONUS_COUNT = 22;
 		/// <summary> 3枚前に使ったカードの値 (73/74, 111/112, 113/114 の並び) </summary>
 		public const int SAVEI_LASTUSE_CARD_VALUE3 = 114;
@@ -75,15 +82,16 @@ namespace main
 		public const int RESCOM_NUM_DURA_MINI2 = 234;
 		public const int RESCOM_NUM_WEIGHT2 = RESCOM_NUM_WEIGHT1 + 1;
 		public const int RESCOM_NUM33B = 235;
-		public const int RESCOM_NUM_DURABILITY1 = 236;
-		public const int RESCOM_NUM_HANGAR_R = 237;
 		public const int RESCOM_MEDAL_BG = 238;
 		public const int RESCOM_MEDAL_PLUS = 239;
 		public const int RESCOM_POINT_BG = 240;
-		public const int RESCOM_FACILITY_BG = 241;
 		public const int RESCOM_SAVE = 242;
 		public const int RESCOM_ARENA_SCORE = 243;
 		public const int RESCOM_PHOTO_NUM = 244;
+		/// <summary> スクリプトが画面の番号に使う (賄賂の品 SubForm.TYPE_WAIRO_GIFT、来客 TYPE_GUEST、技術のレベルアップ TYPE_TECHNOLOGY_LVUP) </summary>
+		public const int RESCOM_NUM_DURABILITY1 = 170;
+		public const int RESCOM_NUM_HANGAR_R = 177;
+		public const int RESCOM_FACILITY_BG = 222;
 		/// <summary> 評価の星 (これより前の番号は記号つきの名前) </summary>
 		public const int RESCOM_ESTIMATE_STAR = 180;
 
@@ -226,10 +234,10 @@ namespace main
 		public SecureProperty save_;
 		public SecureProperty sysSave_;
 		// The default layout covers every index the pieces use (ints to 166, lngs to 36, strs to 2,
-		// bins to 59, pros[0] for the event counts). ints the pieces test against -1 start at -1.
+		// bins to 59, pros[0] for the event counts). ints and lngs the pieces test against -1 start at -1.
 		public SecureProperty[] defSaveP_ = { new SecureProperty(null, null, null, null, null) };
-		public int[] defSaveI_ = MakeDefaultInts(200, new int[] { 6, 27, 28, 29, 49, 62, 63, 64, 72, 75, 91, 97, 117, 130, 142, 166 });
-		public long[] defSaveL_ = new long[40];
+		public int[] defSaveI_ = MakeDefaultInts(200, new int[] { 6, 27, 28, 29, 49, 51, 52, 62, 63, 64, 72, 75, 91, 97, 117, 118, 130, 166 });
+		public long[] defSaveL_ = Array.ConvertAll(MakeDefaultInts(40, new int[] { 17, 18, 34 }), i => (long)i);
 		public string[] defSaveS_ = { string.Empty, string.Empty, string.Empty, string.Empty };
 		public byte[][] defSaveB_ = new byte[64][];
 		/// <summary> 使っているセーブスロット </summary>
@@ -680,7 +688,7 @@ namespace main
 		}
 
 		/// <summary>
-		/// ラベルが softLabels_[label] のソフトキー (左 0x200000、右 0x400000) か、key が押されたか
+		/// ラベルが softLabels_[label] のソフトキー (左 0x200000、右 0x400000、中央 0x800000、追加 0x1000000) か、key が押されたか
 		/// </summary>
 		public bool IsPushSoftLabel(int label, int key)
 		{
@@ -707,12 +715,22 @@ namespace main
 			{
 				return true;
 			}
+			if (text == top.softLabelTexts_[2] && canvas.CheckKeyPulse(KEY_SOFT3))
+			{
+				return true;
+			}
+			if (text == top.softLabelTexts_[3] && canvas.CheckKeyPulse(KEY_SOFT4))
+			{
+				return true;
+			}
 			return false;
 		}
 
-		/// <summary> ソフトキー (左・右) </summary>
+		/// <summary> ソフトキー (左・右・中央・追加) </summary>
 		private const int KEY_SOFT1 = 0x200000;
 		private const int KEY_SOFT2 = 0x400000;
+		private const int KEY_SOFT3 = 0x800000;
+		private const int KEY_SOFT4 = 0x1000000;
 
 		//------------------------------
 		// イベント
