@@ -330,6 +330,13 @@ namespace main
 			resBullet_ = NewResource();
 			resBulletDomains_ = new int[resBullet_.seb.Length][][];
 			for (int i = 0; i < resBulletDomains_.Length; i++) resBulletDomains_[i] = new int[0][];
+			// 機体・生物の形状はスプライト (seb) ごとに一つ: ファイル名 "" は既定のファイル
+			airplaneShapeFiles_ = new string[resAirplane_.seb.Length];
+			creatureShapeFiles_ = new string[resCreature_.seb.Length];
+			System.Array.Fill(airplaneShapeFiles_, "");
+			System.Array.Fill(creatureShapeFiles_, "");
+			airplaneShape_ = new ShapeData[airplaneShapeFiles_.Length];
+			creatureShape_ = new ShapeData[creatureShapeFiles_.Length];
 		}
 
 		/// <summary>
