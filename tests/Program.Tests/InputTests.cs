@@ -39,9 +39,14 @@ namespace Program.Tests
             Frames(60);
             Canvas.GetInstance().KeyClick(0x100000);
             Frames(60);
-            // The start's question (notifications): "no".
+            // The start's question (notifications): "no"; then the opening's notices, in turn.
             Tap(166, 230);
             Frames(10);
+            while (Top() != null)
+            {
+                Canvas.GetInstance().KeyClick(0x100000);
+                Frames(10);
+            }
             Assert.IsType<GameForm>(FormManager.GetInstance().GetTopForm());
 
             // The menu's soft key, then the system row of the main menu, then its quit row (the

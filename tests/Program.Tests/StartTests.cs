@@ -48,18 +48,25 @@ namespace Program.Tests
             // A new game: the only menu entry on a first start.
             StartAndChoose(0);
             Assert.Same(app.frmGame_, FormManager.GetInstance().GetForm(0));
+            // The start's question and the opening's notices.
+            while (FormManager.GetInstance().GetTopForm() is SubForm)
+            {
+                Canvas.GetInstance().KeyClick(SELECT);
+                Frames(10);
+            }
 
             app.AddMoney(12345);
             app.save_.ints[1] = 7;
             app.townData_[2].growth_ = 4321;
             app.SaveGame();
+            long money = app.save_.lngs[1];
 
             // The next start offers to continue, first in the menu.
             app.save_.ints[1] = 0;
             app.townData_[2].growth_ = 0;
             StartAndChoose(0);
             Assert.Same(app.frmGame_, FormManager.GetInstance().GetForm(0));
-            Assert.Equal(12345L, (long)app.save_.lngs[1]);
+            Assert.Equal(money, (long)app.save_.lngs[1]);
             Assert.Equal(7, (int)app.save_.ints[1]);
             Assert.Equal(4321, app.townData_[2].growth_);
         }
