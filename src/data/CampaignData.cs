@@ -79,6 +79,10 @@ namespace data
 		/// 状態
 		/// </summary>
 		public int state_;
+		/// <summary>
+		/// 成功した回数(初回と二回目以降のスクリプトを分ける)
+		/// </summary>
+		public int count_;
 
 		/// <summary>
 		/// コンストラクタ
@@ -135,6 +139,7 @@ namespace data
 		/// </summary>
 		public override void NewGame()
 		{
+			count_ = 0;
 			ResetPeriod();
 			Update();
 		}
@@ -147,6 +152,7 @@ namespace data
 			// The period is not saved; it is rebuilt from the row for the current time zone.
 			CalcPeriod(main.AppData.GetTimeMillis());
 			state_ = StreamUtil.ReadByte(stream);
+			count_ = StreamUtil.ReadInt(stream);
 		}
 
 		/// <summary>
@@ -155,6 +161,7 @@ namespace data
 		public override void Serialize(OutputStream os)
 		{
 			StreamUtil.WriteByte(os, state_);
+			StreamUtil.WriteInt(os, count_);
 		}
 
 		/// <summary>
@@ -200,7 +207,7 @@ namespace data
 			if (state_ == STATE_CLOSE)
 			{
 				// A finished yearly campaign waits for its next year's period.
-				if (!IsEveryYear())
+				if (!IsEveryYear() || now < period_[1])
 				{
 					return;
 				}
@@ -221,8 +228,23 @@ namespace data
 			}
 			else
 			{
+				// A period that ends before the campaign was taken runs the failure script.
+				if (state_ == STATE_OPEN)
+				{
+					apdat_.ExecuteScript(count_ == 0 ? failureFirstScript_ : failureNormalScript_, true, name_, null, 0);
+				}
 				ChangeState(STATE_CLOSE);
 			}
+		}
+
+		/// <summary>
+		/// 開催中のキャンペーンを受ける(キャンペーンの係に話しかけた時): 成功時スクリプトを実行して済にする
+		/// </summary>
+		public void Success()
+		{
+			apdat_.ExecuteScript(count_ == 0 ? successFirstScript_ : successNormalScript_, true, name_, null, 0);
+			count_++;
+			ChangeState(STATE_CLOSE);
 		}
 
 		/// <summary>

@@ -155,6 +155,14 @@ namespace data
 		/// ゴール到達時スクリプト
 		/// </summary>
 		public int[][] goalScript_;
+		/// <summary>
+		/// 依頼人(キャラクターID、MONEY_MEDAL_RATE以上はグループ)
+		/// </summary>
+		public int client_;
+		/// <summary>
+		/// 内容(素材集め {アイテムID, 個数}、討伐・探索 {ステージID}、派遣 {費用, 派遣時間(分)})
+		/// </summary>
+		public int[] questData_;
 
 		///* 動的データ *///
 		/// <summary>
@@ -220,6 +228,8 @@ namespace data
 			bossLoseScript_ = EventData.ReadScript(strs[c++]);
 			goalScript_ = EventData.ReadScript(strs[c++]);
 			flag_ = JInteger.ParseInt(strs[c++]);
+			client_ = JInteger.ParseInt(strs[c++]);
+			questData_ = main.Util.GetIntArray(strs[c++]);
 
 			isAppearTerm_ = appearTerms_.Length > 0;
 		}

@@ -406,6 +406,51 @@ namespace form
 		{
 		}
 
+		// The lists the menu steps through, taken from the tables; back (label 3) leaves.
+		public override bool Init()
+		{
+			base.Init();
+			floors_ = apdat_.floorData_.Where(f => f != null).ToArray();
+			guestList_ = new int[] { -1 }.Concat(AppData.GUESTCHARAS.Select(g => (int)g[0])).ToArray();
+			beginGuestChara_ = apdat_.save_.ints[64];
+			guestIndex_ = Math.Max(0, Array.IndexOf(guestList_, beginGuestChara_));
+			itemList_ = Enumerable.Range(0, apdat_.itemData_.Length).Where(i => apdat_.itemData_[i] != null).ToArray();
+			charaList_ = Enumerable.Range(0, apdat_.characters_.Length).Where(i => apdat_.characters_[i] != null).ToArray();
+			// [head][gender] = {head, gender} of the people in the table.
+			Character[] humans = apdat_.characters_.Where(c => c != null && c.head_ >= 0).ToArray();
+			headTable_ = new int[humans.Length == 0 ? 0 : humans.Max(c => c.head_) + 1][][];
+			for (int i = 0; i < headTable_.Length; i++)
+			{
+				headTable_[i] = new int[2][];
+			}
+			foreach (Character c in humans)
+			{
+				headTable_[c.head_][c.gender_ & 1] = new int[] { c.head_, c.gender_ };
+			}
+			// {emblem, picture, value} of every picture of every emblem.
+			emblemList_ = Enumerable.Range(0, apdat_.emblemData_.Length).SelectMany(e => Enumerable.Range(0, apdat_.emblemData_[e].images_.Length).Select(p => new int[] { e, p, apdat_.emblemData_[e].images_[p] })).ToArray();
+			emblem_ = new int[2];
+			airplanes_ = apdat_.airplaneData_.Where(a => a != null).Select(a => new Airplane(a)).ToArray();
+			fieldList_ = new Field[AreaData.LANDFORMNAMES.Length];
+			for (int i = 0; i < fieldList_.Length; i++)
+			{
+				fieldList_[i] = new Field();
+				fieldList_[i].Init(null, null, null, i, true);
+			}
+			creatureList_ = apdat_.creatureData_.Where(c => c != null).Select(c => new int[] { c.id_, c.actionData_.Length }).ToArray();
+			viewport_ = new Viewport();
+			fieldResourceFiles_ = new Vector();
+			creatureResourceFiles_ = new Vector();
+			// Music, jingles (the tracks the game plays as jingles) and the other sounds.
+			int[] jingles = { 4, 5, 21 };
+			sounds_[0] = AppData.BGM.Select(i => apdat_.resSound_.sound[i]).ToList();
+			sounds_[1] = jingles.Select(i => apdat_.resSound_.sound[i]).ToList();
+			sounds_[2] = apdat_.resSound_.sound.Where((s, i) => !AppData.BGM.Contains(i) && !jingles.Contains(i)).ToList();
+			campaings_ = apdat_.campaignData_.Where(c => c != null).ToList();
+			SetSoftLabel(0, 3, -1, -1);
+			return true;
+		}
+
 		public void RegistLoadImage(kairo.unity.ui.Seb seb, string[] imageFileList, bool[] loadList)
 		{
 			for (int maxFrame = seb.GetMaxFrame(), frameIndex = 0; frameIndex < maxFrame; frameIndex++)
@@ -887,7 +932,7 @@ namespace form
 						g.DrawString(StringUtil.Replace(text, funit_.fighter_.creature_.name_), 20f, (float)(y + padding * 4 + 2 + 15));
 					}
 				}
-				if (!reload_ && creatureResourceLoaded_)
+				if (!reload_ && creatureResourceLoaded_ && funit_ != null)
 				{
 					Fighter fighter = funit_.fighter_;
 					if (fighter != null)

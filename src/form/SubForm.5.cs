@@ -639,7 +639,7 @@ namespace form {
 				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_ARENA || type_ == TYPE_LOBBY || type_ == TYPE_COMPOSE_MATERIAL
-				|| type_ == TYPE_MARKET_RIREKI) {
+				|| type_ == TYPE_MARKET_RIREKI || type_ == TYPE_TRIAL_LIST) {
 				InitChoiceList();
 			} else if (type_ == TYPE_GIFT && arg1_ == 1) {
 				viewport_ = new Viewport();
@@ -1180,6 +1180,11 @@ namespace form {
 				Quest quest = (Quest)apdat_.questList_.ElementAt(i);
 				aryList_[quest.state_ == 0 ? 1 : 0].AddElement(quest);
 			}
+			foreach (QuestData data in apdat_.questData_) {
+				if (data != null && data.state_ == QuestData.STATE_CLEAR) {
+					aryList_[2].AddElement(data);
+				}
+			}
 		}
 
 		// Items a reinforce slot can take: qlist1_ one page of item indexes (-1 clears).
@@ -1631,6 +1636,16 @@ namespace form {
 			} else if (type_ == TYPE_LOBBY) {
 				for (int i = 0; lobbyList_ != null && i < lobbyList_.Length; i++) {
 					ids.Add(i);
+				}
+			} else if (type_ == TYPE_TRIAL_LIST) {
+				// The medal man starts the week's trials when they are offered (lngs[34] 0).
+				if (apdat_.save_.lngs[34] == 0) {
+					apdat_.StartTrialEvents();
+				}
+				for (int i = 0; i < apdat_.trialEvents_.Length; i++) {
+					if (apdat_.trialEvents_[i] != null) {
+						ids.Add(i);
+					}
 				}
 			}
 			list1_ = ids.ToArray();
@@ -2633,7 +2648,8 @@ namespace form {
 			} else if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
 				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
-				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
+				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI
+				|| type_ == TYPE_TRIAL_LIST) {
 				return UpdateChoice();
 
 			} else if (IsNoticeType() || type_ == TYPE_DECORATION_INFO || type_ == TYPE_BILLING_ERR || type_ == TYPE_MARKET_NOTES
@@ -4248,7 +4264,8 @@ namespace form {
 			if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
 				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
-				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
+				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI
+				|| type_ == TYPE_TRIAL_LIST) {
 				string[] rows = ChoiceRows();
 				if (type_ == TYPE_TOWN_INFO) {
 					int[] pos = DrawWindow(g, 218, 100, LT("subform text 177"), 8, 8, 21, 0, page_, list1_.Length);
@@ -4336,6 +4353,8 @@ namespace form {
 				return LT("subform text 192");
 			} else if (type_ == TYPE_LOBBY) {
 				return LT("subform text 193");
+			} else if (type_ == TYPE_TRIAL_LIST) {
+				return LT("subform text 200");
 			}
 			return LT("subform text 194");
 		}
@@ -4378,6 +4397,11 @@ namespace form {
 					rows[i] = ((Airplane)apdat_.airplanes_.ElementAt(id)).GetName();
 				} else if (type_ == TYPE_LOBBY) {
 					rows[i] = lobbyList_[id].teamName_;
+				} else if (type_ == TYPE_TRIAL_LIST) {
+					// Day, trial, count / needed, medals; today's is marked, an achieved one done.
+					TrialEvent trial = apdat_.trialEvents_[id];
+					rows[i] = (trial == apdat_.GetTodayTrial() ? "*" : "") + LT("trial <0> <1>/<2> <3>", trial.id_ + "\t" + trial.count_ + "\t" + trial.terms_ + "\t" + trial.medal_)
+						+ (trial.achieve_ ? " " + LT("subform text 201") : "");
 				} else {
 					rows[i] = "" + id;
 				}

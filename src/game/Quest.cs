@@ -91,6 +91,8 @@ namespace game
             Init();
             data_ = qdata;
             questType_ = qdata.questType_;
+            client_ = qdata.client_;
+            questData_ = (int[])qdata.questData_.Clone();
             // The data's drop item (a PackElements value) is the prize.
             if (qdata.dropItem_ != -1)
                 prizeItems_ = new int[] { qdata.dropItem_, qdata.dropItemNum_ };

@@ -788,10 +788,18 @@ namespace main
 				if (trialEvents_[i].count_ >= trialEvents_[i].terms_) {
 					trialEvents_[i].achieve_ = true;
 					trialEvents_[i].new_ = false;
+					AddMedal (trialEvents_[i].medal_, 2);
 					if (GetTodayTrial () == trialEvents_[i]) {
 						AddPopupMessage (0, Language.LT ("今日の課題を達成しました!!", string.Empty));
 					}
 				}
+			}
+
+			// A finished week ends the trials; the medal man comes back once the wait allows.
+			if (IsTrialFinish ()) {
+				save_.lngs[34] = -1;
+				save_.lngs[35] = save_.lngs[33] + trialEvents_.Length * 24L * 60 * 60 * 1000;
+				return;
 			}
 
 			bool hasCoordItem = false;

@@ -337,6 +337,10 @@ namespace main
 			System.Array.Fill(creatureShapeFiles_, "");
 			airplaneShape_ = new ShapeData[airplaneShapeFiles_.Length];
 			creatureShape_ = new ShapeData[creatureShapeFiles_.Length];
+			// 生物の絵は画像ごとに一つ: ファイル名 "" は既定のファイル
+			creatureImageFiles_ = new string[resCreature_.img.Length];
+			System.Array.Fill(creatureImageFiles_, "");
+			creatureImages_ = new Image[creatureImageFiles_.Length];
 		}
 
 		/// <summary>

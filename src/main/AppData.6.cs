@@ -1106,6 +1106,7 @@ namespace main
 				{
 					// 撃墜は特殊処理
 					q = MakeRandomQuest( t );
+					if ( q == null ) continue;
 
 					AreaData area = q.GetField();
 					

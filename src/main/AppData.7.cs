@@ -332,7 +332,12 @@ namespace main {
 					int maxLv = ClampMin(minLv - 2, baseLv);
 
 					Vector resultList = new Vector();
+					int tries = 0;
 					while(true) {
+						if(++tries > 1000) {
+							//条件に合う生物がいない
+							return null;
+						}
 						int level = maxLv + Util.Random(minLv - maxLv + 1);
 						int num = minLv - level + 1;
 
@@ -532,6 +537,9 @@ namespace main {
 			TrialCountUp(5);
 
 			quest.ChangeState(3);
+			if(!quest.IsRandomQuest()) {
+				quest.data_.ChangeState(QuestData.STATE_CLEAR);
+			}
 			questList_.RemoveElement(quest);
 
 			save_.ints[57]++;

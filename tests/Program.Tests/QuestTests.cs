@@ -1,0 +1,136 @@
+using System.Threading;
+using form;
+using kairo.unity.ui;
+using main;
+using Xunit;
+
+namespace Program.Tests
+{
+    // Quests, the trial events and the debug menu, in a new game as the player reaches them.
+    public class QuestTests
+    {
+        private const int SELECT = 0x100000;
+        private const int DOWN = 0x80000;
+        private const int RIGHT = 0x40000;
+
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
+                FormManager.GetInstance().RunFrame();
+                Thread.Sleep(5);
+            }
+        }
+
+        private static void Key(int key, int frames = 3)
+        {
+            Canvas.GetInstance().KeyClick(key);
+            Frames(frames);
+        }
+
+        private static SubForm Top()
+        {
+            return FormManager.GetInstance().GetTopForm() as SubForm;
+        }
+
+        private static int Floors(AppData app)
+        {
+            return System.Linq.Enumerable.Sum(app.hangar_.floors_, c => System.Linq.Enumerable.Count(c, f => f != null));
+        }
+
+        // A new game from the title, with the start's question and the opening's notices closed.
+        private static AppData NewGame()
+        {
+            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
+            Main.Start();
+            Frames(60);
+            Key(SELECT, 60);
+            surface.GameView.GetInstance().Tap(166, 230);
+            Frames(10);
+            while (Top() != null)
+            {
+                Key(SELECT, 10);
+            }
+            return AppData.GetInstance();
+        }
+
+        [Fact]
+        public void ACollectQuestIsAcceptedReportedAndPaid()
+        {
+            AppData app = NewGame();
+            // The search for what has come to light (run after the login) posts the quests.
+            app.StartUpdateGuildRankOrTechnology();
+            for (int i = 0; i < 20 && app.questList_.Size() < 4; i++)
+            {
+                Frames(30);
+                while (Top() != null) Key(SELECT, 5);
+            }
+            game.Quest quest = app.GetQuest(0);
+            Assert.Equal(game.Quest.TYPE_COLLECT, quest.questType_);
+
+            // The board: the offered tab, the quest, accept.
+            app.Push(new SubForm(30));
+            Frames(2);
+            Key(RIGHT);
+            for (int i = 0; i < Top().aryList_[1].IndexOf(quest); i++) Key(DOWN);
+            Key(SELECT);
+            Key(SELECT);
+            while (Top().type_ != 30) Key(SELECT);
+            Assert.Equal(game.Quest.STATE_ACCEPTED, quest.state_);
+
+            // With the items in stock it is reported from the accepted tab and paid.
+            app.AddStockItem(quest.questData_[0], quest.questData_[1]);
+            long money = app.save_.lngs[1];
+            Key(0x10000);
+            for (int i = 0; i < Top().aryList_[0].IndexOf(quest); i++) Key(DOWN);
+            Key(SELECT);
+            Key(SELECT);
+            Assert.Equal(money + 500, (long)app.save_.lngs[1]);
+            Assert.Equal(0L, app.GetStockItem(quest.questData_[0]));
+            Assert.Null(app.GetQuest(0));
+            Assert.Equal(data.QuestData.STATE_CLEAR, app.questData_[0].state_);
+        }
+        [Fact]
+        public void ATrialEventIsCountedToItsEndAndPaid()
+        {
+            AppData app = NewGame();
+            // The medal man offers the week's trials (the wait is over); his list starts them.
+            app.save_.lngs[34] = 0;
+            if (app.GetCalendar()[4] >= 23) app.save_.lngs[16] += 2 * 60 * 60 * 1000L;
+            app.Push(new SubForm(SubForm.TYPE_TRIAL_LIST));
+            app.frmGame_.deactive_ = false;
+            Frames(2);
+            game.TrialEvent trial = app.GetTodayTrial();
+            Assert.Equal(1L, (long)app.save_.lngs[34]);
+            Assert.Single(Top().list1_);
+
+            // Counted past its terms (as sorties, chests, quests or photos count it), then back
+            // on the main screen it is achieved and its medals paid once.
+            int medals = app.GetMedal();
+            for (int i = 0; i < trial.terms_ + 1; i++) app.TrialCountUp(trial.id_);
+            Key(SELECT, 5);
+            Assert.True(trial.achieve_);
+            Assert.Equal(trial.terms_, trial.count_);
+            Assert.Equal(medals + trial.medal_, app.GetMedal());
+            Frames(5);
+            Assert.Equal(medals + trial.medal_, app.GetMedal());
+        }
+
+        [Fact]
+        public void TheDebugMenuAddsAFloorAndCloses()
+        {
+            kairo.common.cfg.Config.DEBUG = true;
+            AppData app = NewGame();
+            Key(1);
+            DebugForm menu = Assert.IsType<DebugForm>(FormManager.GetInstance().GetTopForm());
+            int floors = Floors(app);
+            for (int i = 0; i < 16; i++) Key(DOWN);
+            Key(SELECT);
+            Assert.Equal(floors + 1, Floors(app));
+            Key(0x400000);
+            Assert.False(menu.IsAlive());
+            kairo.common.cfg.Config.DEBUG = false;
+        }
+    }
+}
