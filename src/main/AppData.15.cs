@@ -93,6 +93,8 @@ namespace main
 				attributeData_ = ReadNumberedTable(jar, "AttributeData", (i, s) => new AttributeData(i, s));
 				bulletData_ = ReadNumberedTable(jar, "BulletData", (i, s) => new BulletData(i, s));
 				technologyData_ = ReadNumberedTable(jar, "TechnologyData", (i, s) => new TechnologyData(i, s));
+				// 文章の表 (行番号が番号)
+				talks_ = ReadRows(jar, "Talk");
 			}
 			finally
 			{
@@ -113,6 +115,18 @@ namespace main
 			}
 			itemDataTable_ = new ItemData[categories][];
 			for (int i = 0; i < categories; i++) itemDataTable_[i] = table[i].ToArray();
+
+			// 部屋に現れる住人 (会話を持つ住人): 歩くのは全員、座るのは座る動きを持つ者 (SetSeatChara)
+			List<int> sit = new List<int>();
+			List<int> walk = new List<int>();
+			foreach (Character c in characters_)
+			{
+				if (c == null || c.type_ != Character.TYPE_RESIDENT || c.talk_ == -1 || !c.isRoomAppearance_) continue;
+				walk.Add(c.id_);
+				if (c.motions_[0] != 0) sit.Add(c.id_);
+			}
+			sitResidents_ = sit.ToArray();
+			walkResidents_ = walk.ToArray();
 		}
 
 		/// <summary>

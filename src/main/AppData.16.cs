@@ -165,13 +165,22 @@ namespace main
 		public static readonly int[] BGM = { 2, 3, 10, 20 };
 		/// <summary> ランダム依頼を出す時刻 (時) </summary>
 		public static readonly int[] RANDOM_QUEST_HOURS = { 0, 6, 12, 18 };
-		/// <summary> 店にいるキャラ {キャラID, 出現に要るフラグ (0:いつも)} (どのキャラかは作品のデータ: まだ空) </summary>
-		public static readonly long[][] SHOPCHARAS = new long[0][];
-		/// <summary> 来客キャラ {キャラID, 出現に要るフラグ} (どのキャラかは作品のデータ: まだ空) </summary>
-		public static readonly long[][] GUESTCHARAS = new long[0][];
+		/// <summary> 店にいるキャラ {キャラID, 出現に要るフラグ (0:いつも), 話しかけて開く店 (SubForm の種類)} </summary>
+		public static readonly long[][] SHOPCHARAS = {
+			new long[] { 12, 0, 68 },
+			new long[] { 13, 0, 184 },
+			new long[] { 15, 0, 185 },
+			new long[] { 17, 0, 79 },
+		};
+		/// <summary> 来客キャラ {キャラID, 出現に要るフラグ, 話しかけて開く画面 (SubForm の種類)}: かぼちゃの店、塗装、弟子 </summary>
+		public static readonly long[][] GUESTCHARAS = {
+			new long[] { 4, FLAG_CUSTOM_SHOP, 21 },
+			new long[] { 14, 4, 147 },
+			new long[] { 19, 4, 136 },
+		};
 		/// <summary> ソフトキーのラベル (0 はラベルなし。文言は番号を名乗る仮のもの) </summary>
 		public static readonly string[] softLabels_ = MakeSoftLabels(64);
-		/// <summary> 会話 (タブ区切り: 話者, 文) </summary>
+		/// <summary> 会話 (res/data/Talk.txt の行: タブ区切りで 話者, 代わりの話者, 種類, 次の会話, 文...) </summary>
 		public static string[] talks_ = new string[0];
 		/// <summary> セーブが進んだ所 (失敗の報告用) </summary>
 		public static int saveLine_;

@@ -560,14 +560,158 @@ namespace game.room
 
         #region 話しかけ
         /// <summary>
-        /// 話しかける
+        /// 話しかける。強調表示の記録を消し、話し相手を save_.ints[6] に入れて、種類ごとの画面を開く
+        /// (話すだけの相手は自分の会話)。
         /// </summary>
         public void Talk()
         {
             talkWait_ = TALK_WAIT;
-            // What a talk opens (conversation, shop, menus...) depends on the object's type and
-            // the game's event flow.
-            throw new System.NotImplementedException();
+            main.AppData apdat = main.AppData.GetInstance();
+            int emphasis = apdat.SearchRoomObjectEmphasis(this);
+            if (emphasis != -1)
+            {
+                apdat.roomObjectEmphasis_.RemoveElementAt(emphasis);
+            }
+            Character chara = GetChara();
+            if (chara != null)
+            {
+                apdat.save_.ints[6] = chara.id_;
+            }
+            form.SubForm sub = null;
+            switch (type_)
+            {
+                case TYPE_CHARA:
+                    if (chara != null && chara.state_ == Character.STATE_MEMBER)
+                    {
+                        sub = new form.SubForm(15);
+                        sub.chara_ = chara;
+                    }
+                    break;
+                case TYPE_PLANE:
+                    sub = new form.SubForm(19);
+                    sub.airplane_ = GetPlane();
+                    break;
+                case 3:
+                    // The landlady takes the recruiting.
+                    TalkRecruit();
+                    return;
+                case 4:
+                    sub = new form.SubForm((int)FindScreen(main.AppData.SHOPCHARAS, chara));
+                    sub.chara_ = chara;
+                    break;
+                case 5:
+                    // The hangar seen from the pub: go there.
+                    apdat.frmGame_.SetFade(2);
+                    return;
+                case TYPE_GUEST:
+                    long screen = FindScreen(main.AppData.GUESTCHARAS, chara);
+                    if (screen != -1)
+                    {
+                        sub = new form.SubForm((int)screen);
+                        sub.chara_ = chara;
+                    }
+                    break;
+                case 13:
+                    for (int i = 0; i < apdat.decorationData_.Length && sub == null; i++)
+                    {
+                        if (apdat.decorationData_[i] != null && apdat.decorationData_[i].acquireOk_)
+                        {
+                            sub = new form.SubForm(form.SubForm.TYPE_ACQUIRE_DECORATION);
+                            sub.decoration_ = apdat.decorationData_[i];
+                        }
+                    }
+                    break;
+                case 16:
+                    if (present_ && (int)apdat.save_.ints[97] != -1)
+                    {
+                        // The resident hands over the day's present.
+                        apdat.ExecuteScript(new int[] { 34, (int)apdat.save_.ints[97], 1, chara.id_ }, true, null, null, null);
+                        apdat.save_.ints[97] = -1;
+                        apdat.save_.lngs[17] = main.AppData.GetTimeMillis();
+                        present_ = false;
+                        return;
+                    }
+                    sub = MakeResidentTalk(chara);
+                    break;
+                case 21:
+                case 22:
+                    sub = new form.SubForm(30);
+                    break;
+                case 23:
+                    // The mail: the news received so far, in the order they came.
+                    apdat.save_.ints[149] = 0;
+                    for (int i = 0; i < apdat.backnumber_.Size(); i++)
+                    {
+                        object[] news = (object[])apdat.backnumber_.ElementAt(i);
+                        apdat.Push(form.SubForm.MakeNews(((java.lang.JInteger)news[0]).IntValue(), (string)news[1]));
+                    }
+                    if (apdat.backnumber_.Size() > 0)
+                    {
+                        return;
+                    }
+                    break;
+                case 24:
+                    data.CampaignData[] campaigns = apdat.GetPeriodCampaigns();
+                    string[] names = new string[campaigns.Length];
+                    for (int i = 0; i < names.Length; i++)
+                    {
+                        names[i] = campaigns[i].name_;
+                    }
+                    if (names.Length > 0)
+                    {
+                        sub = form.SubForm.MakeTalkForm(chara.id_, names, null);
+                    }
+                    break;
+                case 26:
+                    sub = new form.SubForm(form.SubForm.TYPE_TRIAL_LIST);
+                    sub.chara_ = chara;
+                    break;
+            }
+            if (sub == null && chara != null && chara.talk_ != -1)
+            {
+                sub = form.SubForm.MakeTalkForm(chara.talk_, chara.name_);
+            }
+            if (sub != null)
+            {
+                apdat.Push(sub);
+            }
+        }
+
+        /// <summary>
+        /// {キャラID, フラグ, 画面の種類} の表からキャラの画面の種類を引く (無ければ-1)
+        /// </summary>
+        private static long FindScreen(long[][] table, Character chara)
+        {
+            for (int i = 0; i < table.Length; i++)
+            {
+                if (chara != null && table[i][0] == chara.id_)
+                {
+                    return table[i][2];
+                }
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// 住人の会話: 自分の会話か、聞けるようになった住人の会話 (ResidentTalkData) のどれか
+        /// </summary>
+        private static form.SubForm MakeResidentTalk(Character chara)
+        {
+            main.AppData apdat = main.AppData.GetInstance();
+            java.util.Vector talks = new java.util.Vector();
+            for (int i = 0; i < apdat.residentTalkData_.Length; i++)
+            {
+                if (apdat.residentTalkData_[i] != null && apdat.residentTalkData_[i].state_ == data.ResidentTalkData.STATE_FINDED)
+                {
+                    talks.AddElement(apdat.residentTalkData_[i]);
+                }
+            }
+            int pick = main.Util.Random(talks.Size() + 1);
+            if (pick == talks.Size())
+            {
+                return form.SubForm.MakeTalkForm(chara.talk_, chara.name_);
+            }
+            return form.SubForm.MakeTalkForm(chara.id_, ((data.ResidentTalkData)talks.ElementAt(pick)).text_, chara.name_);
         }
 
         /// <summary>
@@ -606,7 +750,19 @@ namespace game.room
         /// </summary>
         public static void TalkRecruit()
         {
-            throw new System.NotImplementedException();
+            main.AppData apdat = main.AppData.GetInstance();
+            if (!apdat.recruitRun_)
+            {
+                apdat.Push(new form.SubForm(form.SubForm.TYPE_MERCENARY_REQUIRE));
+                return;
+            }
+            long remain = apdat.recruitTimeMax_ - (main.AppData.GetTimeMillis() - apdat.recruitBegin_);
+            if (remain <= 0L)
+            {
+                apdat.Push(new form.SubForm(form.SubForm.TYPE_RECRUIT_LIST));
+                return;
+            }
+            apdat.Push(form.SubForm.MakeDialog(form.MyFormBase.LT("recruit wait <0>", main.AppData.GetTimeText(remain))));
         }
         #endregion
     }
