@@ -95,6 +95,23 @@ namespace main
 				technologyData_ = ReadNumberedTable(jar, "TechnologyData", (i, s) => new TechnologyData(i, s));
 				// 文章の表 (行番号が番号)
 				talks_ = ReadRows(jar, "Talk");
+				eventMsgs_ = ReadRows(jar, "EventMessage");
+				manualTexts_ = ReadRows(jar, "Manual");
+				// ニュース: 種類, ページ... / エンブレム: 画像, 画像ごとの名前...
+				string[] news = ReadRows(jar, "News");
+				newsTypes_ = new int[news.Length];
+				newsTexts_ = new string[news.Length];
+				for (int i = 0; i < news.Length; i++)
+				{
+					int tab = news[i].IndexOf('\t');
+					newsTypes_[i] = int.Parse(news[i].Substring(0, tab));
+					newsTexts_[i] = news[i].Substring(tab + 1);
+				}
+				emblemData_ = ReadTable(jar, "EmblemData", s =>
+				{
+					string[] cols = s.Split('\t');
+					return new EmblemData { images_ = Util.GetIntArray(cols[0]), imgNames_ = cols[1..] };
+				});
 			}
 			finally
 			{
