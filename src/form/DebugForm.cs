@@ -431,6 +431,7 @@ namespace form
 			emblemList_ = Enumerable.Range(0, apdat_.emblemData_.Length).SelectMany(e => Enumerable.Range(0, apdat_.emblemData_[e].images_.Length).Select(p => new int[] { e, p, apdat_.emblemData_[e].images_[p] })).ToArray();
 			emblem_ = new int[2];
 			airplanes_ = apdat_.airplaneData_.Where(a => a != null).Select(a => new Airplane(a)).ToArray();
+			apdat_.LoadShapeData(airplanes_.Select(a => a.GetShapeIndex()).Distinct().ToArray(), null);
 			fieldList_ = new Field[AreaData.LANDFORMNAMES.Length];
 			for (int i = 0; i < fieldList_.Length; i++)
 			{

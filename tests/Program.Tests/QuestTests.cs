@@ -39,6 +39,16 @@ namespace Program.Tests
             return System.Linq.Enumerable.Sum(app.hangar_.floors_, c => System.Linq.Enumerable.Count(c, f => f != null));
         }
 
+        // A tap on a person in the pub: the main screen talks to them.
+        private static void TapPerson(AppData app, int type)
+        {
+            GameForm game = app.frmGame_;
+            game.room.RoomObject person = game.GetRoomObject(type);
+            int scene = game.GetSceneType();
+            surface.GameView.GetInstance().Tap((int)person.x_ - game.cam_[scene][0], (int)person.y_ - game.cam_[scene][1] + GameForm.VIEW_Y - 8);
+            Frames(3);
+        }
+
         // A new game from the title, with the start's question and the opening's notices closed.
         private static AppData NewGame()
         {
@@ -69,9 +79,9 @@ namespace Program.Tests
             game.Quest quest = app.GetQuest(0);
             Assert.Equal(game.Quest.TYPE_COLLECT, quest.questType_);
 
-            // The board: the offered tab, the quest, accept.
-            app.Push(new SubForm(30));
-            Frames(2);
+            // The board from its person (headquarters): the offered tab, the quest, accept.
+            TapPerson(app, 22);
+            Assert.Equal(30, Top().type_);
             Key(RIGHT);
             for (int i = 0; i < Top().aryList_[1].IndexOf(quest); i++) Key(DOWN);
             Key(SELECT);
@@ -95,12 +105,12 @@ namespace Program.Tests
         public void ATrialEventIsCountedToItsEndAndPaid()
         {
             AppData app = NewGame();
-            // The medal man offers the week's trials (the wait is over); his list starts them.
+            // Once the wait is over the medal man comes to the pub; his list starts the week's trials.
             app.save_.lngs[34] = 0;
             if (app.GetCalendar()[4] >= 23) app.save_.lngs[16] += 2 * 60 * 60 * 1000L;
-            app.Push(new SubForm(SubForm.TYPE_TRIAL_LIST));
-            app.frmGame_.deactive_ = false;
-            Frames(2);
+            Frames(30);
+            TapPerson(app, 26);
+            Assert.Equal(SubForm.TYPE_TRIAL_LIST, Top().type_);
             game.TrialEvent trial = app.GetTodayTrial();
             Assert.Equal(1L, (long)app.save_.lngs[34]);
             Assert.Single(Top().list1_);

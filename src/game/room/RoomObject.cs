@@ -656,6 +656,8 @@ namespace game.room
                     for (int i = 0; i < names.Length; i++)
                     {
                         names[i] = campaigns[i].name_;
+                        // Told of, the campaign is taken: its success script runs.
+                        campaigns[i].Success();
                     }
                     if (names.Length > 0)
                     {
