@@ -139,17 +139,15 @@ namespace form
 		// After the fade out: readies the game chosen and changes to the game screen.
 		private bool StartGame()
 		{
-			// The per-game forms and buffers are made anew first; the new or loaded game fills them.
-			bool played = apdat_.reservedAllInit_;
+			// The per-game forms and buffers are made anew first; the new or loaded game fills them
+			// (a return to the title saved the game played on the way).
 			apdat_.AllInit();
 			if (next_ == MENU_NEW)
 			{
 				NewGame();
 			}
-			else if (!played)
+			else
 			{
-				// A return to the title left the game played in memory, saved on the way: it is the
-				// one continued.
 				LoadGame();
 			}
 			return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);

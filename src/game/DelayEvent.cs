@@ -41,6 +41,8 @@ namespace game
             StreamUtil.WriteInt(os, hour_);
             StreamUtil.WriteInt(os, wait_);
             StreamUtil.WriteInt(os, chara_);
+            // The script's table and row (AppData.GetDelayId), so that a load finds the same script.
+            StreamUtil.WriteInt(os, main.AppData.GetInstance().GetDelayId(script_));
             StreamUtil.WriteArray(os, script_);
             // null and "" are told apart by a flag.
             StreamUtil.WriteBoolean(os, args_ != null);
@@ -60,57 +62,20 @@ namespace game
             hour_ = StreamUtil.ReadInt(stream);
             wait_ = StreamUtil.ReadInt(stream);
             chara_ = StreamUtil.ReadInt(stream);
+            int delayId = StreamUtil.ReadInt(stream);
             int n = StreamUtil.ReadInt(stream);
             script_ = n < 0 ? new int[0][] : new int[n][];
             for (int i = 0; i < script_.Length; i++)
             {
                 script_[i] = ReadInts(stream);
             }
-            script_ = FindEventScript(script_);
+            if (delayId != -1)
+            {
+                script_ = main.AppData.GetInstance().GetDelayScript(delayId);
+            }
             args_ = StreamUtil.ReadBoolean(stream) ? StreamUtil.ReadString(stream) : null;
             argi_ = ReadInts(stream);
             line_ = StreamUtil.ReadInt(stream);
-        }
-
-        /// <summary>
-        /// 同じ中身のイベントのスクリプトがあればそれを返す (AppData.CheckDelayEvent は参照で比べる)
-        /// </summary>
-        private static int[][] FindEventScript(int[][] script)
-        {
-            if (script.Length == 0)
-            {
-                return script;
-            }
-            data.EventData[] events = main.AppData.GetInstance().eventData_;
-            for (int i = 0; events != null && i < events.Length; i++)
-            {
-                if (events[i] != null && SameScript(events[i].execsScript_, script))
-                {
-                    return events[i].execsScript_;
-                }
-            }
-            return script;
-        }
-
-        private static bool SameScript(int[][] a, int[][] b)
-        {
-            if (a == null || a.Length != b.Length)
-            {
-                return false;
-            }
-            for (int i = 0; i < a.Length; i++)
-            {
-                if (a[i] == null || b[i] == null)
-                {
-                    if (a[i] != b[i]) return false;
-                    continue;
-                }
-                if (!System.Linq.Enumerable.SequenceEqual(a[i], b[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         /// <summary>
