@@ -720,6 +720,7 @@ namespace form
 
 			if (openPub_)
 			{
+				openPub_ = false;
 				ChangeState(STATE_OPEN);
 			}
 			else

@@ -150,6 +150,8 @@ namespace form
 			{
 				LoadGame();
 			}
+			// Coming from the title, the main screen opens the pub with its start-up tasks.
+			apdat_.frmGame_.openPub_ = true;
 			return formMan_.ChangeCurrentForm(apdat_.frmGame_, false);
 		}
 

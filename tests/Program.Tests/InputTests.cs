@@ -39,12 +39,13 @@ namespace Program.Tests
             Frames(60);
             Canvas.GetInstance().KeyClick(0x100000);
             Frames(60);
-            // The start's question (notifications): "no"; then the opening's notices, in turn.
+            // The start's question (notifications): "no"; then the login news and the opening's notices, in
+            // turn, up to the first plane's talk (event 137).
             Tap(166, 230);
             Frames(10);
-            while (Top() != null)
+            while (Top() != null || !AppData.GetInstance().CheckAlreadyEvent(137))
             {
-                Canvas.GetInstance().KeyClick(0x100000);
+                if (Top() != null) Canvas.GetInstance().KeyClick(0x100000);
                 Frames(10);
             }
             Assert.IsType<GameForm>(FormManager.GetInstance().GetTopForm());
