@@ -142,6 +142,11 @@ namespace form
 		public virtual int GetTouchValue(int type, int index)
 		{
 			int value;
+			SecureInt[] setting = GetSetting(type, out int slot);
+			if (setting != null)
+			{
+				return setting[slot];
+			}
 			if (touchValues_.TryGetValue((int)(type & 0xFFFF0000L), out value))
 			{
 				return value;
@@ -151,7 +156,27 @@ namespace form
 
 		public virtual void SetTouchValue(int type, int value)
 		{
+			SecureInt[] setting = GetSetting(type, out int slot);
+			if (setting != null)
+			{
+				setting[slot] = value;
+				return;
+			}
 			touchValues_[(int)(type & 0xFFFF0000L)] = value;
+		}
+
+		// Where a setting of the config screen (SubForm.CONFIG_VALUES) is kept: the quality (0x60000)
+		// and the double speed (0x70000) in the game's save slots 8 and 9 that the game reads, the
+		// others in the system data (ints 40 + the type's number). Null for any other type.
+		private SecureInt[] GetSetting(int type, out int slot)
+		{
+			type = (int)(type & 0xFFFF0000L);
+			slot = type == 0x60000 ? 8 : type == 0x70000 ? 9 : 40 + (type >> 16);
+			if (System.Array.IndexOf(SubForm.CONFIG_VALUES, type) == -1)
+			{
+				return null;
+			}
+			return slot < 40 ? apdat_.save_.ints : apdat_.sysSave_.ints;
 		}
 
 		//------------------------------

@@ -190,8 +190,10 @@ namespace form {
 		//------------------------------
 		// 設定 (type 8)
 		//------------------------------
-		// Each setting is kept as a touch value of its own type (upper 16 bits). Index 3 is the
-		// screen orientation lock; 720896 (0xB0000) is the setting tied to the reward item.
+		// Each setting is kept as a touch value of its own type (upper 16 bits; MyFormBase keeps
+		// them in the save and system data): BGM, the quality (save_.ints[8]), the double speed
+		// (save_.ints[9]), the screen orientation lock (index 3) and 720896 (0xB0000), the setting
+		// tied to the reward item.
 		public static readonly string[] CONFIG_NAMES = { "BGM", "config 1", "config 2", "config 3", "config 4" };
 		public static readonly int[] CONFIG_VALUES = { 0x50000, 0x60000, 0x70000, 0x80000, 0xB0000 };
 		public static readonly int[] CONFIG_VALUE_MAX = { 2, 2, 2, 2, 2 };
@@ -3466,7 +3468,13 @@ namespace form {
 					}
 					values[i] = CONFIG_VALUE_NAMES[i][AppData.Clamp(value, 0, CONFIG_VALUE_NAMES[i].Length - 1)];
 				}
-				DrawList(g, LT("subform text 25"), LT("subform text 26"), rows, values, rows.Length);
+				int[] pos = DrawList(g, LT("subform text 25"), LT("subform text 26"), rows, values, rows.Length);
+				// The arrows beside each value (27 less, 28 more; OnTouchEvent).
+				for (int i = 0; i < rows.Length; i++) {
+					int y = pos[6] + 3 + i * 16;
+					surface.GameView.AddTouch(g, 27, pos[7] - 58, y, 14, 14, 0x20000 | i);
+					surface.GameView.AddTouch(g, 28, pos[7] - 6, y, 14, 14, 0x20000 | i);
+				}
 			} else if (type_ == 9) {
 				int[] pos = DrawWindow(g, 218, 230, LT("subform text 27"), 8, 8, 21, 0, page_, apdat_.manualTexts_.Length);
 				if (textLay_ != null) {

@@ -314,7 +314,11 @@ namespace main
 		/// </summary>
 		public void LoadSystem()
 		{
-			sysSave_ = new SecureProperty(null, new int[64], new long[8], new string[16], new byte[4][]);
+			// 設定の初期値 (MyFormBase.GetSetting): BGM は ON、画面の向きは固定しない
+			int[] ints = new int[64];
+			ints[45] = 1;
+			ints[48] = -1;
+			sysSave_ = new SecureProperty(null, ints, new long[8], new string[16], new byte[4][]);
 			for (int i = 0; i < sysSave_.strs.Length; i++) sysSave_.strs[i] = string.Empty;
 			try
 			{

@@ -347,6 +347,11 @@ public partial class AppData : kairo.unity.ui.SaveRecorder
 		// bgm_ is recorded before playback is tried, so GetBgm reports the request even if
 		// playback throws.
 		bgm_ = bgm;
+		// With the BGM setting (config screen) off nothing plays.
+		if ((int)sysSave_.ints[45] == 0)
+		{
+			bgm = -1;
+		}
 		try
 		{
 			if (bgm == -1)
