@@ -2838,6 +2838,14 @@ namespace form {
 					return true;
 				} else if (type_ == TYPE_BELL_EXEC) {
 					return Pop(stage_ == null ? 0 : stage_.id_);
+				} else if (type_ == TYPE_ACQUIRE_DECORATION && decoration_ != null && decoration_.acquireOk_
+					&& decoration_.acquireRank_ < decoration_.GetRankMax()) {
+					// The decoration is received: its next rank, dated.
+					decoration_.acquireDate_[decoration_.acquireRank_++] = AppData.GetTimeMillis();
+					decoration_.acquireOk_ = false;
+				} else if (type_ == TYPE_RATING_UP && apdat_.save_.ints[84] + 1 < apdat_.teamRatingData_.Length) {
+					// The team's rating goes one up.
+					apdat_.save_.ints[84]++;
 				}
 				return base.Pop();
 			}

@@ -107,6 +107,7 @@ namespace main
 					newsTypes_[i] = int.Parse(news[i].Substring(0, tab));
 					newsTexts_[i] = news[i].Substring(tab + 1);
 				}
+				teamRatingData_ = ReadTable(jar, "TeamRatingData", s => Util.GetIntArray(s));
 				emblemData_ = ReadTable(jar, "EmblemData", s =>
 				{
 					string[] cols = s.Split('\t');
