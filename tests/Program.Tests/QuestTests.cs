@@ -58,18 +58,21 @@ namespace Program.Tests
             Key(SELECT, 60);
             surface.GameView.GetInstance().Tap(166, 230);
             Frames(10);
-            while (Top() != null)
+            AppData app = AppData.GetInstance();
+            for (int i = 0; i < 60 && (Top() != null || app.frmGame_.state_ != 1 || !app.CheckAlreadyEvent(137)); i++)
             {
-                Key(SELECT, 10);
+                if (Top() != null) Canvas.GetInstance().KeyClick(SELECT);
+                Frames(10);
             }
-            return AppData.GetInstance();
+            return app;
         }
 
         [Fact]
         public void ACollectQuestIsAcceptedReportedAndPaid()
         {
             AppData app = NewGame();
-            // The search for what has come to light (run after the login) posts the quests.
+            // The search for what has come to light (the start-up runs it after the login) posts the
+            // quests.
             app.StartUpdateGuildRankOrTechnology();
             for (int i = 0; i < 20 && app.questList_.Size() < 4; i++)
             {
