@@ -55,7 +55,7 @@ namespace data
 		/// </summary>
 		public int seb_;
 		/// <summary>
-		/// フロアごとのパラメータ
+		/// フロアごとのパラメータ: [0] {倉庫に置ける数 (FLAG_STORE), 建設にかかる分, 建てる値段}
 		/// </summary>
 		public int[][] data_;
 		///* 動的データ *///

@@ -57,6 +57,11 @@ namespace form
 				{
 					this.apdat_.Push(new SubForm(26));
 				}
+				else if (sceneType == SCENE_HANGAR)
+				{
+					// A place with nothing on it: the floors that can be built.
+					this.apdat_.Push(new SubForm(SubForm.TYPE_FLOOR_EDIT));
+				}
 			}
 			
 			this.SetStateSoftLabel();

@@ -437,7 +437,20 @@ namespace form {
 				}
 			} else if (type_ == TYPE_RECRUIT_LIST) {
 				if (ary1_ == null) {
+					// Those the notice gathered: the mercenaries who are not members, with no fee
+					// (opt_[0]). With nobody the recruit ends.
 					ary1_ = new java.util.Vector();
+					for (int i = 0; i < apdat_.characters_.Length; i++) {
+						Character c = apdat_.characters_[i];
+						if (c != null && c.type_ == Character.TYPE_MERCENARY && c.state_ != Character.STATE_MEMBER) {
+							ary1_.AddElement(new DataPack(c).SetOption(0));
+						}
+					}
+					if (ary1_.Size() == 0) {
+						apdat_.recruitRun_ = false;
+						base.Pop();
+						return true;
+					}
 				}
 				tabs_ = new int[] { 0, 1, 2 };
 			} else if (type_ == TYPE_PUPIL_SELECT_LIST || type_ == TYPE_PUPIL_DELETE_LIST) {
@@ -636,7 +649,7 @@ namespace form {
 			} else if (type_ == TYPE_REPAIR_FINISH) {
 				value2_ = 0;
 			} else if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_ARENA || type_ == TYPE_LOBBY || type_ == TYPE_COMPOSE_MATERIAL
 				|| type_ == TYPE_MARKET_RIREKI) {
@@ -1220,10 +1233,52 @@ namespace form {
 
 		// The reinforce animation: task_ the steps, qlist2_ the specs {shown, target},
 		// aryList_[slot] {effects, changes, change timers}.
+		// A finished lab task on floor_ gives the steps: its cleared slots (task 100, qlist1_[slot][0]
+		// the item taken out) and its filled ones (task 148, qlist1_[slot][1] the item put in); a
+		// plane gets its new parts at once.
 		private void InitReinforceExec() {
+			java.util.Vector packs = floor_ == null ? new java.util.Vector() : floor_.laboTask_.insertData_;
+			if (airplane_ != null) {
+				qlist2_ = new int[12][];
+				for (int i = 0; i < qlist2_.Length; i++) {
+					qlist2_[i] = new int[] { airplane_.GetSpeck(i), 0 };
+				}
+				for (int i = 0; i < packs.Size(); i++) {
+					DataPack pack = (DataPack)packs.ElementAt(i);
+					airplane_.Equip(pack.GetParts(), 0, pack.opt_[0]);
+				}
+				packs.RemoveAllElements();
+				for (int i = 0; i < qlist2_.Length; i++) {
+					qlist2_[i][1] = airplane_.GetSpeck(i);
+				}
+				task_ = new java.util.Vector();
+				task_.AddElement(new int[] { 1, 0 });
+				task_.AddElement(new int[] { 2, 0 });
+				aryList_ = new java.util.Vector[0];
+				list1_ = new int[4];
+				ary1_ = new java.util.Vector();
+				return;
+			}
 			if (task_ == null) {
 				task_ = new java.util.Vector();
 				task_.AddElement(new int[] { 0, 0, value1_ });
+				qlist1_ = new int[parts_.reinforceSlot_.Length][];
+				List<int> cleared = new List<int> { TYPE_PAWN_SHOP, 0 };
+				for (int i = 0; i < qlist1_.Length; i++) {
+					qlist1_[i] = new int[] { apdat_.GetItemIndex(parts_.reinforceSlot_[i].itemId_, parts_.reinforceSlot_[i].quality_), -1 };
+				}
+				for (int i = 0; i < packs.Size(); i++) {
+					DataPack pack = (DataPack)packs.ElementAt(i);
+					if (pack.GetItem() == null) {
+						cleared.Add(pack.GetInteger().IntValue());
+					} else {
+						qlist1_[pack.opt_[0]][1] = pack.GetItem().id_;
+						task_.AddElement(new int[] { TYPE_FLOOR_EDIT, 0, pack.opt_[0] });
+					}
+				}
+				if (cleared.Count > 2) {
+					task_.InsertElementAt(cleared.ToArray(), 1);
+				}
 				task_.AddElement(new int[] { 1, 0 });
 				task_.AddElement(new int[] { 2, 0 });
 			}
@@ -1578,6 +1633,13 @@ namespace form {
 				for (int i = 0; ary1_ != null && i < ary1_.Size(); i++) {
 					ids.Add(i);
 				}
+			} else if (type_ == TYPE_FLOOR_EDIT) {
+				for (int i = 0; i < apdat_.floorData_.Length; i++) {
+					FloorData floor = apdat_.floorData_[i];
+					if (floor != null && floor.state_ != 0 && (!floor.IsUnique() || floor.haveNum_ > 0)) {
+						ids.Add(i);
+					}
+				}
 			} else if (type_ == TYPE_CREATE_PUPIL) {
 				for (int i = 0; i < apdat_.jobData_.Length; i++) {
 					if (apdat_.jobData_[i] != null && apdat_.jobData_[i].cost_ <= 0) {
@@ -1623,10 +1685,24 @@ namespace form {
 					}
 				}
 			} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-				for (int i = 0; i < apdat_.airplanes_.Size(); i++) {
-					if (apdat_.airplanes_.ElementAt(i) != (object)airplane_) {
-						ids.Add(i);
+				// ary1_ the materials: the other planes (or parts) not at work, and the items that
+				// can be composed.
+				ary1_ = new java.util.Vector();
+				java.util.Vector others = airplane_ != null ? apdat_.airplanes_ : apdat_.parts_;
+				for (int i = 0; i < others.Size(); i++) {
+					object o = others.ElementAt(i);
+					if (o != (object)airplane_ && o != (object)parts_ && Airplane.SearchWorkshop(o) == null) {
+						ary1_.AddElement(o is Airplane ? new DataPack((Airplane)o) : new DataPack((Parts)o));
 					}
+				}
+				for (int i = 0; i < apdat_.items_.Length; i++) {
+					Item item = apdat_.items_[i];
+					if (item != null && item.GetStock() > 0L && item.GetData().composeDurability_ != -1) {
+						ary1_.AddElement(new DataPack(item));
+					}
+				}
+				for (int i = 0; i < ary1_.Size(); i++) {
+					ids.Add(i);
 				}
 			} else if (type_ == TYPE_LOBBY) {
 				for (int i = 0; lobbyList_ != null && i < lobbyList_.Length; i++) {
@@ -2382,6 +2458,8 @@ namespace form {
 						RequestServer("recruit");
 						apdat_.recruitRequire_ = Util.ArrayCopy(list1_);
 						apdat_.recruitBegin_ = AppData.GetTimeMillis();
+						// The notice gathers for one to two hours.
+						apdat_.recruitTimeMax_ = AppData.GetRandomTime(new int[] { 1, 2 });
 					} else if (thMode_ == 9) {
 						RequestServer("ranking");
 					} else if (thMode_ == 24) {
@@ -2604,6 +2682,7 @@ namespace form {
 				}
 
 			} else if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM || type_ == TYPE_ANALYZE_CONFIRM || type_ == TYPE_IMPROVE_CONFIRM
+				|| type_ == TYPE_COMPOSE_EXECUTE
 				|| type_ == TYPE_REINFORCE_CONFIRM || type_ == TYPE_USE_TOOL || type_ == TYPE_BUY_BILLING_ITEM
 				|| type_ == TYPE_WAPPEN_DETAIL || type_ == TYPE_FRIEND_INVITE) {
 				return UpdateConfirm();
@@ -2631,7 +2710,7 @@ namespace form {
 				}
 
 			} else if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
 				return UpdateChoice();
@@ -2735,6 +2814,13 @@ namespace form {
 		// A one-list screen: up and down over list1_ (or the rows of qlist1_), confirm closes
 		// with the row (what it means depends on the type), back closes with -1.
 		private bool UpdateChoice() {
+			if (dialog_ != null) {
+				// A compose done closes the material list too.
+				if (dialog_.type_ == TYPE_COMPOSE_EXECUTE && dialog_.result_ != -1) {
+					return Pop(dialog_.result_);
+				}
+				dialog_ = null;
+			}
 			int count = type_ == TYPE_CHOOSE_PARTS_SE ? qlist1_.Length : list1_.Length;
 			if (type_ == TYPE_TOWN_INFO) {
 				if (canvas_.CheckKeyRepeat(65536) && count > 0) {
@@ -2777,6 +2863,23 @@ namespace form {
 				} else if (type_ == TYPE_FLOOR_INFO) {
 					floor_ = (HangarFloor)ary1_.ElementAt(list1_[select_]);
 					return OpenFloor(floor_);
+				} else if (type_ == TYPE_FLOOR_EDIT) {
+					// The floor is built in a free place (a new level when none is free) for its
+					// price and build time (FloorData data_[0] {store, minutes, price}).
+					FloorData floor = apdat_.floorData_[list1_[select_]];
+					int[] param = floor.data_.Length > 0 ? floor.data_[0] : new int[0];
+					long price = param.Length > 2 ? param[2] : 0;
+					if (!apdat_.CheckMoney(price)) {
+						return Push(LT("お金が足りません"));
+					}
+					apdat_.SubMoney(price);
+					if (floor.IsUnique()) {
+						floor.haveNum_--;
+					}
+					apdat_.hangar_.BuildFloor(floor.id_, null, false, (param.Length > 1 ? param[1] : 0) * 60000L);
+					apdat_.frmGame_.ResetOffscreen();
+					apdat_.AutoSave();
+					return Pop(floor.id_);
 				} else if (type_ == TYPE_CREATE_PUPIL) {
 					chara_ = new Character();
 					chara_.NewGame();
@@ -2794,7 +2897,11 @@ namespace form {
 				} else if (type_ == TYPE_TOWN_INFO) {
 					return base.Pop();
 				} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-					return Push(LT("subform text 11"));
+					dialog_ = new SubForm(TYPE_COMPOSE_EXECUTE);
+					dialog_.airplane_ = airplane_;
+					dialog_.parts_ = parts_;
+					dialog_.data_ = (DataPack)ary1_.ElementAt(list1_[select_]);
+					return base.Push(dialog_);
 				}
 				return base.Pop();
 			} else if (apdat_.IsPushSoftLabel(3)) {
@@ -2803,8 +2910,13 @@ namespace form {
 			return true;
 		}
 
-		// The work chosen on a floor: labs (kind 2) improve parts, the other floors analyse.
+		// The work chosen on a floor: labs (kind 2) improve parts, the other floors analyse. A
+		// floor being built or at work takes no other work (events 544 lab, 543 hall).
 		private bool OpenFloor(HangarFloor floor) {
+			if (floor.state_ == HangarFloor.STATE_BUILD || floor.laboTask_.type_ != LaboTask.TYPE_NONE) {
+				apdat_.ExecEvent(floor.modelId_ == HangarFloor.MODEL_WORKSHOP ? 544 : 543);
+				return true;
+			}
 			SubForm form;
 			if (floor.modelId_ == HangarFloor.MODEL_WORKSHOP) {
 				form = new SubForm(37);
@@ -2874,6 +2986,10 @@ namespace form {
 					return Push(LT("subform text 12"));
 				} else if (type_ == TYPE_FRIEND_INVITE) {
 					return base.Pop();
+				} else if (type_ == TYPE_COMPOSE_EXECUTE) {
+					Compose();
+					apdat_.AutoSave();
+					return Pop(0);
 				}
 				if (!apdat_.CheckMoney(value1_)) {
 					return Push(LT("お金が足りません"));
@@ -2886,6 +3002,34 @@ namespace form {
 				return base.Pop();
 			}
 			return true;
+		}
+
+		// Composes data_ into the plane (or parts) of this screen: the material goes, the target
+		// gains its compose experience (AppData.GetComposeExp) and its levels; an item also gives
+		// a plane its compose durability.
+		private void Compose() {
+			int exp = apdat_.GetComposeExp(data_);
+			if (data_.GetPlane() != null) {
+				apdat_.RemoveAirplane(data_.GetPlane());
+				apdat_.frmGame_.ResetOffscreen();
+			} else if (data_.GetParts() != null) {
+				apdat_.parts_.RemoveElement(data_.GetParts());
+			} else {
+				data_.GetItem().AddStock(-1L);
+				if (airplane_ != null) {
+					airplane_.durability_ = AppData.ClampMax(airplane_.durability_ + data_.GetItem().GetData().composeDurability_, airplane_.GetDurabilityMax(true));
+				}
+			}
+			if (airplane_ != null) {
+				for (airplane_.exp_ += exp; airplane_.exp_ >= airplane_.GetNextExp(airplane_.level_); airplane_.level_++) {
+					airplane_.exp_ -= airplane_.GetNextExp(airplane_.level_);
+				}
+			} else {
+				for (parts_.exp_ += exp; parts_.HasLevel() && parts_.exp_ >= parts_.GetNextExp(parts_.level_); parts_.level_++) {
+					parts_.exp_ -= parts_.GetNextExp(parts_.level_);
+				}
+			}
+			apdat_.PlaySe(6);
 		}
 
 		// Uses one tool: its script runs; a tool with a using time is kept as the tool in use.
@@ -2908,9 +3052,71 @@ namespace form {
 		}
 
 		// Starts the lab work of this confirm on floor_ (technology, analysis, improvement or
-		// reinforcement). LaboTask has no way to start a timed work yet.
+		// reinforcement). What goes into the work leaves the stock now; the finish screens give
+		// the results. Analysis and technology take the minutes of inserting their items.
 		private void StartLaboTask() {
-			throw new NotImplementedException();
+			LaboTask task = floor_.laboTask_;
+			if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM) {
+				TechnologyData technology = (TechnologyData)object_;
+				int[] need = technology.levelups_[technology.level_];
+				ItemData item = apdat_.itemData_[need[0]];
+				item.AddStock(-need[1]);
+				task.Start(LaboTask.TYPE_TECHNOLOGY, new DataPack(technology.id_), need[1] * LaboTask.GetWorkTime(null, new Item(item), true));
+			} else if (type_ == TYPE_ANALYZE_CONFIRM) {
+				// An item's analysis takes it apart and yields what its first data row names {item
+				// id, count}; materials, whose data are their reinforce effects, yield nothing.
+				List<int[]> results = new List<int[]>();
+				long time = 0L;
+				for (int i = 0; i < list1_.Length; i++) {
+					if (list1_[i] == -1) {
+						continue;
+					}
+					Item item = apdat_.items_[list1_[i]];
+					ItemData data = item.GetData();
+					int[] product = data.category_ != Item.CATEGORY_MATERIAL && data.data_.Length > 0 ? data.data_[0] : new int[0];
+					results.Add(new int[] { data.id_, item.GetQuality(), 1, product.Length > 0 ? product[0] : -1, item.GetQuality(), product.Length > 1 ? product[1] : 1 });
+					time += LaboTask.GetWorkTime(null, item, true);
+					item.AddStock(-1L);
+				}
+				task.Start(LaboTask.TYPE_ANALYZE, null, time);
+				task.analyzeResult_ = results.ToArray();
+			} else if (type_ == TYPE_IMPROVE_CONFIRM) {
+				// The plane keeps its old parts while it is worked on; the new ones wait in the task.
+				long time = apdat_.GetAirplaneImproveTime(airplane_, ary1_);
+				java.util.Vector news = new java.util.Vector();
+				for (int i = 0; i < ary1_.Size(); i++) {
+					if (airplane_.parts_[0][i] != ary1_.ElementAt(i)) {
+						news.AddElement(new DataPack(airplane_.parts_[0][i]).SetOption(i));
+					}
+				}
+				for (int i = 0; i < ary1_.Size(); i++) {
+					Parts old = (Parts)ary1_.ElementAt(i);
+					apdat_.parts_.RemoveElement(old);
+					airplane_.parts_[0][i] = old;
+				}
+				task.Start(LaboTask.TYPE_IMPROVE, new DataPack(airplane_), time);
+				task.insertData_ = news;
+			} else if (type_ == TYPE_REINFORCE_CONFIRM) {
+				// qlist2_ rows {slot, item index, recycle price (-1: dropped)} are the slots to
+				// clear; qlist1_ rows {item index, fitted, recycled} with a new item are filled.
+				long time = apdat_.GetPartsReinforceTime(parts_, qlist1_);
+				java.util.Vector packs = new java.util.Vector();
+				for (int i = 0; i < qlist2_.Length; i++) {
+					if (qlist2_[i][2] != -1) {
+						apdat_.items_[qlist2_[i][1]].AddStock(1L);
+					}
+					packs.AddElement(new DataPack(qlist2_[i][0]));
+				}
+				for (int i = 0; i < qlist1_.Length; i++) {
+					if (qlist1_[i][0] != -1 && qlist1_[i][1] == 0) {
+						Item item = apdat_.items_[qlist1_[i][0]];
+						item.AddStock(-1L);
+						packs.AddElement(new DataPack(item).SetOption(i));
+					}
+				}
+				task.Start(LaboTask.TYPE_REINFORCE, new DataPack(parts_), time);
+				task.insertData_ = packs;
+			}
 		}
 
 		// The special training: the character runs at the target (modes 0 to 2), the gain is
@@ -3833,7 +4039,7 @@ namespace form {
 				DrawList(g, item_.GetName(), null, rows, values, rows.Length);
 			} else if (type_ == 41) {
 				List<string> lines = new List<string>();
-				lines.Add(parts_.GetName());
+				lines.Add(parts_ != null ? parts_.GetName() : airplane_.GetName());
 				for (int i = 0; i < qlist2_.Length && i < 6; i++) {
 					lines.Add(LT("subform text 79") + (i + 1) + " " + qlist2_[i][0]);
 				}
@@ -4246,7 +4452,7 @@ namespace form {
 		//------------------------------
 		private void _draw5(Graphics g) {
 			if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
 				string[] rows = ChoiceRows();
@@ -4258,6 +4464,7 @@ namespace form {
 					DrawList(g, ChoiceTitle(), null, rows, null, 6);
 				}
 			} else if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM || type_ == TYPE_ANALYZE_CONFIRM || type_ == TYPE_IMPROVE_CONFIRM
+				|| type_ == TYPE_COMPOSE_EXECUTE
 				|| type_ == TYPE_REINFORCE_CONFIRM || type_ == TYPE_USE_TOOL || type_ == TYPE_BUY_BILLING_ITEM
 				|| type_ == TYPE_WAPPEN_DETAIL || type_ == TYPE_FRIEND_INVITE) {
 				List<string> lines = new List<string>();
@@ -4277,7 +4484,7 @@ namespace form {
 					} else if (parts_ != null) {
 						lines.Add(parts_.GetName());
 					}
-					lines.Add(LT("費用") + " " + YEN(value1_));
+					lines.Add(type_ == TYPE_COMPOSE_EXECUTE ? data_.GetName() + " +" + apdat_.GetComposeExp(data_) : LT("費用") + " " + YEN(value1_));
 					lines.Add(LT("subform text 181"));
 				}
 				int[] pos = DrawWindow(g, 200, 60 + lines.Count * 14, "", 8, 8, 21, 0);
@@ -4318,7 +4525,7 @@ namespace form {
 				return LT("subform text 187");
 			} else if (type_ == TYPE_USE_TOOL_SELECT) {
 				return LT("subform text 43");
-			} else if (type_ == TYPE_FLOOR_INFO) {
+			} else if (type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT) {
 				return LT("subform text 135");
 			} else if (type_ == TYPE_CREATE_PUPIL) {
 				return LT("subform text 188");
@@ -4361,6 +4568,9 @@ namespace form {
 				} else if (type_ == TYPE_FLOOR_INFO) {
 					HangarFloor floor = (HangarFloor)ary1_.ElementAt(id);
 					rows[i] = floor.GetData() == null ? "" : floor.GetData().name_;
+				} else if (type_ == TYPE_FLOOR_EDIT) {
+					FloorData floor = apdat_.floorData_[id];
+					rows[i] = floor.name_ + (floor.data_.Length > 0 && floor.data_[0].Length > 2 ? " " + YEN(floor.data_[0][2]) : "");
 				} else if (type_ == TYPE_CREATE_PUPIL) {
 					rows[i] = apdat_.jobData_[id].name_;
 				} else if (type_ == TYPE_TRAINING) {
@@ -4375,7 +4585,8 @@ namespace form {
 				} else if (type_ == TYPE_TOWN_INFO) {
 					rows[i] = apdat_.townData_[id].name_;
 				} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-					rows[i] = ((Airplane)apdat_.airplanes_.ElementAt(id)).GetName();
+					DataPack pack = (DataPack)ary1_.ElementAt(id);
+					rows[i] = pack.GetName() + " +" + apdat_.GetComposeExp(pack);
 				} else if (type_ == TYPE_LOBBY) {
 					rows[i] = lobbyList_[id].teamName_;
 				} else {

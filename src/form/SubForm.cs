@@ -1730,6 +1730,7 @@ namespace form
 
                     } else if (dialog_.type_ == 16) {
                         if (ary1_.Size() == 0) {
+                            apdat_.recruitRun_ = false; //募集の終了
                             return base.Pop();
                         }
 
@@ -1737,6 +1738,7 @@ namespace form
                         ScrollUpdate(ary1_.Size(), 6);
 
                     } else if (dialog_.result_ == 0) {
+                        apdat_.recruitRun_ = false;
                         return base.Pop();
                     }
                     dialog_ = null;
@@ -4435,6 +4437,10 @@ namespace form
                     list[3]++;
 
                 } else if (mode_ == 2 && frame_ >= 3 && canvas_.CheckKeyPulse(1048576)) {
+                    if (parts_ == null) { //機体の改修は部品を付け終えている
+                        floor_.laboTask_.Stop();
+                        return base.Pop();
+                    }
                     PartsData partsData = parts_.GetData();
 
                     //検出リストの情報を更新

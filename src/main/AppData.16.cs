@@ -1769,14 +1769,20 @@ namespace main
 
 		/// <summary>
 		/// 無料の傭兵の募集を更新する (傭兵がいなくなって FLAG_FREE_MERCENARY が立ってから)
+		/// 募集が出ていなければ、待たずに集まる費用なしの募集を出す (一覧は隊員募集の画面 86 が作る)。
 		/// </summary>
 		public void UpdateFreeMercenary()
 		{
-			if (!Check(FLAG_FREE_MERCENARY))
+			if (!Check(FLAG_FREE_MERCENARY) || recruitRun_)
 			{
 				return;
 			}
-			throw new NotImplementedException();
+			Off(FLAG_FREE_MERCENARY);
+			recruitRun_ = true;
+			recruitRequire_ = new int[0];
+			recruitEntry_ = new byte[0][];
+			recruitBegin_ = GetTimeMillis();
+			recruitTimeMax_ = 0L;
 		}
 	}
 }

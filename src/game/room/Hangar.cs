@@ -341,9 +341,30 @@ namespace game.room
         /// </summary>
         private void NotifyFinish(HangarFloor floor)
         {
-            // Each kind of task (improve, repair, analyze, technology, reinforce) has its own
-            // result screen, which also stops the task.
-            throw new System.NotImplementedException();
+            // A technology rises at once (script 26 shows its notice); analysis has its result
+            // screen; planes and parts show theirs in the work screen (41). The result screens
+            // stop the task.
+            main.AppData apdat = main.AppData.GetInstance();
+            LaboTask task = floor.laboTask_;
+            if (task.type_ == LaboTask.TYPE_TECHNOLOGY)
+            {
+                apdat.ExecuteScript(new int[][] { new int[] { 26, task.target_.GetInteger().IntValue() } }, true, null, null, 0);
+                task.Stop();
+                return;
+            }
+            form.SubForm result = new form.SubForm(task.type_ == LaboTask.TYPE_ANALYZE ? form.SubForm.TYPE_ANALYZE_FINISH : 41);
+            result.floor_ = floor;
+            if (task.type_ != LaboTask.TYPE_ANALYZE)
+            {
+                result.airplane_ = task.target_ == null ? null : task.target_.GetPlane();
+                result.parts_ = task.target_ == null ? null : task.target_.GetParts();
+                if (result.airplane_ == null && result.parts_ == null)
+                {
+                    task.Cancel();
+                    return;
+                }
+            }
+            apdat.Push(result);
         }
 
         private void PlacePlane(Airplane plane)

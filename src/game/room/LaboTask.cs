@@ -87,6 +87,21 @@ namespace game.room
         }
 
         /// <summary>
+        /// 作業を始める (結果の材料は呼び出し側が insertData_・analyzeResult_ に入れる)
+        /// </summary>
+        /// <param name="type">種類</param>
+        /// <param name="target">対象 (無ければnull)</param>
+        /// <param name="workTime">作業の長さ (ミリ秒)</param>
+        public void Start(int type, DataPack target, long workTime)
+        {
+            Stop();
+            type_ = type;
+            target_ = target;
+            beginTime_ = main.AppData.GetTimeMillis();
+            workTime_ = workTime;
+        }
+
+        /// <summary>
         /// 作業を終える (結果を受け取ったあとで呼ぶ)
         /// </summary>
         public void Stop()
@@ -101,10 +116,23 @@ namespace game.room
         }
 
         /// <summary>
-        /// 作業を取りやめる (対象が無くなったとき)。結果は出ない。
+        /// 作業を取りやめる (対象が無くなったとき)。結果は出ず、取り付けを待つパーツとアイテムはストックに戻る。
         /// </summary>
         public void Cancel()
         {
+            main.AppData apdat = main.AppData.GetInstance();
+            for (int i = 0; i < insertData_.Size(); i++)
+            {
+                DataPack pack = (DataPack)insertData_.ElementAt(i);
+                if (pack.GetParts() != null)
+                {
+                    apdat.AddStockParts(pack.GetParts(), false);
+                }
+                if (pack.GetItem() != null)
+                {
+                    pack.GetItem().AddStock(1L);
+                }
+            }
             Stop();
         }
 
