@@ -196,6 +196,7 @@ namespace data
 			new_ = StreamUtil.ReadBoolean(stream);
 			isAcquire_ = StreamUtil.ReadBoolean(stream);
 			shopSale_ = StreamUtil.ReadBoolean(stream);
+			color_ = StreamUtil.ReadByte(stream);
 		}
 
 		/// <summary>
@@ -207,6 +208,8 @@ namespace data
 			StreamUtil.WriteBoolean(os, new_);
 			StreamUtil.WriteBoolean(os, isAcquire_);
 			StreamUtil.WriteBoolean(os, shopSale_);
+			// The colour painted on the model.
+			StreamUtil.WriteByte(os, color_);
 		}
 
 		/// <summary>

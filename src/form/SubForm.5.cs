@@ -543,11 +543,12 @@ namespace form {
 			} else if (type_ == 47) {
 				InitSkillLearn();
 			} else if (type_ == 50) {
+				// The jobs the character's job leads to, once its level is reached.
 				List<int> jobs = new List<int>();
-				for (int i = 0; i < apdat_.jobData_.Length; i++) {
-					JobData job = apdat_.jobData_[i];
-					if (job != null && job.id_ != chara_.job_) {
-						jobs.Add(job.id_);
+				int[] next = chara_.CheckJobChange() ? chara_.GetJob().nextJobs_ : new int[0];
+				for (int i = 0; i < next.Length; i++) {
+					if (0 <= next[i] && next[i] < apdat_.jobData_.Length && apdat_.jobData_[next[i]] != null) {
+						jobs.Add(next[i]);
 					}
 				}
 				if (jobs.Count == 0) {
@@ -2291,6 +2292,11 @@ namespace form {
 				extra = type_ == TYPE_LOST_PLANE ? 2 : 15;
 			} else if (type_ == 28 || type_ == 29 || type_ == TYPE_SALEPLANE_LIST) {
 				center = 21;
+				if (type_ == 28) {
+					// The trunk: planes to leave there (52) and those left there (53).
+					left = 52;
+					extra = TYPE_ARMS_SELECT;
+				}
 			} else if (type_ == TYPE_TRUNK_PUSH_LIST || type_ == TYPE_TRUNK_POP_LIST) {
 				center = 14;
 			} else if (type_ == 15 || type_ == 18 || type_ == TYPE_RECRUIT_LIST) {
@@ -2849,7 +2855,11 @@ namespace form {
 					apdat_.PlaySe(6);
 					return Pop(select_);
 				} else if (type_ == TYPE_PAINT_COLOR) {
-					// The screen that asked for the paint applies the colour chosen.
+					// The colour is the model's (its images are loaded by colour).
+					airplane_.GetData().color_ = list1_[select_];
+					apdat_.UpdateAirplaneImages(new Airplane[] { airplane_ }, true);
+					apdat_.frmGame_.ResetOffscreen();
+					apdat_.PlaySe(6);
 					return Pop(list1_[select_]);
 				} else if (type_ == TYPE_USE_TOOL_SELECT) {
 					ItemData item = apdat_.itemData_[list1_[select_]];
@@ -3797,6 +3807,16 @@ namespace form {
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
+			if (type_ == 15 && tab < 2) {
+				// Skills (select2_ 0) or the special training (1).
+				string[] buttons = { LT("subform text 120"), LT("特別指導") };
+				for (int i = 0; i < buttons.Length; i++) {
+					int[] area = apdat_.GetEvenlyDivisionArea(pos[9], pos[7], 0, i, buttons.Length);
+					int[] xy = DrawCommand(g, buttons[i], area[2], GetBoxFooterY(pos[8]), Graphics.HCENTER, select2_ == i, 6, false);
+					surface.GameView.AddTouch(g, 13, xy[0], xy[1], xy[2], xy[3], 0xC0000 | i);
+				}
+				return;
+			}
 			string command = type_ == 16 ? LT("subform text 52") : type_ == 17 ? LT("subform text 53") : type_ == TYPE_MERCENARY_EXPIRED ? LT("subform text 54")
 				: type_ == 44 ? LT("subform text 55") : type_ == TYPE_PUPIL_SELECT ? LT("subform text 56") : type_ == TYPE_PUPIL_DELETE ? LT("subform text 57")
 				: type_ == TYPE_USE_TOOL_CHARA ? (mode_ == 1 ? (switch1_ ? LT("OK") : null) : LT("subform text 58")) : LT("subform text 55");
@@ -3887,6 +3907,16 @@ namespace form {
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
+			if (type_ == TYPE_SALE_PLANE_SELECT) {
+				// Sell (select2_ 0) or leave in the trunk (1).
+				string[] buttons = { LT("subform text 80"), LT("subform text 60") };
+				for (int i = 0; i < buttons.Length; i++) {
+					int[] area = apdat_.GetEvenlyDivisionArea(pos[9], pos[7], 0, i, buttons.Length);
+					int[] xy = DrawCommand(g, buttons[i], area[2], GetBoxFooterY(pos[8]), Graphics.HCENTER, select2_ == i, 6, false);
+					surface.GameView.AddTouch(g, 13, xy[0], xy[1], xy[2], xy[3], 0xC0000 | i);
+				}
+				return;
+			}
 			string command = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("subform text 80")
 				: type_ == TYPE_PAINT_PLANE ? LT("subform text 81") : type_ == TYPE_LOST_PLANE || plane.state_ == 1 ? LT("subform text 82")
 				: type_ == TYPE_TRUNK_PUSH_SELECT ? LT("subform text 60") : type_ == TYPE_TRUNK_POP_SELECT ? LT("subform text 61")

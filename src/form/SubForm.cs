@@ -3575,6 +3575,9 @@ namespace form
                     subForm.list1_ = list1_;
                     return base.Push(subForm);
 
+                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT))) { //預かり所
+                    return base.Push(new SubForm(apdat_.IsPushSoftLabel(52) ? TYPE_TRUNK_PUSH_LIST : TYPE_TRUNK_POP_LIST));
+
                 } else if (apdat_.IsPushSoftLabel(14)) {
                     if (type_ == TYPE_TRUNK_PUSH_LIST) {
                         dialog_ = new SubForm(TYPE_TRUNK_PUSH_SELECT);
