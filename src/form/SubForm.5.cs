@@ -2464,8 +2464,6 @@ namespace form {
 						RequestServer("recruit");
 						apdat_.recruitRequire_ = Util.ArrayCopy(list1_);
 						apdat_.recruitBegin_ = AppData.GetTimeMillis();
-						// The notice gathers for one to two hours.
-						apdat_.recruitTimeMax_ = AppData.GetRandomTime(new int[] { 1, 2 });
 					} else if (thMode_ == 9) {
 						RequestServer("ranking");
 					} else if (thMode_ == 24) {

@@ -329,6 +329,7 @@ namespace form
 
                         } else if (thMode_ == 4) {
                             apdat_.recruitRun_ = true;
+                            apdat_.recruitTimeMax_ = main.AppData.GetRandomTime(new int[] { 1, 2 }); //募集は1～2時間
                             apdat_.ExecEvent(TYPE_METHODLOAD);
                             int requireCost = GetMercenaryRequireCost();
                             apdat_.SubMoney(requireCost);

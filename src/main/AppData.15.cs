@@ -169,6 +169,7 @@ namespace main
 			parts_ = new java.util.Vector();
 			members_ = new java.util.Vector();
 			pupilList_ = new java.util.Vector();
+			recruitRun_ = false;
 			questList_ = new java.util.Vector();
 			delayEvents_ = new java.util.Vector();
 			hangar_ = new game.room.Hangar();

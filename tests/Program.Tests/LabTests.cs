@@ -188,5 +188,22 @@ namespace Program.Tests
             Assert.True(exp > 0);
             Assert.Equal((long)exp, plane.exp_);
         }
+        [Fact]
+        public void APupilIsMadeAndJoins()
+        {
+            AppData app = NewGame();
+            app.Push(new SubForm(SubForm.TYPE_PUPIL_SELECT_LIST));
+            // The empty row makes a pupil of the first job offered.
+            for (int i = 0; i < 2; i++)
+            {
+                Canvas.GetInstance().KeyClick(SELECT);
+                FormManager.GetInstance().RunFrame();
+                FormManager.GetInstance().RunFrame();
+            }
+            Assert.Equal(1, app.pupilList_.Size());
+            data.Character pupil = (data.Character)app.pupilList_.ElementAt(0);
+            Assert.Same(pupil, app.GetPupil());
+            Assert.True(app.members_.Contains(pupil));
+        }
     }
 }
