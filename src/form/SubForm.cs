@@ -776,9 +776,10 @@ namespace form
                     } else if (select1 == 17) {
                         return base.Push(new SubForm(6, this.x_ + menuX, this.y_ + 25 * select_)); //設定
                     } else if (select1 == 14) {
-                        // With no planes and the floor-edit flag at 0, an event explains this
-                        // instead of opening the list.
-                        if (apdat_.airplanes_.Size() == 0 && (int)apdat_.save_.ints[TYPE_FLOOR_EDIT] == 0) {
+                        // With no planes (planes left in the trunk count: the list opens the
+                        // trunk) and the floor-edit flag at 0, an event explains this instead of
+                        // opening the list.
+                        if (apdat_.airplanes_.Size() + apdat_.trunkAirplanes_.Size() == 0 && (int)apdat_.save_.ints[TYPE_FLOOR_EDIT] == 0) {
                             apdat_.ExecEvent(391);
                             return true;
                         }
@@ -3576,8 +3577,10 @@ namespace form
                     subForm.list1_ = list1_;
                     return base.Push(subForm);
 
-                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT))) { //預かり所
-                    return base.Push(new SubForm(apdat_.IsPushSoftLabel(52) ? TYPE_TRUNK_PUSH_LIST : TYPE_TRUNK_POP_LIST));
+                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT))) { //預かり所 (この一覧と入れ替わる)
+                    SubForm trunk = new SubForm(apdat_.IsPushSoftLabel(52) ? TYPE_TRUNK_PUSH_LIST : TYPE_TRUNK_POP_LIST);
+                    base.Pop();
+                    return base.Push(trunk);
 
                 } else if (apdat_.IsPushSoftLabel(14)) {
                     if (type_ == TYPE_TRUNK_PUSH_LIST) {
