@@ -3539,8 +3539,16 @@ namespace form {
 			if (listId == -1) {
 				return LT("subform text 15");
 			}
-			Airplane plane = GetPlane(listId);
+			Airplane plane = ListedPlane(listId);
 			return plane == null ? "" : plane.GetName();
+		}
+
+		// The plane a list id names to draw, null for -1 or a plane gone since (a screen under a
+		// sale draws once before it rebuilds its list).
+		private Airplane ListedPlane(int id) {
+			java.util.Vector list = id >= TYPE_TRIAL_LIST ? apdat_.trunkAirplanes_ : id >= TYPE_PAWN_SHOP ? apdat_.salvageAirplanes_ : apdat_.airplanes_;
+			int index = id >= TYPE_TRIAL_LIST ? id - TYPE_TRIAL_LIST : id >= TYPE_PAWN_SHOP ? id - TYPE_PAWN_SHOP : id;
+			return 0 <= index && index < list.Size() ? (Airplane)list.ElementAt(index) : null;
 		}
 
 		private static string[] Lines(string text) {
@@ -3836,8 +3844,8 @@ namespace form {
 				string[] values = new string[list1_.Length];
 				for (int i = 0; i < list1_.Length; i++) {
 					rows[i] = PlaneName(list1_[i]);
-					if (list1_[i] != -1) {
-						Airplane plane = GetPlane(list1_[i]);
+					Airplane plane = ListedPlane(list1_[i]);
+					if (plane != null) {
 						values[i] = plane.durability_ + "/" + plane.GetDurabilityMax(true);
 					}
 				}
@@ -3865,12 +3873,12 @@ namespace form {
 				: type_ == TYPE_PAINT_PLANE ? LT("subform text 68") : type_ == TYPE_LOST_PLANE ? LT("subform text 69")
 				: type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("subform text 70") : type_ == 23 ? LT("subform text 71") : LT("subform text 72");
 			int[] pos = DrawWindow(g, 218, 230, title, 8, 24, 21, 0, page_, list1_.Length);
-			if (list1_.Length == 0 || list1_[page_] == -1) {
+			Airplane plane = list1_.Length == 0 ? null : ListedPlane(list1_[page_]);
+			if (plane == null) {
 				g.SetColor(COLOR_TEXT);
 				g.DrawString(LT("subform text 73"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
 				return;
 			}
-			Airplane plane = GetPlane(list1_[page_]);
 			g.SetColor(COLOR_TEXT);
 			g.DrawString(plane.GetName(), pos[9] + 8, GetBoxHeaderY(pos[6]));
 			List<string> lines = new List<string>();
