@@ -3075,6 +3075,7 @@ namespace form {
 				// id, count}; materials, whose data are their reinforce effects, yield nothing.
 				List<int[]> results = new List<int[]>();
 				long time = 0L;
+				DataPack target = new DataPack();
 				for (int i = 0; i < list1_.Length; i++) {
 					if (list1_[i] == -1) {
 						continue;
@@ -3085,8 +3086,12 @@ namespace form {
 					results.Add(new int[] { data.id_, item.GetQuality(), 1, product.Length > 0 ? product[0] : -1, item.GetQuality(), product.Length > 1 ? product[1] : 1 });
 					time += LaboTask.GetWorkTime(null, item, true);
 					item.AddStock(-1L);
+					if (target.data_ == null) {
+						target = new DataPack(item);
+					}
 				}
-				task.Start(LaboTask.TYPE_ANALYZE, null, time);
+				// A task always has a target (the first item on the table).
+				task.Start(LaboTask.TYPE_ANALYZE, target, time);
 				task.analyzeResult_ = results.ToArray();
 			} else if (type_ == TYPE_IMPROVE_CONFIRM) {
 				// The plane keeps its old parts while it is worked on; the new ones wait in the task.
