@@ -1233,10 +1233,10 @@ namespace form {
 		}
 
 		// The reinforce animation: task_ the steps, qlist2_ the specs {shown, target},
-		// aryList_[slot] {effects, changes, change timers}.
-		// A finished lab task on floor_ gives the steps: its cleared slots (task 100, qlist1_[slot][0]
-		// the item taken out) and its filled ones (task 148, qlist1_[slot][1] the item put in); a
-		// plane gets its new parts at once.
+		// aryList_[slot] {effects, changes, change timers}. The finished lab task on floor_ gives
+		// the steps: its cleared slots (task 100, qlist1_[slot][0] the item taken out) and its
+		// filled ones (task 148, qlist1_[slot][1] the item put in); a plane gets its new parts at
+		// once.
 		private void InitReinforceExec() {
 			java.util.Vector packs = floor_ == null ? new java.util.Vector() : floor_.laboTask_.insertData_;
 			if (airplane_ != null) {
