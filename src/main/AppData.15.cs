@@ -134,6 +134,10 @@ namespace main
 			itemDataTable_ = new ItemData[categories][];
 			for (int i = 0; i < categories; i++) itemDataTable_[i] = table[i].ToArray();
 
+			// 地形ごとの地区 (基本の地形で分ける)
+			landformAreas_ = new AreaData[AreaData.LANDFORMNAMES.Length][];
+			for (int i = 0; i < landformAreas_.Length; i++) landformAreas_[i] = Array.FindAll(areaData_, a => a != null && a.baseLandform_ == i);
+
 			// 部屋に現れる住人 (会話を持つ住人): 歩くのは全員、座るのは座る動きを持つ者 (SetSeatChara)
 			List<int> sit = new List<int>();
 			List<int> walk = new List<int>();
