@@ -131,6 +131,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TalkingToTheCampaignPersonTakesTheOpenCampaigns()
+        {
+            AppData app = NewGame();
+            // After the contract (flag 4) the campaign person is in the pub while a campaign is open.
+            app.On(4L);
+            Frames(30);
+            data.CampaignData[] open = app.GetPeriodCampaigns();
+            Assert.NotEmpty(open);
+            int medals = app.GetMedal();
+            TapPerson(app, 24);
+            Assert.Equal(medals + 10 * open.Length, app.GetMedal());
+            Assert.All(open, c => Assert.Equal(data.CampaignData.STATE_CLOSE, c.state_));
+            Assert.False(app.IsCampaign());
+        }
+
+        [Fact]
         public void TheDebugMenuAddsAFloorAndCloses()
         {
             kairo.common.cfg.Config.DEBUG = true;
