@@ -55,10 +55,18 @@ namespace form
 			return true;
 		}
 
-		// The ranking data as the server sends it; its layout is not known.
+		// The ranking data as the server sends it (system.KairoService.ConnectRanking): the count,
+		// then each row's team name and score.
 		private void ReadRanking(byte[] data)
 		{
-			throw new System.NotImplementedException();
+			java.io.ByteArrayInputStream bi = new java.io.ByteArrayInputStream(data);
+			names_ = new string[kairo.unity.util.StreamUtil.ReadInt(bi)];
+			scores_ = new long[names_.Length];
+			for (int i = 0; i < names_.Length; i++)
+			{
+				names_[i] = kairo.unity.util.StreamUtil.ReadString(bi);
+				scores_[i] = kairo.unity.util.StreamUtil.ReadLong(bi);
+			}
 		}
 
 		public override bool Update()
@@ -82,11 +90,18 @@ namespace form
 			return true;
 		}
 
-		// The ranking comes from the game server. No ranking request of the server is known and the
-		// server is offline (every request fails as with no network), so the list stays empty and
-		// the failure is told as for any failed request.
+		// The ranking comes from the game server, which keeps the player's own record with it; a
+		// failed request leaves the list empty and is told as for any failed request.
 		private bool RequestRanking()
 		{
+			try
+			{
+				ReadRanking(system.KairoService.GetInstance().ConnectRanking(type_, OwnTeam(), OwnScore()));
+				return true;
+			}
+			catch (System.IO.IOException)
+			{
+			}
 			if (Http.GetErrorCode() == 0)
 			{
 				return Push(LT("エラーが発生しました"));
@@ -96,6 +111,16 @@ namespace form
 				return Push(Http.GetErrorText());
 			}
 			return Push(LT("通信エラーが発生しました"));
+		}
+
+		private string OwnTeam()
+		{
+			return type_ == TYPE_CHALLENGE ? apdat_.sysSave_.strs[12] : apdat_.sysSave_.strs[0];
+		}
+
+		private long OwnScore()
+		{
+			return type_ == TYPE_CHALLENGE ? (long)apdat_.sysSave_.lngs[4] : apdat_.GetHighScore();
 		}
 
 		public override void Draw(Graphics g)
@@ -113,10 +138,8 @@ namespace form
 
 			// The player's own record: the best play points (sent or not) or the furthest
 			// challenge stage, with the team that made it.
-			string team = type_ == TYPE_CHALLENGE ? apdat_.sysSave_.strs[12] : apdat_.sysSave_.strs[0];
-			long score = type_ == TYPE_CHALLENGE ? (long)apdat_.sysSave_.lngs[4] : apdat_.GetHighScore();
-			g.DrawString(team ?? string.Empty, 10, y, 32);
-			g.DrawString(Comma(score), w - 10, y, 4 | 32);
+			g.DrawString(OwnTeam() ?? string.Empty, 10, y, 32);
+			g.DrawString(Comma(OwnScore()), w - 10, y, 4 | 32);
 			y += LINE_H * 2;
 
 			for (int i = 0; i < names_.Length && y < h - LINE_H; i++)

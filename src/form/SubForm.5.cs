@@ -2365,7 +2365,7 @@ namespace form {
 		}
 
 		// The task of thMode_. The modes that need the game server ask it through KairoService
-		// (offline they fail like with no network, state 3).
+		// (a server that cannot be reached fails them like with no network, state 3).
 		public void Run() {
 			try {
 				try {
@@ -2377,19 +2377,31 @@ namespace form {
 						thResult_ = new Character[0];
 						RequestServer("consort");
 					} else if (thMode_ == 3) {
-						RequestServer("team");
+						system.KairoService.GetInstance().ConnectTeam(text_, list1_);
 					} else if (thMode_ == 4) {
-						RequestServer("recruit");
+						kairo.unity.system.GameDataRecord record = new kairo.unity.system.GameDataRecord(
+							system.KairoService.GetInstance().GetFriendIdInt(), 0, true);
+						record.Add("s_require", string.Join(",", list1_));
+						system.KairoService.GetInstance().ConnectGameData("t_gamedata_recruit", record);
 						apdat_.recruitRequire_ = Util.ArrayCopy(list1_);
 						apdat_.recruitBegin_ = AppData.GetTimeMillis();
 					} else if (thMode_ == 9) {
-						RequestServer("ranking");
+						thResult_ = system.KairoService.GetInstance().ConnectRanking(RankForm.TYPE_PLAY_POINT, apdat_.sysSave_.strs[0], apdat_.GetHighScore());
 					} else if (thMode_ == 24) {
-						RequestServer("arena");
-						arenaNewTeams_ = new ArenaTeam[0];
+						// The player's arena team is the battle team's pilots that have a plane.
+						Character[] pilots = Array.FindAll(apdat_.battleTeam_, c => c != null && c.plane_ != null);
+						string info = pilots.Length == 0 ? null : ArenaLog.MakeInfo(apdat_.GetTeamName(null), apdat_.save_.ints[24], apdat_.GetArenaScore(), pilots);
+						arenaNewTeams_ = ArenaTeam.MakeTeams(system.KairoService.GetInstance().ConnectArena(info, ArenaTeam.MakeData(pilots), apdat_.GetArenaScore()));
+						// From now on the opening keeps the arena's scores and logs in step.
+						apdat_.save_.ints[162] = 1;
 					} else if (thMode_ == 25) {
-						RequestServer("arena_ranking");
-						arenaRankingNew_ = new ArenaRankingRecord[0];
+						kairo.unity.system.GameDataRecord[] records = system.KairoService.GetInstance().ConnectArenaRanking();
+						arenaRankingNew_ = new ArenaRankingRecord[records.Length];
+						for (int i = 0; i < records.Length; i++) {
+							ArenaTeam team = new ArenaTeam(records[i]);
+							arenaRankingNew_[i] = new ArenaRankingRecord { rank_ = i + 1, friendId_ = team.friendId_, teamName_ = team.teamName_,
+								teamRank_ = team.teamRank_, score_ = team.score_, leader_ = team.pilots_.Length == 0 ? null : team.pilots_[0] };
+						}
 					} else {
 						RequestServer("mode" + thMode_);
 					}
@@ -2406,12 +2418,10 @@ namespace form {
 			}
 		}
 
-		// One request to the game server about what.
+		// A request about what that the stand-in game server does not serve (what the game asked
+		// there is not known): it fails as with no network.
 		private void RequestServer(string what) {
-			kairo.unity.system.GameDataRecord record = new kairo.unity.system.GameDataRecord(
-				system.KairoService.GetInstance().GetFriendIdInt(), 0, true);
-			record.Add("request", what);
-			thResult_ = system.KairoService.GetInstance().ConnectGameData(record);
+			throw new System.IO.IOException("no network: " + what);
 		}
 
 		//------------------------------
@@ -2612,6 +2622,12 @@ namespace form {
 				if (mode_ == 0 && thState_ == 0 && value4_ == 0) {
 					value4_ = 1;
 					ThreadStart(24, null);
+					return true;
+				}
+				// Once the opponents are in, the arena's ranking follows.
+				if (mode_ == 1 && thState_ == 0 && value4_ == 1) {
+					value4_ = 2;
+					ThreadStart(25, null);
 					return true;
 				}
 				if (mode_ == 1 && arenaTeams_ != null && arenaTeams_.Length > 0) {
@@ -4295,7 +4311,10 @@ namespace form {
 				} else {
 					lines.Add(thState_ == 1 ? LT("subform text 182") : LT("subform text 183"));
 				}
-				int[] pos = DrawWindow(g, 218, 90, LT("闘技場"), 8, 8, 21, 0, page_, arenaTeams_ == null ? 1 : arenaTeams_.Length);
+				for (int i = 0; arenaRanking_ != null && i < arenaRanking_.Length && i < 5; i++) {
+					lines.Add(arenaRanking_[i].rank_ + ". " + arenaRanking_[i].teamName_ + " " + arenaRanking_[i].score_);
+				}
+				int[] pos = DrawWindow(g, 218, 76 + lines.Count * 14, LT("闘技場"), 8, 8, 21, 0, page_, arenaTeams_ == null ? 1 : arenaTeams_.Length);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (arenaTeams_ != null && arenaTeams_.Length > 0) {
 					DrawOkButton(g, pos, LT("subform text 184"));

@@ -134,6 +134,10 @@ namespace form
                             }
                             if (type_ == TYPE_ARENA_PLAN) {
                                 main.Counter.CountUp(main.Counter.Type.Arena, 1, null);
+                                // The battle's log is kept as lost until the battle is won.
+                                if (arenaLog_ == null) {
+                                    apdat_.AddArenaOffenceLog(team, apdat_.battleTeam_);
+                                }
                             }
 
                             //消費MP

@@ -11,12 +11,12 @@ namespace game
     public class ArenaLog
     {
         /// <summary>
-        /// 記録の種類 (AppData.arenaLog_ の添字)
+        /// 記録の種類 (AppData.arenaLog_ の添字: [0] 防衛、[1] 攻撃)
         /// </summary>
         public enum LogType
         {
-            Offence = 0,
-            Defence = 1,
+            Defence = 0,
+            Offence = 1,
         }
 
         /// <summary> 逆恨み(リベンジ)を受け付ける時間 (ミリ秒) </summary>

@@ -1,5 +1,6 @@
-// Stand-in for the player's friend list on the game service: offline, the player is not
-// registered, has no server id ("0") and no friends.
+// Stand-in for the player's friend list on the game service: the player's id is the one the
+// team's registration gave (system.KairoService; "0" before); nothing of the game adds a friend,
+// so the list stays empty.
 using java.util;
 
 namespace system.friend
@@ -23,16 +24,17 @@ namespace system.friend
 		// The player's id on the server (a number as text).
 		public string GetFriendID()
 		{
-			return "0";
+			return system.KairoService.GetInstance().GetFriendIdInt().ToString();
 		}
 
-		// Whether the player is registered for friends: no.
+		// Whether the player is registered for friends: the team's registration gave an id.
 		public bool CheckRegistFriend()
 		{
-			return false;
+			return system.KairoService.GetInstance().GetFriendIdInt() != 0;
 		}
 
-		// Tells the server the player is playing; there is no server.
+		// Tells the server the player is playing, for the friend lists of others; no friend list
+		// shows it, so nothing is sent.
 		public void UpdatePlayTime()
 		{
 		}

@@ -1,6 +1,7 @@
-// Stand-in for the framework's Http: offline. There is no network, so every request has failed
-// the way it does with no connection: the error code is NETWORK_ERROR (neither 0 "error" nor 2
-// "server message") and there is no server error text. Pop* read the error and leave that state.
+// Stand-in for the framework's Http. The game server is a folder (kairo.unity.system.KairoBase)
+// that answers every request it serves, so the one way a request fails is the network's: the
+// folder cannot be used. The error code is then NETWORK_ERROR (neither 0 "error" nor 2 "server
+// message") and there is no server error text. Pop* read the error and leave that state.
 namespace kairo.unity.io
 {
     public static class Http
@@ -27,7 +28,7 @@ namespace kairo.unity.io
             return null;
         }
 
-        // No request is ever running, so there is nothing to interrupt.
+        // A request is answered at once (a folder is read or written), so none is left to interrupt.
         public static void Interrupt()
         {
         }

@@ -1,7 +1,8 @@
 // Stand-in for the framework's GameDataRecord: one player's record of named values on the game
 // server (e.g. "mercenary", "gift_gold", "s_gift_items"), exchanged through
 // KairoService.ConnectGameData. Add(key) asks for a key, Add(key, value) sets one to send;
-// the getters read what the record holds.
+// the getters read what the record holds. A value "<key>+n" or "<key>-n" asks the server to add
+// n to the number it keeps under key.
 using System;
 using System.Collections.Generic;
 
@@ -22,6 +23,11 @@ namespace kairo.unity.system
             number_ = number;
             flag_ = flag;
         }
+
+        // The player and number of the record, and its values (for the server stand-in).
+        internal int UserId { get { return userId_; } }
+        internal int Number { get { return number_; } }
+        internal Dictionary<string, object> Values { get { return values_; } }
 
         // Asks for key; it holds no value until one is set.
         public void Add(string key)

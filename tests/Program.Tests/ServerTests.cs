@@ -1,0 +1,153 @@
+using System.Threading;
+using data;
+using form;
+using game;
+using kairo.unity.ui;
+using main;
+using Xunit;
+
+namespace Program.Tests
+{
+    // The game server stand-in: two saves against one server folder are two players, who meet in
+    // the arena.
+    public class ServerTests
+    {
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
+                FormManager.GetInstance().RunFrame();
+                Thread.Sleep(5);
+            }
+        }
+
+        // A new game on the main screen, its leader in the battle team with the first plane.
+        private static AppData NewGame()
+        {
+            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
+            kairo.unity.system.KairoBase.ServerFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-server-" + System.Guid.NewGuid());
+            Main.Start();
+            Frames(60);
+            Canvas.GetInstance().KeyClick(0x100000);
+            Frames(40);
+            Close();
+            AppData app = AppData.GetInstance();
+            app.battleTeam_[0] = (Character)app.members_.ElementAt(0);
+            app.battleTeam_[0].plane_ = (Airplane)app.airplanes_.ElementAt(0);
+            return app;
+        }
+
+        // Closes the notices over the main screen.
+        private static void Close()
+        {
+            while (FormManager.GetInstance().GetTopForm() is SubForm)
+            {
+                Canvas.GetInstance().KeyClick(0x100000);
+                Frames(10);
+            }
+        }
+
+        // Runs a server task of a screen as the screen does, and leaves the screen open.
+        private static SubForm Task(SubForm form, int mode)
+        {
+            AppData.GetInstance().frmGame_.Push(form);
+            Frames(2);
+            form.ThreadStart(mode, null);
+            Frames(10);
+            return form;
+        }
+
+        // Another player: a save without the service's data registers its own team.
+        private static void Register(string name)
+        {
+            system.KairoService.GetInstance().ReadGame(null);
+            SubForm regist = new SubForm(SubForm.TYPE_TEAM_REGIST);
+            regist.text_ = name;
+            Task(regist, 3);
+            Assert.Equal(name, (string)AppData.GetInstance().save_.strs[0]);
+        }
+
+        private static ArenaTeam[] Arena()
+        {
+            SubForm arena = Task(new SubForm(SubForm.TYPE_ARENA), 24);
+            arena.Pop();
+            return arena.arenaTeams_;
+        }
+
+        [Fact]
+        public void ATeamStoredByOneSaveIsAnArenaOpponentOfAnother()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            int a = system.KairoService.GetInstance().GetFriendIdInt();
+            Assert.Empty(Arena());
+
+            Register("team b");
+            ArenaTeam team = Assert.Single(Arena());
+            Assert.NotEqual(a, system.KairoService.GetInstance().GetFriendIdInt());
+            Assert.Equal(a, team.friendId_);
+            Assert.Equal("team a", team.teamName_);
+            Assert.Equal(app.GetArenaScore(), team.score_);
+            Character pilot = Assert.Single(team.pilots_);
+            Assert.Equal(app.battleTeam_[0].name_, pilot.name_);
+            Assert.Equal(app.battleTeam_[0].plane_.data_, pilot.plane_.data_);
+        }
+
+        [Fact]
+        public void AWinAndALossChangeTheScoreOnBothSides()
+        {
+            AppData app = NewGame();
+            app.save_.ints[160] = 1000;
+            Register("team a");
+            Arena();
+            byte[] teamA = system.KairoService.GetInstance().WriteGame();
+            Register("team b");
+            int b = system.KairoService.GetInstance().GetFriendIdInt();
+            ArenaTeam opponent = Arena()[0];
+
+            foreach (bool win in new[] { true, false })
+            {
+                int score = app.GetArenaScore();
+                int change = app.GetArenaResultScore(score, app.save_.ints[AppData.SAVEI_ARENA_COUNT], opponent.score_, opponent.pilots_.Length, win);
+                // The departure keeps the log; the battle's end returns to the main screen.
+                app.AddArenaOffenceLog(opponent, app.battleTeam_);
+                app.battleArenaTeam_ = opponent;
+                app.battleArenaResult_ = win ? 1 : 0;
+                app.save_.ints[163] = 1;
+                FormManager.GetInstance().ChangeCurrentForm(app.frmGame_, false);
+                Frames(30);
+                Assert.Equal(score + change, app.GetArenaScore());
+                // The result's notice.
+                Assert.Equal(SubForm.TYPE_ARENA_RESULT, ((SubForm)FormManager.GetInstance().GetTopForm()).type_);
+                Close();
+                app.SendArena();
+                ArenaLog log = app.arenaLog_[(int)ArenaLog.LogType.Offence][^1];
+                Assert.Equal(opponent.score_ + log.vsScore_, Arena()[0].score_);
+                opponent = Arena()[0];
+            }
+
+            // The player attacked gets both battles as defence logs, each with its own change.
+            system.KairoService.GetInstance().ReadGame(teamA);
+            Assert.Equal(2, app.UpdateServerArenaLog());
+            ArenaLog defence = app.arenaLog_[(int)ArenaLog.LogType.Defence][^1];
+            Assert.Equal(app.arenaLog_[(int)ArenaLog.LogType.Offence][^1].vsScore_, defence.myScore_);
+            Assert.Equal(b, defence.vsFriendid_);
+        }
+    
+        [Fact]
+        public void AServerFolderThatCannotBeUsedEndsInTheNetworkError()
+        {
+            AppData app = NewGame();
+            string file = System.IO.Path.GetTempFileName();
+            kairo.unity.system.KairoBase.ServerFolder = file;
+            system.KairoService.GetInstance().ReadGame(null);
+            SubForm regist = new SubForm(SubForm.TYPE_TEAM_REGIST);
+            regist.text_ = "team a";
+            Task(regist, 3);
+            Assert.Equal("通信エラーが発生しました", ((SubForm)FormManager.GetInstance().GetTopForm()).text_);
+            Assert.Equal(0, system.KairoService.GetInstance().GetFriendIdInt());
+            Assert.NotEqual("team a", (string)app.save_.strs[0]);
+        }
+    }
+}
