@@ -1120,7 +1120,7 @@ namespace form {
 				select_ = AppData.ClampMin(all.IndexOf(parts_), 0);
 			}
 		}
-
+		// Field lists: qlist1_[page] the area ids (-1 the arena row, once the arena is open).
 		// Field lists: qlist1_[page] the area ids (-1 the arena row).
 		private void InitFieldList() {
 			List<int> normal = new List<int>();
@@ -1136,7 +1136,7 @@ namespace form {
 					normal.Add(area.id_);
 				}
 			}
-			if (type_ == 26 && apdat_.CheckAlreadyEvent(615)) {
+			if (type_ == 26 && apdat_.Check(AppData.FLAG_ARENA)) {
 				challenge.Add(-1);
 			}
 			if (type_ == 26 && challenge.Count > 0) {

@@ -225,13 +225,14 @@ namespace system
 			return logs.ToArray();
 		}
 
-		// A ranking (type as RankForm's): keeps the player's team name and score, and answers every
-		// row, best first: the count, then each row's name (WriteString) and score (WriteLong).
+		// A ranking (type as RankForm's): keeps the player's team name and score (a player without
+		// a record, score 0, is not listed), and answers every row, best first: the count, then each
+		// row's name (WriteString) and score (WriteLong).
 		public byte[] ConnectRanking(int type, string name, long score)
 		{
 			KairoBase.Connect(null);
 			string table = RANKING + type;
-			if (friendId_ != 0)
+			if (friendId_ != 0 && score > 0)
 			{
 				GameDataRecord r = new GameDataRecord(friendId_, 0, true);
 				r.Add("s_name", name ?? string.Empty);

@@ -136,6 +136,26 @@ namespace Program.Tests
         }
     
         [Fact]
+        public void ARankingListsTheScoresOfThePlayers()
+        {
+            AppData app = NewGame();
+            System.Collections.Generic.List<string> rows = null;
+            foreach ((string name, long stage) in new[] { ("team a", 3L), ("team b", 7L) })
+            {
+                Register(name);
+                app.sysSave_.strs[12] = name;
+                app.sysSave_.lngs[4] = stage;
+                RankForm rank = new RankForm();
+                rank.arg_ = new object[] { new java.lang.JInteger(RankForm.TYPE_CHALLENGE) };
+                app.frmGame_.Push(rank);
+                Frames(3);
+                rows = Graphics.DrawnText.FindAll(t => t.x == 40).ConvertAll(t => t.text);
+                rank.Pop();
+            }
+            Assert.Equal(new[] { "team b", "team a" }, rows);
+        }
+
+        [Fact]
         public void AServerFolderThatCannotBeUsedEndsInTheNetworkError()
         {
             AppData app = NewGame();
