@@ -156,6 +156,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMercenaryRequestIsPaidAndStartsTheRecruiting()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            long money = app.save_.lngs[1];
+            Task(new SubForm(SubForm.TYPE_MERCENARY_REQUIRE), 4);
+            Assert.True(app.recruitRun_);
+            Assert.Equal(money - 1000, (long)app.save_.lngs[1]);
+            // The recruiting that follows is not this test's (a new game does not stop it).
+            app.recruitRun_ = false;
+        }
+
+        [Fact]
         public void AServerFolderThatCannotBeUsedEndsInTheNetworkError()
         {
             AppData app = NewGame();
