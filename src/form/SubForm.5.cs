@@ -4072,6 +4072,10 @@ namespace form {
 				lines.Add(chara_.name_);
 			} else if (type_ == TYPE_ARENA_RESULT && arenaTeam_ != null) {
 				lines.Add(arenaTeam_.teamName_);
+				// The result (1 won) and the change of the arena score.
+				if (arenaLog_ != null) {
+					lines.Add(LT("arena result <0> <1>", arenaLog_.result_ + "\t" + (arenaLog_.myScore_ >= 0 ? "+" : "") + arenaLog_.myScore_));
+				}
 			} else if (type_ == TYPE_SALVAGE) {
 				for (int i = 0; i < ary1_.Size(); i++) {
 					lines.Add(((Airplane)ary1_.ElementAt(i)).GetName());
