@@ -1120,8 +1120,8 @@ namespace form {
 				select_ = AppData.ClampMin(all.IndexOf(parts_), 0);
 			}
 		}
+
 		// Field lists: qlist1_[page] the area ids (-1 the arena row, once the arena is open).
-		// Field lists: qlist1_[page] the area ids (-1 the arena row).
 		private void InitFieldList() {
 			List<int> normal = new List<int>();
 			List<int> challenge = new List<int>();
