@@ -333,6 +333,7 @@ namespace form
 
                         } else if (thMode_ == 4) {
                             apdat_.recruitRun_ = true;
+                            apdat_.recruitTimeMax_ = main.AppData.GetRandomTime(new int[] { 1, 2 }); //募集は1～2時間
                             apdat_.ExecEvent(TYPE_METHODLOAD);
                             int requireCost = GetMercenaryRequireCost();
                             apdat_.SubMoney(requireCost);
@@ -779,9 +780,10 @@ namespace form
                     } else if (select1 == 17) {
                         return base.Push(new SubForm(6, this.x_ + menuX, this.y_ + 25 * select_)); //設定
                     } else if (select1 == 14) {
-                        // With no planes and the floor-edit flag at 0, an event explains this
-                        // instead of opening the list.
-                        if (apdat_.airplanes_.Size() == 0 && (int)apdat_.save_.ints[TYPE_FLOOR_EDIT] == 0) {
+                        // With no planes (planes left in the trunk count: the list opens the
+                        // trunk) and the floor-edit flag at 0, an event explains this instead of
+                        // opening the list.
+                        if (apdat_.airplanes_.Size() + apdat_.trunkAirplanes_.Size() == 0 && (int)apdat_.save_.ints[TYPE_FLOOR_EDIT] == 0) {
                             apdat_.ExecEvent(391);
                             return true;
                         }
@@ -1734,6 +1736,7 @@ namespace form
 
                     } else if (dialog_.type_ == 16) {
                         if (ary1_.Size() == 0) {
+                            apdat_.recruitRun_ = false; //募集の終了
                             return base.Pop();
                         }
 
@@ -1741,6 +1744,7 @@ namespace form
                         ScrollUpdate(ary1_.Size(), 6);
 
                     } else if (dialog_.result_ == 0) {
+                        apdat_.recruitRun_ = false;
                         return base.Pop();
                     }
                     dialog_ = null;
@@ -3577,6 +3581,11 @@ namespace form
                     subForm.list1_ = list1_;
                     return base.Push(subForm);
 
+                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT))) { //預かり所 (この一覧と入れ替わる)
+                    SubForm trunk = new SubForm(apdat_.IsPushSoftLabel(52) ? TYPE_TRUNK_PUSH_LIST : TYPE_TRUNK_POP_LIST);
+                    base.Pop();
+                    return base.Push(trunk);
+
                 } else if (apdat_.IsPushSoftLabel(14)) {
                     if (type_ == TYPE_TRUNK_PUSH_LIST) {
                         dialog_ = new SubForm(TYPE_TRUNK_PUSH_SELECT);
@@ -4439,6 +4448,10 @@ namespace form
                     list[3]++;
 
                 } else if (mode_ == 2 && frame_ >= 3 && canvas_.CheckKeyPulse(1048576)) {
+                    if (parts_ == null) { //機体の改修は部品を付け終えている
+                        floor_.laboTask_.Stop();
+                        return base.Pop();
+                    }
                     PartsData partsData = parts_.GetData();
 
                     //検出リストの情報を更新
