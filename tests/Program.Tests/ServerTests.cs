@@ -30,9 +30,13 @@ namespace Program.Tests
             Main.Start();
             Frames(60);
             Canvas.GetInstance().KeyClick(0x100000);
-            Frames(40);
-            Close();
             AppData app = AppData.GetInstance();
+            // The opening, up to the first plane's talk.
+            for (int i = 0; i < 60 && !app.CheckAlreadyEvent(137); i++)
+            {
+                Frames(10);
+                Close();
+            }
             app.battleTeam_[0] = (Character)app.members_.ElementAt(0);
             app.battleTeam_[0].plane_ = (Airplane)app.airplanes_.ElementAt(0);
             return app;
