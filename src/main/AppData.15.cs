@@ -171,6 +171,9 @@ namespace main
 			members_ = new java.util.Vector();
 			pupilList_ = new java.util.Vector();
 			recruitRun_ = false;
+			// No player id on the server, no service flags or medals, no arena logs yet.
+			system.KairoService.GetInstance().ReadGame(null);
+			arenaLog_ = new List<game.ArenaLog>[] { new List<game.ArenaLog>(), new List<game.ArenaLog>() };
 			questList_ = new java.util.Vector();
 			delayEvents_ = new java.util.Vector();
 			hangar_ = new game.room.Hangar();

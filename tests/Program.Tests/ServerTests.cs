@@ -182,6 +182,8 @@ namespace Program.Tests
             SubForm regist = new SubForm(SubForm.TYPE_TEAM_REGIST);
             regist.text_ = "team a";
             Task(regist, 3);
+            // The next tests of the process get a usable server again.
+            kairo.unity.system.KairoBase.ServerFolder = file + ".d";
             Assert.Equal("通信エラーが発生しました", ((SubForm)FormManager.GetInstance().GetTopForm()).text_);
             Assert.Equal(0, system.KairoService.GetInstance().GetFriendIdInt());
             Assert.NotEqual("team a", (string)app.save_.strs[0]);
