@@ -19,6 +19,8 @@ namespace Program.Tests
             }
             Assert.Equal(3, app.townData_[3].id_);
             Assert.IsType<data.TownData>(app.townData_[3]);
+            // A new game's tables read the calendar of the system data (the start loads it first).
+            app.LoadSystem();
             app.NewGameTables();
         }
     }
