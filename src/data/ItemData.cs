@@ -63,6 +63,14 @@ namespace data
 		/// </summary>
 		public const int CATEGORY_MATERIAL = 2;
 		/// <summary>
+		/// カテゴリ:たまご (日々の贈り物、かぼちゃ屋)
+		/// </summary>
+		public const int CATEGORY_EGG = 6;
+		/// <summary>
+		/// カテゴリ:種 (かぼちゃ屋)
+		/// </summary>
+		public const int CATEGORY_SEED = 7;
+		/// <summary>
 		/// カテゴリ:メダルショップ
 		/// </summary>
 		public const int CATEGORY_MEDALSHOP = 9;

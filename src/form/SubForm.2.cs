@@ -1032,7 +1032,7 @@ namespace form {
 				ScrollControl(packs.Size(), 6);
 				if (canvas_.CheckKeyPulse(1048576)) {
 					// 決定キーでは何もしない
-				} else if (canvas_.CheckKeyPulse(33554432)) {
+				} else if (canvas_.CheckKeyPulse(33554432) && select_ < packs.Size()) {
 					game.DataPack pack = (game.DataPack)packs.ElementAt(select_);
 					if (pack.type_ == 10) {
 						data.ItemData itemData = pack.GetItemData(true);

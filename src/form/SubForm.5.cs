@@ -1054,9 +1054,13 @@ namespace form {
 					}
 				}
 			} else if (type_ == TYPE_TOWN_SHOP) {
+				if (town_ != null) {
+					town_.UpdateSaleItems();
+				}
+				// opt_ {on sale, the town's goods row}: goods out of stock stay listed, locked.
 				for (int i = 0; town_ != null && i < town_.items_.Length; i++) {
-					ItemData item = apdat_.itemData_[town_.items_[i][0]];
-					goods.AddElement(new DataPack(new Item(item)).SetOption(1, i));
+					DataPack pack = apdat_.UnpackElements(town_.items_[i][TownData.ITEMP_ITEMID]);
+					goods.AddElement(pack.SetOption(town_.salesNum_[i] > 0 ? 1 : 0, i));
 				}
 			} else if (type_ == TYPE_PLANE_SHOP) {
 				for (int i = 0; i < apdat_.airplaneData_.Length; i++) {
@@ -1493,9 +1497,9 @@ namespace form {
 			ary1_ = new java.util.Vector();
 			java.util.Vector items = new java.util.Vector();
 			java.util.Vector parts = new java.util.Vector();
-			for (int i = 0; i < apdat_.itemData_.Length; i++) {
-				ItemData item = apdat_.itemData_[i];
-				if (item != null && item.state_ != 0 && item.GetStock() > 0L) {
+			for (int i = 0; i < apdat_.items_.Length; i++) {
+				Item item = apdat_.items_[i];
+				if (item != null && item.GetData().state_ != 0 && item.GetStock() > 0L) {
 					items.AddElement(new DataPack(item));
 				}
 			}
@@ -1931,6 +1935,13 @@ namespace form {
 		//------------------------------
 		// The price of goods: items their shop price, parts and planes their price.
 		public long GetPrice(DataPack pack) {
+			if (type_ == TYPE_TOWN_SHOP) {
+				return GetPriceBase(pack) * town_.items_[pack.opt_[1]][TownData.ITEMP_PRICE_RATIO] / 100;
+			}
+			return GetPriceBase(pack);
+		}
+
+		private long GetPriceBase(DataPack pack) {
 			if (pack.type_ == 10 || pack.type_ == 1) {
 				return pack.GetItemData(true).GetPrice();
 			}
@@ -1959,11 +1970,21 @@ namespace form {
 				plane.Regist();
 				apdat_.AddAirplane(plane);
 			}
-			if (type_ == 21) {
-				apdat_.DelShopGoods(pack);
-			}
+			SoldGoods(pack);
 			apdat_.PlaySe(6);
 			apdat_.AutoSave();
+		}
+
+		// One of the goods is sold: the merchant's goods lose it, the town's stock one less.
+		private void SoldGoods(DataPack pack) {
+			if (type_ == 21) {
+				apdat_.DelShopGoods(pack);
+			} else if (type_ == TYPE_TOWN_SHOP) {
+				int row = pack.opt_[1];
+				town_.salesNum_[row]--;
+				town_.buyItemNum_[row] = AppData.ClampMax(town_.buyItemNum_[row] + 1, 99);
+				pack.opt_[0] = town_.salesNum_[row] > 0 ? 1 : 0;
+			}
 		}
 
 		// Sells one of the item in pack (the pawn shop).
@@ -2037,9 +2058,7 @@ namespace form {
 			if (list5_[3] != -1) {
 				apdat_.ExecEvent(list5_[3], pack.GetName());
 			}
-			if (type_ == 21) {
-				apdat_.DelShopGoods(pack);
-			}
+			SoldGoods(pack);
 			apdat_.PlaySe(6);
 			apdat_.AutoSave();
 			switch1_ = true;
@@ -2060,6 +2079,11 @@ namespace form {
 				int floor = item.IsMedalshopCategory() || item.medalshopGroup_ == ItemData.MEDALSHOP_GROUP_SPECIAL
 					? 0 : AppData.Clamp(item.medalshopGroup_, 0, aryList_.Length - 1);
 				aryList_[floor].AddElement(new DataPack(item).SetOption(1));
+			}
+			// The store's packs (real money, medals) are on the first floor.
+			java.util.Vector packs = system.billing.MyBilling.GetInstance().GetItemList(true);
+			for (int i = 0; i < packs.Size(); i++) {
+				aryList_[0].AddElement(new DataPack((system.billing.ui.BillingItem)packs.ElementAt(i)).SetOption(1));
 			}
 			if (aryList_[0].Size() == 0) {
 				// With nothing on sale the first floor keeps the install guide (a null row).
@@ -2894,7 +2918,7 @@ namespace form {
 			long useTime = item.GetUseItemTime(0);
 			if (useTime > 0L) {
 				apdat_.save_.ints[TYPE_ADD_FLOOR] = item.id_;
-				apdat_.usingItems_.Add(new long[] { item.id_, AppData.GetTimeMillis() + useTime });
+				apdat_.AddUsingItem(item.id_);
 			}
 			try {
 				apdat_.ExecuteScript(item.execsScript_, true, null, null, 0);

@@ -306,12 +306,14 @@ namespace form
                             apdat_.PlaySe(30);
 
                             // A free draw only clears the free flag. Otherwise the row
-                            // qlist3_[selects_[1]] gives the currency (0 for points, else medals)
-                            // and the draw count that multiplies the unit cost.
+                            // qlist3_[selects_[1]] gives the currency (0 points, 1 medals, 2
+                            // tickets) and the draw count that multiplies the unit cost.
                             if (lotData.free_) {
                                 lotData.free_ = false;
                             } else if (qlist3_[selects_[1]][0] == 0) {
                                 apdat_.SubPoint(lotData.GetPointCost() * qlist3_[selects_[1]][1]);
+                            } else if (qlist3_[selects_[1]][0] == 2) {
+                                lotData.GetTicket().AddStock(-qlist3_[selects_[1]][1]);
                             } else {
                                 int medalCost = lotData.GetMedalCost() * qlist3_[selects_[1]][1];
                                 main.Counter.CountUp(main.Counter.Type.Lottery, medalCost, lotData);

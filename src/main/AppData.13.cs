@@ -538,6 +538,7 @@ namespace main
 				long elapseTime = GetTimeMillis () - used[1];
 				if (elapseTime >= used[2]) {
 					if (popup) AddPopupMessage (0, Language.LT ("<co=60,100,200><0></co>の効果が切れました", itemData_[used[0]].name_));
+					if ((int)save_.ints[SAVEI_GET_USETOOL] == used[0]) save_.ints[SAVEI_GET_USETOOL] = -1;
 					usingItems_.RemoveAt (i);
 				}
 			}

@@ -1715,56 +1715,133 @@ namespace main
 		}
 
 		//------------------------------
-		// 抽選 (報酬の表はデータに無いので、それぞれの流れを作るときに書く)
+		// 抽選 (報酬はアイテムの表から、優先度 priority_ を重みに選ぶ)
 		//------------------------------
 		/// <summary>
-		/// 種類 type (-2..-10 の報酬の種類) の品を num 個作る
+		/// 種類 type の品を num 個作る (opt_[0] が個数、お金とポイントは額).
+		/// -2:素材 -3:たまご -4:パーツ -5:種 -6:お金 -7:マイルポイント -8:種(まとめて) -9:課金アイテム -10:珍しいたまご
 		/// </summary>
 		public DataPack MakeRandomItem(int type, int num, int quality, bool highQuality, Item src)
 		{
-			throw new NotImplementedException();
+			ItemData item = null;
+			long amount = num;
+			if (type == -2) {
+				item = RandomChoiceMaterial(highQuality, false);
+			} else if (type == -3 || type == -10) {
+				item = RandomChoiceEgg(highQuality, type == -10, false);
+			} else if (type == -5 || type == -8) {
+				item = RandomChoiceSeed(highQuality, false);
+			} else if (type == -6) {
+				item = itemData_[0];
+				amount = RandomChoiceMoney() * num;
+			} else if (type == -7) {
+				item = itemData_[10];
+				amount = RandomChoicePoint() * num;
+			} else if (type == -9) {
+				int[] cash = RandomChoiceCashItem(highQuality);
+				if (cash != null) {
+					item = itemData_[cash[0]];
+					amount = cash[1] * num;
+				}
+			} else if (type == -4) {
+				PartsData partsData = RandomChoiceParts(-1, highQuality, false);
+				if (partsData == null) {
+					return null;
+				}
+				Parts parts = new Parts(partsData);
+				if (quality == -1) {
+					parts.SetRandomQuality(highQuality ? 1 : 0);
+				} else {
+					parts.SetQuality(quality);
+				}
+				return new DataPack(parts).SetOption(num);
+			}
+			if (item == null) {
+				return null;
+			}
+			Item made = src != null && src.GetData() == item ? new Item(src) : new Item(item);
+			if (quality == -1) {
+				made.SetRandomQuality(highQuality ? 1 : 0);
+			} else {
+				made.SetQuality(quality);
+			}
+			return new DataPack(made).SetOption((int)amount);
 		}
 
-		/// <summary> 課金アイテム {アイテムID, 個数} (なければ null) </summary>
+		/// <summary> 課金アイテム {アイテムID, 個数} (なければ null): メダルショップの品 (売り場の分類を除く) </summary>
 		public int[] RandomChoiceCashItem(bool special)
 		{
-			throw new NotImplementedException();
+			ItemData item = RandomChoiceItem(ItemData.CATEGORY_MEDALSHOP, special, false, true);
+			return item == null ? null : new int[] { item.id_, 1 };
 		}
 
-		/// <summary> たまご </summary>
+		/// <summary> たまご (rare:珍しいものだけ、all:珍しいものも混ぜる) </summary>
 		public ItemData RandomChoiceEgg(bool special, bool rare, bool all)
 		{
-			throw new NotImplementedException();
+			return RandomChoiceItem(ItemData.CATEGORY_EGG, special, rare, all);
 		}
 
 		/// <summary> 種 </summary>
 		public ItemData RandomChoiceSeed(bool special, bool rare)
 		{
-			throw new NotImplementedException();
+			return RandomChoiceItem(ItemData.CATEGORY_SEED, special, rare, false);
 		}
 
 		/// <summary> 素材 </summary>
 		public ItemData RandomChoiceMaterial(bool special, bool rare)
 		{
-			throw new NotImplementedException();
+			return RandomChoiceItem(ItemData.CATEGORY_MATERIAL, special, rare, false);
 		}
 
-		/// <summary> パーツ (category -1:全部) </summary>
+		/// <summary>
+		/// カテゴリ category のアイテムを優先度の重みで選ぶ (優先度0以下は出ない、なければ null).
+		/// special なら特別くじの景品だけ、でなければそれ以外; rare なら珍しいもの(rare_&gt;0)だけ、
+		/// all でなければ珍しくないものだけ。メダルショップの売り場の分類は選ばない。
+		/// </summary>
+		private ItemData RandomChoiceItem(int category, bool special, bool rare, bool all)
+		{
+			int[] weights = new int[itemData_.Length];
+			for (int i = 0; i < itemData_.Length; i++) {
+				ItemData item = itemData_[i];
+				if (item == null || item.category_ != category || item.Check(ItemData.FLAG_LOT_SPECIAL) != special
+					|| (item.category_ == ItemData.CATEGORY_MEDALSHOP && item.IsMedalshopCategory())) {
+					continue;
+				}
+				if (rare ? item.rare_ > 0 : (all || item.rare_ == 0)) {
+					weights[i] = item.priority_;
+				}
+			}
+			int choice = Util.RandomChoice(weights);
+			return choice == -1 ? null : itemData_[choice];
+		}
+
+		/// <summary> パーツ (category -1:全部): 見つけていて作れるもの、special か rare なら珍しいもの(rare_&gt;0)だけ </summary>
 		public PartsData RandomChoiceParts(int category, bool special, bool rare)
 		{
-			throw new NotImplementedException();
+			int[] weights = new int[partsData_.Length];
+			for (int i = 0; i < partsData_.Length; i++) {
+				PartsData parts = partsData_[i];
+				if (parts != null && parts.state_ == 1 && parts.CheckAcquirePossible()
+					&& (category == -1 || parts.category_ == category) && (!(special || rare) || parts.rare_ > 0)) {
+					weights[i] = 100;
+				}
+			}
+			int choice = Util.RandomChoice(weights);
+			return choice == -1 ? null : partsData_[choice];
 		}
 
-		/// <summary> お金の報酬 </summary>
+		/// <summary> お金の報酬: ランク(ints[24])で 500～5000、その75～125％、50単位 </summary>
 		public long RandomChoiceMoney()
 		{
-			throw new NotImplementedException();
+			long money = kairo.unity.graph.Graph.Easing(500, 5000, 20, save_.ints[24], 0);
+			return ClampMin(money * (75 + Util.Random(51)) / 100 / 50 * 50, 50L);
 		}
 
-		/// <summary> マイルポイントの報酬 </summary>
+		/// <summary> マイルポイントの報酬: ランク(ints[24])で 10～100、その75～125％ </summary>
 		public int RandomChoicePoint()
 		{
-			throw new NotImplementedException();
+			int point = kairo.unity.graph.Graph.Easing(10, 100, 20, save_.ints[24], 0);
+			return ClampMin(point * (75 + Util.Random(51)) / 100, 1);
 		}
 
 		/// <summary>

@@ -696,7 +696,7 @@ namespace main
                 form = new SubForm(210);
                 Push(form);
             } else if (scr[1] == 6) {
-                Push(new SubForm(RESCOM_MEDAL_BG));
+                Push(new SubForm(SubForm.TYPE_MEDAL_SHOP));
             }
             break;
 		}

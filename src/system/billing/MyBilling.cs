@@ -1,6 +1,7 @@
 // Stand-in for the store (real-money purchases): it answers unpaid. Nothing is ever bought; the
-// catalogue is not there, so an item asked for by id is a placeholder on sale. Only a test's own
-// call (SetPurchase) marks an item bought.
+// catalogue is not there, so an item asked for by id is a placeholder on sale, and the list on
+// sale holds the packs the game names (10 a medal pack, 20 and 21 the special and gem packs).
+// Only a test's own call (SetPurchase) marks an item bought.
 using java.util;
 using system.billing.ui;
 
@@ -22,6 +23,10 @@ namespace system.billing
 			if (instance_ == null)
 			{
 				instance_ = new MyBilling();
+				foreach (int id in new int[] { 10, 20, 21 })
+				{
+					instance_.GetItem(id);
+				}
 			}
 			return instance_;
 		}

@@ -1,0 +1,187 @@
+using System.Threading;
+using data;
+using form;
+using game;
+using kairo.unity.ui;
+using main;
+using Xunit;
+
+namespace Program.Tests
+{
+    // Shops, items in use and the rewards chosen at random, in a new game as the title starts it.
+    public class ShopTests
+    {
+        private const int SELECT = 0x100000;
+        private const int TOUCH_ROW = 0x2000000;
+
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
+                FormManager.GetInstance().RunFrame();
+                Thread.Sleep(5);
+            }
+        }
+
+        private static void Key(int key)
+        {
+            Canvas.GetInstance().KeyClick(key);
+            Frames(3);
+        }
+
+        private static SubForm Top()
+        {
+            return FormManager.GetInstance().GetTopForm() as SubForm;
+        }
+
+        // A new game from the title, its opening closed: the main screen is on top.
+        private static AppData NewGame()
+        {
+            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
+            Main.Start();
+            Frames(60);
+            Key(SELECT);
+            Frames(60);
+            surface.GameView.GetInstance().Tap(166, 230);
+            Frames(10);
+            while (Top() != null)
+            {
+                Key(SELECT);
+                Frames(10);
+            }
+            return AppData.GetInstance();
+        }
+
+        private static SubForm Open(SubForm shop, int chara)
+        {
+            shop.chara_ = AppData.GetInstance().characters_[chara];
+            FormManager.GetInstance().Push(shop);
+            Frames(3);
+            return shop;
+        }
+
+        [Fact]
+        public void BuyingTakesTheMoneyAndGivesTheGoodsAndThePawnShopPays()
+        {
+            AppData app = NewGame();
+            long money = app.save_.lngs[1];
+
+            // The tool shop: the first row is the tool the opening put on sale.
+            SubForm tools = Open(new SubForm(SubForm.TYPE_TOOL_SHOP), 15);
+            Key(SELECT);
+            Assert.Equal(money - 200, (long)app.save_.lngs[1]);
+            Assert.Equal(1L, app.itemData_[20].GetStock());
+
+            // The sell row (last) opens the pawn shop, which pays half the price.
+            tools.select_ = tools.aryList_[0].Size() - 1;
+            Key(SELECT);
+            Assert.Equal(SubForm.TYPE_PAWN_SHOP, Top().type_);
+            Key(SELECT);
+            Assert.Equal(money - 100, (long)app.save_.lngs[1]);
+            Assert.Equal(0L, app.itemData_[20].GetStock());
+            FormManager.GetInstance().Pop(Top());
+            FormManager.GetInstance().Pop(tools);
+
+            // The weapon shop sells the part the opening put on sale.
+            int parts = app.parts_.Size();
+            Open(new SubForm(SubForm.TYPE_WEAPON_SHOP), 13);
+            Key(SELECT);
+            Assert.Equal(parts + 1, app.parts_.Size());
+            Assert.Equal(money - 150, (long)app.save_.lngs[1]);
+            FormManager.GetInstance().Pop(Top());
+
+            // The plane shop: a second hangar floor, then the first plane bought (its seller
+            // stands in the pub).
+            app.ExecuteScript(new int[][] { new int[] { 23, 1, 1, 1 } }, false, null, null, 0);
+            if (!app.frmGame_.ExistRoomObject(4, app.characters_[12], 0))
+            {
+                app.frmGame_.AddRoomObject(4, new DataPack(app.characters_[12]), 0, 0, 0, null);
+            }
+            int planes = app.airplanes_.Size();
+            SubForm planeShop = Open(new SubForm(SubForm.TYPE_PLANE_SHOP), 12);
+            Key(SELECT);
+            Assert.Equal(SubForm.TYPE_BUY_PLANE_SELECT, Top().type_);
+            Key(SELECT);
+            Key(SELECT);
+            Assert.Equal(planes + 1, app.airplanes_.Size());
+            Assert.Equal(money - 1150, (long)app.save_.lngs[1]);
+            Assert.True(app.Check(8388608L));
+        }
+
+        [Fact]
+        public void TheTownShopSellsItsStockAtItsPriceAndLocksWhatIsSoldOut()
+        {
+            AppData app = NewGame();
+            long money = app.save_.lngs[1];
+            SubForm shop = new SubForm(SubForm.TYPE_TOWN_SHOP);
+            shop.town_ = app.townData_[0];
+            Open(shop, 0);
+
+            // Row 0: item 21, two in stock at 150% of its price.
+            Assert.Equal(21, ((DataPack)shop.aryList_[0].ElementAt(0)).GetItemData(true).id_);
+            Key(SELECT);
+            Key(SELECT);
+            Assert.Equal(money - 300, (long)app.save_.lngs[1]);
+            Assert.Equal(2L, app.itemData_[21].GetStock());
+            Assert.Equal(0, app.townData_[0].salesNum_[0]);
+            Assert.Equal(0, ((DataPack)shop.aryList_[0].ElementAt(0)).opt_[0]);
+
+            // Sold out: a third press buys nothing.
+            Key(SELECT);
+            Assert.Equal(2L, app.itemData_[21].GetStock());
+        }
+
+        [Fact]
+        public void ATimedToolFromTheBelongingsRunsOutWhenItsTimeIsUp()
+        {
+            AppData app = NewGame();
+            app.itemData_[20].AddStock(1);
+            FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_BELONGINGS));
+            Frames(3);
+            Key(TOUCH_ROW);
+            Assert.Equal(SubForm.TYPE_USE_TOOL, Top().type_);
+            Key(SELECT);
+
+            long[] used = app.GetUsingItem(20);
+            Assert.Equal(60000L, used[2]);
+            Assert.Equal(20, (int)app.save_.ints[AppData.SAVEI_GET_USETOOL]);
+            Assert.Equal(0L, app.itemData_[20].GetStock());
+
+            // A minute later the effect has ended and another timed tool may be used.
+            used[1] -= 60000L;
+            app.UpdateUsingItems(false);
+            Assert.Null(app.GetUsingItem(20));
+            Assert.Equal(-1, (int)app.save_.ints[AppData.SAVEI_GET_USETOOL]);
+        }
+
+        [Fact]
+        public void EachRewardChooserDrawsOnlyWhatItsTableAllows()
+        {
+            AppData app = NewGame();
+            for (int i = 0; i < 100; i++)
+            {
+                ItemData egg = app.RandomChoiceEgg(false, false, false);
+                Assert.True(egg.category_ == ItemData.CATEGORY_EGG && egg.priority_ > 0 && egg.rare_ == 0 && !egg.Check(ItemData.FLAG_LOT_SPECIAL));
+                Assert.True(app.RandomChoiceEgg(false, true, false).rare_ > 0);
+                Assert.True(app.RandomChoiceEgg(true, false, false).Check(ItemData.FLAG_LOT_SPECIAL));
+                Assert.Equal(ItemData.CATEGORY_SEED, app.RandomChoiceSeed(false, false).category_);
+                ItemData material = app.RandomChoiceMaterial(false, false);
+                Assert.True(material.category_ == ItemData.CATEGORY_MATERIAL && material.rare_ == 0);
+                Assert.Equal(ItemData.CATEGORY_MEDALSHOP, app.itemData_[app.RandomChoiceCashItem(false)[0]].category_);
+                PartsData parts = app.RandomChoiceParts(-1, false, false);
+                Assert.True(parts.state_ == 1 && parts.CheckAcquirePossible());
+                long money = app.RandomChoiceMoney();
+                Assert.True(money >= 50 && money % 50 == 0 && money <= 6250);
+                int point = app.RandomChoicePoint();
+                Assert.True(point >= 1 && point <= 125);
+            }
+            // Nothing in the tables is a special seed or a special material.
+            Assert.Null(app.RandomChoiceSeed(true, false));
+            Assert.Null(app.RandomChoiceMaterial(true, false));
+            DataPack reward = app.MakeRandomItem(-6, 1, -1, false, null);
+            Assert.Equal(0, reward.GetItemData(true).id_);
+            Assert.True(reward.opt_[0] >= 50);
+        }
+    }
+}
