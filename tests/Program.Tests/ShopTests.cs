@@ -133,6 +133,49 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheLotteryDrawsAPrizeForItsCostAndBuyingMedalsEndsUnpaid()
+        {
+            AppData app = NewGame();
+            app.AddPoint(100);
+            int points = (int)app.save_.ints[15];
+            SubForm lottery = new SubForm(SubForm.TYPE_LOTTERY);
+            lottery.lot_ = app.lotData_[2];
+            FormManager.GetInstance().Push(lottery);
+            Frames(20);
+            // One draw paid in points: the count, the machine, the lever; then the prize lands.
+            Key(SELECT);
+            Frames(10);
+            Key(SELECT);
+            for (int i = 0; i < 300 && FormManager.GetInstance().GetTopForm() == lottery && lottery.mode_ != 1; i++)
+            {
+                Key(SELECT);
+            }
+            Assert.Equal(points - 10, (int)app.save_.ints[15]);
+            long prizes = 0;
+            foreach (ItemData item in app.itemData_)
+            {
+                prizes += item.Check(ItemData.FLAG_LOT_NORMAL | ItemData.FLAG_LOT_SPECIAL) ? item.GetStock() : 0;
+            }
+            Assert.Equal(1L, prizes);
+            FormManager.GetInstance().Pop(lottery);
+
+            // The medal shop lists the store's packs; the store answers unpaid and no medal comes.
+            int medals = app.GetMedal();
+            SubForm shop = Open(new SubForm(SubForm.TYPE_MEDAL_SHOP), 17);
+            Assert.Equal(DataPack.TYPE_BILLING, ((DataPack)shop.aryList_[0].ElementAt(0)).type_);
+            Key(SELECT);
+            while (Top() != shop && Top().type_ != SubForm.TYPE_BUY_BILLING_ITEM)
+            {
+                Key(SELECT);
+            }
+            Frames(3);
+            Assert.Equal(SubForm.TYPE_BUY_BILLING_ITEM, Top().type_);
+            Key(SELECT);
+            Assert.NotEqual(SubForm.TYPE_BUY_BILLING_ITEM, Top().type_);
+            Assert.Equal(medals, app.GetMedal());
+        }
+
+        [Fact]
         public void ATimedToolFromTheBelongingsRunsOutWhenItsTimeIsUp()
         {
             AppData app = NewGame();
@@ -179,6 +222,14 @@ namespace Program.Tests
             // Nothing in the tables is a special seed or a special material.
             Assert.Null(app.RandomChoiceSeed(true, false));
             Assert.Null(app.RandomChoiceMaterial(true, false));
+            // The merchant's goods: an egg or a seed, and the found goods the merchant may sell.
+            app.SetGuestChara(4, true);
+            Assert.True(app.shopGoods_.Size() > 1);
+            for (int i = 0; i < app.shopGoods_.Size(); i++)
+            {
+                ItemData goods = ((DataPack)app.shopGoods_.ElementAt(i)).GetItemData(true);
+                Assert.True(i == 0 ? goods.category_ == ItemData.CATEGORY_EGG || goods.category_ == ItemData.CATEGORY_SEED : goods.isSalePumpkin_);
+            }
             DataPack reward = app.MakeRandomItem(-6, 1, -1, false, null);
             Assert.Equal(0, reward.GetItemData(true).id_);
             Assert.True(reward.opt_[0] >= 50);
