@@ -1430,7 +1430,9 @@ namespace form {
 				qlist1_[i][0] = i;
 			}
 			qlist3_ = new int[][] { new int[] { 0, 1 }, new int[] { 1, 1 }, new int[] { 2, 1 } };
-			selects_ = new int[] { 1, lot_.GetPointCost() > 0 ? 0 : 1 };
+			// Paid with the lottery's tickets while there are some, else points, else medals.
+			bool ticket = lot_.GetTicket() != null && lot_.GetTicket().GetStock() > 0L;
+			selects_ = new int[] { 1, ticket ? 2 : lot_.GetPointCost() > 0 ? 0 : 1 };
 			list2_ = new int[3];
 			list1_ = new int[4];
 			ary1_ = new java.util.Vector();
@@ -3287,7 +3289,9 @@ namespace form {
 				if (values != null && i < values.Length && values[i] != null) {
 					g.DrawString(values[i], pos[7] - 8, y, Graphics.RIGHT);
 				}
-				surface.GameView.AddTouch(g, 13, x - 1, y - 1, w + 2, rowH - 2, 0x20000 | i);
+				// A belongings row is used by its touch (key 0x2000000); other rows are chosen.
+				surface.GameView.AddTouch(g, 13, x - 1, y - 1, w + 2, rowH - 2, 0x20000 | i,
+					type_ == TYPE_BELONGINGS || type_ == TYPE_SWEEP_ITEM ? kairo.unity.surface.TouchOption.Create().Keys(33554432) : null);
 				y += rowH;
 			}
 			DrawScroll(g, pos, rows.Length, visible, 0, 0x20000);
@@ -3635,6 +3639,11 @@ namespace form {
 				string[] rows = new string[list1_.Length];
 				string[] values = new string[list1_.Length];
 				for (int i = 0; i < list1_.Length; i++) {
+					// A plane sold on the screen above stays in this list until it is on top again.
+					if (list1_[i] != -1 && list1_[i] < TYPE_PAWN_SHOP && list1_[i] >= apdat_.airplanes_.Size()) {
+						rows[i] = "";
+						continue;
+					}
 					rows[i] = PlaneName(list1_[i]);
 					if (list1_[i] != -1) {
 						Airplane plane = GetPlane(list1_[i]);

@@ -224,6 +224,7 @@ namespace game
                 case TYPE_PLANE_DATA: return ((data.AirplaneData)data_).GetName();
                 case TYPE_CHARA: return ((data.Character)data_).name_;
                 case TYPE_INTEGER: return data_.ToString();
+                case TYPE_BILLING: return ((system.billing.ui.BillingItem)data_).GetName();
             }
             return "";
         }

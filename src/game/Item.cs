@@ -233,6 +233,11 @@ namespace game
                 return;
             }
             stock_ = System.Math.Max(0L, System.Math.Min(stock_ + num, STOCK_MAX));
+            // An item got is found (marked new; the screens that show the gift clear the mark).
+            if (num > 0 && data_.state_ == data.ItemData.STATE_UNFINDED)
+            {
+                data_.Find(false);
+            }
         }
         #endregion
 
