@@ -35,22 +35,22 @@ namespace Program.Tests
             return FormManager.GetInstance().GetTopForm() as SubForm;
         }
 
-        // A new game from the title, its opening closed: the main screen is on top.
+        // A new game from the title, its opening closed (up to the first plane's talk, event 137):
+        // the main screen is on top.
         private static AppData NewGame()
         {
             kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
             Main.Start();
             Frames(60);
+            AppData app = AppData.GetInstance();
             Key(SELECT);
             Frames(60);
-            surface.GameView.GetInstance().Tap(166, 230);
-            Frames(10);
-            while (Top() != null)
+            for (int i = 0; i < 60 && (Top() != null || app.frmGame_.state_ != 1 || !app.CheckAlreadyEvent(137)); i++)
             {
-                Key(SELECT);
+                if (Top() != null) Canvas.GetInstance().KeyClick(SELECT);
                 Frames(10);
             }
-            return AppData.GetInstance();
+            return app;
         }
 
         private static SubForm Open(SubForm shop, int chara)
