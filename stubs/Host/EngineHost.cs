@@ -7,8 +7,8 @@
 //   text WORDS  type WORDS into the keyboard the game opened (text alone cancels), then run a frame
 //   quit        pause the game (it saves as on leaving the app) and stop
 // After each command it prints the top form, the text drawn in the last frame with its position,
-// the touch areas registered (id and rectangle), the soft keys with a label (under the game area)
-// and the keyboard, if one is open. `--debug` turns Config.DEBUG on.
+// the touch areas registered (id and rectangle), on the main screen the people and objects a tap
+// talks to, the soft keys with a label (under the game area) and the keyboard, if one is open. `--debug` turns Config.DEBUG on.
 using System;
 using System.Collections.Generic;
 using kairo.unity.form;
@@ -83,6 +83,25 @@ public static class EngineHost
         }
     }
 
+    // The renderer draws nothing, so the people and objects of the main screen that a tap talks to
+    // are listed by name with the point to tap (the middle of what they answer to).
+    private static void PrintRoomObjects(form.GameForm form)
+    {
+        int scene = form.GetSceneType();
+        java.util.Vector objects = form.GetRoomObjects();
+        for (int i = 0; i < objects.Size(); i++)
+        {
+            game.room.RoomObject o = (game.room.RoomObject)objects.ElementAt(i);
+            int[] r = o.boundRect_ ?? game.room.RoomObject.DEFAULT_BOUND_RECT;
+            int x = (int)o.x_ + r[0] + r[2] / 2;
+            int y = (int)(o.y_ - o.h_) + r[1] + r[3] / 2;
+            if (o.CheckHit(x, y, true) == -1) continue;
+            x -= form.cam_[scene][0];
+            y += global::form.GameForm.VIEW_Y - form.cam_[scene][1];
+            Console.WriteLine("  object " + (o.data_ == null ? "type " + o.type_ : o.data_.GetName()) + " " + x + "," + y);
+        }
+    }
+
     private static void Print()
     {
         FormBase top = form.FormManager.GetInstance().GetTopForm();
@@ -95,6 +114,7 @@ public static class EngineHost
         {
             Console.WriteLine("  touch " + c.id + " " + c.x + "," + c.y + " " + c.width + "x" + c.height);
         }
+        if (top is form.GameForm) PrintRoomObjects((form.GameForm)top);
         int height = surface.GameView.GetInstance().GetGameHeight();
         for (int i = 0; i < surface.GameView.SOFTKEY_ORDER.Length; i++)
         {
