@@ -670,7 +670,9 @@ public partial class FieldForm : MyFormBase {
 		moveBeginPosition_ = new int[]{unitX_, unitY_, xy[0], xy[1], unitDir_};
 		moveTargetPosition_ = null;
 		cmdBox_.AddScriptVisible(false);
-		SetCursor();
+		// The camera comes back to the unit first; this also holds the key that picked the card
+		// from confirming a move at once.
+		AddScriptCamera(unitX_, unitY_);
 		ChangeState(STATE_MOVE_SELECT);
 	}
 
@@ -1577,6 +1579,7 @@ public partial class FieldForm : MyFormBase {
 			if (IsCmdBoxEnable()) cmdBox_.Draw(g, 0, VIEW_Y + VIEW_H);
 			else cmdBox_.Draw(g, 0, VIEW_Y + VIEW_H, false);
 			cmdBox_.DrawDelay(g);
+			if (IsCmdBoxEnable()) cmdBox_.AddTouch(g, 0, 0);
 		}
 	}
 

@@ -115,7 +115,8 @@ namespace form
 		}
 
 		// Leaves the home base for the sortie: an arena match is fought at once, any other sortie
-		// goes to the field (which takes its stage from the app data).
+		// goes to the field, built here from the stage and quest the departure saved (ints[27],
+		// ints[28]).
 		private bool StartSortie()
 		{
 			started_ = true;
@@ -123,6 +124,9 @@ namespace form
 			{
 				return formMan_.ChangeCurrentForm(apdat_.frmBattle_, false);
 			}
+			StageData stage = apdat_.stageData_[(int)apdat_.save_.ints[27]];
+			apdat_.field_ = new game.field.Field();
+			apdat_.field_.Init(stage.GetArea(), stage, apdat_.GetQuest((int)apdat_.save_.ints[28]), stage.GetLandform(), false);
 			return formMan_.ChangeCurrentForm(apdat_.frmField_, false);
 		}
 

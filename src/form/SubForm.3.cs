@@ -707,7 +707,7 @@ namespace form {
 				g.FillRect(rx, ry, rw, 1);
 				for (int j2 = 0; j2 < 3; ++j2) {
 					apdat_.DrawIconMagazine(g, rx + 2 + j2 * rh, ry + 2,
-						j == null ? null : j.parts_[1][j2], true, true, true, null);
+						j == null || j2 >= j.parts_[1].Length ? null : j.parts_[1][j2], true, true, true, null);
 				}
 				if (j != null) {
 					surface.GameView.AddTouch(g, 3, rx + 2 - 1, ry + 2 - 1, TYPE_REINFORCE_CONFIRM, 19, 0xF0000 | BitUtil.Join((sbyte)i, (sbyte)0), TouchOption.Create(0x800).Margin(0, 0, 0, 0).Keys(33554432));

@@ -1752,6 +1752,10 @@ namespace form {
 		// Plane list ids: below 100 the hangar, from 100 the crashed planes to salvage, from 200
 		// the trunk.
 		public Airplane GetPlane(int id) {
+			// -1 is the "no plane" row of the plane picker.
+			if (id == -1) {
+				return null;
+			}
 			if (id >= TYPE_TRIAL_LIST) {
 				return (Airplane)apdat_.trunkAirplanes_.ElementAt(id - TYPE_TRIAL_LIST);
 			}

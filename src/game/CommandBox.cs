@@ -32,10 +32,10 @@ namespace game
         public const int TOUCH_ID = 60;
 
         /// <summary> キー（surface.GameView の矢印と決定） </summary>
-        public const int KEY_LEFT = 0x20000;
-        public const int KEY_RIGHT = 0x80000;
-        public const int KEY_UP = 0x10000;
-        public const int KEY_DOWN = 0x40000;
+        public const int KEY_LEFT = 0x10000;
+        public const int KEY_RIGHT = 0x40000;
+        public const int KEY_UP = 0x20000;
+        public const int KEY_DOWN = 0x80000;
         public const int KEY_SELECT = 0x100000;
 
         /// <summary> 高さ </summary>
