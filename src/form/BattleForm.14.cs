@@ -391,9 +391,14 @@ namespace form
 			return script;
 		}
 
+		/// <summary> 撃墜した生物がアイテムを落とす率(%) </summary>
+		public const int DROP_RATIO = 50;
+
 		/// <summary>
 		/// A unit shot down by from (null when not by a unit). An enemy's exp goes to the enemy
-		/// group's total and to every member still at the front.
+		/// group's total and to every member still at the front. A creature may drop one of the
+		/// things lying in its stage (StageData.dropItems_), DROP_RATIO percent of the time (more
+		/// on the calendar's drop days); the group's drops are won with the battle.
 		/// </summary>
 		public void ShootDown(FieldUnit from, FieldUnit target) {
 			if(from != null) from.records_[FieldUnit.RECORD_DEFEAT]++;
@@ -401,6 +406,11 @@ namespace form
 
 			int exp = target.GetAcquireExp();
 			if(target.group_ != null) target.group_.dropExp_ += exp;
+			int[][] drops = target.fighter_.creature_ == null ? new int[0][] : field_.stage_.dropItems_;
+			if(target.group_ != null && drops.Length > 0 && Util.Random(100) < DROP_RATIO * apdat_.GetReviseDropRatio() / 100) {
+				DataPack pack = apdat_.UnpackElements(drops[Util.Random(drops.Length)][0], 0, field_.stage_.GetAttribute());
+				if(pack != null) target.group_.dropItems_.AddElement(pack);
+			}
 			FieldGroup my = groups_[0];
 			for(int i=0; i<my.units_.Length; i++) {
 				FieldUnit unit = my.units_[i];

@@ -948,7 +948,7 @@ namespace form {
                 }
                 if (battleResultFrame_ >= resultWait) {
                     battleResultFrame_ = 100;
-                    if (battleResult_ == 0) {
+                    { // every result has its result screen, which hands back to the field (or the arena's game form)
                         game.field.FieldGroup allyGroup = groups_[0];
                         game.field.FieldGroup enemyGroup = groups_[1];
                         kairo.unity.form.FormBase returnForm = null;
@@ -1063,7 +1063,6 @@ namespace form {
                         }
                         return Push(resultForm);
                     }
-                    SetFade(9);
                 }
             }
             return result;

@@ -738,6 +738,7 @@ namespace form
 							}
 							if(targetUnit.fighter_.GetDurability()<=0)
 							{
+								if(targetUnit.IsExistFront()) ShootDown(masterUnit,targetUnit);
 								targetUnit.fighter_.CrashMode(state_==5);
 								if(targetUnit.type_==2)
 								{

@@ -423,29 +423,69 @@ public partial class FieldForm : MyFormBase {
 	}
 
 	/// <summary>
-	/// Moves the event on to mode (EVENTMODE_*). The judge dice starts a roll; the event dice
-	/// and the timing gauge need the tables of the random events.
+	/// Moves the event on to mode (EVENTMODE_*). The event dice makes its table and the judge
+	/// dice starts a roll; the timing mode makes the gauge of the face rolled.
 	/// </summary>
 	public void ChangeEventMode(int mode) {
 		eventMode_ = mode;
 		eventState_ = 0;
 		frame_ = 0;
 		if (mode == EVENTMODE_EVENT_DICE) {
-			// The rows of the dice table ({random event, value, point bonus}) for the dice cells
-			// 4 to 6 are not known.
-			throw new System.NotImplementedException();
+			eventDiceTable_ = MakeEventDiceTable(eventChip_.GetEventId());
+			InitDice();
 		}
 		else if (mode == EVENTMODE_JUDGE_DICE) {
 			InitDice();
 		}
 		else if (mode == EVENTMODE_TARGET) {
-			// The timing gauge (eventTargetGauge_: the number of units hit per slot) comes with
-			// the event dice table.
-			throw new System.NotImplementedException();
+			eventTargetGauge_ = MakeEventTargetGauge(apdat_.randomEventData_[eventDiceTable_[diceNumber_][0]]);
+			eventTarget_ = 0;
 		}
 		else if (mode == EVENTMODE_FINISH) {
 			enterEventFin_ = true;
 		}
+	}
+
+	/// <summary>
+	/// The six faces of the event dice, {random event, value, point bonus}: a random event per
+	/// face, out of those a dice cell gives (cell 5 only good ones, cell 6 only bad ones, cell 4
+	/// any; 50, the message of a dodge, is no face). A unit gains or loses the stage level times
+	/// 10 AP; a good event without timing also gives points.
+	/// </summary>
+	private int[][] MakeEventDiceTable(int eventId) {
+		Vector events = new Vector();
+		for (int ii = 0; ii < apdat_.randomEventData_.Length; ii++) {
+			RandomEventData data = apdat_.randomEventData_[ii];
+			if (data == null || data.id_ == 50) continue;
+			bool good = data.Check(RandomEventData.FLAG_BENEFIT);
+			if (eventId == 5 && !good || eventId == 6 && good) continue;
+			events.AddElement(data);
+		}
+		int[][] table = new int[6][];
+		for (int ii = 0; ii < table.Length; ii++) {
+			RandomEventData data = (RandomEventData)events.ElementAt(Util.Random(events.Size()));
+			bool bonus = data.Check(RandomEventData.FLAG_BENEFIT) && !data.Check(RandomEventData.FLAG_TIMING);
+			table[ii] = new int[]{data.id_, field_.stage_.GetLevel() * 10, bonus ? 1 : 0};
+		}
+		return table;
+	}
+
+	/// <summary>
+	/// The timing gauge: the number of front units a timing event reaches, slot by slot. The
+	/// key in the middle slot is best: a good event reaches all, an attack none; one slot
+	/// further out is one unit fewer (or more).
+	/// </summary>
+	private int[] MakeEventTargetGauge(RandomEventData data) {
+		int units = 0;
+		for (int ii = 0; ii < myGroup_.units_.Length; ii++) {
+			if (myGroup_.units_[ii] != null && myGroup_.units_[ii].IsExistFront()) units++;
+		}
+		int[] gauge = new int[units * 2 + 1];
+		for (int ii = 0; ii < gauge.Length; ii++) {
+			int away = JMath.Abs(ii - units);
+			gauge[ii] = data.Check(RandomEventData.FLAG_BENEFIT) ? units - away : away;
+		}
+		return gauge;
 	}
 
 	bool IsCmdBoxEnable() {
@@ -659,12 +699,9 @@ public partial class FieldForm : MyFormBase {
 	/// {x, y, cell x, cell y, direction} is kept to come back to on cancel and to walk from.
 	/// </summary>
 	public void MoveSelectMode(Card card, SkillData skill) {
-		if (card == null) {
-			// A move given by a field skill: its distance is not known.
-			throw new System.NotImplementedException();
-		}
+		// A move given by a field skill (no card) goes as far as the highest card.
 		card_ = card;
-		moveDist_ = card.value_;
+		moveDist_ = card == null ? Card.VALUEMAX : card.value_;
 		moveRoute_.RemoveAllElements();
 		int[] xy = game.field.Field.GetCellLocation(unitX_, unitY_);
 		moveBeginPosition_ = new int[]{unitX_, unitY_, xy[0], xy[1], unitDir_};
@@ -1190,8 +1227,16 @@ public partial class FieldForm : MyFormBase {
 					continue;
 				}
 				else if (mode == SCR_EVENTSURPRISE) {
-					// What a surprise cell does before its event is not known.
-					throw new System.NotImplementedException();
+					// 不意打ち: the hidden event shows itself with a shake and the warning sound.
+					if (count == 0) {
+						screenEffectType_ = 0;
+						screenEffectFrame_ = 0;
+						apdat_.PlaySe(32);
+					}
+					else if (screenEffectType_ == -1) {
+						script_.RemoveElementAt(0);
+						continue;
+					}
 				}
 				else if (mode == SCR_EVENTMODE) {
 					script_.RemoveElementAt(0);
@@ -1292,6 +1337,9 @@ public partial class FieldForm : MyFormBase {
 					// The battle takes the screen; coming back from a win the queue goes on after
 					// this step (Init, returnFromBattle_).
 					battleChip_ = chip;
+					// The battle opens by breaking up the field as it is now (BattleForm.Draw, state 0).
+					if (apdat_.imgOffScreen_ == null) apdat_.imgOffScreen_ = Image.CreateImage(view_.GetGameWidth(), view_.GetGameHeight(), Image.Format.ARGB8888_OPAQUE, Image.Filter.DEFAULT);
+					kairo.unity.graphics.Offscreen.Render(apdat_.imgOffScreen_, (graphics, offscreen) => { _draw(graphics); return true; });
 					BattleForm battle = apdat_.frmBattle_;
 					battle.groups_ = new FieldGroup[]{myGroup_, chip.group_};
 					battle.card_ = (Card)args[1];
@@ -1321,9 +1369,26 @@ public partial class FieldForm : MyFormBase {
 					continue;
 				}
 				else if (mode == SCR_RANDOMEVENT_UNIT) {
-					// What each random event does to a unit (status[2] the event, status[3] its
-					// value) is not known.
-					throw new System.NotImplementedException();
+					// The random event status[2] reaches the unit: a good one gives it status[3]
+					// AP, a bad one takes them (AP stops at 0). Its second message names the unit.
+					FieldUnit unit = (FieldUnit)args[0];
+					RandomEventData data = apdat_.randomEventData_[status[2]];
+					if (data.comments_.Length > 1 && data.comments_[1].Length > 0) {
+						AddScriptMessage(LT(data.comments_[1], unit.GetNameP()));
+					}
+					if (data.Check(RandomEventData.FLAG_BENEFIT)) {
+						unit.fighter_.AddStatus(Fighter.STATUS_AP, status[3]);
+						AddScriptMessage(LT("<co=0,112,192><0></co>のAPが回復!! <co=0,112,192>+<1></co>", unit.GetNameP() + "\t" + status[3]));
+					}
+					else {
+						unit.fighter_.SubStatus(Fighter.STATUS_AP, status[3]);
+						AddScriptMessage(LT("<co=0,112,192><0></co>のAPが減少!! <co=255,0,0>-<1></co>", unit.GetNameP() + "\t" + status[3]));
+						StatusBox box = unit.GetStatusBox();
+						if (box != null) box.Shock();
+					}
+					AddScriptMessageWait();
+					script_.RemoveElementAt(0);
+					continue;
 				}
 				else if (mode == SCR_SCREEN_EFFECT) {
 					if (count == 0) {
@@ -1341,6 +1406,7 @@ public partial class FieldForm : MyFormBase {
 					if (count == 0) {
 						for (int ii = 0; ii < chips.Length; ii++) {
 							if (chips[ii].blind_ >= FieldChip.BLIND_HIDDEN) chips[ii].blind_ = FieldChip.BLIND_HIDDEN - 1;
+							field_.stage_.visibleMapChips_[chips[ii].yi_][chips[ii].xi_] = 1;
 						}
 					}
 					bool shown = true;
@@ -1451,8 +1517,11 @@ public partial class FieldForm : MyFormBase {
 					continue;
 				}
 				else if (mode == SCR_CONTACT) {
-					// Other teams meet the party only online; what a contact does is not known.
-					if (otherTeams_.Count > 0) throw new System.NotImplementedException();
+					// Other teams (online) that stay on the field go on their way once the party
+					// lands beside them.
+					for (int ii = 0; ii < otherTeams_.Count; ii++) {
+						if (otherTeams_[ii].state_ == OtherTeam.STATE_STAY) otherTeams_[ii].state_ = OtherTeam.STATE_LEAVE;
+					}
 					script_.RemoveElementAt(0);
 					continue;
 				}
@@ -1571,6 +1640,7 @@ public partial class FieldForm : MyFormBase {
 
 		errLine_ = 5;
 		if (state_ == STATE_EVENT && (eventMode_ == EVENTMODE_EVENT_DICE || eventMode_ == EVENTMODE_JUDGE_DICE)) DrawDice(g);
+		if (state_ == STATE_EVENT && eventMode_ == EVENTMODE_TARGET && eventState_ > 0) DrawTarget(g);
 		if (state_ == STATE_RESULT) DrawResult(g);
 		DrawNotice(g);
 
@@ -1628,6 +1698,8 @@ public partial class FieldForm : MyFormBase {
 
 	// The colour of a seen cell by what is on it.
 	private static int[] GetChipColor(FieldChip chip) {
+		// A surprise shows nothing until it happens.
+		if (chip.CheckSurprise()) return new int[]{150, 190, 140};
 		if (chip.group_ != null) return new int[]{200, 60, 60};
 		int eventId = chip.GetEventId();
 		if (eventId == FieldChip.EVENT_GOAL || eventId == FieldChip.EVENT_GOAL2) return new int[]{60, 120, 220};
@@ -1750,6 +1822,26 @@ public partial class FieldForm : MyFormBase {
 		if (eventMode_ == EVENTMODE_JUDGE_DICE && judgeDiceTerms_ > 0) {
 			g.SetColor(255, 255, 255);
 			g.DrawStringBold(judgeDiceTerms_ + "+", VIEW_X + VIEW_W / 2, VIEW_Y + 8, Graphics.GetColorOfRGB(0, 0, 0), 1);
+		}
+	}
+
+	// The timing gauge: the units each slot reaches, and the cursor running over it (as Key
+	// times the key) until the key stops it.
+	private void DrawTarget(Graphics g) {
+		int n = eventTargetGauge_.Length;
+		int cursor = eventTarget_;
+		if (eventState_ == 1) {
+			long t = (JSystem.CurrentTimeMillis() - eventTargetBeginTime_) % (EVENTTARGET_INTERVAL + EVENTTARGET_MARGIN);
+			cursor = AppData.Clamp((int)((t - EVENTTARGET_INTERVAL / 4) * n / EVENTTARGET_INTERVAL), 0, n - 1);
+		}
+		int w = 20;
+		int x0 = VIEW_X + (VIEW_W - n * w) / 2;
+		int y = VIEW_Y + VIEW_H / 2;
+		for (int ii = 0; ii < n; ii++) {
+			g.SetColor(ii == cursor ? 255 : 60, ii == cursor ? 230 : 60, 80);
+			g.FillRect(x0 + ii * w, y, w - 2, 16);
+			g.SetColor(255, 255, 255);
+			g.DrawString("" + eventTargetGauge_[ii], x0 + ii * w + w / 2, y + 2, 1);
 		}
 	}
 

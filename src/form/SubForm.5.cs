@@ -1539,6 +1539,11 @@ namespace form {
 				return;
 			}
 			Field field = apdat_.field_;
+			// The field pushes this screen with its party only: the stage and area are the field's.
+			if (stage_ == null && field != null) {
+				stage_ = field.stage_;
+				area_ = field.data_;
+			}
 			int turn = field == null ? 0 : field.turn_;
 			int point = stage_ == null ? 0 : StageData.GetPrizeClearPoint(stage_.GetLevel());
 			int achieve = stage_ == null ? 0 : stage_.CalcAchieveRatio();

@@ -25,6 +25,12 @@ namespace game
         /// <summary> カードを選んだときのコマンド（フィールド・戦闘） </summary>
         public const int COMMAND_FIELD_CARD = 0;
         public const int COMMAND_BATTLE_CARD = 6;
+        // The commands beside the cards, by scene: the field's skills (3) and items (8), the
+        // battle's wait (7) and items (8). They follow the cards in the selection.
+        private static readonly int[][] COMMANDS = { new int[] { 3, 8 }, new int[] { 7, 8 } };
+        public const int BUTTON_X = 194;
+        public const int BUTTON_W = 42;
+        public const int BUTTON_H = 22;
 
         /// <summary> タッチの値の種類（上位16ビット）。下位はカードの番号 </summary>
         public const int TOUCH_TYPE = 0x30000;
@@ -97,6 +103,8 @@ namespace game
         private int scriptFrame_;
         /// <summary> 表示中のメッセージ </summary>
         private java.util.Vector messages_ = new java.util.Vector();
+        // Where the box was last drawn (the command buttons are placed from it).
+        private int drawY_;
 
         public static CommandBox GetInstance()
         {
@@ -168,6 +176,9 @@ namespace game
         public void SetMode(int mode, bool keepMessage)
         {
             mode_ = mode;
+            // The command mode is the one the player picks a card or command in.
+            if (mode == MODE_COMMAND)
+                active_ = true;
             if (mode != MODE_TARGET)
             {
                 targetTable_ = null;
@@ -537,9 +548,7 @@ namespace game
             kairo.unity.ui.Canvas canvas = kairo.unity.ui.Canvas.GetInstance();
             if (mode_ == MODE_COMMAND)
             {
-                int num = GetCards() == null ? 0 : GetCards().Size();
-                if (num == 0)
-                    return null;
+                int num = GetSelectNum();
                 if (canvas.CheckKeyRepeat(KEY_LEFT))
                     cardSelect_ = (cardSelect_ + num - 1) % num;
                 if (canvas.CheckKeyRepeat(KEY_RIGHT))
@@ -567,7 +576,22 @@ namespace game
 
         private int[] MakeCardCommand(int index)
         {
+            int cards = GetCards() == null ? 0 : GetCards().Size();
+            if (index >= cards)
+                return new int[] { COMMANDS[scene_][index - cards], 0 };
             return new int[] { scene_ == SCENE_BATTLE ? COMMAND_BATTLE_CARD : COMMAND_FIELD_CARD, index };
+        }
+
+        // The cards and the commands after them.
+        private int GetSelectNum()
+        {
+            return (GetCards() == null ? 0 : GetCards().Size()) + COMMANDS[scene_].Length;
+        }
+
+        // The area of command button i (x, y from the box's top left).
+        private static int[] GetButtonRect(int i)
+        {
+            return new int[] { BUTTON_X, CARD_Y + i * (BUTTON_H + 4), BUTTON_W, BUTTON_H };
         }
         #endregion
 
@@ -579,11 +603,17 @@ namespace game
         {
             if (!active_ || !IsVisible() || mode_ != MODE_COMMAND)
                 return;
-            java.util.Vector cards = GetCards();
-            for (int i = 0; cards != null && i < cards.Size(); i++)
+            java.util.Vector cards_ = GetCards();
+            for (int i = 0; cards_ != null && i < cards_.Size(); i++)
             {
-                Card card = (Card)cards.ElementAt(i);
+                Card card = (Card)cards_.ElementAt(i);
                 surface.GameView.AddTouch(g, TOUCH_ID, x + card.paintX_, y + card.paintY_, Card.WIDTH, Card.HEIGHT, TOUCH_TYPE | i);
+            }
+            int cards = cards_ == null ? 0 : cards_.Size();
+            for (int i = 0; i < COMMANDS[scene_].Length; i++)
+            {
+                int[] r = GetButtonRect(i);
+                surface.GameView.AddTouch(g, TOUCH_ID, x + r[0], y + drawY_ + r[1], r[2], r[3], TOUCH_TYPE | (cards + i));
             }
         }
 
@@ -606,7 +636,7 @@ namespace game
             if ((int)(type & 0xFFFF0000L) != TOUCH_TYPE)
                 return false;
             int index = type & 0xFFFF;
-            if (mode_ != MODE_COMMAND || GetCards() == null || index >= GetCards().Size())
+            if (mode_ != MODE_COMMAND || index >= GetSelectNum())
                 return true;
             cardSelect_ = index;
             return true;
@@ -649,6 +679,15 @@ namespace game
             java.util.Vector cards = GetCards();
             for (int i = 0; cards != null && i < cards.Size(); i++)
                 ((Card)cards.ElementAt(i)).Draw(g, x, y);
+            drawY_ = y;
+            for (int i = 0; mode_ == MODE_COMMAND && i < COMMANDS[scene_].Length; i++)
+            {
+                int[] r = GetButtonRect(i);
+                g.SetColor(48, 80, 128);
+                g.FillRect(x + r[0], y + r[1], r[2], r[3]);
+                g.SetColor(255, 255, 255);
+                g.DrawString(form.MyFormBase.LT("cmdbox command " + COMMANDS[scene_][i]), x + r[0] + r[2] / 2, y + r[1] + 5, 1);
+            }
             if (!enable)
             {
                 g.SetRenderMode(1, 128);
@@ -666,10 +705,17 @@ namespace game
             if (!IsVisible() || !active_ || mode_ != MODE_COMMAND || messages_.Size() > 0)
                 return;
             java.util.Vector cards = GetCards();
-            if (cards == null || cardSelect_ < 0 || cardSelect_ >= cards.Size())
+            int num = cards == null ? 0 : cards.Size();
+            g.SetColor(255, 255, 0);
+            if (cardSelect_ >= num && cardSelect_ < GetSelectNum())
+            {
+                int[] r = GetButtonRect(cardSelect_ - num);
+                g.DrawRect(r[0] - 1, drawY_ + r[1] - 1, r[2] + 1, r[3] + 1);
+                return;
+            }
+            if (cards == null || cardSelect_ < 0 || cardSelect_ >= num)
                 return;
             Card card = (Card)cards.ElementAt(cardSelect_);
-            g.SetColor(255, 255, 0);
             g.DrawRect(card.paintX_ - 1, card.paintY_ - 1, Card.WIDTH + 1, Card.HEIGHT + 1);
         }
         #endregion

@@ -220,6 +220,7 @@ namespace game.@field
                     startPoint_[0] = chip.xi_;
                     startPoint_[1] = chip.yi_;
                     chip.blind_ = 0;
+                    stage_.visibleMapChips_[chip.yi_][chip.xi_] = 1;
                 }
                 else if (eventId == FieldChip.EVENT_GOAL || eventId == FieldChip.EVENT_GOAL2)
                 {
@@ -431,7 +432,8 @@ namespace game.@field
         public FieldGroup MakeEnemyGroup(FieldChip chip)
         {
             FieldGroup group = new FieldGroup();
-            group.Init(this, chip, FieldUnit.TYPE_ENEMY);
+            // Group type 1 is the enemy side (FieldUnit.GetGroupType), as the battle's groups_[1].
+            group.Init(this, chip, 1);
             group.area_ = ChooseEnemyArea();
             if (group.battleScriptQuest_ != null)
                 MakeBossUnits(group, group.battleScriptQuest_);

@@ -5,7 +5,7 @@ namespace kairo.unity.ui
     public class ResourceManager
     {
         private const int SEB_COUNT = 1024;
-        private const int IMAGE_COUNT = 64;
+        private const int IMAGE_COUNT = 256;
         private const int SOUND_COUNT = 64;
 
         public Seb[] seb;
