@@ -491,9 +491,10 @@ public partial class FieldForm : MyFormBase {
 	bool IsCmdBoxEnable() {
 		// While a notice is shown, the command box is never touchable.
 		if (noticeText_ != null) return false;
-		// Choosing a card needs the command state with nothing queued and the field not decided.
-		if (cmdBox_ != null && cmdBox_.mode_ == 2) {
-			return (script_ == null || script_.Size() == 0) && state_ == STATE_COMMAND && result_ == -1;
+		// Choosing a card (or calling off the move it chose) needs the command or move state with
+		// nothing queued and the field not decided.
+		if (cmdBox_ != null && cmdBox_.IsCardMode()) {
+			return (script_ == null || script_.Size() == 0) && (state_ == STATE_COMMAND || state_ == STATE_MOVE_SELECT) && result_ == -1;
 		}
 		return true;
 	}
@@ -527,7 +528,9 @@ public partial class FieldForm : MyFormBase {
 			return true;
 		}
 
-		if (state_ == STATE_COMMAND && script_.Size() == 0 && IsCmdBoxEnable() && Active()) {
+		// Not in the frame the command state began (frame_ 0): the key that called off a move
+		// would also press the label that took its place.
+		if (state_ == STATE_COMMAND && frame_ > 0 && script_.Size() == 0 && IsCmdBoxEnable() && Active()) {
 			// The labels are those of softLabels_[STATE_COMMAND]: the party, and leaving the field.
 			if (apdat_.IsPushSoftLabel(softLabels_[STATE_COMMAND][0])) {
 				SubForm f = new SubForm(93);

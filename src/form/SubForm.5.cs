@@ -3065,7 +3065,7 @@ namespace form {
 						dialog_.value3_ = value3_;
 						return base.Push(dialog_);
 					}
-					adventureInventory_[slot][0] = -1;
+					adventureInventory_[slot][0] = NextCommandItem(adventureInventory_[slot][0]);
 					adventureInventory_[slot][1] = 0;
 					return true;
 				}
@@ -3074,6 +3074,24 @@ namespace form {
 				return base.Pop();
 			}
 			return true;
+		}
+
+		// The command item after id (-1: before the first) that an inventory slot can take: an
+		// item in stock whose data names a skill of the field or the battle (as the inventory
+		// list reads it); -1 after the last.
+		private int NextCommandItem(int id) {
+			for (int i = id + 1; i < apdat_.itemData_.Length; i++) {
+				ItemData item = apdat_.itemData_[i];
+				if (item == null || item.GetStock() <= 0L || item.data_.Length == 0 || item.data_[0].Length == 0) {
+					continue;
+				}
+				int skill = item.data_[0][0];
+				if (0 <= skill && skill < apdat_.skillData_.Length && apdat_.skillData_[skill] != null
+					&& (apdat_.skillData_[skill].IsBattle() || apdat_.skillData_[skill].IsField())) {
+					return i;
+				}
+			}
+			return -1;
 		}
 
 		// Checks the party, the stamina and the money, sets the battle team and starts the
@@ -3976,6 +3994,10 @@ namespace form {
 			List<string> lines = new List<string>();
 			lines.Add(LT("subform text 130") + " " + stage.GetStaminaCost());
 			lines.Add(LT("subform text 131") + " " + YEN(stage.GetDepartCost()));
+			// A cleared stage shows its clears and best turns.
+			if (stage.state_ == StageData.STATE_CLEARED) {
+				lines.Add(LT("subform text 196 <0> <1>", stage.clearCnt_ + "\t" + stage.highscoreTurn_));
+			}
 			if (type_ == TYPE_BELL_STAGE) {
 				lines.Add(LT("subform text 99") + " " + YEN(stage.GetBellCost()));
 			}

@@ -200,6 +200,13 @@ namespace game
             return active_;
         }
 
+        // The command mode and the card mode (the cards after a move is called off) both pick
+        // a card or a command.
+        public bool IsCardMode()
+        {
+            return mode_ == MODE_COMMAND || mode_ == MODE_CARD;
+        }
+
         public void SetVisible(bool visible)
         {
             visible_ = visible;
@@ -239,7 +246,7 @@ namespace game
         /// </summary>
         public int[] GetSoftLabel(int left, int right)
         {
-            if (active_ && mode_ == MODE_COMMAND && cardSelect_ != -1)
+            if (active_ && IsCardMode() && cardSelect_ != -1)
                 return new int[] { 0, right };
             return new int[] { left, right };
         }
@@ -546,7 +553,7 @@ namespace game
                 return null;
 
             kairo.unity.ui.Canvas canvas = kairo.unity.ui.Canvas.GetInstance();
-            if (mode_ == MODE_COMMAND)
+            if (IsCardMode())
             {
                 int num = GetSelectNum();
                 if (canvas.CheckKeyRepeat(KEY_LEFT))
@@ -601,7 +608,7 @@ namespace game
         /// </summary>
         public void AddTouch(kairo.unity.ui.Graphics g, int x, int y)
         {
-            if (!active_ || !IsVisible() || mode_ != MODE_COMMAND)
+            if (!active_ || !IsVisible() || !IsCardMode())
                 return;
             java.util.Vector cards_ = GetCards();
             for (int i = 0; cards_ != null && i < cards_.Size(); i++)
@@ -636,7 +643,7 @@ namespace game
             if ((int)(type & 0xFFFF0000L) != TOUCH_TYPE)
                 return false;
             int index = type & 0xFFFF;
-            if (mode_ != MODE_COMMAND || index >= GetSelectNum())
+            if (!IsCardMode() || index >= GetSelectNum())
                 return true;
             cardSelect_ = index;
             return true;
@@ -680,7 +687,7 @@ namespace game
             for (int i = 0; cards != null && i < cards.Size(); i++)
                 ((Card)cards.ElementAt(i)).Draw(g, x, y);
             drawY_ = y;
-            for (int i = 0; mode_ == MODE_COMMAND && i < COMMANDS[scene_].Length; i++)
+            for (int i = 0; IsCardMode() && i < COMMANDS[scene_].Length; i++)
             {
                 int[] r = GetButtonRect(i);
                 g.SetColor(48, 80, 128);
@@ -702,7 +709,7 @@ namespace game
         /// </summary>
         public void DrawDelay(kairo.unity.ui.Graphics g)
         {
-            if (!IsVisible() || !active_ || mode_ != MODE_COMMAND || messages_.Size() > 0)
+            if (!IsVisible() || !active_ || !IsCardMode() || messages_.Size() > 0)
                 return;
             java.util.Vector cards = GetCards();
             int num = cards == null ? 0 : cards.Size();

@@ -571,7 +571,9 @@ namespace game
         /// </summary>
         public void Ready()
         {
-            state_ = STATE_NORMAL;
+            // An acting unit is back to normal; one that crashed or left stays so.
+            if (state_ == STATE_ACTION)
+                state_ = STATE_NORMAL;
             defenseMode_ = 0;
             defenseEffectFrame_ = -1;
             hitCount_ = 0;

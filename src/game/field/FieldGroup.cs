@@ -81,7 +81,7 @@ namespace game.@field
 
             if (chip != null)
             {
-                int eventId = chip.eventId_;
+                int eventId = chip.GetEventId();
                 if (eventId >= FieldChip.EVENT_MAPEVENT)
                 {
                     data.MapEventData mapEvent = main.AppData.GetInstance().mapEventData_[eventId - FieldChip.EVENT_MAPEVENT];
