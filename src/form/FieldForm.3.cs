@@ -712,7 +712,7 @@ public partial class FieldForm : MyFormBase {
 		cmdBox_.AddScriptVisible(false);
 		// The camera comes back to the unit first; this also holds the key that picked the card
 		// from confirming a move at once.
-		AddScriptCamera(unitX_, unitY_);
+		AddScriptCamera(unitX_, unitY_, MOVE_FRAME_CURSOR);
 		ChangeState(STATE_MOVE_SELECT);
 	}
 

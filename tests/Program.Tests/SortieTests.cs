@@ -50,17 +50,18 @@ namespace Program.Tests
         public void StageMapBuildsItsLinks()
         {
             AppData app = NewGame();
-            StageData stage = app.stageData_[0];
+            StageData stage = app.stageData_[1];
             Field field = new Field();
             field.Init(stage.GetArea(), stage, null, stage.GetLandform(), false);
 
             Assert.Equal(new[] { 0, 0 }, field.startPoint_);
-            Assert.Same(field.GetChip(8, 0), field.goal_);
+            Assert.Same(field.GetChip(4, 0), field.goal_);
             // The start opens to the right only; a way between two cells opens both ways.
             Assert.Equal(new[] { 1 }, field.GetChip(0, 0).link_);
             Assert.Equal(new[] { 1, 3 }, field.GetChip(1, 0).link_);
             // The battle map event waits on its cell with an enemy group; the start is seen.
-            Assert.Equal(1, field.GetChip(6, 0).group_.type_);
+            Assert.Equal(1, field.GetChip(2, 0).group_.type_);
+            Assert.Null(field.goal_.group_);
             Assert.Equal(1, stage.visibleMapChips_[0][0]);
         }
 
@@ -129,7 +130,7 @@ namespace Program.Tests
         public void ACreatureShotDownGivesExpAndWinsTheBattle()
         {
             AppData app = NewGame();
-            StageData stage = app.stageData_[0];
+            StageData stage = app.stageData_[1];
             Field field = new Field();
             field.Init(stage.GetArea(), stage, null, stage.GetLandform(), false);
             app.field_ = field;
@@ -144,9 +145,9 @@ namespace Program.Tests
             FieldUnit member = new FieldUnit();
             member.Init(FieldUnit.TYPE_MEMBER, plane);
             my.SetFrontUnit(member, 0);
-            FieldGroup enemy = field.GetChip(6, 0).group_;
+            FieldGroup enemy = field.GetChip(2, 0).group_;
             Fighter creature = new Fighter();
-            creature.Init(1, app.creatureData_[0], 1, 100, true, 1);
+            creature.Init(1, app.creatureData_[0], stage.GetLevel(), 100, true, 1);
             FieldUnit foe = new FieldUnit();
             foe.Init(FieldUnit.TYPE_ENEMY, creature);
             enemy.SetFrontUnit(foe, 0);
@@ -159,7 +160,7 @@ namespace Program.Tests
             Assert.True(creature.GetDurability() <= 0);
             creature.CrashMode(false);
             battle.ShootDown(member, foe);
-            Assert.Equal(app.creatureData_[0].GetDropExp(1), member.acquireExp_);
+            Assert.Equal(app.creatureData_[0].GetDropExp(stage.GetLevel()), member.acquireExp_);
             Assert.Equal(member.acquireExp_, enemy.dropExp_);
             // Readying the units for the next shots leaves the crashed one down, so the battle is won.
             foe.Ready();
