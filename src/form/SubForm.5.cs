@@ -190,8 +190,10 @@ namespace form {
 		//------------------------------
 		// 設定 (type 8)
 		//------------------------------
-		// Each setting is kept as a touch value of its own type (upper 16 bits). Index 3 is the
-		// screen orientation lock; 720896 (0xB0000) is the setting tied to the reward item.
+		// Each setting is kept as a touch value of its own type (upper 16 bits; MyFormBase keeps
+		// them in the save and system data): BGM, the quality (save_.ints[8]), the double speed
+		// (save_.ints[9]), the screen orientation lock (index 3) and 720896 (0xB0000), the setting
+		// tied to the reward item.
 		public static readonly string[] CONFIG_NAMES = { "BGM", "config 1", "config 2", "config 3", "config 4" };
 		public static readonly int[] CONFIG_VALUES = { 0x50000, 0x60000, 0x70000, 0x80000, 0xB0000 };
 		public static readonly int[] CONFIG_VALUE_MAX = { 2, 2, 2, 2, 2 };
@@ -437,7 +439,20 @@ namespace form {
 				}
 			} else if (type_ == TYPE_RECRUIT_LIST) {
 				if (ary1_ == null) {
+					// Those the notice gathered: the mercenaries who are not members, with no fee
+					// (opt_[0]). With nobody the recruit ends.
 					ary1_ = new java.util.Vector();
+					for (int i = 0; i < apdat_.characters_.Length; i++) {
+						Character c = apdat_.characters_[i];
+						if (c != null && c.type_ == Character.TYPE_MERCENARY && c.state_ != Character.STATE_MEMBER) {
+							ary1_.AddElement(new DataPack(c).SetOption(0));
+						}
+					}
+					if (ary1_.Size() == 0) {
+						apdat_.recruitRun_ = false;
+						base.Pop();
+						return true;
+					}
 				}
 				tabs_ = new int[] { 0, 1, 2 };
 			} else if (type_ == TYPE_PUPIL_SELECT_LIST || type_ == TYPE_PUPIL_DELETE_LIST) {
@@ -530,11 +545,12 @@ namespace form {
 			} else if (type_ == 47) {
 				InitSkillLearn();
 			} else if (type_ == 50) {
+				// The jobs the character's job leads to, once its level is reached.
 				List<int> jobs = new List<int>();
-				for (int i = 0; i < apdat_.jobData_.Length; i++) {
-					JobData job = apdat_.jobData_[i];
-					if (job != null && job.id_ != chara_.job_) {
-						jobs.Add(job.id_);
+				int[] next = chara_.CheckJobChange() ? chara_.GetJob().nextJobs_ : new int[0];
+				for (int i = 0; i < next.Length; i++) {
+					if (0 <= next[i] && next[i] < apdat_.jobData_.Length && apdat_.jobData_[next[i]] != null) {
+						jobs.Add(next[i]);
 					}
 				}
 				if (jobs.Count == 0) {
@@ -636,7 +652,7 @@ namespace form {
 			} else if (type_ == TYPE_REPAIR_FINISH) {
 				value2_ = 0;
 			} else if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_ARENA || type_ == TYPE_LOBBY || type_ == TYPE_COMPOSE_MATERIAL
 				|| type_ == TYPE_MARKET_RIREKI) {
@@ -1054,9 +1070,13 @@ namespace form {
 					}
 				}
 			} else if (type_ == TYPE_TOWN_SHOP) {
+				if (town_ != null) {
+					town_.UpdateSaleItems();
+				}
+				// opt_ {on sale, the town's goods row}: goods out of stock stay listed, locked.
 				for (int i = 0; town_ != null && i < town_.items_.Length; i++) {
-					ItemData item = apdat_.itemData_[town_.items_[i][0]];
-					goods.AddElement(new DataPack(new Item(item)).SetOption(1, i));
+					DataPack pack = apdat_.UnpackElements(town_.items_[i][TownData.ITEMP_ITEMID]);
+					goods.AddElement(pack.SetOption(town_.salesNum_[i] > 0 ? 1 : 0, i));
 				}
 			} else if (type_ == TYPE_PLANE_SHOP) {
 				for (int i = 0; i < apdat_.airplaneData_.Length; i++) {
@@ -1121,7 +1141,7 @@ namespace form {
 			}
 		}
 
-		// Field lists: qlist1_[page] the area ids (-1 the arena row).
+		// Field lists: qlist1_[page] the area ids (-1 the arena row, once the arena is open).
 		private void InitFieldList() {
 			List<int> normal = new List<int>();
 			List<int> challenge = new List<int>();
@@ -1136,7 +1156,7 @@ namespace form {
 					normal.Add(area.id_);
 				}
 			}
-			if (type_ == 26 && apdat_.CheckAlreadyEvent(615)) {
+			if (type_ == 26 && apdat_.Check(AppData.FLAG_ARENA)) {
 				challenge.Add(-1);
 			}
 			if (type_ == 26 && challenge.Count > 0) {
@@ -1219,11 +1239,53 @@ namespace form {
 		}
 
 		// The reinforce animation: task_ the steps, qlist2_ the specs {shown, target},
-		// aryList_[slot] {effects, changes, change timers}.
+		// aryList_[slot] {effects, changes, change timers}. The finished lab task on floor_ gives
+		// the steps: its cleared slots (task 100, qlist1_[slot][0] the item taken out) and its
+		// filled ones (task 148, qlist1_[slot][1] the item put in); a plane gets its new parts at
+		// once.
 		private void InitReinforceExec() {
+			java.util.Vector packs = floor_ == null ? new java.util.Vector() : floor_.laboTask_.insertData_;
+			if (airplane_ != null) {
+				qlist2_ = new int[12][];
+				for (int i = 0; i < qlist2_.Length; i++) {
+					qlist2_[i] = new int[] { airplane_.GetSpeck(i), 0 };
+				}
+				for (int i = 0; i < packs.Size(); i++) {
+					DataPack pack = (DataPack)packs.ElementAt(i);
+					airplane_.Equip(pack.GetParts(), 0, pack.opt_[0]);
+				}
+				packs.RemoveAllElements();
+				for (int i = 0; i < qlist2_.Length; i++) {
+					qlist2_[i][1] = airplane_.GetSpeck(i);
+				}
+				task_ = new java.util.Vector();
+				task_.AddElement(new int[] { 1, 0 });
+				task_.AddElement(new int[] { 2, 0 });
+				aryList_ = new java.util.Vector[0];
+				list1_ = new int[4];
+				ary1_ = new java.util.Vector();
+				return;
+			}
 			if (task_ == null) {
 				task_ = new java.util.Vector();
 				task_.AddElement(new int[] { 0, 0, value1_ });
+				qlist1_ = new int[parts_.reinforceSlot_.Length][];
+				List<int> cleared = new List<int> { TYPE_PAWN_SHOP, 0 };
+				for (int i = 0; i < qlist1_.Length; i++) {
+					qlist1_[i] = new int[] { apdat_.GetItemIndex(parts_.reinforceSlot_[i].itemId_, parts_.reinforceSlot_[i].quality_), -1 };
+				}
+				for (int i = 0; i < packs.Size(); i++) {
+					DataPack pack = (DataPack)packs.ElementAt(i);
+					if (pack.GetItem() == null) {
+						cleared.Add(pack.GetInteger().IntValue());
+					} else {
+						qlist1_[pack.opt_[0]][1] = pack.GetItem().id_;
+						task_.AddElement(new int[] { TYPE_FLOOR_EDIT, 0, pack.opt_[0] });
+					}
+				}
+				if (cleared.Count > 2) {
+					task_.InsertElementAt(cleared.ToArray(), 1);
+				}
 				task_.AddElement(new int[] { 1, 0 });
 				task_.AddElement(new int[] { 2, 0 });
 			}
@@ -1426,7 +1488,9 @@ namespace form {
 				qlist1_[i][0] = i;
 			}
 			qlist3_ = new int[][] { new int[] { 0, 1 }, new int[] { 1, 1 }, new int[] { 2, 1 } };
-			selects_ = new int[] { 1, lot_.GetPointCost() > 0 ? 0 : 1 };
+			// Paid with the lottery's tickets while there are some, else points, else medals.
+			bool ticket = lot_.GetTicket() != null && lot_.GetTicket().GetStock() > 0L;
+			selects_ = new int[] { 1, ticket ? 2 : lot_.GetPointCost() > 0 ? 0 : 1 };
 			list2_ = new int[3];
 			list1_ = new int[4];
 			ary1_ = new java.util.Vector();
@@ -1493,9 +1557,9 @@ namespace form {
 			ary1_ = new java.util.Vector();
 			java.util.Vector items = new java.util.Vector();
 			java.util.Vector parts = new java.util.Vector();
-			for (int i = 0; i < apdat_.itemData_.Length; i++) {
-				ItemData item = apdat_.itemData_[i];
-				if (item != null && item.state_ != 0 && item.GetStock() > 0L) {
+			for (int i = 0; i < apdat_.items_.Length; i++) {
+				Item item = apdat_.items_[i];
+				if (item != null && item.GetData().state_ != 0 && item.GetStock() > 0L) {
 					items.AddElement(new DataPack(item));
 				}
 			}
@@ -1583,6 +1647,13 @@ namespace form {
 				for (int i = 0; ary1_ != null && i < ary1_.Size(); i++) {
 					ids.Add(i);
 				}
+			} else if (type_ == TYPE_FLOOR_EDIT) {
+				for (int i = 0; i < apdat_.floorData_.Length; i++) {
+					FloorData floor = apdat_.floorData_[i];
+					if (floor != null && floor.state_ != 0 && (!floor.IsUnique() || floor.haveNum_ > 0)) {
+						ids.Add(i);
+					}
+				}
 			} else if (type_ == TYPE_CREATE_PUPIL) {
 				for (int i = 0; i < apdat_.jobData_.Length; i++) {
 					if (apdat_.jobData_[i] != null && apdat_.jobData_[i].cost_ <= 0) {
@@ -1628,10 +1699,24 @@ namespace form {
 					}
 				}
 			} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-				for (int i = 0; i < apdat_.airplanes_.Size(); i++) {
-					if (apdat_.airplanes_.ElementAt(i) != (object)airplane_) {
-						ids.Add(i);
+				// ary1_ the materials: the other planes (or parts) not at work, and the items that
+				// can be composed.
+				ary1_ = new java.util.Vector();
+				java.util.Vector others = airplane_ != null ? apdat_.airplanes_ : apdat_.parts_;
+				for (int i = 0; i < others.Size(); i++) {
+					object o = others.ElementAt(i);
+					if (o != (object)airplane_ && o != (object)parts_ && Airplane.SearchWorkshop(o) == null) {
+						ary1_.AddElement(o is Airplane ? new DataPack((Airplane)o) : new DataPack((Parts)o));
 					}
+				}
+				for (int i = 0; i < apdat_.items_.Length; i++) {
+					Item item = apdat_.items_[i];
+					if (item != null && item.GetStock() > 0L && item.GetData().composeDurability_ != -1) {
+						ary1_.AddElement(new DataPack(item));
+					}
+				}
+				for (int i = 0; i < ary1_.Size(); i++) {
+					ids.Add(i);
 				}
 			} else if (type_ == TYPE_LOBBY) {
 				for (int i = 0; lobbyList_ != null && i < lobbyList_.Length; i++) {
@@ -1940,6 +2025,13 @@ namespace form {
 		//------------------------------
 		// The price of goods: items their shop price, parts and planes their price.
 		public long GetPrice(DataPack pack) {
+			if (type_ == TYPE_TOWN_SHOP) {
+				return GetPriceBase(pack) * town_.items_[pack.opt_[1]][TownData.ITEMP_PRICE_RATIO] / 100;
+			}
+			return GetPriceBase(pack);
+		}
+
+		private long GetPriceBase(DataPack pack) {
 			if (pack.type_ == 10 || pack.type_ == 1) {
 				return pack.GetItemData(true).GetPrice();
 			}
@@ -1968,11 +2060,21 @@ namespace form {
 				plane.Regist();
 				apdat_.AddAirplane(plane);
 			}
-			if (type_ == 21) {
-				apdat_.DelShopGoods(pack);
-			}
+			SoldGoods(pack);
 			apdat_.PlaySe(6);
 			apdat_.AutoSave();
+		}
+
+		// One of the goods is sold: the merchant's goods lose it, the town's stock one less.
+		private void SoldGoods(DataPack pack) {
+			if (type_ == 21) {
+				apdat_.DelShopGoods(pack);
+			} else if (type_ == TYPE_TOWN_SHOP) {
+				int row = pack.opt_[1];
+				town_.salesNum_[row]--;
+				town_.buyItemNum_[row] = AppData.ClampMax(town_.buyItemNum_[row] + 1, 99);
+				pack.opt_[0] = town_.salesNum_[row] > 0 ? 1 : 0;
+			}
 		}
 
 		// Sells one of the item in pack (the pawn shop).
@@ -2046,9 +2148,7 @@ namespace form {
 			if (list5_[3] != -1) {
 				apdat_.ExecEvent(list5_[3], pack.GetName());
 			}
-			if (type_ == 21) {
-				apdat_.DelShopGoods(pack);
-			}
+			SoldGoods(pack);
 			apdat_.PlaySe(6);
 			apdat_.AutoSave();
 			switch1_ = true;
@@ -2069,6 +2169,11 @@ namespace form {
 				int floor = item.IsMedalshopCategory() || item.medalshopGroup_ == ItemData.MEDALSHOP_GROUP_SPECIAL
 					? 0 : AppData.Clamp(item.medalshopGroup_, 0, aryList_.Length - 1);
 				aryList_[floor].AddElement(new DataPack(item).SetOption(1));
+			}
+			// The store's packs (real money, medals) are on the first floor.
+			java.util.Vector packs = system.billing.MyBilling.GetInstance().GetItemList(true);
+			for (int i = 0; i < packs.Size(); i++) {
+				aryList_[0].AddElement(new DataPack((system.billing.ui.BillingItem)packs.ElementAt(i)).SetOption(1));
 			}
 			if (aryList_[0].Size() == 0) {
 				// With nothing on sale the first floor keeps the install guide (a null row).
@@ -2224,6 +2329,11 @@ namespace form {
 				extra = type_ == TYPE_LOST_PLANE ? 2 : 15;
 			} else if (type_ == 28 || type_ == 29 || type_ == TYPE_SALEPLANE_LIST) {
 				center = 21;
+				if (type_ == 28) {
+					// The trunk: planes to leave there (52) and those left there (53).
+					left = 52;
+					extra = TYPE_ARMS_SELECT;
+				}
 			} else if (type_ == TYPE_TRUNK_PUSH_LIST || type_ == TYPE_TRUNK_POP_LIST) {
 				center = 14;
 			} else if (type_ == 15 || type_ == 18 || type_ == TYPE_RECRUIT_LIST) {
@@ -2374,7 +2484,7 @@ namespace form {
 		}
 
 		// The task of thMode_. The modes that need the game server ask it through KairoService
-		// (offline they fail like with no network, state 3).
+		// (a server that cannot be reached fails them like with no network, state 3).
 		public void Run() {
 			try {
 				try {
@@ -2386,19 +2496,31 @@ namespace form {
 						thResult_ = new Character[0];
 						RequestServer("consort");
 					} else if (thMode_ == 3) {
-						RequestServer("team");
+						system.KairoService.GetInstance().ConnectTeam(text_, list1_);
 					} else if (thMode_ == 4) {
-						RequestServer("recruit");
+						kairo.unity.system.GameDataRecord record = new kairo.unity.system.GameDataRecord(
+							system.KairoService.GetInstance().GetFriendIdInt(), 0, true);
+						record.Add("s_require", string.Join(",", list1_));
+						system.KairoService.GetInstance().ConnectGameData("t_gamedata_recruit", record);
 						apdat_.recruitRequire_ = Util.ArrayCopy(list1_);
 						apdat_.recruitBegin_ = AppData.GetTimeMillis();
 					} else if (thMode_ == 9) {
-						RequestServer("ranking");
+						thResult_ = system.KairoService.GetInstance().ConnectRanking(RankForm.TYPE_PLAY_POINT, apdat_.sysSave_.strs[0], apdat_.GetHighScore());
 					} else if (thMode_ == 24) {
-						RequestServer("arena");
-						arenaNewTeams_ = new ArenaTeam[0];
+						// The player's arena team is the battle team's pilots that have a plane.
+						Character[] pilots = Array.FindAll(apdat_.battleTeam_, c => c != null && c.plane_ != null);
+						string info = pilots.Length == 0 ? null : ArenaLog.MakeInfo(apdat_.GetTeamName(null), apdat_.save_.ints[24], apdat_.GetArenaScore(), pilots);
+						arenaNewTeams_ = ArenaTeam.MakeTeams(system.KairoService.GetInstance().ConnectArena(info, ArenaTeam.MakeData(pilots), apdat_.GetArenaScore()));
+						// From now on the opening keeps the arena's scores and logs in step.
+						apdat_.save_.ints[162] = 1;
 					} else if (thMode_ == 25) {
-						RequestServer("arena_ranking");
-						arenaRankingNew_ = new ArenaRankingRecord[0];
+						kairo.unity.system.GameDataRecord[] records = system.KairoService.GetInstance().ConnectArenaRanking();
+						arenaRankingNew_ = new ArenaRankingRecord[records.Length];
+						for (int i = 0; i < records.Length; i++) {
+							ArenaTeam team = new ArenaTeam(records[i]);
+							arenaRankingNew_[i] = new ArenaRankingRecord { rank_ = i + 1, friendId_ = team.friendId_, teamName_ = team.teamName_,
+								teamRank_ = team.teamRank_, score_ = team.score_, leader_ = team.pilots_.Length == 0 ? null : team.pilots_[0] };
+						}
 					} else {
 						RequestServer("mode" + thMode_);
 					}
@@ -2415,12 +2537,10 @@ namespace form {
 			}
 		}
 
-		// One request to the game server about what.
+		// A request about what that the stand-in game server does not serve (what the game asked
+		// there is not known): it fails as with no network.
 		private void RequestServer(string what) {
-			kairo.unity.system.GameDataRecord record = new kairo.unity.system.GameDataRecord(
-				system.KairoService.GetInstance().GetFriendIdInt(), 0, true);
-			record.Add("request", what);
-			thResult_ = system.KairoService.GetInstance().ConnectGameData(record);
+			throw new System.IO.IOException("no network: " + what);
 		}
 
 		//------------------------------
@@ -2613,6 +2733,7 @@ namespace form {
 				}
 
 			} else if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM || type_ == TYPE_ANALYZE_CONFIRM || type_ == TYPE_IMPROVE_CONFIRM
+				|| type_ == TYPE_COMPOSE_EXECUTE
 				|| type_ == TYPE_REINFORCE_CONFIRM || type_ == TYPE_USE_TOOL || type_ == TYPE_BUY_BILLING_ITEM
 				|| type_ == TYPE_WAPPEN_DETAIL || type_ == TYPE_FRIEND_INVITE) {
 				return UpdateConfirm();
@@ -2621,6 +2742,12 @@ namespace form {
 				if (mode_ == 0 && thState_ == 0 && value4_ == 0) {
 					value4_ = 1;
 					ThreadStart(24, null);
+					return true;
+				}
+				// Once the opponents are in, the arena's ranking follows.
+				if (mode_ == 1 && thState_ == 0 && value4_ == 1) {
+					value4_ = 2;
+					ThreadStart(25, null);
 					return true;
 				}
 				if (mode_ == 1 && arenaTeams_ != null && arenaTeams_.Length > 0) {
@@ -2640,7 +2767,7 @@ namespace form {
 				}
 
 			} else if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
 				return UpdateChoice();
@@ -2744,6 +2871,13 @@ namespace form {
 		// A one-list screen: up and down over list1_ (or the rows of qlist1_), confirm closes
 		// with the row (what it means depends on the type), back closes with -1.
 		private bool UpdateChoice() {
+			if (dialog_ != null) {
+				// A compose done closes the material list too.
+				if (dialog_.type_ == TYPE_COMPOSE_EXECUTE && dialog_.result_ != -1) {
+					return Pop(dialog_.result_);
+				}
+				dialog_ = null;
+			}
 			int count = type_ == TYPE_CHOOSE_PARTS_SE ? qlist1_.Length : list1_.Length;
 			if (type_ == TYPE_TOWN_INFO) {
 				if (canvas_.CheckKeyRepeat(65536) && count > 0) {
@@ -2772,7 +2906,11 @@ namespace form {
 					apdat_.PlaySe(6);
 					return Pop(select_);
 				} else if (type_ == TYPE_PAINT_COLOR) {
-					// The screen that asked for the paint applies the colour chosen.
+					// The colour is the model's (its images are loaded by colour).
+					airplane_.GetData().color_ = list1_[select_];
+					apdat_.UpdateAirplaneImages(new Airplane[] { airplane_ }, true);
+					apdat_.frmGame_.ResetOffscreen();
+					apdat_.PlaySe(6);
 					return Pop(list1_[select_]);
 				} else if (type_ == TYPE_USE_TOOL_SELECT) {
 					ItemData item = apdat_.itemData_[list1_[select_]];
@@ -2786,6 +2924,23 @@ namespace form {
 				} else if (type_ == TYPE_FLOOR_INFO) {
 					floor_ = (HangarFloor)ary1_.ElementAt(list1_[select_]);
 					return OpenFloor(floor_);
+				} else if (type_ == TYPE_FLOOR_EDIT) {
+					// The floor is built in a free place (a new level when none is free) for its
+					// price and build time (FloorData data_[0] {store, minutes, price}).
+					FloorData floor = apdat_.floorData_[list1_[select_]];
+					int[] param = floor.data_.Length > 0 ? floor.data_[0] : new int[0];
+					long price = param.Length > 2 ? param[2] : 0;
+					if (!apdat_.CheckMoney(price)) {
+						return Push(LT("お金が足りません"));
+					}
+					apdat_.SubMoney(price);
+					if (floor.IsUnique()) {
+						floor.haveNum_--;
+					}
+					apdat_.hangar_.BuildFloor(floor.id_, null, false, (param.Length > 1 ? param[1] : 0) * 60000L);
+					apdat_.frmGame_.ResetOffscreen();
+					apdat_.AutoSave();
+					return Pop(floor.id_);
 				} else if (type_ == TYPE_CREATE_PUPIL) {
 					chara_ = new Character();
 					chara_.NewGame();
@@ -2803,7 +2958,11 @@ namespace form {
 				} else if (type_ == TYPE_TOWN_INFO) {
 					return base.Pop();
 				} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-					return Push(LT("subform text 11"));
+					dialog_ = new SubForm(TYPE_COMPOSE_EXECUTE);
+					dialog_.airplane_ = airplane_;
+					dialog_.parts_ = parts_;
+					dialog_.data_ = (DataPack)ary1_.ElementAt(list1_[select_]);
+					return base.Push(dialog_);
 				}
 				return base.Pop();
 			} else if (apdat_.IsPushSoftLabel(3)) {
@@ -2812,8 +2971,13 @@ namespace form {
 			return true;
 		}
 
-		// The work chosen on a floor: labs (kind 2) improve parts, the other floors analyse.
+		// The work chosen on a floor: labs (kind 2) improve parts, the other floors analyse. A
+		// floor being built or at work takes no other work (events 544 lab, 543 hall).
 		private bool OpenFloor(HangarFloor floor) {
+			if (floor.state_ == HangarFloor.STATE_BUILD || floor.laboTask_.type_ != LaboTask.TYPE_NONE) {
+				apdat_.ExecEvent(floor.modelId_ == HangarFloor.MODEL_WORKSHOP ? 544 : 543);
+				return true;
+			}
 			SubForm form;
 			if (floor.modelId_ == HangarFloor.MODEL_WORKSHOP) {
 				form = new SubForm(37);
@@ -2845,6 +3009,14 @@ namespace form {
 					return true;
 				} else if (type_ == TYPE_BELL_EXEC) {
 					return Pop(stage_ == null ? 0 : stage_.id_);
+				} else if (type_ == TYPE_ACQUIRE_DECORATION && decoration_ != null && decoration_.acquireOk_
+					&& decoration_.acquireRank_ < decoration_.GetRankMax()) {
+					// The decoration is received: its next rank, dated.
+					decoration_.acquireDate_[decoration_.acquireRank_++] = AppData.GetTimeMillis();
+					decoration_.acquireOk_ = false;
+				} else if (type_ == TYPE_RATING_UP && apdat_.save_.ints[84] + 1 < apdat_.teamRatingData_.Length) {
+					// The team's rating goes one up.
+					apdat_.save_.ints[84]++;
 				}
 				return base.Pop();
 			}
@@ -2883,6 +3055,10 @@ namespace form {
 					return Push(LT("subform text 12"));
 				} else if (type_ == TYPE_FRIEND_INVITE) {
 					return base.Pop();
+				} else if (type_ == TYPE_COMPOSE_EXECUTE) {
+					Compose();
+					apdat_.AutoSave();
+					return Pop(0);
 				}
 				if (!apdat_.CheckMoney(value1_)) {
 					return Push(LT("お金が足りません"));
@@ -2897,13 +3073,41 @@ namespace form {
 			return true;
 		}
 
+		// Composes data_ into the plane (or parts) of this screen: the material goes, the target
+		// gains its compose experience (AppData.GetComposeExp) and its levels; an item also gives
+		// a plane its compose durability.
+		private void Compose() {
+			int exp = apdat_.GetComposeExp(data_);
+			if (data_.GetPlane() != null) {
+				apdat_.RemoveAirplane(data_.GetPlane());
+				apdat_.frmGame_.ResetOffscreen();
+			} else if (data_.GetParts() != null) {
+				apdat_.parts_.RemoveElement(data_.GetParts());
+			} else {
+				data_.GetItem().AddStock(-1L);
+				if (airplane_ != null) {
+					airplane_.durability_ = AppData.ClampMax(airplane_.durability_ + data_.GetItem().GetData().composeDurability_, airplane_.GetDurabilityMax(true));
+				}
+			}
+			if (airplane_ != null) {
+				for (airplane_.exp_ += exp; airplane_.exp_ >= airplane_.GetNextExp(airplane_.level_); airplane_.level_++) {
+					airplane_.exp_ -= airplane_.GetNextExp(airplane_.level_);
+				}
+			} else {
+				for (parts_.exp_ += exp; parts_.HasLevel() && parts_.exp_ >= parts_.GetNextExp(parts_.level_); parts_.level_++) {
+					parts_.exp_ -= parts_.GetNextExp(parts_.level_);
+				}
+			}
+			apdat_.PlaySe(6);
+		}
+
 		// Uses one tool: its script runs; a tool with a using time is kept as the tool in use.
 		private void UseTool(ItemData item) {
 			item.AddStock(-1L);
 			long useTime = item.GetUseItemTime(0);
 			if (useTime > 0L) {
 				apdat_.save_.ints[TYPE_ADD_FLOOR] = item.id_;
-				apdat_.usingItems_.Add(new long[] { item.id_, AppData.GetTimeMillis() + useTime });
+				apdat_.AddUsingItem(item.id_);
 			}
 			try {
 				apdat_.ExecuteScript(item.execsScript_, true, null, null, 0);
@@ -2917,9 +3121,76 @@ namespace form {
 		}
 
 		// Starts the lab work of this confirm on floor_ (technology, analysis, improvement or
-		// reinforcement). LaboTask has no way to start a timed work yet.
+		// reinforcement). What goes into the work leaves the stock now; the finish screens give
+		// the results. Analysis and technology take the minutes of inserting their items.
 		private void StartLaboTask() {
-			throw new NotImplementedException();
+			LaboTask task = floor_.laboTask_;
+			if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM) {
+				TechnologyData technology = (TechnologyData)object_;
+				int[] need = technology.levelups_[technology.level_];
+				ItemData item = apdat_.itemData_[need[0]];
+				item.AddStock(-need[1]);
+				task.Start(LaboTask.TYPE_TECHNOLOGY, new DataPack(technology.id_), need[1] * LaboTask.GetWorkTime(null, new Item(item), true));
+			} else if (type_ == TYPE_ANALYZE_CONFIRM) {
+				// An item's analysis takes it apart and yields what its first data row names {item
+				// id, count}; materials, whose data are their reinforce effects, yield nothing.
+				List<int[]> results = new List<int[]>();
+				long time = 0L;
+				DataPack target = new DataPack();
+				for (int i = 0; i < list1_.Length; i++) {
+					if (list1_[i] == -1) {
+						continue;
+					}
+					Item item = apdat_.items_[list1_[i]];
+					ItemData data = item.GetData();
+					int[] product = data.category_ != Item.CATEGORY_MATERIAL && data.data_.Length > 0 ? data.data_[0] : new int[0];
+					results.Add(new int[] { data.id_, item.GetQuality(), 1, product.Length > 0 ? product[0] : -1, item.GetQuality(), product.Length > 1 ? product[1] : 1 });
+					time += LaboTask.GetWorkTime(null, item, true);
+					item.AddStock(-1L);
+					if (target.data_ == null) {
+						target = new DataPack(item);
+					}
+				}
+				// A task always has a target (the first item on the table).
+				task.Start(LaboTask.TYPE_ANALYZE, target, time);
+				task.analyzeResult_ = results.ToArray();
+			} else if (type_ == TYPE_IMPROVE_CONFIRM) {
+				// The plane keeps its old parts while it is worked on; the new ones wait in the task.
+				long time = apdat_.GetAirplaneImproveTime(airplane_, ary1_);
+				java.util.Vector news = new java.util.Vector();
+				for (int i = 0; i < ary1_.Size(); i++) {
+					if (airplane_.parts_[0][i] != ary1_.ElementAt(i)) {
+						news.AddElement(new DataPack(airplane_.parts_[0][i]).SetOption(i));
+					}
+				}
+				for (int i = 0; i < ary1_.Size(); i++) {
+					Parts old = (Parts)ary1_.ElementAt(i);
+					apdat_.parts_.RemoveElement(old);
+					airplane_.parts_[0][i] = old;
+				}
+				task.Start(LaboTask.TYPE_IMPROVE, new DataPack(airplane_), time);
+				task.insertData_ = news;
+			} else if (type_ == TYPE_REINFORCE_CONFIRM) {
+				// qlist2_ rows {slot, item index, recycle price (-1: dropped)} are the slots to
+				// clear; qlist1_ rows {item index, fitted, recycled} with a new item are filled.
+				long time = apdat_.GetPartsReinforceTime(parts_, qlist1_);
+				java.util.Vector packs = new java.util.Vector();
+				for (int i = 0; i < qlist2_.Length; i++) {
+					if (qlist2_[i][2] != -1) {
+						apdat_.items_[qlist2_[i][1]].AddStock(1L);
+					}
+					packs.AddElement(new DataPack(qlist2_[i][0]));
+				}
+				for (int i = 0; i < qlist1_.Length; i++) {
+					if (qlist1_[i][0] != -1 && qlist1_[i][1] == 0) {
+						Item item = apdat_.items_[qlist1_[i][0]];
+						item.AddStock(-1L);
+						packs.AddElement(new DataPack(item).SetOption(i));
+					}
+				}
+				task.Start(LaboTask.TYPE_REINFORCE, new DataPack(parts_), time);
+				task.insertData_ = packs;
+			}
 		}
 
 		// The special training: the character runs at the target (modes 0 to 2), the gain is
@@ -3290,7 +3561,9 @@ namespace form {
 				if (values != null && i < values.Length && values[i] != null) {
 					g.DrawString(values[i], pos[7] - 8, y, Graphics.RIGHT);
 				}
-				surface.GameView.AddTouch(g, 13, x - 1, y - 1, w + 2, rowH - 2, 0x20000 | i);
+				// A belongings row is used by its touch (key 0x2000000); other rows are chosen.
+				surface.GameView.AddTouch(g, 13, x - 1, y - 1, w + 2, rowH - 2, 0x20000 | i,
+					type_ == TYPE_BELONGINGS || type_ == TYPE_SWEEP_ITEM ? kairo.unity.surface.TouchOption.Create().Keys(33554432) : null);
 				y += rowH;
 			}
 			DrawScroll(g, pos, rows.Length, visible, 0, 0x20000);
@@ -3352,8 +3625,16 @@ namespace form {
 			if (listId == -1) {
 				return LT("subform text 15");
 			}
-			Airplane plane = GetPlane(listId);
+			Airplane plane = ListedPlane(listId);
 			return plane == null ? "" : plane.GetName();
+		}
+
+		// The plane a list id names to draw, null for -1 or a plane gone since (a screen under a
+		// sale draws once before it rebuilds its list).
+		private Airplane ListedPlane(int id) {
+			java.util.Vector list = id >= TYPE_TRIAL_LIST ? apdat_.trunkAirplanes_ : id >= TYPE_PAWN_SHOP ? apdat_.salvageAirplanes_ : apdat_.airplanes_;
+			int index = id >= TYPE_TRIAL_LIST ? id - TYPE_TRIAL_LIST : id >= TYPE_PAWN_SHOP ? id - TYPE_PAWN_SHOP : id;
+			return 0 <= index && index < list.Size() ? (Airplane)list.ElementAt(index) : null;
 		}
 
 		private static string[] Lines(string text) {
@@ -3493,7 +3774,13 @@ namespace form {
 					}
 					values[i] = CONFIG_VALUE_NAMES[i][AppData.Clamp(value, 0, CONFIG_VALUE_NAMES[i].Length - 1)];
 				}
-				DrawList(g, LT("subform text 25"), LT("subform text 26"), rows, values, rows.Length);
+				int[] pos = DrawList(g, LT("subform text 25"), LT("subform text 26"), rows, values, rows.Length);
+				// The arrows beside each value (27 less, 28 more; OnTouchEvent).
+				for (int i = 0; i < rows.Length; i++) {
+					int y = pos[6] + 3 + i * 16;
+					surface.GameView.AddTouch(g, 27, pos[7] - 58, y, 14, 14, 0x20000 | i);
+					surface.GameView.AddTouch(g, 28, pos[7] - 6, y, 14, 14, 0x20000 | i);
+				}
 			} else if (type_ == 9) {
 				int[] pos = DrawWindow(g, 218, 230, LT("subform text 27"), 8, 8, 21, 0, page_, apdat_.manualTexts_.Length);
 				if (textLay_ != null) {
@@ -3618,6 +3905,16 @@ namespace form {
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
+			if (type_ == 15 && tab < 2) {
+				// Skills (select2_ 0) or the special training (1).
+				string[] buttons = { LT("subform text 120"), LT("特別指導") };
+				for (int i = 0; i < buttons.Length; i++) {
+					int[] area = apdat_.GetEvenlyDivisionArea(pos[9], pos[7], 0, i, buttons.Length);
+					int[] xy = DrawCommand(g, buttons[i], area[2], GetBoxFooterY(pos[8]), Graphics.HCENTER, select2_ == i, 6, false);
+					surface.GameView.AddTouch(g, 13, xy[0], xy[1], xy[2], xy[3], 0xC0000 | i);
+				}
+				return;
+			}
 			string command = type_ == 16 ? LT("subform text 52") : type_ == 17 ? LT("subform text 53") : type_ == TYPE_MERCENARY_EXPIRED ? LT("subform text 54")
 				: type_ == 44 ? LT("subform text 55") : type_ == TYPE_PUPIL_SELECT ? LT("subform text 56") : type_ == TYPE_PUPIL_DELETE ? LT("subform text 57")
 				: type_ == TYPE_USE_TOOL_CHARA ? (mode_ == 1 ? (switch1_ ? LT("OK") : null) : LT("subform text 58")) : LT("subform text 55");
@@ -3639,8 +3936,8 @@ namespace form {
 				string[] values = new string[list1_.Length];
 				for (int i = 0; i < list1_.Length; i++) {
 					rows[i] = PlaneName(list1_[i]);
-					if (list1_[i] != -1) {
-						Airplane plane = GetPlane(list1_[i]);
+					Airplane plane = ListedPlane(list1_[i]);
+					if (plane != null) {
 						values[i] = plane.durability_ + "/" + plane.GetDurabilityMax(true);
 					}
 				}
@@ -3668,12 +3965,12 @@ namespace form {
 				: type_ == TYPE_PAINT_PLANE ? LT("subform text 68") : type_ == TYPE_LOST_PLANE ? LT("subform text 69")
 				: type_ == TYPE_COMPOSE_PLANE_SELECT ? LT("subform text 70") : type_ == 23 ? LT("subform text 71") : LT("subform text 72");
 			int[] pos = DrawWindow(g, 218, 230, title, 8, 24, 21, 0, page_, list1_.Length);
-			if (list1_.Length == 0 || list1_[page_] == -1) {
+			Airplane plane = list1_.Length == 0 ? null : ListedPlane(list1_[page_]);
+			if (plane == null) {
 				g.SetColor(COLOR_TEXT);
 				g.DrawString(LT("subform text 73"), view_.GetGameWidth() / 2, pos[6] + 8, Graphics.HCENTER);
 				return;
 			}
-			Airplane plane = GetPlane(list1_[page_]);
 			g.SetColor(COLOR_TEXT);
 			g.DrawString(plane.GetName(), pos[9] + 8, GetBoxHeaderY(pos[6]));
 			List<string> lines = new List<string>();
@@ -3708,6 +4005,16 @@ namespace form {
 				}
 			}
 			DrawLines(g, pos, lines.ToArray(), 0);
+			if (type_ == TYPE_SALE_PLANE_SELECT) {
+				// Sell (select2_ 0) or leave in the trunk (1).
+				string[] buttons = { LT("subform text 80"), LT("subform text 60") };
+				for (int i = 0; i < buttons.Length; i++) {
+					int[] area = apdat_.GetEvenlyDivisionArea(pos[9], pos[7], 0, i, buttons.Length);
+					int[] xy = DrawCommand(g, buttons[i], area[2], GetBoxFooterY(pos[8]), Graphics.HCENTER, select2_ == i, 6, false);
+					surface.GameView.AddTouch(g, 13, xy[0], xy[1], xy[2], xy[3], 0xC0000 | i);
+				}
+				return;
+			}
 			string command = type_ == TYPE_SALE_PLANE_SELECT || type_ == TYPE_SALE_PLANE_SELECT2 ? LT("subform text 80")
 				: type_ == TYPE_PAINT_PLANE ? LT("subform text 81") : type_ == TYPE_LOST_PLANE || plane.state_ == 1 ? LT("subform text 82")
 				: type_ == TYPE_TRUNK_PUSH_SELECT ? LT("subform text 60") : type_ == TYPE_TRUNK_POP_SELECT ? LT("subform text 61")
@@ -3860,7 +4167,7 @@ namespace form {
 				DrawList(g, item_.GetName(), null, rows, values, rows.Length);
 			} else if (type_ == 41) {
 				List<string> lines = new List<string>();
-				lines.Add(parts_.GetName());
+				lines.Add(parts_ != null ? parts_.GetName() : airplane_.GetName());
 				for (int i = 0; i < qlist2_.Length && i < 6; i++) {
 					lines.Add(LT("subform text 79") + (i + 1) + " " + qlist2_[i][0]);
 				}
@@ -4087,6 +4394,10 @@ namespace form {
 				lines.Add(chara_.name_);
 			} else if (type_ == TYPE_ARENA_RESULT && arenaTeam_ != null) {
 				lines.Add(arenaTeam_.teamName_);
+				// The result (1 won) and the change of the arena score.
+				if (arenaLog_ != null) {
+					lines.Add(LT("arena result <0> <1>", arenaLog_.result_ + "\t" + (arenaLog_.myScore_ >= 0 ? "+" : "") + arenaLog_.myScore_));
+				}
 			} else if (type_ == TYPE_SALVAGE) {
 				for (int i = 0; i < ary1_.Size(); i++) {
 					lines.Add(((Airplane)ary1_.ElementAt(i)).GetName());
@@ -4277,7 +4588,7 @@ namespace form {
 		//------------------------------
 		private void _draw5(Graphics g) {
 			if (type_ == TYPE_CHOOSE_PARTS_ATTRIBUTE || type_ == TYPE_CHOOSE_PARTS_SE || type_ == TYPE_PAINT_COLOR
-				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
+				|| type_ == TYPE_USE_TOOL_SELECT || type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT || type_ == TYPE_CREATE_PUPIL || type_ == TYPE_TRAINING
 				|| type_ == TYPE_ATTRIBUTE_CHART || type_ == TYPE_AIRPLANE_BOOKLIST || type_ == TYPE_CREATURE_LIST || type_ == TYPE_SE_BOOK
 				|| type_ == TYPE_TOWN_INFO || type_ == TYPE_COMPOSE_MATERIAL || type_ == TYPE_LOBBY || type_ == TYPE_MARKET_RIREKI) {
 				string[] rows = ChoiceRows();
@@ -4289,6 +4600,7 @@ namespace form {
 					DrawList(g, ChoiceTitle(), null, rows, null, 6);
 				}
 			} else if (type_ == TYPE_LVUP_TECHNOLOGY_CONFIRM || type_ == TYPE_ANALYZE_CONFIRM || type_ == TYPE_IMPROVE_CONFIRM
+				|| type_ == TYPE_COMPOSE_EXECUTE
 				|| type_ == TYPE_REINFORCE_CONFIRM || type_ == TYPE_USE_TOOL || type_ == TYPE_BUY_BILLING_ITEM
 				|| type_ == TYPE_WAPPEN_DETAIL || type_ == TYPE_FRIEND_INVITE) {
 				List<string> lines = new List<string>();
@@ -4308,7 +4620,7 @@ namespace form {
 					} else if (parts_ != null) {
 						lines.Add(parts_.GetName());
 					}
-					lines.Add(LT("費用") + " " + YEN(value1_));
+					lines.Add(type_ == TYPE_COMPOSE_EXECUTE ? data_.GetName() + " +" + apdat_.GetComposeExp(data_) : LT("費用") + " " + YEN(value1_));
 					lines.Add(LT("subform text 181"));
 				}
 				int[] pos = DrawWindow(g, 200, 60 + lines.Count * 14, "", 8, 8, 21, 0);
@@ -4326,7 +4638,10 @@ namespace form {
 				} else {
 					lines.Add(thState_ == 1 ? LT("subform text 182") : LT("subform text 183"));
 				}
-				int[] pos = DrawWindow(g, 218, 90, LT("闘技場"), 8, 8, 21, 0, page_, arenaTeams_ == null ? 1 : arenaTeams_.Length);
+				for (int i = 0; arenaRanking_ != null && i < arenaRanking_.Length && i < 5; i++) {
+					lines.Add(arenaRanking_[i].rank_ + ". " + arenaRanking_[i].teamName_ + " " + arenaRanking_[i].score_);
+				}
+				int[] pos = DrawWindow(g, 218, 76 + lines.Count * 14, LT("闘技場"), 8, 8, 21, 0, page_, arenaTeams_ == null ? 1 : arenaTeams_.Length);
 				DrawLines(g, pos, lines.ToArray(), 0);
 				if (arenaTeams_ != null && arenaTeams_.Length > 0) {
 					DrawOkButton(g, pos, LT("subform text 184"));
@@ -4349,7 +4664,7 @@ namespace form {
 				return LT("subform text 187");
 			} else if (type_ == TYPE_USE_TOOL_SELECT) {
 				return LT("subform text 43");
-			} else if (type_ == TYPE_FLOOR_INFO) {
+			} else if (type_ == TYPE_FLOOR_INFO || type_ == TYPE_FLOOR_EDIT) {
 				return LT("subform text 135");
 			} else if (type_ == TYPE_CREATE_PUPIL) {
 				return LT("subform text 188");
@@ -4392,6 +4707,9 @@ namespace form {
 				} else if (type_ == TYPE_FLOOR_INFO) {
 					HangarFloor floor = (HangarFloor)ary1_.ElementAt(id);
 					rows[i] = floor.GetData() == null ? "" : floor.GetData().name_;
+				} else if (type_ == TYPE_FLOOR_EDIT) {
+					FloorData floor = apdat_.floorData_[id];
+					rows[i] = floor.name_ + (floor.data_.Length > 0 && floor.data_[0].Length > 2 ? " " + YEN(floor.data_[0][2]) : "");
 				} else if (type_ == TYPE_CREATE_PUPIL) {
 					rows[i] = apdat_.jobData_[id].name_;
 				} else if (type_ == TYPE_TRAINING) {
@@ -4406,7 +4724,8 @@ namespace form {
 				} else if (type_ == TYPE_TOWN_INFO) {
 					rows[i] = apdat_.townData_[id].name_;
 				} else if (type_ == TYPE_COMPOSE_MATERIAL) {
-					rows[i] = ((Airplane)apdat_.airplanes_.ElementAt(id)).GetName();
+					DataPack pack = (DataPack)ary1_.ElementAt(id);
+					rows[i] = pack.GetName() + " +" + apdat_.GetComposeExp(pack);
 				} else if (type_ == TYPE_LOBBY) {
 					rows[i] = lobbyList_[id].teamName_;
 				} else {

@@ -93,6 +93,26 @@ namespace main
 				attributeData_ = ReadNumberedTable(jar, "AttributeData", (i, s) => new AttributeData(i, s));
 				bulletData_ = ReadNumberedTable(jar, "BulletData", (i, s) => new BulletData(i, s));
 				technologyData_ = ReadNumberedTable(jar, "TechnologyData", (i, s) => new TechnologyData(i, s));
+				// 文章の表 (行番号が番号)
+				talks_ = ReadRows(jar, "Talk");
+				eventMsgs_ = ReadRows(jar, "EventMessage");
+				manualTexts_ = ReadRows(jar, "Manual");
+				// ニュース: 種類, ページ... / エンブレム: 画像, 画像ごとの名前...
+				string[] news = ReadRows(jar, "News");
+				newsTypes_ = new int[news.Length];
+				newsTexts_ = new string[news.Length];
+				for (int i = 0; i < news.Length; i++)
+				{
+					int tab = news[i].IndexOf('\t');
+					newsTypes_[i] = int.Parse(news[i].Substring(0, tab));
+					newsTexts_[i] = news[i].Substring(tab + 1);
+				}
+				teamRatingData_ = ReadTable(jar, "TeamRatingData", s => Util.GetIntArray(s));
+				emblemData_ = ReadTable(jar, "EmblemData", s =>
+				{
+					string[] cols = s.Split('\t');
+					return new EmblemData { images_ = Util.GetIntArray(cols[0]), imgNames_ = cols[1..] };
+				});
 			}
 			finally
 			{
@@ -113,6 +133,18 @@ namespace main
 			}
 			itemDataTable_ = new ItemData[categories][];
 			for (int i = 0; i < categories; i++) itemDataTable_[i] = table[i].ToArray();
+
+			// 部屋に現れる住人 (会話を持つ住人): 歩くのは全員、座るのは座る動きを持つ者 (SetSeatChara)
+			List<int> sit = new List<int>();
+			List<int> walk = new List<int>();
+			foreach (Character c in characters_)
+			{
+				if (c == null || c.type_ != Character.TYPE_RESIDENT || c.talk_ == -1 || !c.isRoomAppearance_) continue;
+				walk.Add(c.id_);
+				if (c.motions_[0] != 0) sit.Add(c.id_);
+			}
+			sitResidents_ = sit.ToArray();
+			walkResidents_ = walk.ToArray();
 		}
 
 		/// <summary>
@@ -138,6 +170,10 @@ namespace main
 			parts_ = new java.util.Vector();
 			members_ = new java.util.Vector();
 			pupilList_ = new java.util.Vector();
+			recruitRun_ = false;
+			// No player id on the server, no service flags or medals, no arena logs yet.
+			system.KairoService.GetInstance().ReadGame(null);
+			arenaLog_ = new List<game.ArenaLog>[] { new List<game.ArenaLog>(), new List<game.ArenaLog>() };
 			questList_ = new java.util.Vector();
 			delayEvents_ = new java.util.Vector();
 			hangar_ = new game.room.Hangar();
@@ -283,7 +319,11 @@ namespace main
 		/// </summary>
 		public void LoadSystem()
 		{
-			sysSave_ = new SecureProperty(null, new int[64], new long[8], new string[16], new byte[4][]);
+			// 設定の初期値 (MyFormBase.GetSetting): BGM は ON、画面の向きは固定しない
+			int[] ints = new int[64];
+			ints[45] = 1;
+			ints[48] = -1;
+			sysSave_ = new SecureProperty(null, ints, new long[8], new string[16], new byte[4][]);
 			for (int i = 0; i < sysSave_.strs.Length; i++) sysSave_.strs[i] = string.Empty;
 			try
 			{

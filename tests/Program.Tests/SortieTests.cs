@@ -73,11 +73,13 @@ namespace Program.Tests
             Main.Start();
             Frames(60);
             Key(SELECT, 60);
+            // The start's question, then the opening up to the first plane's talk (event 137).
             surface.GameView.GetInstance().Tap(166, 230);
             Frames(10);
-            while (FormManager.GetInstance().GetTopForm() is SubForm)
+            while (FormManager.GetInstance().GetTopForm() is SubForm || !app.CheckAlreadyEvent(137))
             {
-                Key(SELECT, 10);
+                if (FormManager.GetInstance().GetTopForm() is SubForm) Canvas.GetInstance().KeyClick(SELECT);
+                Frames(10);
             }
             // A stage of a start and a goal.
             StageData stage = new StageData("0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t\t\t-1\t-1\t\t0,0,0,0/0,-1,-1,0/0,0,2,4\t1");
