@@ -610,17 +610,17 @@ namespace game
         {
             if (!active_ || !IsVisible() || !IsCardMode())
                 return;
-            java.util.Vector cards_ = GetCards();
-            for (int i = 0; cards_ != null && i < cards_.Size(); i++)
+            java.util.Vector cards = GetCards();
+            for (int i = 0; cards != null && i < cards.Size(); i++)
             {
-                Card card = (Card)cards_.ElementAt(i);
+                Card card = (Card)cards.ElementAt(i);
                 surface.GameView.AddTouch(g, TOUCH_ID, x + card.paintX_, y + card.paintY_, Card.WIDTH, Card.HEIGHT, TOUCH_TYPE | i);
             }
-            int cards = cards_ == null ? 0 : cards_.Size();
+            int num = cards == null ? 0 : cards.Size();
             for (int i = 0; i < COMMANDS[scene_].Length; i++)
             {
                 int[] r = GetButtonRect(i);
-                surface.GameView.AddTouch(g, TOUCH_ID, x + r[0], y + drawY_ + r[1], r[2], r[3], TOUCH_TYPE | (cards + i));
+                surface.GameView.AddTouch(g, TOUCH_ID, x + r[0], y + drawY_ + r[1], r[2], r[3], TOUCH_TYPE | (num + i));
             }
         }
 
