@@ -34,8 +34,8 @@ namespace surface
 
 		// Keys a tap clicks when the area names none: 27 and 28 are the left and right arrows,
 		// every other area is the select key.
-		private const int KEY_LEFT = 0x20000;
-		private const int KEY_RIGHT = 0x80000;
+		private const int KEY_LEFT = 0x10000;
+		private const int KEY_RIGHT = 0x40000;
 		private const int KEY_SELECT = 0x100000;
 
 		private static GameView instance_;
