@@ -169,7 +169,7 @@ namespace main
 		public static readonly long[][] SHOPCHARAS = {
 			new long[] { 12, 0, 68 },
 			new long[] { 13, 0, 184 },
-			new long[] { 15, 0, 185 },
+			new long[] { 18, 0, 185 },
 			new long[] { 17, 0, 79 },
 		};
 		/// <summary> 来客キャラ {キャラID, 出現に要るフラグ, 話しかけて開く画面 (SubForm の種類)}: かぼちゃの店、塗装、弟子 </summary>

@@ -68,7 +68,7 @@ namespace Program.Tests
             long money = app.save_.lngs[1];
 
             // The tool shop: the first row is the tool the opening put on sale.
-            SubForm tools = Open(new SubForm(SubForm.TYPE_TOOL_SHOP), 15);
+            SubForm tools = Open(new SubForm(SubForm.TYPE_TOOL_SHOP), 18);
             Key(SELECT);
             Assert.Equal(money - 200, (long)app.save_.lngs[1]);
             Assert.Equal(1L, app.itemData_[20].GetStock());
