@@ -3654,7 +3654,7 @@ namespace form {
 		}
 
 		private static string[] Lines(string text) {
-			return text == null ? new string[0] : StringUtil.Split(text, "\n");
+			return text == null ? new string[0] : StringUtil.Split(text.Replace("<br>", "\n"), "\n");
 		}
 
 		//------------------------------
