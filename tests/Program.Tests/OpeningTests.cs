@@ -117,6 +117,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void StaminaRecoversAPointEachStaminaTime()
+        {
+            AppData app = Start(true);
+            app.SubStamina(2);
+            app.save_.lngs[3] = AppData.GetTimeMillis() - app.GetStaminaTime() * 1000L;
+            Frames(1);
+            Assert.Equal(app.GetStaminaMax() - 1, (int)app.save_.ints[25]);
+        }
+
+        [Fact]
         public void ATimedCheckBringsTheNewsAfterTheFirstWeek()
         {
             AppData app = Start(true);
