@@ -182,7 +182,7 @@ namespace form
 							}
 						}
 						
-						if (giftItems != null)
+						if (!string.IsNullOrEmpty(giftItems))
 						{
 							string[] entries = StringUtil.Split(giftItems, "&");
 							int i;
