@@ -114,19 +114,22 @@ namespace form
 			return true;
 		}
 
-		// Leaves the home base for the sortie: an arena match is fought at once, any other sortie
-		// goes to the field, built here from the stage and quest the departure saved (ints[27],
-		// ints[28]).
+		// Leaves the home base for the sortie: the field is built from the stage and quest the
+		// departure saved (ints[27], ints[28]); an arena match is fought on it at once, any other
+		// sortie goes to the field.
 		private bool StartSortie()
 		{
 			started_ = true;
-			if (apdat_.battleArenaTeam_ != null)
-			{
-				return formMan_.ChangeCurrentForm(apdat_.frmBattle_, false);
-			}
 			StageData stage = apdat_.stageData_[(int)apdat_.save_.ints[27]];
 			apdat_.field_ = new game.field.Field();
 			apdat_.field_.Init(stage.GetArea(), stage, apdat_.GetQuest((int)apdat_.save_.ints[28]), stage.GetLandform(), false);
+			if (apdat_.battleArenaTeam_ != null)
+			{
+				// The battle opens by breaking up the runway as it is now (BattleForm.Draw, state 0).
+				if (apdat_.imgOffScreen_ == null) apdat_.imgOffScreen_ = Image.CreateImage(view_.GetGameWidth(), view_.GetGameHeight(), Image.Format.ARGB8888_OPAQUE, Image.Filter.DEFAULT);
+				kairo.unity.graphics.Offscreen.Render(apdat_.imgOffScreen_, (graphics, offscreen) => { Draw(graphics); return true; });
+				return formMan_.ChangeCurrentForm(apdat_.frmBattle_, false);
+			}
 			return formMan_.ChangeCurrentForm(apdat_.frmField_, false);
 		}
 
