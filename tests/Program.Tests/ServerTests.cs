@@ -70,6 +70,8 @@ namespace Program.Tests
             regist.text_ = name;
             Task(regist, 3);
             Assert.Equal(name, (string)AppData.GetInstance().save_.strs[0]);
+            // The registration's talk (event 91).
+            Close();
         }
 
         private static ArenaTeam[] Arena()
@@ -157,6 +159,46 @@ namespace Program.Tests
                 rank.Pop();
             }
             Assert.Equal(new[] { "team b", "team a" }, rows);
+        }
+
+        [Fact]
+        public void AnArenaMatchIsFoughtOnTheField()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            Arena();
+            Register("team b");
+            SubForm plan = new SubForm(SubForm.TYPE_ARENA_PLAN);
+            plan.arenaTeam_ = Arena()[0];
+            // The arena opens once an area is cleared: the last sortie's stage is kept.
+            app.save_.ints[27] = 0;
+            // The departure, the runway, then the battle.
+            Task(plan, 1);
+            for (int i = 0; i < 30 && FormManager.GetInstance().GetTopForm() != app.frmBattle_; i++)
+            {
+                Frames(10);
+            }
+            Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
+            Assert.Same(plan.arenaTeam_, app.battleArenaTeam_);
+            Assert.Same(app.field_, app.frmBattle_.field_);
+            Frames(10);
+            Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
+        }
+
+        [Fact]
+        public void ClearingAnAreaOpensTheArena()
+        {
+            AppData app = NewGame();
+            Assert.False(app.Check(AppData.FLAG_ARENA));
+            // A won sortie to the last stage of area 0 (after the secretary contract).
+            app.On(4L);
+            app.save_.ints[26] = 0;
+            app.save_.ints[27] = app.areaData_[0].stages_[^1];
+            app.save_.ints[28] = -1;
+            app.save_.ints[0x1d] = 1;
+            Frames(30);
+            Assert.True(app.Check(AppData.FLAG_ARENA));
+            Assert.Equal(app.GetArenaScoreFromRank(app.save_.ints[24]), app.GetArenaScore());
         }
 
         [Fact]
