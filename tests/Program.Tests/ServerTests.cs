@@ -105,6 +105,8 @@ namespace Program.Tests
         {
             AppData app = NewGame();
             app.save_.ints[160] = 1000;
+            // The rank of team a sets the bonus of a win against it.
+            app.save_.ints[24] = 8;
             Register("team a");
             Arena();
             byte[] teamA = system.KairoService.GetInstance().WriteGame();
@@ -116,6 +118,7 @@ namespace Program.Tests
             {
                 int score = app.GetArenaScore();
                 int change = app.GetArenaResultScore(score, app.save_.ints[AppData.SAVEI_ARENA_COUNT], opponent.score_, opponent.pilots_.Length, win);
+                long money = app.save_.lngs[1] + (win ? app.GetArenaBonus(opponent) : 0);
                 // The departure keeps the log; the battle's end returns to the main screen.
                 app.AddArenaOffenceLog(opponent, app.battleTeam_);
                 app.battleArenaTeam_ = opponent;
@@ -124,6 +127,8 @@ namespace Program.Tests
                 FormManager.GetInstance().ChangeCurrentForm(app.frmGame_, false);
                 Frames(30);
                 Assert.Equal(score + change, app.GetArenaScore());
+                // A win pays the bonus.
+                Assert.Equal(money, (long)app.save_.lngs[1]);
                 // The result's notice.
                 Assert.Equal(SubForm.TYPE_ARENA_RESULT, ((SubForm)FormManager.GetInstance().GetTopForm()).type_);
                 Close();
