@@ -70,6 +70,8 @@ namespace Program.Tests
             regist.text_ = name;
             Task(regist, 3);
             Assert.Equal(name, (string)AppData.GetInstance().save_.strs[0]);
+            // The registration's talk (event 91).
+            Close();
         }
 
         private static ArenaTeam[] Arena()
@@ -103,6 +105,8 @@ namespace Program.Tests
         {
             AppData app = NewGame();
             app.save_.ints[160] = 1000;
+            // The rank of team a sets the bonus of a win against it.
+            app.save_.ints[24] = 8;
             Register("team a");
             Arena();
             byte[] teamA = system.KairoService.GetInstance().WriteGame();
@@ -114,6 +118,7 @@ namespace Program.Tests
             {
                 int score = app.GetArenaScore();
                 int change = app.GetArenaResultScore(score, app.save_.ints[AppData.SAVEI_ARENA_COUNT], opponent.score_, opponent.pilots_.Length, win);
+                long money = app.save_.lngs[1] + (win ? app.GetArenaBonus(opponent) : 0);
                 // The departure keeps the log; the battle's end returns to the main screen.
                 app.AddArenaOffenceLog(opponent, app.battleTeam_);
                 app.battleArenaTeam_ = opponent;
@@ -122,6 +127,8 @@ namespace Program.Tests
                 FormManager.GetInstance().ChangeCurrentForm(app.frmGame_, false);
                 Frames(30);
                 Assert.Equal(score + change, app.GetArenaScore());
+                // A win pays the bonus.
+                Assert.Equal(money, (long)app.save_.lngs[1]);
                 // The result's notice.
                 Assert.Equal(SubForm.TYPE_ARENA_RESULT, ((SubForm)FormManager.GetInstance().GetTopForm()).type_);
                 Close();
@@ -157,6 +164,46 @@ namespace Program.Tests
                 rank.Pop();
             }
             Assert.Equal(new[] { "team b", "team a" }, rows);
+        }
+
+        [Fact]
+        public void AnArenaMatchIsFoughtOnTheField()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            Arena();
+            Register("team b");
+            SubForm plan = new SubForm(SubForm.TYPE_ARENA_PLAN);
+            plan.arenaTeam_ = Arena()[0];
+            // The arena opens once an area is cleared: the last sortie's stage is kept.
+            app.save_.ints[27] = 0;
+            // The departure, the runway, then the battle.
+            Task(plan, 1);
+            for (int i = 0; i < 30 && FormManager.GetInstance().GetTopForm() != app.frmBattle_; i++)
+            {
+                Frames(10);
+            }
+            Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
+            Assert.Same(plan.arenaTeam_, app.battleArenaTeam_);
+            Assert.Same(app.field_, app.frmBattle_.field_);
+            Frames(10);
+            Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
+        }
+
+        [Fact]
+        public void ClearingAnAreaOpensTheArena()
+        {
+            AppData app = NewGame();
+            Assert.False(app.Check(AppData.FLAG_ARENA));
+            // A won sortie to the last stage of area 0 (after the secretary contract).
+            app.On(4L);
+            app.save_.ints[26] = 0;
+            app.save_.ints[27] = app.areaData_[0].stages_[^1];
+            app.save_.ints[28] = -1;
+            app.save_.ints[0x1d] = 1;
+            Frames(30);
+            Assert.True(app.Check(AppData.FLAG_ARENA));
+            Assert.Equal(app.GetArenaScoreFromRank(app.save_.ints[24]), app.GetArenaScore());
         }
 
         [Fact]
