@@ -2051,7 +2051,8 @@ namespace form {
 				return pack.GetItemData(true).GetPrice();
 			}
 			if (pack.type_ == 0 || pack.type_ == 4) {
-				return pack.GetParts().GetPurchasePrice();
+				// The pawn shop pays half the price, as for items and planes.
+				return pack.GetParts().GetPurchasePrice() * 2;
 			}
 			if (pack.type_ == 2 || pack.type_ == 5) {
 				return pack.GetPlane().GetPrice();

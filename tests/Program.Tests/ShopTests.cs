@@ -88,7 +88,7 @@ namespace Program.Tests
             Open(new SubForm(SubForm.TYPE_WEAPON_SHOP), 13);
             Key(SELECT);
             Assert.Equal(parts + 1, app.parts_.Size());
-            Assert.Equal(money - 150, (long)app.save_.lngs[1]);
+            Assert.Equal(money - 200, (long)app.save_.lngs[1]);
             FormManager.GetInstance().Pop(Top());
 
             // The plane shop: a second hangar floor, then the first plane bought (its seller
@@ -105,7 +105,7 @@ namespace Program.Tests
             Key(SELECT);
             Key(SELECT);
             Assert.Equal(planes + 1, app.airplanes_.Size());
-            Assert.Equal(money - 1150, (long)app.save_.lngs[1]);
+            Assert.Equal(money - 1200, (long)app.save_.lngs[1]);
             Assert.True(app.Check(8388608L));
         }
 
