@@ -199,6 +199,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheMerchantComesBackWithNewGoodsAsTheDaysGoBy()
+        {
+            AppData app = NewGame();
+            app.On(AppData.FLAG_CUSTOM_SHOP);
+            app.On(4L);
+            app.UpdateGuestChara(true);
+            // Sold out: the merchant's goods come back only when he is the guest again on a later day.
+            app.shopGoods_.RemoveAllElements();
+            for (int day = 0; day < 8 && app.shopGoods_.Size() == 0; day++)
+            {
+                app.save_.lngs[16] += 86400000L;
+                app.UpdateGuestChara(false);
+            }
+            Assert.Equal(4, (int)app.save_.ints[64]);
+            Assert.NotEqual(0, app.shopGoods_.Size());
+            for (int i = 0; i < app.shopGoods_.Size(); i++)
+            {
+                ItemData item = ((DataPack)app.shopGoods_.ElementAt(i)).GetItemData(true);
+                Assert.True(item.isSalePumpkin_ || item.category_ == ItemData.CATEGORY_EGG || item.category_ == ItemData.CATEGORY_SEED);
+            }
+        }
+
+        [Fact]
         public void EachRewardChooserDrawsOnlyWhatItsTableAllows()
         {
             AppData app = NewGame();
