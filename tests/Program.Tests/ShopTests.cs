@@ -88,7 +88,7 @@ namespace Program.Tests
             Open(new SubForm(SubForm.TYPE_WEAPON_SHOP), 13);
             Key(SELECT);
             Assert.Equal(parts + 1, app.parts_.Size());
-            Assert.Equal(money - 150, (long)app.save_.lngs[1]);
+            Assert.Equal(money - 200, (long)app.save_.lngs[1]);
             FormManager.GetInstance().Pop(Top());
 
             // The plane shop: a second hangar floor, then the first plane bought (its seller
@@ -105,7 +105,7 @@ namespace Program.Tests
             Key(SELECT);
             Key(SELECT);
             Assert.Equal(planes + 1, app.airplanes_.Size());
-            Assert.Equal(money - 1150, (long)app.save_.lngs[1]);
+            Assert.Equal(money - 1200, (long)app.save_.lngs[1]);
             Assert.True(app.Check(8388608L));
         }
 
@@ -196,6 +196,29 @@ namespace Program.Tests
             app.UpdateUsingItems(false);
             Assert.Null(app.GetUsingItem(20));
             Assert.Equal(-1, (int)app.save_.ints[AppData.SAVEI_GET_USETOOL]);
+        }
+
+        [Fact]
+        public void TheMerchantComesBackWithNewGoodsAsTheDaysGoBy()
+        {
+            AppData app = NewGame();
+            app.On(AppData.FLAG_CUSTOM_SHOP);
+            app.On(4L);
+            app.UpdateGuestChara(true);
+            // Sold out: the merchant's goods come back only when he is the guest again on a later day.
+            app.shopGoods_.RemoveAllElements();
+            for (int day = 0; day < 8 && app.shopGoods_.Size() == 0; day++)
+            {
+                app.save_.lngs[16] += 86400000L;
+                app.UpdateGuestChara(false);
+            }
+            Assert.Equal(4, (int)app.save_.ints[64]);
+            Assert.NotEqual(0, app.shopGoods_.Size());
+            for (int i = 0; i < app.shopGoods_.Size(); i++)
+            {
+                ItemData item = ((DataPack)app.shopGoods_.ElementAt(i)).GetItemData(true);
+                Assert.True(item.isSalePumpkin_ || item.category_ == ItemData.CATEGORY_EGG || item.category_ == ItemData.CATEGORY_SEED);
+            }
         }
 
         [Fact]
