@@ -660,7 +660,7 @@ namespace form
 				leader.bodyEmbelm_ = emblemList_[emblem_[0]][2];
 				leader.wingEmbelm_ = emblemList_[emblem_[1]][2];
 				int drawScale = airplaneScale_ ? 200 : 100;
-				if (airplane.GetShape().CheckExclusiveLand())
+				if (airplane.GetShape() != null && airplane.GetShape().CheckExclusiveLand())
 				{
 					apdat_.DrawAirplane(g, 120, 120, 0, 2, airplane, 1, leader, frame_ % 3, drawScale, false, 0, true);
 					apdat_.DrawAirplane(g, 120, 240, 0, 2, airplane, 0, leader, frame_ % 3, drawScale, true, 0, true);
@@ -2654,9 +2654,12 @@ namespace form
 									itemList.RemoveElementAt(i);
 								}
 							}
+							if (itemList.Size() > 0)
+							{
 							system.billing.ui.BillingItem billingItem = (system.billing.ui.BillingItem)itemList.ElementAt(main.Util.Random(itemList.Size()));
 							system.coin.MyCoin.GetInstance().AddCoin(billingItem.GetProvisionValue(), billingItem);
 							ShowText(texts[select_][0] + ":" + billingItem.GetName());
+							}
 						}
 					}
 					if (itemNum++ == select_)
