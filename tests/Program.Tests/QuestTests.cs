@@ -161,5 +161,17 @@ namespace Program.Tests
             Assert.False(menu.IsAlive());
             kairo.common.cfg.Config.DEBUG = false;
         }
+
+        [Fact]
+        public void TheDebugPlaneViewDrawsWithoutTheShapeArchive()
+        {
+            kairo.common.cfg.Config.DEBUG = true;
+            NewGame();
+            Key(1);
+            for (int i = 0; i < 20; i++) Key(DOWN);
+            Key(SELECT, 10);
+            Assert.IsType<DebugForm>(FormManager.GetInstance().GetTopForm());
+            kairo.common.cfg.Config.DEBUG = false;
+        }
     }
 }
