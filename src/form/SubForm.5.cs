@@ -2340,6 +2340,8 @@ namespace form {
 			} else if (type_ == 4) {
 				left = 11;
 			} else if (type_ == 19 || type_ == TYPE_LOST_PLANE || type_ == TYPE_SALE_PLANE_SELECT) {
+				// A plane page fits its arms (28: the arms slots, SubForm.cs IsPushSoftLabel(28)).
+				left = type_ == 19 ? 28 : left;
 				center = type_ == TYPE_LOST_PLANE ? 42 : 41;
 				extra = type_ == TYPE_LOST_PLANE ? 2 : 15;
 			} else if (type_ == 28 || type_ == 29 || type_ == TYPE_SALEPLANE_LIST) {
