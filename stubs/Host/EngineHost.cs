@@ -8,7 +8,8 @@
 //   quit        pause the game (it saves as on leaving the app) and stop
 // After each command it prints the top form, the text drawn in the last frame with its position,
 // the touch areas registered (id and rectangle), on the main screen the people and objects a tap
-// talks to, the soft keys with a label (under the game area) and the keyboard, if one is open. `--debug` turns Config.DEBUG on.
+// talks to, in the field and in battle the cards of the hand, the soft keys with a label (under the game area) and the keyboard,
+// if one is open. `--debug` turns Config.DEBUG on.
 using System;
 using System.Collections.Generic;
 using kairo.unity.form;
@@ -102,6 +103,19 @@ public static class EngineHost
         }
     }
 
+    // The cards of the command box are drawn as images: each open card is listed with its type
+    // (0 attack, 1 skill, 2 heal, 3 trouble, 4 end), its value and the point to tap.
+    private static void PrintCards(game.CommandBox box)
+    {
+        java.util.Vector cards = main.AppData.GetInstance().cards_;
+        if (box == null || !box.IsVisible() || !box.IsCardMode() || cards == null) return;
+        for (int i = 0; i < cards.Size(); i++)
+        {
+            game.Card c = (game.Card)cards.ElementAt(i);
+            if (c.visible_) Console.WriteLine("  card type " + c.type_ + " value " + c.value_ + " " + (c.paintX_ + game.Card.WIDTH / 2) + "," + (c.paintY_ + game.Card.HEIGHT / 2));
+        }
+    }
+
     private static void Print()
     {
         FormBase top = form.FormManager.GetInstance().GetTopForm();
@@ -115,6 +129,7 @@ public static class EngineHost
             Console.WriteLine("  touch " + c.id + " " + c.x + "," + c.y + " " + c.width + "x" + c.height);
         }
         if (top is form.GameForm) PrintRoomObjects((form.GameForm)top);
+        if (top is form.FieldForm || top is form.BattleForm) PrintCards(top is form.FieldForm ? ((form.FieldForm)top).cmdBox_ : ((form.BattleForm)top).cmdBox_);
         int height = surface.GameView.GetInstance().GetGameHeight();
         for (int i = 0; i < surface.GameView.SOFTKEY_ORDER.Length; i++)
         {
