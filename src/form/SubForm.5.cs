@@ -4292,7 +4292,7 @@ namespace form {
 				g.DrawString(LT("subform text 128"), view_.GetGameWidth() / 2, y + 3, Graphics.HCENTER);
 				if (target != null && target.units_.Size() > 0) {
 					FieldUnit unit = (FieldUnit)target.units_.FirstElement();
-					g.DrawString(unit.fighter_.name_ ?? "", view_.GetGameWidth() / 2, y + 20, Graphics.HCENTER);
+					g.DrawString(unit.GetName() ?? "", view_.GetGameWidth() / 2, y + 20, Graphics.HCENTER);
 				}
 				surface.GameView.AddTouch(2);
 			} else if (type_ == TYPE_SKILL_CHARA) {
