@@ -2341,6 +2341,8 @@ namespace form {
 			} else if (type_ == 4) {
 				left = 11;
 			} else if (type_ == 19 || type_ == TYPE_LOST_PLANE || type_ == TYPE_SALE_PLANE_SELECT) {
+				// A plane page fits its arms (28: the arms slots, SubForm.cs IsPushSoftLabel(28)).
+				left = type_ == 19 ? 28 : left;
 				center = type_ == TYPE_LOST_PLANE ? 42 : 41;
 				extra = type_ == TYPE_LOST_PLANE ? 2 : 15;
 			} else if (type_ == 28 || type_ == 29 || type_ == TYPE_SALEPLANE_LIST) {
@@ -4291,7 +4293,7 @@ namespace form {
 				g.DrawString(LT("subform text 128"), view_.GetGameWidth() / 2, y + 3, Graphics.HCENTER);
 				if (target != null && target.units_.Size() > 0) {
 					FieldUnit unit = (FieldUnit)target.units_.FirstElement();
-					g.DrawString(unit.fighter_.name_ ?? "", view_.GetGameWidth() / 2, y + 20, Graphics.HCENTER);
+					g.DrawString(unit.GetName() ?? "", view_.GetGameWidth() / 2, y + 20, Graphics.HCENTER);
 				}
 				surface.GameView.AddTouch(2);
 			} else if (type_ == TYPE_SKILL_CHARA) {
