@@ -1,25 +1,13 @@
 using game;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
     // The rules of the game model that the screens rest on, on a new game as the title starts it.
     public class GameRuleTests
     {
-        private static AppData NewGame()
-        {
-            AppData app = AppData.GetInstance();
-            app.LoadResources();
-            app.LoadTables();
-            app.LoadSystem();
-            app.AllInit();
-            app.NewGame();
-            // The screens behind a change are redrawn, so the stack holds a form as in the game.
-            form.FormManager.GetInstance().ChangeCurrentForm(new form.BootForm(), false);
-            return app;
-        }
-
         [Fact]
         public void MoneyIsClampedAndReportedByCategory()
         {

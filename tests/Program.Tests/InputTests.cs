@@ -1,8 +1,8 @@
-using System.Threading;
 using form;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -10,25 +10,10 @@ namespace Program.Tests
     // dialog answers reaches the form that asked.
     public class InputTests
     {
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(5);
-            }
-        }
-
         private static void Tap(int x, int y)
         {
             surface.GameView.GetInstance().Tap(x, y);
             Frames(2);
-        }
-
-        private static SubForm Top()
-        {
-            return FormManager.GetInstance().GetTopForm() as SubForm;
         }
 
         [Fact]

@@ -15,13 +15,7 @@ namespace Program.Tests
 
         private static AppData NewGame()
         {
-            AppData app = AppData.GetInstance();
-            app.LoadResources();
-            app.LoadTables();
-            app.LoadSystem();
-            app.AllInit();
-            app.NewGame();
-            FormManager.GetInstance().ChangeCurrentForm(new BootForm(), false);
+            AppData app = Play.NewGame();
             app.AddMoney(100000);
             return app;
         }

@@ -1,8 +1,8 @@
-using System.Threading;
 using form;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -10,22 +10,6 @@ namespace Program.Tests
     // the timed events and continuing.
     public class OpeningTests
     {
-        private const int SELECT = 0x100000;
-
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(5);
-            }
-        }
-
-        private static SubForm Top()
-        {
-            return FormManager.GetInstance().GetTopForm() as SubForm;
-        }
 
         private static void Tap(int x, int y)
         {

@@ -1,38 +1,16 @@
-using System.Threading;
 using form;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
     // Quests, the trial events and the debug menu, in a new game as the player reaches them.
     public class QuestTests
     {
-        private const int SELECT = 0x100000;
         private const int DOWN = 0x80000;
         private const int RIGHT = 0x40000;
-
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(5);
-            }
-        }
-
-        private static void Key(int key, int frames = 3)
-        {
-            Canvas.GetInstance().KeyClick(key);
-            Frames(frames);
-        }
-
-        private static SubForm Top()
-        {
-            return FormManager.GetInstance().GetTopForm() as SubForm;
-        }
 
         private static int Floors(AppData app)
         {
@@ -49,28 +27,10 @@ namespace Program.Tests
             Frames(3);
         }
 
-        // A new game from the title, with the start's question and the opening's notices closed.
-        private static AppData NewGame()
-        {
-            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
-            Main.Start();
-            Frames(60);
-            Key(SELECT, 60);
-            surface.GameView.GetInstance().Tap(166, 230);
-            Frames(10);
-            AppData app = AppData.GetInstance();
-            for (int i = 0; i < 60 && (Top() != null || app.frmGame_.state_ != 1 || !app.CheckAlreadyEvent(137)); i++)
-            {
-                if (Top() != null) Canvas.GetInstance().KeyClick(SELECT);
-                Frames(10);
-            }
-            return app;
-        }
-
         [Fact]
         public void ACollectQuestIsAcceptedReportedAndPaid()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             // The search for what has come to light (the start-up runs it after the login) posts the
             // quests.
             app.StartUpdateGuildRankOrTechnology();
@@ -107,7 +67,7 @@ namespace Program.Tests
         [Fact]
         public void ATrialEventIsCountedToItsEndAndPaid()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             // Once the wait is over the medal man comes to the pub; his list starts the week's trials.
             app.save_.lngs[34] = 0;
             if (app.GetCalendar()[4] >= 23) app.save_.lngs[16] += 2 * 60 * 60 * 1000L;
@@ -133,7 +93,7 @@ namespace Program.Tests
         [Fact]
         public void TalkingToTheCampaignPersonTakesTheOpenCampaigns()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             // After the contract (flag 4) the campaign person is in the pub while a campaign is open.
             app.On(4L);
             Frames(30);
@@ -150,7 +110,7 @@ namespace Program.Tests
         public void TheDebugMenuAddsAFloorAndCloses()
         {
             kairo.common.cfg.Config.DEBUG = true;
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             Key(1);
             DebugForm menu = Assert.IsType<DebugForm>(FormManager.GetInstance().GetTopForm());
             int floors = Floors(app);
@@ -166,7 +126,7 @@ namespace Program.Tests
         public void TheDebugPlaneViewDrawsWithoutTheShapeArchive()
         {
             kairo.common.cfg.Config.DEBUG = true;
-            NewGame();
+            StartNewGame();
             Key(1);
             for (int i = 0; i < 20; i++) Key(DOWN);
             Key(SELECT, 10);

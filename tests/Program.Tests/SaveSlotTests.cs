@@ -2,6 +2,7 @@ using form;
 using kairo.unity.form;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -49,13 +50,5 @@ namespace Program.Tests
             Assert.Equal(-1, (int)app.save_.ints[0x1c]);
         }
 
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-            }
-        }
     }
 }

@@ -1,10 +1,10 @@
-using System.Threading;
 using data;
 using form;
 using game;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -12,16 +12,6 @@ namespace Program.Tests
     // the arena.
     public class ServerTests
     {
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(5);
-            }
-        }
-
         // A new game on the main screen, its leader in the battle team with the first plane.
         private static AppData NewGame()
         {

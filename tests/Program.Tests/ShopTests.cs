@@ -1,57 +1,17 @@
-using System.Threading;
 using data;
 using form;
 using game;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
     // Shops, items in use and the rewards chosen at random, in a new game as the title starts it.
     public class ShopTests
     {
-        private const int SELECT = 0x100000;
         private const int TOUCH_ROW = 0x2000000;
-
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(5);
-            }
-        }
-
-        private static void Key(int key)
-        {
-            Canvas.GetInstance().KeyClick(key);
-            Frames(3);
-        }
-
-        private static SubForm Top()
-        {
-            return FormManager.GetInstance().GetTopForm() as SubForm;
-        }
-
-        // A new game from the title, its opening closed (up to the first plane's talk, event 137):
-        // the main screen is on top.
-        private static AppData NewGame()
-        {
-            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
-            Main.Start();
-            Frames(60);
-            AppData app = AppData.GetInstance();
-            Key(SELECT);
-            Frames(60);
-            for (int i = 0; i < 60 && (Top() != null || app.frmGame_.state_ != 1 || !app.CheckAlreadyEvent(137)); i++)
-            {
-                if (Top() != null) Canvas.GetInstance().KeyClick(SELECT);
-                Frames(10);
-            }
-            return app;
-        }
 
         private static SubForm Open(SubForm shop, int chara)
         {
@@ -64,7 +24,7 @@ namespace Program.Tests
         [Fact]
         public void BuyingTakesTheMoneyAndGivesTheGoodsAndThePawnShopPays()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             long money = app.save_.lngs[1];
 
             // The tool shop: the first row is the tool the opening put on sale.
@@ -112,7 +72,7 @@ namespace Program.Tests
         [Fact]
         public void TheTownShopSellsItsStockAtItsPriceAndLocksWhatIsSoldOut()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             long money = app.save_.lngs[1];
             SubForm shop = new SubForm(SubForm.TYPE_TOWN_SHOP);
             shop.town_ = app.townData_[0];
@@ -135,7 +95,7 @@ namespace Program.Tests
         [Fact]
         public void TheLotteryDrawsAPrizeForItsCostAndBuyingMedalsEndsUnpaid()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             app.AddPoint(100);
             int points = (int)app.save_.ints[15];
             SubForm lottery = new SubForm(SubForm.TYPE_LOTTERY);
@@ -178,7 +138,7 @@ namespace Program.Tests
         [Fact]
         public void ATimedToolFromTheBelongingsRunsOutWhenItsTimeIsUp()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             app.itemData_[20].AddStock(1);
             FormManager.GetInstance().Push(new SubForm(SubForm.TYPE_BELONGINGS));
             Frames(3);
@@ -201,7 +161,7 @@ namespace Program.Tests
         [Fact]
         public void TheMerchantComesBackWithNewGoodsAsTheDaysGoBy()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             app.On(AppData.FLAG_CUSTOM_SHOP);
             app.On(4L);
             app.UpdateGuestChara(true);
@@ -224,7 +184,7 @@ namespace Program.Tests
         [Fact]
         public void EachRewardChooserDrawsOnlyWhatItsTableAllows()
         {
-            AppData app = NewGame();
+            AppData app = StartNewGame();
             for (int i = 0; i < 100; i++)
             {
                 ItemData egg = app.RandomChoiceEgg(false, false, false);

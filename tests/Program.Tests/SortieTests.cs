@@ -1,4 +1,3 @@
-using System.Threading;
 using data;
 using form;
 using game;
@@ -6,6 +5,7 @@ using game.field;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -13,38 +13,9 @@ namespace Program.Tests
     // and the result that follows.
     public class SortieTests
     {
-        private const int SELECT = 0x100000;
         private const int UP = 0x20000;
         private const int DOWN = 0x80000;
         private const int RIGHT = 0x40000;
-
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                Thread.Sleep(2);
-            }
-        }
-
-        private static void Key(int key, int frames)
-        {
-            Canvas.GetInstance().KeyClick(key);
-            Frames(frames);
-        }
-
-        private static AppData NewGame()
-        {
-            AppData app = AppData.GetInstance();
-            app.LoadResources();
-            app.LoadTables();
-            app.LoadSystem();
-            app.AllInit();
-            app.NewGame();
-            FormManager.GetInstance().ChangeCurrentForm(new BootForm(), false);
-            return app;
-        }
 
         [Fact]
         public void StageMapBuildsItsLinks()

@@ -1,9 +1,9 @@
-using System.Threading;
 using form;
 using kairo.unity.form;
 using kairo.unity.ui;
 using main;
 using Xunit;
+using static Program.Tests.Play;
 
 namespace Program.Tests
 {
@@ -11,18 +11,6 @@ namespace Program.Tests
     // and a save that the next start continues.
     public class StartTests
     {
-        private const int SELECT = 0x100000;
-
-        private static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                kairo.unity.util.IApplication.GetCurrentApp().RunFrame();
-                FormManager.GetInstance().RunFrame();
-                // The main screen starts on its own thread, which waits for frames to pass.
-                Thread.Sleep(5);
-            }
-        }
 
         private static FormBase StartAndChoose(int menuIndex)
         {
