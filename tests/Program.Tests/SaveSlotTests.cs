@@ -14,13 +14,7 @@ namespace Program.Tests
         public void EachSlotIsReadWhereItIsWritten()
         {
             kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
-            AppData app = AppData.GetInstance();
-            app.LoadResources();
-            app.LoadTables();
-            app.LoadSystem();
-            app.AllInit();
-            app.NewGame();
-            FormManager.GetInstance().ChangeCurrentForm(new BootForm(), false);
+            AppData app = NewGame();
 
             // Challenge tickets: AppData refills them; the challenge screen and the main screen
             // (ints[0x9f]) read them. Restarts are counted by the challenge screen and priced by AppData.
