@@ -39,25 +39,58 @@ namespace Program.Tests
         [Fact]
         public void SortieReachesTheGoalAndRecordsTheClear()
         {
-            kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
-            AppData app = AppData.GetInstance();
-            Main.Start();
-            Frames(60);
-            Key(SELECT, 60);
-            // The start's question, then the opening up to the first plane's talk (event 137).
-            surface.GameView.GetInstance().Tap(166, 230);
-            Frames(10);
-            while (FormManager.GetInstance().GetTopForm() is SubForm || !app.CheckAlreadyEvent(137))
-            {
-                if (FormManager.GetInstance().GetTopForm() is SubForm) Canvas.GetInstance().KeyClick(SELECT);
-                Frames(10);
-            }
+            AppData app = StartNewGame();
             // A stage of a start and a goal.
-            StageData stage = new StageData("0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t\t\t-1\t-1\t\t0,0,0,0/0,-1,-1,0/0,0,2,4\t1");
+            StageData stage = Sortie(app, "0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t\t\t-1\t-1\t\t0,0,0,0/0,-1,-1,0/0,0,2,4\t1");
+
+            // A card, one cell to the right (the goal may be stopped at short of the card), and the
+            // end-of-sortie screen.
+            Frames(60);
+            Key(SELECT, 10);
+            Key(RIGHT, 10);
+            Key(SELECT, 150);
+            SubForm result = FormManager.GetInstance().GetTopForm() as SubForm;
+            Assert.Equal(SubForm.TYPE_ADVENTURE_RESULT, result.type_);
+            while (FormManager.GetInstance().GetTopForm() != app.frmGame_)
+            {
+                Key(SELECT, 20);
+            }
+            Frames(20);
+            Assert.Equal(StageData.STATE_CLEARED, stage.state_);
+            Assert.Equal(1, stage.clearCnt_);
+            Assert.Equal(1, stage.highscoreTurn_);
+            Assert.True(app.Check(4L));
+        }
+
+        [Fact]
+        public void MovesFillTheEncounterGaugeToARaidOfTheStageCreatures()
+        {
+            AppData app = StartNewGame();
+            // The start may be stopped on (flag 4), so a card and a move of no steps pass a turn;
+            // creature 0 lives in the stage.
+            Sortie(app, "0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t0,1,-1,0\t\t-1\t-1\t\t0,0,0,4/0,-1,-1,0/0,0,2,4\t1");
+            Frames(60);
+            // Each move fills a tenth of the gauge: nine leave the team on the field, the tenth
+            // brings the raid.
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.Same(app.frmField_, FormManager.GetInstance().GetTopForm());
+                Key(SELECT, 10);
+                Key(SELECT, 120);
+            }
+            // The raid's notice waits for a key.
+            Key(SELECT, 150);
+            Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
+            Assert.Same(app.creatureData_[0], app.frmBattle_.groups_[1].units_[0].fighter_.creature_);
+        }
+
+        // The team of a new game sorties to a stage of the given row: the plan's pilot, then the
+        // plane, then off, through the runway to the field.
+        private static StageData Sortie(AppData app, string row)
+        {
+            StageData stage = new StageData(row);
             stage.NewGame();
             app.stageData_[0] = stage;
-
-            // The plan: the pilot, then the plane, then off.
             SubForm plan = new SubForm(SubForm.TYPE_ADVENTURE_PLAN);
             plan.area_ = stage.GetArea();
             plan.stage_ = stage;
@@ -79,24 +112,7 @@ namespace Program.Tests
             Frames(150);
             Assert.Same(app.frmField_, FormManager.GetInstance().GetTopForm());
             Assert.Equal(stage.id_, (int)app.save_.ints[27]);
-
-            // A card, one cell to the right (the goal may be stopped at short of the card), and the
-            // end-of-sortie screen.
-            Frames(60);
-            Key(SELECT, 10);
-            Key(RIGHT, 10);
-            Key(SELECT, 150);
-            SubForm result = FormManager.GetInstance().GetTopForm() as SubForm;
-            Assert.Equal(SubForm.TYPE_ADVENTURE_RESULT, result.type_);
-            while (FormManager.GetInstance().GetTopForm() != app.frmGame_)
-            {
-                Key(SELECT, 20);
-            }
-            Frames(20);
-            Assert.Equal(StageData.STATE_CLEARED, stage.state_);
-            Assert.Equal(1, stage.clearCnt_);
-            Assert.Equal(1, stage.highscoreTurn_);
-            Assert.True(app.Check(4L));
+            return stage;
         }
 
         [Fact]
