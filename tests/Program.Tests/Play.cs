@@ -8,6 +8,9 @@ namespace Program.Tests
     // The steps the tests play the game with: frames, keys, the top screen and a new game.
     internal static class Play
     {
+        internal const int UP = 0x20000;
+        internal const int RIGHT = 0x40000;
+        internal const int DOWN = 0x80000;
         internal const int SELECT = 0x100000;
 
         internal static void Frames(int n)

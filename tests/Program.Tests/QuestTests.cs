@@ -9,9 +9,6 @@ namespace Program.Tests
     // Quests, the trial events and the debug menu, in a new game as the player reaches them.
     public class QuestTests
     {
-        private const int DOWN = 0x80000;
-        private const int RIGHT = 0x40000;
-
         private static int Floors(AppData app)
         {
             return System.Linq.Enumerable.Sum(app.hangar_.floors_, c => System.Linq.Enumerable.Count(c, f => f != null));

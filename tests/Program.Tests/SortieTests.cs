@@ -13,10 +13,6 @@ namespace Program.Tests
     // and the result that follows.
     public class SortieTests
     {
-        private const int UP = 0x20000;
-        private const int DOWN = 0x80000;
-        private const int RIGHT = 0x40000;
-
         [Fact]
         public void StageMapBuildsItsLinks()
         {

@@ -19,7 +19,7 @@ namespace Program.Tests
             Assert.IsType<TitleForm>(FormManager.GetInstance().GetTopForm());
             for (int i = 0; i < menuIndex; i++)
             {
-                Canvas.GetInstance().KeyClick(0x80000);
+                Canvas.GetInstance().KeyClick(DOWN);
                 Frames(1);
             }
             Canvas.GetInstance().KeyClick(SELECT);
