@@ -51,6 +51,10 @@ namespace data
 		/// </summary>
 		private const int PRIZE_CLEAR_POINT_PER_LEVEL = 4;
 		/// <summary>
+		/// レベル1あたりのクリア賞金
+		/// </summary>
+		private const int PRIZE_CLEAR_MONEY_PER_LEVEL = 100;
+		/// <summary>
 		///**************************************************************************
 		/// クラス変数宣言
 		/// *************************************************************************
@@ -585,6 +589,16 @@ namespace data
 				return 0;
 			}
 			return level * PRIZE_CLEAR_POINT_PER_LEVEL;
+		}
+
+		/// <summary>
+		/// レベルに応じたクリア賞金 (レベル0以下は0)
+		/// </summary>
+		/// <param name="level"> レベル </param>
+		/// <returns> 賞金 </returns>
+		public static int GetPrizeClearMoney(int level)
+		{
+			return level <= 0 ? 0 : level * PRIZE_CLEAR_MONEY_PER_LEVEL;
 		}
 	}
 

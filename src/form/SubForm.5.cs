@@ -1616,7 +1616,7 @@ namespace form {
 			int turn = field == null ? 0 : field.turn_;
 			int point = stage_ == null ? 0 : StageData.GetPrizeClearPoint(stage_.GetLevel());
 			int achieve = stage_ == null ? 0 : stage_.CalcAchieveRatio();
-			int money = 0;
+			int money = stage_ == null ? 0 : StageData.GetPrizeClearMoney(stage_.GetLevel());
 			int[] values = { turn, point, achieve, money };
 			int[] starts = { 0, (int)apdat_.save_.ints[40], stage_ == null ? 0 : stage_.achieveRatio_, 0 };
 			qlist2_ = new int[4][];

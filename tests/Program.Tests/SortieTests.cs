@@ -47,11 +47,16 @@ namespace Program.Tests
             Key(SELECT, 150);
             SubForm result = FormManager.GetInstance().GetTopForm() as SubForm;
             Assert.Equal(SubForm.TYPE_ADVENTURE_RESULT, result.type_);
+            // The screen counts up the stage's prize money, which the confirm pays.
+            long money = app.save_.lngs[1];
+            int prize = result.qlist2_[3][1];
+            Assert.True(prize > 0);
             while (FormManager.GetInstance().GetTopForm() != app.frmGame_)
             {
                 Key(SELECT, 20);
             }
             Frames(20);
+            Assert.Equal(money + prize, (long)app.save_.lngs[1]);
             Assert.Equal(StageData.STATE_CLEARED, stage.state_);
             Assert.Equal(1, stage.clearCnt_);
             Assert.Equal(1, stage.highscoreTurn_);
