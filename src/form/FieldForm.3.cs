@@ -53,7 +53,7 @@ public partial class FieldForm : MyFormBase {
 	/// Starts the field from apdat_.field_ (built by the departure, with the party in its
 	/// myGroup_, or built here from the battle team). Coming back from a won battle
 	/// (returnFromBattle_) the field is kept as it was: the enemy group of the chip fought on is
-	/// gone and the script queue goes on after its battle step.
+	/// gone and the script queue goes on after its battle step; a retreat ends it.
 	/// </summary>
 	public override bool Init() {
 		base.Init();
@@ -90,6 +90,7 @@ public partial class FieldForm : MyFormBase {
 			camX_ = qCamX_;
 			camY_ = qCamY_;
 			SetStateSoftLabel();
+			if (apdat_.frmBattle_.battleResult_ == BattleForm.BATTLERESULT_RETREAT) ChangeResult(RESULT_RETREAT);
 			return true;
 		}
 

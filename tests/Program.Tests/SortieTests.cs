@@ -85,6 +85,29 @@ namespace Program.Tests
             Assert.Same(app.creatureData_[0], app.frmBattle_.groups_[1].units_[0].fighter_.creature_);
         }
 
+        [Fact]
+        public void WithdrawingTheLastMemberFromABattleEndsTheSortieAsARetreat()
+        {
+            AppData app = StartNewGame();
+            // A battle with a creature of the stage one cell to the right of the start.
+            Sortie(app, "0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t0,1,-1,0\t\t-1\t-1\t0\t0,0,0,0/0,-1,-1,0/0,0,100,4/0,-1,-1,0/0,0,2,4\t1");
+            Frames(60);
+            Key(SELECT, 10);
+            Key(RIGHT, 10);
+            Key(SELECT, 150);
+            // The right soft key withdraws the leader; the question is answered yes.
+            for (int i = 0; i < 60 && (Top() == null || Top().dialogId_ != 9); i++)
+            {
+                Key(FormManager.GetInstance().GetTopForm() == app.frmBattle_ ? 0x400000 : SELECT, 10);
+            }
+            Key(SELECT, 10);
+            for (int i = 0; i < 60 && app.frmField_.result_ == -1; i++)
+            {
+                Key(SELECT, 20);
+            }
+            Assert.Equal(FieldForm.RESULT_RETREAT, app.frmField_.result_);
+        }
+
         // The team of a new game sorties to a stage of the given row: the plan's pilot, then the
         // plane, then off, through the runway to the field.
         private static StageData Sortie(AppData app, string row)
