@@ -876,6 +876,10 @@ namespace form {
 			int[] items = type == 2 ? MENU_MAIN : type == 3 ? MENU_FACILITY : type == 4 ? MENU_SYSTEM
 				: type == 5 ? MENU_SAVELOAD : type == 6 ? MENU_DATA : type == TYPE_COMPOSE_MENU ? MENU_COMPOSE
 				: type == TYPE_CHARA_COMMAND_MENU ? MENU_CHARA_COMMAND : MENU_LOST_COMMAND;
+			// The leader (chara_) is not laid off.
+			if (type == TYPE_CHARA_COMMAND_MENU && chara_ != null && chara_ == apdat_.GetLeader()) {
+				return Util.ArrayRemove(items, Util.Search(items, 27, 0, -1));
+			}
 			return Util.ArrayCopy(items);
 		}
 

@@ -166,6 +166,21 @@ namespace Program.Tests
             Assert.False(app.recruitRun_);
         }
         [Fact]
+        public void TheLeadersCommandMenuHasNoLayoff()
+        {
+            AppData app = NewGame();
+            app.Employ(app.characters_[9]);
+            foreach ((data.Character chara, int[] items) in new[] { (app.GetLeader(), new[] { 44 }), (app.characters_[9], new[] { 44, 27 }) })
+            {
+                SubForm menu = new SubForm(SubForm.TYPE_CHARA_COMMAND_MENU);
+                menu.chara_ = chara;
+                app.Push(menu);
+                Assert.Equal(items, menu.list1_);
+                FormManager.GetInstance().Pop(menu);
+            }
+        }
+
+        [Fact]
         public void ComposeAddsTheMaterialsExperience()
         {
             AppData app = NewGame();
