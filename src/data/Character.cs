@@ -215,6 +215,10 @@ namespace data
 		/// 解雇時スクリプト
 		/// </summary>
 		public int[][] layoffScript_;
+		/// <summary>
+		/// 契約金(傭兵の募集で雇うとき)
+		/// </summary>
+		public int fee_;
 
 		///* 動的データ *///
 		/// <summary>
@@ -454,6 +458,7 @@ namespace data
 			execsScript_ = EventData.ReadScript(strs[c++]);
 			layoffScript_ = EventData.ReadScript(strs[c++]);
 			flag_ = JInteger.ParseInt(strs[c++]);
+			fee_ = JInteger.ParseInt(strs[c++]);
 
 			// motions_[0] is read by callers without a length check.
 			if (motions_.Length == 0)

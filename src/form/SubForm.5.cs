@@ -439,13 +439,17 @@ namespace form {
 				}
 			} else if (type_ == TYPE_RECRUIT_LIST) {
 				if (ary1_ == null) {
-					// Those the notice gathered: the mercenaries who are not members, with no fee
-					// (opt_[0]). With nobody the recruit ends.
+					// Those the notice gathered: the mercenaries who are not members and meet its
+					// conditions (recruitRequire_: the job after "any", the level from 10 up), each
+					// with its fee (opt_[0]); a free recruit posts none and charges nothing. With
+					// nobody the recruit ends.
+					int[] require = apdat_.recruitRequire_;
 					ary1_ = new java.util.Vector();
 					for (int i = 0; i < apdat_.characters_.Length; i++) {
 						Character c = apdat_.characters_[i];
-						if (c != null && c.type_ == Character.TYPE_MERCENARY && c.state_ != Character.STATE_MEMBER) {
-							ary1_.AddElement(new DataPack(c).SetOption(0));
+						if (c != null && c.type_ == Character.TYPE_MERCENARY && c.state_ != Character.STATE_MEMBER
+							&& (require.Length == 0 || (require[0] == 0 || c.job_ == require[0] - 1) && c.level_ >= require[1] * 10)) {
+							ary1_.AddElement(new DataPack(c).SetOption(require.Length == 0 ? 0 : c.fee_));
 						}
 					}
 					if (ary1_.Size() == 0) {

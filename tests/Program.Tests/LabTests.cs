@@ -166,6 +166,26 @@ namespace Program.Tests
             Assert.False(app.recruitRun_);
         }
         [Fact]
+        public void TheRecruitListAnswersTheNoticeAndChargesTheFee()
+        {
+            AppData app = NewGame();
+            app.recruitRun_ = true;
+            // A notice for any job and level gathers both mercenaries; one for level 10 and over
+            // the second alone, hired for the fee of its row.
+            app.recruitRequire_ = new int[] { 0, 0 };
+            SubForm any = new SubForm(SubForm.TYPE_RECRUIT_LIST);
+            app.Push(any);
+            Assert.Equal(2, any.ary1_.Size());
+            FormManager.GetInstance().Pop(any);
+            app.recruitRequire_ = new int[] { 0, 1 };
+            long money = app.save_.lngs[1];
+            Run(app, new SubForm(SubForm.TYPE_RECRUIT_LIST));
+            Assert.True(app.members_.Contains(app.characters_[41]));
+            Assert.False(app.members_.Contains(app.characters_[40]));
+            Assert.Equal(money - 1000, (long)app.save_.lngs[1]);
+        }
+
+        [Fact]
         public void TheLeadersCommandMenuHasNoLayoff()
         {
             AppData app = NewGame();
