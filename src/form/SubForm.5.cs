@@ -1008,11 +1008,11 @@ namespace form {
 					}
 				}
 				list1_ = ids.ToArray();
-				if (airplane_ != null) {
-					int find = Util.Search(list1_, GetPlaneListId(airplane_), 0, -1);
-					if (find != -1) {
-						page_ = find;
-					}
+			}
+			if (airplane_ != null) {
+				int find = Util.Search(list1_, GetPlaneListId(airplane_), 0, -1);
+				if (find != -1) {
+					page_ = find;
 				}
 			}
 			page_ = AppData.Clamp(page_, 0, AppData.ClampMin(list1_.Length - 1, 0));

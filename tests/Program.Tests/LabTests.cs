@@ -201,6 +201,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ThePlaneChosenInTheListOpensItsPage()
+        {
+            AppData app = NewGame();
+            app.AddAirplane(new Airplane(app.airplaneData_[0]));
+            app.AddAirplane(new Airplane(app.airplaneData_[1]));
+            app.Push(new SubForm(28));
+            Play.Frames(3);
+            Play.Key(Play.DOWN);
+            Play.Key(SELECT);
+            Assert.Equal(19, Play.Top().type_);
+            Assert.Equal(1, Play.Top().page_);
+        }
+
+        [Fact]
         public void ComposeAddsTheMaterialsExperience()
         {
             AppData app = NewGame();
