@@ -3609,9 +3609,9 @@ namespace form {
 		}
 
 		// The button under the box that closes (touch 2 presses confirm).
-		private void DrawOkButton(Graphics g, int[] pos, string text) {
+		private void DrawOkButton(Graphics g, int[] pos, string text, int value = 0) {
 			int[] xy = DrawCommand(g, text, view_.GetGameWidth() / 2, GetBoxFooterY(pos[8]), Graphics.HCENTER, true, 10, false);
-			surface.GameView.AddTouch(g, 2, xy[0], xy[1], xy[2], xy[3]);
+			surface.GameView.AddTouch(g, 2, xy[0], xy[1], xy[2], xy[3], value);
 		}
 
 		// A window with title, lines of text and (once opened, frame_ 17) the close button.
@@ -4472,7 +4472,8 @@ namespace form {
 					rows[i] = list1_[i] == -1 ? "-" : apdat_.items_[list1_[i]].GetName();
 				}
 				int[] pos = DrawList(g, LT("subform text 155"), null, rows, null, rows.Length);
-				DrawOkButton(g, pos, LT("subform text 156"));
+				// The button is the confirm row (select2_ 1).
+				DrawOkButton(g, pos, LT("subform text 156"), 0xC0000 | 1);
 			} else if (type_ == TYPE_ANALYZE_ITEM) {
 				int[] list = qlist1_[page_];
 				string[] rows = new string[list.Length];

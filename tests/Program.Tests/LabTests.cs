@@ -215,6 +215,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ATapOnTheAnalysisButtonConfirms()
+        {
+            AppData app = NewGame();
+            SubForm analysis = new SubForm(SubForm.TYPE_ANALYZE);
+            analysis.floor_ = app.hangar_.BuildFloor(HangarFloor.MODEL_LABO, null, true, 0);
+            app.AddStockItem(201, 1);
+            app.Push(analysis);
+            Play.Key(SELECT);
+            Play.Key(SELECT);
+            kairo.unity.surface.TouchComponent ok = System.Array.Find(surface.GameView.GetInstance().GetTouchAreas(), c => c.id == 2);
+            surface.GameView.GetInstance().Tap(ok.x + ok.width / 2, ok.y + ok.height / 2);
+            Play.Frames(3);
+            Assert.Equal(SubForm.TYPE_ANALYZE_CONFIRM, Play.Top().type_);
+        }
+
+        [Fact]
         public void ComposeAddsTheMaterialsExperience()
         {
             AppData app = NewGame();
