@@ -4158,10 +4158,21 @@ namespace form {
 				DrawList(g, LT("subform text 103") + " " + tabNames[page_], null, rows, null, page_ == 2 ? 8 : 4);
 			} else if (type_ == 31) {
 				Quest quest = (Quest)ary1_.ElementAt(page_);
-				string[] lines = { quest.GetName(), LT("subform text 105") + " " + CharaName(quest.client_),
-					quest.CheckClear() ? LT("subform text 106") : quest.state_ == 1 ? LT("subform text 102") : "" };
-				int[] pos = DrawWindow(g, 218, 130, LT("subform text 103"), 8, 8, 21, 0, page_, ary1_.Size());
-				DrawLines(g, pos, lines, 0);
+				// What it asks (target and count, as its scripts are given them) and what it pays: the
+				// prize text, or else each prize with its count.
+				string[] args = StringUtil.Split(quest.GetScriptArgument(), "\t");
+				List<string> lines = new List<string> { quest.GetName(), LT("subform text 105") + " " + CharaName(quest.client_),
+					LT("subform text 202") + " " + args[1] + " " + args[2] };
+				if (quest.data_ != null && java.lang.StringEx.Length(quest.data_.prizeText_) > 0) {
+					lines.Add(LT("subform text 203") + " " + quest.data_.prizeText_);
+				} else {
+					foreach (int[] prize in quest.GetPrizeList()) {
+						lines.Add(LT("subform text 203") + " " + apdat_.UnpackElements(prize[1]).GetName() + " x" + prize[2]);
+					}
+				}
+				lines.Add(quest.CheckClear() ? LT("subform text 106") : quest.state_ == 1 ? LT("subform text 102") : "");
+				int[] pos = DrawWindow(g, 218, 88 + lines.Count * 14, LT("subform text 103"), 8, 8, 21, 0, page_, ary1_.Size());
+				DrawLines(g, pos, lines.ToArray(), 0);
 				DrawOkButton(g, pos, quest.CheckClear() ? LT("subform text 107") : quest.state_ == 0 ? LT("subform text 108") : LT("subform text 109"));
 			} else if (type_ == 35) {
 				List<string> rows = new List<string>();

@@ -45,6 +45,9 @@ namespace Program.Tests
             Key(RIGHT);
             for (int i = 0; i < Top().aryList_[1].IndexOf(quest); i++) Key(DOWN);
             Key(SELECT);
+            // Its page shows what it asks and what it pays.
+            Assert.Contains(Graphics.DrawnText, t => t.text == "subform text 202 ItemData20 1");
+            Assert.Contains(Graphics.DrawnText, t => t.text == "subform text 203 ItemData0 x500");
             Key(SELECT);
             while (Top().type_ != 30) Key(SELECT);
             Assert.Equal(game.Quest.STATE_ACCEPTED, quest.state_);
