@@ -85,7 +85,7 @@ namespace main
 				wappenData_ = (WappenData[])AdjustDataList(ReadTable(jar, "WappenData", s => new WappenData(s)), 22);
 				campaignData_ = (CampaignData[])AdjustDataList(ReadTable(jar, "CampaignData", s => new CampaignData(s)), 23);
 				lotData_ = (LotData[])AdjustDataList(ReadTable(jar, "LotData", s => new LotData(s)), 24);
-				trialData_ = (TrialData[])AdjustDataList(ReadTable(jar, "TrialData", s => new TrialData(s)), 25);
+				trialData_ = ReadTable(jar, "TrialData", s => new TrialData(s));
 				gameData_ = (GameData[])AdjustDataList(ReadTable(jar, "GameData", s => new GameData(s)), 26);
 				// 以下は行番号が ID になる
 				jobData_ = ReadTable(jar, "JobData", s => new JobData(s));
