@@ -3,9 +3,12 @@
 //   frames N    run N frames
 //   tap X Y     tap the screen at X,Y (game coordinates), then run a frame
 //   key NAME    press a key (up, down, left, right, select, soft1 left, soft2 right, soft3 center,
-//               soft4 extra, or a number), then run a frame
+//               soft4 extra, or a key code: 1 opens the debug menu on the main screen under
+//               --debug), then run a frame
 //   text WORDS  type WORDS into the keyboard the game opened (text alone cancels), then run a frame
 //   quit        pause the game (it saves as on leaving the app) and stop
+// When the game closes itself (no form left: the system menu's quit, which has saved), the host
+// quits as above.
 // After each command it prints the top form, the text drawn in the last frame with its position,
 // the touch areas registered (id and rectangle), on the main screen the people and objects a tap
 // talks to, in the field and in battle the cards of the hand, the soft keys with a label (under the game area) and the keyboard,
@@ -31,7 +34,7 @@ public static class EngineHost
         RunFrames(1);
         Print();
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while ((line = form.FormManager.GetInstance().GetTopForm() == null ? "quit" : Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
