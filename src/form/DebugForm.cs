@@ -2164,7 +2164,7 @@ namespace form
 					{
 						if (canvas_.CheckKeyPulse(1048576))
 						{
-							apdat_.save_.lngs[0] = apdat_.save_.lngs[0] | -1;
+							apdat_.save_.lngs[0] = apdat_.save_.lngs[0] | BitUtil.Off(-1L, 0x2000000000L);
 							ShowText(texts[select_][0]);
 						}
 					}

@@ -73,6 +73,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheDebugMenusFlagAllLeavesTheEndingOffAndItsQuestItemTalks()
+        {
+            kairo.common.cfg.Config.DEBUG = true;
+            AppData app = StartNewGame();
+            Key(1);
+            for (int i = 0; i < 8; i++) Key(DOWN);
+            Key(SELECT);
+            Assert.True(app.Check(0x1000000000L));
+            Assert.False(app.Check(0x2000000000L));
+            // Item 30 runs quest 105's success script.
+            for (int i = 8; i < 30; i++) Key(DOWN);
+            Key(SELECT);
+            Assert.Equal("quest 105", Top().textAry_[0]);
+            kairo.common.cfg.Config.DEBUG = false;
+        }
+
+        [Fact]
         public void ZSortOrdersRowsByDepth()
         {
             AppData app = NewGame();
