@@ -112,6 +112,8 @@ namespace main
 				backnumber_.AddElement(new object[]{
 					new JInteger(scr [1]), args
 				});
+				// The mail in the pub (room object 23) shows while news is unread.
+				save_.ints[149]++;
 				if (newsTypes_ [scr [1]] == 0) {
 					Push(SubForm.MakeDialog(Language.LT(NEWS_NAME, NEWS_NAME)));
 				}

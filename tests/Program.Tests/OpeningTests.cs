@@ -122,5 +122,21 @@ namespace Program.Tests
             Assert.Equal("news 1", Top().textAry_[0]);
             Assert.Equal(1, (int)app.save_.ints[2]);
         }
+
+        [Fact]
+        public void NewsLeavesTheMailInThePubWhichReadsItAgain()
+        {
+            AppData app = Start(true);
+            app.ExecuteScript(new int[] { 4, 1 }, true, null, null, null);
+            while (Top() != null) Key(SELECT, 5);
+            Frames(5);
+            Assert.NotNull(app.frmGame_.GetRoomObject(23));
+            // The mail lies at a fixed place of the pub.
+            Tap(43, 375);
+            Assert.Equal("news 1", Top().textAry_[0]);
+            while (Top() != null) Key(SELECT, 5);
+            Frames(5);
+            Assert.Null(app.frmGame_.GetRoomObject(23));
+        }
     }
 }
