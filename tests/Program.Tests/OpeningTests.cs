@@ -138,5 +138,17 @@ namespace Program.Tests
             Frames(5);
             Assert.Null(app.frmGame_.GetRoomObject(23));
         }
+
+        [Fact]
+        public void TheFacilityMenuWithNoHallSaysSo()
+        {
+            Start(true);
+            // The menu, its facility row, then the hall's row.
+            Tap(200, 430);
+            Tap(40, 147);
+            Tap(120, 152);
+            Frames(5);
+            Assert.Equal("event 245", Top().textAry_[0]);
+        }
     }
 }
