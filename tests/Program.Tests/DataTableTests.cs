@@ -141,6 +141,32 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AreaZeroIsWonByTheNewTeamWithTheArmsOfStageZero()
+        {
+            main.AppData app = Play.NewGame();
+            app.Employ(app.characters_[8]);
+            game.Airplane airplane = new game.Airplane(app.airplaneData_[0]);
+            game.Fighter plane = new game.Fighter();
+            plane.Init(2, airplane, 1, app.characters_[8], 0, 100, 100, false, 0);
+            game.Parts arms = new game.Parts(app.partsData_[10]);
+            foreach (int id in app.areaData_[0].stages_)
+            {
+                StageData stage = app.stageData_[id];
+                foreach (int[] kind in stage.creatures_)
+                {
+                    game.Fighter creature = new game.Fighter();
+                    creature.Init(1, app.creatureData_[kind[0]], stage.GetLevel(), 100, true, 1);
+                    // A volley of the arms brings it down at the lowest spread of damage (-20%),
+                    int shot = (plane.GetAttackPower(creature, arms, null, null) - creature.GetDefensePower(-1) / 2) * 80 / 100;
+                    Assert.True(shot * arms.data_.GetBulletTotal() >= creature.GetStatus(game.Fighter.STATUS_AP), stage.name_);
+                    // and three of its hits at the highest (+20%) leave the plane flying.
+                    int hit = (creature.GetAttackPower(plane, null, creature.creature_.actionData_[0], null) - plane.GetDefensePower(-1) / 2) * 120 / 100;
+                    Assert.True(hit * 3 < plane.GetStatus(game.Fighter.STATUS_AP) + airplane.durability_, stage.name_);
+                }
+            }
+        }
+
+        [Fact]
         public void StageWithoutItsOwnLandformUsesItsArea()
         {
             main.AppData app = main.AppData.GetInstance();
