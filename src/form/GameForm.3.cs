@@ -526,9 +526,11 @@ namespace form
                 }
                 // ints[0x1d] holds a finished sortie result: 1 and 0 are the two outcomes, and -1
                 // means none is pending. Every path through this block sets it back to -1, so the
-                // result is handled only once.
+                // result is handled only once. What the result changes is saved once the update
+                // reaches the reserved autosave below.
                 if (this.apdat_.save_.ints[0x1d] != -1)
                 {
+                    this.ReserveAutoSave = true;
                     AreaData area = this.apdat_.areaData_[this.apdat_.save_.ints[0x1a]];
                     StageData stage = this.apdat_.stageData_[this.apdat_.save_.ints[0x1b]];
                     if (this.apdat_.save_.lngs[6] != 0L)

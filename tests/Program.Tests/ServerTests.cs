@@ -157,6 +157,33 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AClearedChallengeStageIsTheRecordTheChallengeRankingLists()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            // The first area's clear finds the challenge area and its first stage, which has a goal.
+            app.ExecuteScript(app.areaData_[0].clearScript_, false, null, null, 0);
+            Close();
+            StageData stage = app.stageData_[app.challengeArea_.stages_[0]];
+            game.field.Field field = new game.field.Field();
+            field.Init(stage.GetArea(), stage, null, stage.GetLandform(), false);
+            Assert.NotNull(field.goal_);
+            // A won sortie to it (after the secretary contract) is saved with its record.
+            app.On(4L);
+            app.save_.ints[26] = stage.area_;
+            app.save_.ints[27] = stage.id_;
+            app.save_.ints[28] = -1;
+            app.save_.ints[29] = 1;
+            Frames(30);
+            RankForm rank = new RankForm();
+            rank.arg_ = new object[] { new java.lang.JInteger(RankForm.TYPE_CHALLENGE) };
+            app.frmGame_.Push(rank);
+            Frames(3);
+            Assert.Equal(new[] { "2", "2" }, Graphics.DrawnText.FindAll(t => t.x == 230).ConvertAll(t => t.text));
+            rank.Pop();
+        }
+
+        [Fact]
         public void AnArenaMatchIsFoughtOnTheField()
         {
             AppData app = NewGame();
