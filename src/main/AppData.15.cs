@@ -70,6 +70,8 @@ namespace main
 				skillData_ = (SkillData[])AdjustDataList(ReadTable(jar, "SkillData", s => new SkillData(s)), 6);
 				partsCategoryData_ = (PartsCategoryData[])AdjustDataList(ReadTable(jar, "PartsCategoryData", s => new PartsCategoryData(s)), 7);
 				areaData_ = (AreaData[])AdjustDataList(ReadTable(jar, "AreaData", s => new AreaData(s)), 8);
+				// The challenge area is looked up again in the new table (a new game from the title reloads it).
+				challengeArea_ = null;
 				effectData_ = (EffectData[])AdjustDataList(ReadTable(jar, "EffectData", s => new EffectData(s)), 9);
 				questData_ = (QuestData[])AdjustDataList(ReadTable(jar, "QuestData", s => new QuestData(s)), 10);
 				specialEffectData_ = (SpecialEffectData[])AdjustDataList(ReadTable(jar, "SpecialEffectData", s => new SpecialEffectData(s)), 11);
