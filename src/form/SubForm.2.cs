@@ -969,6 +969,8 @@ namespace form {
 				if (page_ == 2 && canvas_.CheckKeyPulse(1048576) && qlist1_[selects_[1]][selects_[0]] != -1) {
 					dialog_ = new SubForm(TYPE_DECORATION_INFO);
 					dialog_.decoration_ = apdat_.decorationData_[qlist1_[selects_[1]][selects_[0]]];
+					// The return above reads the decoration shown back from list1_ at page_.
+					dialog_.list1_ = new int[] { dialog_.decoration_.id_ };
 					return base.Push(dialog_);
 				}
 				if (apdat_.IsPushSoftLabel(3)) {

@@ -63,6 +63,23 @@ namespace Program.Tests
             Assert.Equal(0L, app.GetStockItem(quest.questData_[0]));
             Assert.Null(app.GetQuest(0));
             Assert.Equal(data.QuestData.STATE_CLEAR, app.questData_[0].state_);
+
+            // A quest done brings the cat, whose decoration is taken and shown on the team info's
+            // third page; its details close back to the grid.
+            for (int i = 0; i < 20 && Top() != null; i++) Key(Top().type_ == 30 ? 0x400000 : SELECT, 5);
+            Frames(30);
+            TapPerson(app, 13);
+            Assert.Equal(SubForm.TYPE_ACQUIRE_DECORATION, Top().type_);
+            for (int i = 0; i < 20 && Top() != null; i++) Key(SELECT, 5);
+            Assert.Equal(1, app.decorationData_[0].acquireRank_);
+            app.Push(new SubForm(SubForm.TYPE_TEAM_INFO));
+            Key(RIGHT);
+            Key(RIGHT);
+            Key(SELECT);
+            Assert.Same(app.decorationData_[0], Top().decoration_);
+            Frames(20);
+            Key(SELECT);
+            Assert.Equal(SubForm.TYPE_TEAM_INFO, Top().type_);
         }
         [Fact]
         public void ATrialEventIsCountedToItsEndAndPaid()
