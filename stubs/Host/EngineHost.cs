@@ -8,7 +8,7 @@
 //   text WORDS  type WORDS into the keyboard the game opened (text alone cancels), then run a frame
 //   quit        pause the game (it saves as on leaving the app) and stop
 // When the game closes itself (no form left: the system menu's quit, which has saved), the host
-// quits as above.
+// stops.
 // After each command it prints the top form, the text drawn in the last frame with its position,
 // the touch areas registered (id and rectangle), on the main screen the people and objects a tap
 // talks to, in the field and in battle the cards of the hand, the soft keys with a label (under the game area) and the keyboard,
@@ -34,7 +34,7 @@ public static class EngineHost
         RunFrames(1);
         Print();
         string line;
-        while ((line = form.FormManager.GetInstance().GetTopForm() == null ? "quit" : Console.ReadLine()) != null)
+        while (form.FormManager.GetInstance().GetTopForm() != null && (line = Console.ReadLine()) != null)
         {
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
