@@ -536,6 +536,8 @@ namespace form {
 				InitReinforce();
 			} else if (type_ == 41) {
 				InitReinforceExec();
+			} else if (type_ == TYPE_CONSORT_RESULT) {
+				chara_ = unit_.fighter_.pilot_;
 			} else if (type_ == 45) {
 				if (consortList_ == null) {
 					consortList_ = new Character[0];
@@ -2519,8 +2521,9 @@ namespace form {
 					} else if (thMode_ == 2) {
 						DrawLottery(qlist3_[selects_[1]][1]);
 					} else if (thMode_ == 0) {
-						thResult_ = new Character[0];
-						RequestServer("consort");
+						thResult_ = system.KairoService.GetInstance().ConnectConsort();
+					} else if (thMode_ == 7) {
+						system.KairoService.GetInstance().ConnectConsortTeam(chara_.belongTeamId_);
 					} else if (thMode_ == 3) {
 						system.KairoService.GetInstance().ConnectTeam(text_, list1_);
 					} else if (thMode_ == 4) {
@@ -3393,7 +3396,7 @@ namespace form {
 		}
 
 		// Checks the party, the stamina and the money, sets the battle team and starts the
-		// departure (task 1).
+		// departure: the consort list (task 0) for a stage or a quest, task 1 for the arena.
 		private bool Depart() {
 			List<Character> pilots = new List<Character>();
 			for (int i = 0; i < qlist1_.Length; i++) {
@@ -3429,7 +3432,7 @@ namespace form {
 				pilot.plane_ = (Airplane)apdat_.airplanes_.ElementAt(qlist1_[i][1]);
 				apdat_.battleTeam_[member++] = pilot;
 			}
-			ThreadStart(1, null);
+			ThreadStart(type_ == TYPE_ARENA_PLAN ? 1 : 0, null);
 			return true;
 		}
 

@@ -122,6 +122,7 @@ namespace form
                             dialog_.qlist1_ = qlist1_;
                             dialog_.value3_ = value3_;
                             dialog_.adventureInventory_ = adventureInventory_;
+                            dialog_.enableInventory_ = enableInventory_;
                             dialog_.consortList_ = (Character[])thResult_;
                             return base.Push(dialog_);
 

@@ -171,6 +171,35 @@ namespace system
 			return teams.ToArray();
 		}
 
+		// The consorts a sortie can take along: the pilots of the other players' arena teams, each a
+		// friend (Character.TYPE_FRIEND) of its team.
+		public data.Character[] ConnectConsort()
+		{
+			KairoBase.Connect(null);
+			List<data.Character> consorts = new List<data.Character>();
+			foreach (game.ArenaTeam team in game.ArenaTeam.MakeTeams(ArenaTeams(false)))
+			{
+				foreach (data.Character pilot in team.pilots_)
+				{
+					pilot.type_ = data.Character.TYPE_FRIEND;
+					pilot.belongTeamId_ = team.friendId_;
+					pilot.belongTeamName_ = team.teamName_;
+					consorts.Add(pilot);
+				}
+			}
+			return consorts.ToArray();
+		}
+
+		// A consort's team: one the server does not hold fails as with no network.
+		public void ConnectConsortTeam(long id)
+		{
+			KairoBase.Connect(null);
+			if (KairoBase.Read(ARENA_TEAM, id + "_0").Count == 0)
+			{
+				throw new System.IO.IOException("no team " + id);
+			}
+		}
+
 		private void StoreArenaTeam(string info, byte[] data)
 		{
 			Dictionary<string, string> team = new Dictionary<string, string>();

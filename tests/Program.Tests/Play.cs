@@ -49,11 +49,12 @@ namespace Program.Tests
             return app;
         }
 
-        // A new game started from the title in a fresh save folder, played through the opening
-        // to the main screen after the first plane's talk.
+        // A new game started from the title in a fresh save folder and server folder, played
+        // through the opening to the main screen after the first plane's talk.
         internal static AppData StartNewGame()
         {
             kairo.unity.io.RecordStore.SaveFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid());
+            kairo.unity.system.KairoBase.ServerFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-server-" + System.Guid.NewGuid());
             Main.Start();
             Frames(60);
             AppData app = AppData.GetInstance();

@@ -208,6 +208,33 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ADepartureTakesAnotherPlayersPilotFromTheConsortList()
+        {
+            AppData app = NewGame();
+            Register("team a");
+            Arena();
+            Register("team b");
+            SubForm plan = new SubForm(SubForm.TYPE_ADVENTURE_PLAN);
+            plan.stage_ = app.stageData_[0];
+            plan.area_ = plan.stage_.GetArea();
+            app.frmGame_.Push(plan);
+            Frames(2);
+            // The plan opens on its departure button.
+            Key(SELECT, 10);
+            SubForm list = Top();
+            Assert.Equal(45, list.type_);
+            Character consort = Assert.Single(list.consortList_);
+            Assert.Equal(Character.TYPE_FRIEND, consort.type_);
+            Assert.Equal("team a", consort.belongTeamName_);
+            Key(SELECT, 5);
+            // The consort's talk (event 490-492), then the runway.
+            Close();
+            Assert.Same(consort, app.battleTeam_[3]);
+            Assert.Same(consort, app.characters_[consort.id_]);
+            Assert.IsType<RunwayForm>(FormManager.GetInstance().GetTopForm());
+        }
+
+        [Fact]
         public void ClearingAnAreaOpensTheArena()
         {
             AppData app = NewGame();
