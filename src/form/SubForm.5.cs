@@ -4461,7 +4461,7 @@ namespace form {
 					lines.Add(floor.GetData() == null ? "" : floor.GetData().name_);
 				}
 			} else if (type_ == TYPE_CONSORT_RESULT && unit_ != null) {
-				lines.Add(unit_.fighter_.name_);
+				lines.Add(unit_.fighter_.GetName());
 			} else if (type_ == TYPE_BELL_EXEC && stage_ != null) {
 				lines.Add(stage_.name_);
 			}
