@@ -1605,9 +1605,18 @@ namespace form {
 			if (ary1_ != null) {
 				return;
 			}
+			// As the payout reads them: the money, points and medals of pupilLoginInfo_[2..4] as
+			// the items 0, 10 and 20, then the gifts {item, count}, each with its amount in opt_[0].
 			ary1_ = new java.util.Vector();
+			int[] ids = { 0, 10, 20 };
+			for (int i = 0; i < ids.Length; i++) {
+				if (apdat_.pupilLoginInfo_[2 + i] > 0) {
+					ary1_.AddElement(new DataPack(apdat_.itemData_[ids[i]]).SetOption(apdat_.pupilLoginInfo_[2 + i]));
+				}
+			}
 			for (int i = 0; i < apdat_.pupilLoginItems_.Size(); i++) {
-				ary1_.AddElement(apdat_.pupilLoginItems_.ElementAt(i));
+				int[] item = (int[])apdat_.pupilLoginItems_.ElementAt(i);
+				ary1_.AddElement(new DataPack(apdat_.itemData_[item[0]]).SetOption(item[1]));
 			}
 		}
 

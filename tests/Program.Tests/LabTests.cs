@@ -264,5 +264,33 @@ namespace Program.Tests
             Assert.Same(pupil, app.GetPupil());
             Assert.True(app.members_.Contains(pupil));
         }
+
+        [Fact]
+        public void ThePupilsLoginRewardListsAndPaysTheMoneyPointsAndMedals()
+        {
+            AppData app = NewGame();
+            long money = app.save_.lngs[1];
+            int point = app.save_.ints[15];
+            int medal = app.GetMedal();
+            // What the pupils' login came to, as the opening pushes its reward.
+            app.pupilLoginInfo_[2] = 500;
+            app.pupilLoginInfo_[3] = 7;
+            app.pupilLoginInfo_[4] = 3;
+            SubForm reward = new SubForm(SubForm.TYPE_LOGIN);
+            app.Push(reward);
+            FormManager.GetInstance().RunFrame();
+            Assert.Equal(3, reward.ary1_.Size());
+            for (int i = 0; i < 3; i++)
+            {
+                DataPack pack = (DataPack)reward.ary1_.ElementAt(i);
+                Assert.Equal(new[] { 0, 10, 20 }[i], pack.GetItemData(true).id_);
+                Assert.Equal(new[] { 500, 7, 3 }[i], pack.opt_[0]);
+            }
+            Run(1);
+            Assert.Equal(money + 500, (long)app.save_.lngs[1]);
+            Assert.Equal(point + 7, (int)app.save_.ints[15]);
+            Assert.Equal(medal + 3, app.GetMedal());
+            Assert.Equal(0, app.pupilLoginInfo_[2]);
+        }
     }
 }

@@ -79,8 +79,9 @@ namespace Program.Tests
                 Key(SELECT, 10);
                 Key(SELECT, 120);
             }
-            // The raid's notice waits for a key.
+            // The raid's notice, then the first battle's talk (event 168), each wait for a key.
             Key(SELECT, 150);
+            Key(SELECT, 10);
             Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
             Assert.Same(app.creatureData_[0], app.frmBattle_.groups_[1].units_[0].fighter_.creature_);
         }
