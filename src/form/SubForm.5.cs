@@ -83,7 +83,7 @@ namespace form {
 		public const int TYPE_CHOOSE_PARTS_SE = 106;
 		public const int TYPE_CHOOSE_PARTS_ATTRIBUTE = 107;
 		public const int TYPE_WAPPEN_DETAIL = 108;
-		public const int TYPE_EMBLEM_SELECT = 109;
+		public const int TYPE_EMBLEM_SELECT = 110;
 		public const int TYPE_COMPOSE_PLANE_SELECT = 111;
 		public const int TYPE_CHARA_JOB = 112;
 		public const int TYPE_BUY_PLANE_SELECT = 113;
@@ -119,7 +119,7 @@ namespace form {
 		public const int TYPE_PLANE_SORT_MENU = 144; // also save slot of the stamina spent
 		public const int TYPE_SALEPLANE_LIST = 145; // also save slot of the money spent
 		public const int TYPE_PUPIL_DELETE_LIST = 146;
-		public const int TYPE_PAINT_PLANE = 147;
+		public const int TYPE_PAINT_PLANE = 109;
 		public const int TYPE_FLOOR_EDIT = 148;
 		public const int TYPE_ENDING = 149;
 		public const int TYPE_EQUIP_ITEM = 150; // also save slot of the trunk expansions

@@ -232,6 +232,21 @@ namespace Program.Tests
             Assert.Same(consort, app.battleTeam_[3]);
             Assert.Same(consort, app.characters_[consort.id_]);
             Assert.IsType<RunwayForm>(FormManager.GetInstance().GetTopForm());
+            // A retreat from the field: back at the main screen the consort has left.
+            for (int i = 0; i < 30 && FormManager.GetInstance().GetTopForm() != app.frmField_; i++)
+            {
+                Frames(10);
+            }
+            int characters = app.characters_.Length;
+            app.frmField_.ChangeResult(FieldForm.RESULT_RETREAT);
+            for (int i = 0; i < 30 && FormManager.GetInstance().GetCurrentForm() != app.frmGame_; i++)
+            {
+                Key(SELECT, 10);
+            }
+            Frames(30);
+            Assert.Equal(characters - 1, app.characters_.Length);
+            Assert.DoesNotContain(consort, app.characters_);
+            Assert.Null(app.battleTeam_[3]);
         }
 
         [Fact]
