@@ -119,7 +119,7 @@ namespace form {
 		public const int TYPE_PLANE_SORT_MENU = 144; // also save slot of the stamina spent
 		public const int TYPE_SALEPLANE_LIST = 145; // also save slot of the money spent
 		public const int TYPE_PUPIL_DELETE_LIST = 146;
-		public const int TYPE_PAINT_PLANE = 109;
+		public const int TYPE_PAINT_PLANE = 109; // also save slot of the consort, removed when the main screen comes back
 		public const int TYPE_FLOOR_EDIT = 148;
 		public const int TYPE_ENDING = 149;
 		public const int TYPE_EQUIP_ITEM = 150; // also save slot of the trunk expansions
