@@ -378,13 +378,17 @@ namespace data
 
 			if (num <= endi[ITEMP_NUM_BEGIN])
 			{
-				return endi[ITEMP_GROWTH_BEGIN];
+				return endi[ITEMP_GROWTH_BEGIN] * 100;
+			}
+			if (numAmount <= 0)
+			{
+				return endi[ITEMP_GROWTH_LAST] * 100;
 			}
 
 			int n = num - endi[ITEMP_NUM_BEGIN];
 			// The inverse of GetItemMax, rounded up so the growth reached gives at least num.
 			// Example: begin 20, last 40, counts 2 to 12, num 7: 20 + (5*20+9)/10 = 30, returned
-			// as 3000. If the start and end counts are equal this divides by zero.
+			// as 3000. If the start and end counts are equal, the end growth is returned above.
 			return main.AppData.Clamp(endi[ITEMP_GROWTH_BEGIN] + ((n * numAddition + (numAmount - 1)) / numAmount), 0, endi[ITEMP_GROWTH_LAST]) * 100;
 		}
 
