@@ -215,7 +215,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 									float attackCount=bt1.parts_.GetData().GetBulletTotal();// 最大まで撃つ場合の発射数
 									if(skill!=null && skill.GetShotNum(fighter)!=-1) {
 										int t=skill.GetShotNum(fighter)/10;
-										if(t<bt1.parts_.useNum_) continue;
+										if(t>bt1.parts_.useNum_) continue;
 										attackCount*=t;
 									}
 									
