@@ -210,7 +210,7 @@ namespace form
 			if(turnObjects_.Size()==0) return;
 			// すべての手番が終わってないユニットに移動開始を指令する
 			for(int i=0; i<turnObjects_.Size(); i++) {
-				object[] v = (object[])turnObjects_.FirstElement();
+				object[] v = (object[])turnObjects_.ElementAt(i);
 				int[] p = (int[])v[0];
 				if(p[2]==0) {
 					p[2] = 1;
@@ -241,7 +241,7 @@ namespace form
 				if(live!=null) {
 					g.DrawImage(live, p[0], p[1]);
 				}
-				if(unit.GetGroupType()==1) {
+				if(unit.GetGroupType()==1 && live!=null) {
 					Image screen = AppData.GetInstance().resCom_.img[176];
 					apdat_.DrawNumImage(g, 167, unit.fighter_.GetLevel(), p[0]+SCR_FUKIDASHI, p[1]+live.GetHeight(), 0, 68);
 				}
@@ -255,6 +255,7 @@ namespace form
 				if(unit.GetGroupType()!=1) continue;
 				int formAlpha = 255;
 				Image live = GetUnitOrderImage(unit);
+				if(live==null) continue;
 				Image screen = AppData.GetInstance().resCom_.img[176];
 				apdat_.resCom_.DrawSebAnchor(g, p[0]+12-screen.GetWidth(), p[1]+live.GetHeight(), 168, 0, 65);
 			}
@@ -814,7 +815,7 @@ namespace form
 			}
 			if(evt.id_==3) {
 				// The status box shakes even when the fighter itself is not drawn.
-				StatusBox box = unit.GetStatusBox();
+				StatusBox box = (unit==null)?null:unit.GetStatusBox();
 				if(box!=null) {
 					box.Shock();
 				}
