@@ -105,7 +105,7 @@ namespace form {
 					}
 
 					//戦闘不能
-					if(token.status_[1] <= 0 && (loopCounter_ / 6) % 2 == 0){
+					if(token.status_[0] <= 0 && (loopCounter_ / 6) % 2 == 0){
 						int[] point = GetEffectPosition(unit);
 						// One step behind the token's front depth, so the mark sorts just behind
 						// it.
