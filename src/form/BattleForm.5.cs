@@ -244,7 +244,7 @@ namespace form
 						{
 							for(int n=0;n<((java.util.Vector<object>)turnObjects_).Size();n++)
 							{
-								object[] obj1=(object[])((java.util.Vector<object>)turnObjects_).FirstElement();
+								object[] obj1=(object[])((java.util.Vector<object>)turnObjects_).ElementAt(n);
 								int[] obj1Status=(int[])obj1[0];
 								if(obj1Status[2]==0)
 								{
