@@ -229,9 +229,8 @@ namespace form
 							}
 						}
 						// Area 2 picks the highest-priority action among its units. A unit that is
-						// all-guarding and not disabled leaves -1, which must never index
-						// ACTIONPRIORITY, so a mixed group relies on the first non-negative action
-						// winning.
+						// all-guarding and not disabled leaves -1, which is skipped so it never
+						// indexes ACTIONPRIORITY.
 						if (area == 2)
 						{
 							group.action_ = -1;
@@ -255,7 +254,7 @@ namespace form
 										unitAction = 4;
 									}
 								}
-								if (group.action_ == -1 || PassiveActionGroup.ACTIONPRIORITY[group.action_] < PassiveActionGroup.ACTIONPRIORITY[unitAction])
+								if (unitAction != -1 && (group.action_ == -1 || PassiveActionGroup.ACTIONPRIORITY[group.action_] < PassiveActionGroup.ACTIONPRIORITY[unitAction]))
 								{
 									group.action_ = unitAction;
 								}
