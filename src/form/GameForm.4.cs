@@ -211,7 +211,6 @@ namespace form
 			else
 			{
 				this.cursorPressCnt_++;
-				this.SetCursor(this.cursor_[sceneType][0] + x, this.cursor_[sceneType][1] + y);
 				if (key)
 				{
 					int[] sceneView = this.GetSceneView();
