@@ -792,7 +792,7 @@ namespace form
 					{
 						// This takes the last element on each pass because the array was shortened
 						// on the previous pass.
-						Character lastDispatchedCharacter = apdat_.characters_[apdat_.characters_.Length - 1 - k];
+						Character lastDispatchedCharacter = apdat_.characters_[apdat_.characters_.Length - 1];
 						bool deletable = false;
 						for (int i = 2; i < apdat_.battleTeam_.Length; i++)
 						{
