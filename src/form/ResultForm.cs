@@ -143,6 +143,8 @@ namespace form {
 			
 			fin_ = false;
 			fadeType_ = -1;
+			state_ = STATE_START;
+			frame_ = 0;
 			effects_ = new Vector();
 			
 			// Category 4 items are folded into one item 20 entry whose count is their summed
