@@ -415,6 +415,7 @@ namespace form {
 						// random indices into qlist1_. The same index is never used twice: a
 						// duplicate draw repeats the slot. This needs qlist1_ to have at least as
 						// many entries as list2_, or the loop never ends.
+						main.Util.ArrayInit(list2_, -1);
 						for (int i = 0; i < list2_.Length; i++) {
 							int candidate = main.Util.Random(qlist1_.Length);
 							if (main.Util.Search(list2_, candidate, 0, -1) != -1) {
