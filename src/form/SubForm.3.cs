@@ -388,12 +388,11 @@ namespace form {
 		} else if (type_ == TYPE_FIGHTER_STATUS) {
 			int[] pos = DrawWindow(g, 218, TYPE_BUILD_FINISH, LT("機体の状態"), 8, 24, 21, 4, page_, fighters_.Length);
 			int my = GetBoxHeaderY(pos[6]);
-			// The name and parts come from fighters_[page_], while the plane header, pilot and 3D
-			// view use fighter_, so the page chosen and the header only agree when fighter_ is
-			// that same entry.
+			// The name, parts, plane header and pilot come from fighters_[page_], while the 3D
+			// view uses fighter_.
 			Fighter fighter = fighters_[page_];
-			Airplane airplane = fighter_.airplane_;
-			data.Character pilot = fighter_.pilot_;
+			Airplane airplane = fighter.airplane_;
+			data.Character pilot = fighter.pilot_;
 			apdat_.resCom_.DrawSeb(g, pos[9], my - 1, TYPE_ADD_FLOOR, airplane.GetPlaneType());
 			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
 			g.DrawText(airplane.GetName(), pos[9] + 20, my, 95, 0);
@@ -959,7 +958,7 @@ namespace form {
 				| BitUtil.Join((sbyte)0, (sbyte)3), TouchOption.Create(2));
 		} else if (type_ == TYPE_LOGIN_NEWS) {
 			// value1_ 0 marks the first pass. The text is laid out once to measure it, and the
-			// window height is then set to 233 minus the overflow, capped at TYPE_LOTTERY_SELECT.
+			// window height is then set to 233 minus the unused space, capped at TYPE_LOTTERY_SELECT.
 			if (value1_ == 0) {
 				int[] sizePos = DrawWindow(g, TYPE_TECHNOLOGY_LVUP, 233, "", 8, 8, 21, 16);
 				int sizeW = sizePos[10] - 20;
@@ -979,10 +978,10 @@ namespace form {
 				textLay_.SetText(text_);
 				value1_ = 233;
 				int lay = textLay_.GetHeight();
-				if (lay < textLay_.GetRenderingHeight()) {
+				if (lay > textLay_.GetRenderingHeight()) {
 					value1_ = value1_
-						- AppData.Clamp(textLay_.GetRenderingHeight()
-							- lay, 0, TYPE_LOTTERY_SELECT);
+						- AppData.Clamp(lay
+							- textLay_.GetRenderingHeight(), 0, TYPE_LOTTERY_SELECT);
 				}
 				// The measuring layout is thrown away so that mode 1 builds a new one to fit the
 				// final, smaller window.
