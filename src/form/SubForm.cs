@@ -381,10 +381,10 @@ namespace form
                                 apdat_.ExecEvent(216);
                             } else if (type_ == TYPE_MERCENARY_EXPIRED) {
                                 // chara is the character on the current page; continueForm gets
-                                // chara_ and value1_ from this form.
+                                // it and value1_ from this form.
                                 Character chara = apdat_.characters_[list1_[page_]];
                                 SubForm continueForm = new SubForm(TYPE_CONTRACT_CONTINUE);
-                                continueForm.chara_ = chara_;
+                                continueForm.chara_ = chara;
                                 continueForm.value1_ = value1_;
                                 base.Push(continueForm);
                                 apdat_.save_.ints[6] = chara.id_;
@@ -2176,7 +2176,7 @@ namespace form
                     leftRight = 1;
                 }
 
-                if (leftRight != 0) {
+                if (leftRight != 0 && list1_.Length > 0) {
                     page_ = (page_ + leftRight + list1_.Length) % list1_.Length;
                 }
 

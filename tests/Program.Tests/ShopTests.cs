@@ -67,6 +67,22 @@ namespace Program.Tests
             Assert.Equal(planes + 1, app.airplanes_.Size());
             Assert.Equal(money - 1200, (long)app.save_.lngs[1]);
             Assert.True(app.Check(8388608L));
+            FormManager.GetInstance().Pop(Top());
+
+            // The plane shop's sale list stays open once every plane is sold, and an arrow
+            // leaves it empty.
+            SubForm sale = new SubForm(SubForm.TYPE_SALE_PLANE_SELECT);
+            sale.arg1_ = 2;
+            FormManager.GetInstance().Push(sale);
+            Frames(3);
+            for (int i = 0; i < 10 && sale.list1_.Length > 0; i++)
+            {
+                Key(SELECT);
+                Key(SELECT);
+            }
+            Assert.Equal(0, app.airplanes_.Size());
+            Key(RIGHT);
+            Assert.Same(sale, FormManager.GetInstance().GetTopForm());
         }
 
         [Fact]
