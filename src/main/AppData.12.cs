@@ -542,7 +542,7 @@ namespace main
                             int imgIndex = sprites[n][1];
                             // Sprite image indexes are range-checked against the file table, and
                             // only listed, not-yet-loaded images are queued.
-                            if (0 <= imgIndex && imgIndex < creatureImageFiles_.Length && creatureImageFiles_[imgIndex] != null && creatureImages_[imgIndex] == null)
+                            if (0 <= imgIndex && imgIndex < creatureImageFiles_.Length && creatureImageFiles_[imgIndex] != null && creatureImages_[imgIndex] == null && !loadImageIndexList.Contains(imgIndex))
                             {
                                 loadImageIndexList.Add(imgIndex);
                             }//if
@@ -604,7 +604,7 @@ namespace main
                             for (int m = 0; m < sprites.Length; ++m)
                             {
                                 int imgIndex = sprites[m][1];
-                                if (0 <= imgIndex && imgIndex < stageImageFiles_.Length && stageImageFiles_[imgIndex] != null && resStage_.img[imgIndex] == null)
+                                if (0 <= imgIndex && imgIndex < stageImageFiles_.Length && stageImageFiles_[imgIndex] != null && resStage_.img[imgIndex] == null && !loadStageImageIndexList.Contains(imgIndex))
                                 {
                                     loadStageImageIndexList.Add(imgIndex);
                                 }//if
