@@ -567,7 +567,7 @@ public partial class AppData : kairo.unity.ui.SaveRecorder
 
 	public long IntsToLong(int hi, int lo)
 	{
-		return hi | lo;
+		return ((long)hi << 32) | (uint)lo;
 	}
 
 	public long GetHighScore()
