@@ -491,6 +491,7 @@ namespace main
             // 0,0. The matching PopMatrix is at the end.
             if(g.CheckLocalMatrix()){
                 g.PushMatrix(Matrix.Translate(x, y));
+                fukiX -= x;
                 x = y = 0;
             }
             
