@@ -65,6 +65,8 @@ namespace main {
         baos = new ByteArrayOutputStream();
 
         StreamUtil.WriteBoolean(baos, this.takeEnding_);
+        this.sysSave_.bins[1] = baos.ToByteArray();
+        this.SaveSystem();
       } finally {
         if (baos != null) baos.Close();
         baos = null;
@@ -600,6 +602,7 @@ namespace main {
         DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 4, -1);
       }
       w -= 4;
+      int fullW = w;
       // max -1 means full, drawn as 100/100.
       if (max == -1) {
         value = max = 100;
@@ -617,7 +620,7 @@ namespace main {
           g.SetRenderMode();
         }
       }
-      w = (int) (value * w / max);
+      w = (int) (value * fullW / max);
       if (w > 0) {
         ResourceManager resCom2 = this.resCom_;
         const int frame = 4;
