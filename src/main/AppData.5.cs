@@ -768,6 +768,15 @@ namespace main
 				oldAirplane = pilot.plane_;
 			}
 			
+			for (int i = 0; airplane != null && i < members_.Size(); i++)
+			{
+				data.Character tmpc = (data.Character)members_.ElementAt(i);
+				if ((object)tmpc != (object)pilot && (object)tmpc.plane_ == (object)airplane)
+				{
+					oldPilot = tmpc;
+				}
+			}
+			
 			if (pilot != null)
 			{
 				pilot.plane_ = airplane;
