@@ -390,11 +390,11 @@ namespace main
 					// whole structure loop, so later entries are not drawn this frame.
 					if( slideWidth <= 0 ) break;	// 分母がｾﾞﾛは見逃せません　ﾌﾞﾁｺﾛ✩
 
-					xpos = ( - scr + r[2] ) % slideWidth;
+					xpos = ( rect[2]/2 - scr + r[2] ) % slideWidth;
 					
 					if( xpos > 0 ) xpos -= slideWidth;
 					
-					xpos += rect[0] + rect[2]/2;
+					xpos += rect[0];
 					
 					int a = 0;
 					int ypos_ = cy + ypos - r[ 5 ];
@@ -404,7 +404,7 @@ namespace main
 					// edge.
 					while ( true )
 					{
-						int xpos_ = rect[0] + xpos + a * r[7];
+						int xpos_ = xpos + a * r[7];
 						if ( rect[0] + rect[2] <= xpos + r1[0] ) break;
 
 						// 表示窓に入ってやしないか？
@@ -997,9 +997,9 @@ namespace main
 						
 					}// while( true )
 					
+					save_.lngs[ 5 ] = now;
 				}
 				
-				save_.lngs[ 5 ] = now;
 
 			}// ﾗﾝﾀﾞﾑｸｴｽﾄ生成
 			
