@@ -26,12 +26,12 @@ namespace form
 		/// </summary>
 		public void ExecFieldScript()
 		{
-			while(((java.util.Vector<object>)script_).Size()>0)
+			while(script_.Size()>0)
 			{
 				insertScriptIndex_=1;
 				try
 				{
-					object[] script=(object[])((java.util.Vector<object>)script_).FirstElement();
+					object[] script=(object[])script_.FirstElement();
 					int[] scriptStatus=(int[])script[0];
 					object[] scriptArgument=(object[])script[1];
 					int scriptMode=scriptStatus[0];
@@ -46,20 +46,20 @@ namespace form
 						// to 9 and is removed on the eleventh.
 						if(scriptExecCount>=scriptStatus[2])
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
 					else if(scriptMode==1)
 					{
 						cmdBox_.AddScriptMessage((string)scriptArgument[0],scriptStatus[2]);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==2)
 					{
 						cmdBox_.AddScriptClearMessage();
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==4)
@@ -70,7 +70,7 @@ namespace form
 						}
 						if(cmdBox_.IsEmptyScript())
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -78,13 +78,13 @@ namespace form
 					{
 						// A wait directly before a mode 4 step is dropped, and that step does the
 						// waiting.
-						if(1<((java.util.Vector<object>)script_).Size())
+						if(1<script_.Size())
 						{
-							int[] nextScriptStatus=(int[])((object[])((java.util.Vector<object>)script_).ElementAt(1))[0];
+							int[] nextScriptStatus=(int[])((object[])script_.ElementAt(1))[0];
 							int nextScriptMode=nextScriptStatus[0];
 							if(nextScriptMode==4)
 							{
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 								continue;
 							}
 						}
@@ -103,14 +103,14 @@ namespace form
 						}
 						if(cmdBox_.IsEmptyScript())
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
 					else if(scriptMode==5)
 					{
 						apdat_.PlaySe(scriptStatus[2]);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==6)
@@ -123,7 +123,7 @@ namespace form
 						}
 						else if(noticeText_==null)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -142,7 +142,7 @@ namespace form
 						{
 							cmdBox_.SetVisible(scriptStatus[4]==1);
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==8)
@@ -163,7 +163,7 @@ namespace form
 							}
 							AddScriptMessageWait();
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==9)
@@ -171,14 +171,14 @@ namespace form
 						Fighter source1=(Fighter)scriptArgument[0];
 						Fighter target1=(Fighter)scriptArgument[1];
 						target1.AddEnchant(source1,scriptStatus[2],scriptStatus[3],scriptStatus[4],null);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==10)
 					{
 						Fighter source1=(Fighter)scriptArgument[0];
 						apdat_.DelEnchant(source1,scriptStatus[2]);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==11)
@@ -191,7 +191,7 @@ namespace form
 							int[][] test=GetBattleEventScript(scriptStatus[2]);
 							if(test==null)
 							{
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 								continue;
 							}
 							FieldUnit enemyUnit=enemyGroup.GetMainUnit();
@@ -212,7 +212,7 @@ namespace form
 						}
 						else
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -222,7 +222,7 @@ namespace form
 						if(!CheckCrashUnit())
 						{
 							TurnEnd();
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -230,7 +230,7 @@ namespace form
 					{
 						if(!CheckTurnObjectUpdating())
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -242,9 +242,9 @@ namespace form
 						int far=-80;
 						if(scriptExecCount==0)
 						{
-							for(int n=0;n<((java.util.Vector<object>)turnObjects_).Size();n++)
+							for(int n=0;n<turnObjects_.Size();n++)
 							{
-								object[] obj1=(object[])((java.util.Vector<object>)turnObjects_).ElementAt(n);
+								object[] obj1=(object[])turnObjects_.ElementAt(n);
 								int[] obj1Status=(int[])obj1[0];
 								if(obj1Status[2]==0)
 								{
@@ -277,7 +277,7 @@ namespace form
 								{
 									AddScriptWait(10);
 									AddScriptChangeResult(4);
-									((java.util.Vector<object>)script_).RemoveElementAt(0);
+									script_.RemoveElementAt(0);
 									continue;
 								}
 							}
@@ -316,7 +316,7 @@ namespace form
 							insertScriptIndex_=0;
 							for(int n=0;n<activeUnit_.fighter_.enchants_.Size();n++)
 							{
-								Fighter.Enchant enchant1=(Fighter.Enchant)((java.util.Vector<object>)activeUnit_.fighter_.enchants_).ElementAt(n);
+								Fighter.Enchant enchant1=(Fighter.Enchant)activeUnit_.fighter_.enchants_.ElementAt(n);
 								AddScriptEnchant(activeUnit_,enchant1);
 							}
 							AddScriptMessageWait();
@@ -397,7 +397,7 @@ namespace form
 							}
 							activeUnit_.skipTurn_=false;
 							UpdateBossReinforce();
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -406,29 +406,29 @@ namespace form
 						ChangeState(scriptStatus[2]);
 						// Guarded so that removal does not fail if the queue is empty after
 						// ChangeState.
-						if(((java.util.Vector<object>)script_).Size()>0)
+						if(script_.Size()>0)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 						}
 						continue;
 					}
 					else if(scriptMode==16)
 					{
 						showTurnObjects_=scriptStatus[2]==1;
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_TURNOBJ_PAUSE)
 					{
 						pauseTurnObjects_=scriptStatus[2]==1;
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_USE_CARD)
 					{
 						cmdBox_.CardUse(card_,false);
 						card_=null;
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_SKILL)
@@ -484,7 +484,7 @@ namespace form
 							{
 								AddScriptMessageWait();
 							}
-							((java.util.Vector<object>)script_).RemoveElement(script);
+							script_.RemoveElement(script);
 							continue;
 						}
 						if(scriptStatus[5]==0)
@@ -548,7 +548,7 @@ namespace form
 							int[][] effects=targetUnit.fighter_.ExecuteSkill(masterUnit,auraType,skillData,potence,auraLevel,except,item);
 							if(effects==null)
 							{
-								((java.util.Vector<object>)script_).RemoveElement(script);
+								script_.RemoveElement(script);
 								continue;
 							}
 							if(effects.Length==0)
@@ -556,7 +556,7 @@ namespace form
 								AddScriptMessage(LT("<co=0,112,192><0></co>には効果が無かった",targetUnit.GetNameP()));
 								apdat_.AddEffectMiss2(GetEffectView(targetUnit),null,origin[0],origin[1],origin[2],origin[3]);
 								AddScriptMessageWait();
-								((java.util.Vector<object>)script_).RemoveElement(script);
+								script_.RemoveElement(script);
 								continue;
 							}
 							bool eff=false;
@@ -594,15 +594,15 @@ namespace form
 								int effectType=effects[n][0];
 								if(effectType==0 || effectType==1 || effectType==10 || effectType==11)
 								{
-									((java.util.Vector<object>)spell).AddElement(effects[n]);
+									spell.AddElement(effects[n]);
 								}
 								if(effectType==SCR_TURNOBJ_PAUSE)
 								{
-									((java.util.Vector<object>)crash).AddElement(effects[n]);
+									crash.AddElement(effects[n]);
 								}
 								if(effectType==SCR_USE_CARD)
 								{
-									((java.util.Vector<object>)lost).AddElement(effects[n]);
+									lost.AddElement(effects[n]);
 								}
 								if(effectType==12)
 								{
@@ -769,7 +769,7 @@ namespace form
 									AddScriptMessageWait();
 								}
 								AddScriptCrashWait();
-								((java.util.Vector<object>)script_).RemoveElement(script);
+								script_.RemoveElement(script);
 								continue;
 							}
 						}
@@ -831,7 +831,7 @@ namespace form
 							if(curseList.Size()==0)
 							{
 								AddScriptCrashWait();
-								((java.util.Vector<object>)script_).RemoveElement(script);
+								script_.RemoveElement(script);
 								continue;
 							}
 						}
@@ -852,7 +852,7 @@ namespace form
 							int[] originPosition=GetEffectPosition(origin,skillEf);
 							if(originPosition==null)
 							{
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 								continue;
 							}
 							originPosition[0]+=x;
@@ -894,7 +894,7 @@ namespace form
 								break;
 							}
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_THROW_CARD)
@@ -911,7 +911,7 @@ namespace form
 						scriptStatus[3]=Graph.Easing(fromY,toY,8,scriptExecCount,CMDBOX_HEIGHT);
 						if(scriptExecCount>=throwTimeMax)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -949,7 +949,7 @@ namespace form
 							// level, source and aura level.
 							AddScriptSkill(enchant.from_!=null?enchant.from_.unit_:null,skill,null,target,true,false,level,enchant.useAuraLevel_,enchant.iq_,enchant.GetItem());
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_LEAVE)
@@ -960,7 +960,7 @@ namespace form
 							if(scriptExecCount>=SCR_STATE)
 							{
 								activeUnit_.fighter_.ChangeState(4);
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 								continue;
 							}
 						}
@@ -980,7 +980,7 @@ namespace form
 							{
 								activeUnit_.fighter_.ChangeState(4);
 								activeUnit_.group_.RemoveUnit(activeUnit_);
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 								continue;
 							}
 						}
@@ -990,9 +990,9 @@ namespace form
 						if(scriptStatus[2]==-1)
 						{
 							CheckAndExecuteResult(true);
-							if(((java.util.Vector<object>)script_).Size()>0)
+							if(script_.Size()>0)
 							{
-								((java.util.Vector<object>)script_).RemoveElementAt(0);
+								script_.RemoveElementAt(0);
 							}
 						}
 						else
@@ -1147,7 +1147,7 @@ namespace form
 						if(scriptExecCount>=moveTime || scriptStatus[2]==0)
 						{
 							BattleMode((FieldUnit)scriptArgument[0],(BattleTarget)scriptArgument[1],(Card)scriptArgument[2],scriptStatus[3]==1);
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -1156,7 +1156,7 @@ namespace form
 						Script();
 						if(scriptGroups_==null || scriptGroups_.Size()==0)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -1164,7 +1164,7 @@ namespace form
 					{
 						if(!CheckCrashUnit())
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -1172,7 +1172,7 @@ namespace form
 					{
 						FieldUnit unit1=(FieldUnit)scriptArgument[0];
 						unit1.fighter_.pilot_.UseAura(2);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_ADD_AURAGAUGE)
@@ -1185,7 +1185,7 @@ namespace form
 						}
 						// status[2] is in hundredths: 150 adds 1.5.
 						apdat_.AddAuraGauge(pilot,scriptStatus[2]/100f);
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_FUKIDASHI)
@@ -1199,7 +1199,7 @@ namespace form
 						{
 							unit1.SetFukidashi(scriptStatus[2],scriptStatus[3]);
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_OPENSEED)
@@ -1384,7 +1384,7 @@ namespace form
 							AddScriptMessage(LT("<co=60,100,200><0></co>が誕生した!!",newEnemy.GetName()),32);
 							AddScriptMessageWait(SCR_BATTLE_MODE);
 							SetActiveUnit(null);
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -1392,7 +1392,7 @@ namespace form
 					{
 						if(cmdBox_.GetFirstScriptId()==-1)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}
@@ -1404,7 +1404,7 @@ namespace form
 						{
 							statusBox.Effect(scriptStatus[2],null);
 						}
-						((java.util.Vector<object>)script_).RemoveElementAt(0);
+						script_.RemoveElementAt(0);
 						continue;
 					}
 					else if(scriptMode==SCR_PARALLEL_SCRIPT)
@@ -1423,7 +1423,7 @@ namespace form
 							{
 								script_=(java.util.Vector)scripts.ElementAt(n);
 								ExecFieldScript();
-								if(((java.util.Vector<object>)script_).Size()==0)
+								if(script_.Size()==0)
 								{
 									scripts.RemoveElementAt(n);
 									n--;
@@ -1441,7 +1441,7 @@ namespace form
 						// emptied.
 						if(scripts.Size()==0)
 						{
-							((java.util.Vector<object>)script_).RemoveElementAt(0);
+							script_.RemoveElementAt(0);
 							continue;
 						}
 					}

@@ -122,7 +122,7 @@ namespace main
 					if (area == 1) continue; //後列
 				}
 
-				((java.util.Vector<object>)_unitList).AddElement(unit__);
+				_unitList.AddElement(unit__);
 			}
 
 			BattleTarget[][] map = null;
@@ -155,9 +155,9 @@ namespace main
 						}
 					}
 
-					for (int i = 0; i < ((java.util.Vector<object>)_unitList).Size(); i++)
+					for (int i = 0; i < _unitList.Size(); i++)
 					{
-						FieldUnit unit__ = (FieldUnit)((java.util.Vector<object>)_unitList).ElementAt(i);
+						FieldUnit unit__ = (FieldUnit)_unitList.ElementAt(i);
 						// Indices past the grid are clamped into the last row or column. When
 						// several units share a cell, the last one becomes mainTerget_.
 						int y = ClampMax(unit__.GetYIndex(), map.Length - 1);
@@ -177,9 +177,9 @@ namespace main
 			else if (attackScope[0] == 1) //ランダム
 			{
 				BattleTarget targetBlock = new BattleTarget(unit, group, skill, parts, cactNo, item);
-				for (int i = 0; i < ((java.util.Vector<object>)_unitList).Size(); i++)
+				for (int i = 0; i < _unitList.Size(); i++)
 				{
-					FieldUnit unit__ = (FieldUnit)((java.util.Vector<object>)_unitList).ElementAt(i);
+					FieldUnit unit__ = (FieldUnit)_unitList.ElementAt(i);
 					if (target == 3 && unit__ == unit) continue;
 
 					targetBlock.AddTagetUnit(unit__);
@@ -189,13 +189,13 @@ namespace main
 				int num = attackScope[1];
 				// A count of -1, or one that covers every candidate, keeps the whole group and
 				// skips the draw.
-				if (num != -1 && num < ((java.util.Vector<object>)targetBlock.units_).Size())
+				if (num != -1 && num < targetBlock.units_.Size())
 				{
 					//ヘイトに従ってランダム抽出
-					int[] ratios = new int[((java.util.Vector<object>)targetBlock.units_).Size()];
-					for (int i = 0; i < ((java.util.Vector<object>)targetBlock.units_).Size(); i++)
+					int[] ratios = new int[targetBlock.units_.Size()];
+					for (int i = 0; i < targetBlock.units_.Size(); i++)
 					{
-						FieldUnit unit__ = (FieldUnit)((java.util.Vector<object>)targetBlock.units_).ElementAt(i);
+						FieldUnit unit__ = (FieldUnit)targetBlock.units_.ElementAt(i);
 						// Hate ratio times 100 gives the weight, with a minimum of 1 so every
 						// candidate stays selectable.
 						ratios[i] = ClampMin(unit__.fighter_.GetTargetRatio(unit.fighter_) * 100, 1);//0だと入力出来ないので、強制で１にする
@@ -208,10 +208,10 @@ namespace main
 						// Zeroing a picked weight keeps the same unit from being chosen twice, so
 						// the draw picks num distinct units.
 						ratios[r] = 0;
-						((java.util.Vector<object>)_choiceList).AddElement(((java.util.Vector<object>)targetBlock.units_).ElementAt(r));
+						_choiceList.AddElement(targetBlock.units_.ElementAt(r));
 					}
 					targetBlock.units_ = _choiceList;
-					targetBlock.name_ = Language.LT("ランダムで <0>体", ((java.util.Vector<object>)targetBlock.units_).Size());
+					targetBlock.name_ = Language.LT("ランダムで <0>体", targetBlock.units_.Size());
 				}
 
 				map = new BattleTarget[][] { new BattleTarget[] { targetBlock } };
@@ -219,9 +219,9 @@ namespace main
 			else if (attackScope[0] == 4) //全体
 			{
 				BattleTarget targetBlock = new BattleTarget(unit, group, skill, parts, cactNo, item);
-				for (int i = 0; i < ((java.util.Vector<object>)_unitList).Size(); i++)
+				for (int i = 0; i < _unitList.Size(); i++)
 				{
-					FieldUnit unit__ = (FieldUnit)((java.util.Vector<object>)_unitList).ElementAt(i);
+					FieldUnit unit__ = (FieldUnit)_unitList.ElementAt(i);
 					if (target == 3 && unit__ == unit) continue;
 
 					targetBlock.AddTagetUnit(unit__);
@@ -275,9 +275,9 @@ namespace main
 					}
 				}
 
-				for (int i = 0; i < ((java.util.Vector<object>)_unitList).Size(); i++)
+				for (int i = 0; i < _unitList.Size(); i++)
 				{
-					FieldUnit unit__ = (FieldUnit)((java.util.Vector<object>)_unitList).ElementAt(i);
+					FieldUnit unit__ = (FieldUnit)_unitList.ElementAt(i);
 					if (target == 3 && unit__ == unit) continue;
 
 					int index_x = unit__.GetXIndex();
@@ -294,7 +294,7 @@ namespace main
 			{
 				for (int x = 0; x < map[y].Length; x++)
 				{
-					if (((java.util.Vector<object>)map[y][x].units_).Size() <= 0)
+					if (map[y][x].units_.Size() <= 0)
 					{
 						continue;
 					}
@@ -363,16 +363,16 @@ namespace main
 					{
 						if (block.IsEnable())
 						{
-							((java.util.Vector<object>)_validTargets).AddElement(block);
+							_validTargets.AddElement(block);
 						}
 					}
 				}
 			}
 
-			BattleTarget[] target = new BattleTarget[((java.util.Vector<object>)_validTargets).Size()];
+			BattleTarget[] target = new BattleTarget[_validTargets.Size()];
 			for (int i = 0; i < target.Length; i++)
 			{
-				target[i] = (BattleTarget)((java.util.Vector<object>)_validTargets).ElementAt(i);
+				target[i] = (BattleTarget)_validTargets.ElementAt(i);
 			}
 
 			return target;
@@ -490,9 +490,9 @@ namespace main
 				return null;
 			}
 
-			for (int i = 0; i < ((java.util.Vector<object>)field_.allUnitList_).Size(); i++)
+			for (int i = 0; i < field_.allUnitList_.Size(); i++)
 			{
-				FieldUnit unit = (FieldUnit)((java.util.Vector<object>)field_.allUnitList_).ElementAt(i);
+				FieldUnit unit = (FieldUnit)field_.allUnitList_.ElementAt(i);
 				if (unit == null) continue;
 				if (unit.fighter_ == null) continue;
 				if (unit.fighter_.pilot_ == null) continue;
@@ -582,7 +582,7 @@ namespace main
 		 */
 		public void AddStockParts(Parts parts, bool acquire)
 		{
-			((java.util.Vector<object>)parts_).AddElement(parts);
+			parts_.AddElement(parts);
 
 			if (acquire)
 			{
@@ -597,9 +597,9 @@ namespace main
 					save_.ints[36] = 1;
 				}
 
-				for (int i = 0; i < ((java.util.Vector<object>)parts.specialEffects_).Size(); i++)
+				for (int i = 0; i < parts.specialEffects_.Size(); i++)
 				{
-					int[] specialEffect = (int[])((java.util.Vector<object>)parts.specialEffects_).ElementAt(i);
+					int[] specialEffect = (int[])parts.specialEffects_.ElementAt(i);
 					SpecialEffectData effect_ = specialEffectData_[specialEffect[0]];
 					effect_.ChangeState(1);
 				}
@@ -636,7 +636,7 @@ namespace main
 		 */
 		public void SubStockParts(Parts parts)
 		{
-			((java.util.Vector<object>)parts_).RemoveElement(parts);
+			parts_.RemoveElement(parts);
 
 			//メダル情報を更新する
 			if (updateStoreEnable_)
@@ -827,9 +827,9 @@ namespace main
 			Util.Randomize(save_.ints[66]);
 			save_.ints[66] = Util.Random(int.MaxValue);
 			//商品削除
-			for (int j = ((java.util.Vector<object>)shopGoods_).Size() - 1; j >= 0; j--)
+			for (int j = shopGoods_.Size() - 1; j >= 0; j--)
 			{
-				DataPack pack = (DataPack)((java.util.Vector<object>)shopGoods_).ElementAt(j);
+				DataPack pack = (DataPack)shopGoods_.ElementAt(j);
 				int[] opt = pack.opt_;
 				bool remain = false;
 
@@ -843,7 +843,7 @@ namespace main
 
 				if (remain == false)
 				{
-					((java.util.Vector<object>)shopGoods_).RemoveElementAt(j);
+					shopGoods_.RemoveElementAt(j);
 				}
 			}
 
@@ -1062,9 +1062,9 @@ namespace main
 			//同じ物はマージ
 			if (goods.type_ == 10)
 			{
-				for (int i = 0; i < ((java.util.Vector<object>)shopGoods_).Size(); i++)
+				for (int i = 0; i < shopGoods_.Size(); i++)
 				{
-					DataPack pack = (DataPack)((java.util.Vector<object>)shopGoods_).ElementAt(i);
+					DataPack pack = (DataPack)shopGoods_.ElementAt(i);
 					if (pack.type_ != 10) continue;
 
 					Item item1 = goods.GetItem();
@@ -1084,7 +1084,7 @@ namespace main
 				}
 			}
 			goods.SetOption(num, important ? 1 : 0);
-			((java.util.Vector<object>)shopGoods_).AddElement(new DataPack(goods));
+			shopGoods_.AddElement(new DataPack(goods));
 		}
 
 		/**
@@ -1100,9 +1100,9 @@ namespace main
 		 */
 		public void DelShopGoods(DataPack goods, int num)
 		{
-			for (int i = 0; i < ((java.util.Vector<object>)shopGoods_).Size(); i++)
+			for (int i = 0; i < shopGoods_.Size(); i++)
 			{
-				DataPack pack = (DataPack)((java.util.Vector<object>)shopGoods_).ElementAt(i);
+				DataPack pack = (DataPack)shopGoods_.ElementAt(i);
 				if (pack.data_ != goods.data_) continue;
 
 				// Goods are matched by the data_ reference, not by id. An entry is removed once
@@ -1110,7 +1110,7 @@ namespace main
 				pack.opt_[0] -= num;
 				if (pack.opt_[0] <= 0)
 				{
-					((java.util.Vector<object>)shopGoods_).RemoveElementAt(i);
+					shopGoods_.RemoveElementAt(i);
 					break;
 				}
 			}
@@ -1157,19 +1157,19 @@ namespace main
 		public Character[] GetMercenaries()
 		{
 			java.util.Vector mercenaryList = new java.util.Vector();
-			for (int i = 0; i < ((java.util.Vector<object>)members_).Size(); i++)
+			for (int i = 0; i < members_.Size(); i++)
 			{
-				Character chara = (Character)((java.util.Vector<object>)members_).ElementAt(i);
+				Character chara = (Character)members_.ElementAt(i);
 				if (chara.IsMercenary())
 				{
-					((java.util.Vector<object>)mercenaryList).AddElement(chara);
+					mercenaryList.AddElement(chara);
 				}
 			}
 
-			Character[] list = new Character[((java.util.Vector<object>)mercenaryList).Size()];
+			Character[] list = new Character[mercenaryList.Size()];
 			for (int i = 0; i < list.Length; i++)
 			{
-				list[i] = (Character)((java.util.Vector<object>)mercenaryList).ElementAt(i);
+				list[i] = (Character)mercenaryList.ElementAt(i);
 			}
 			return list;
 		}
@@ -1180,9 +1180,9 @@ namespace main
 		public int GetMercenaryNum()
 		{
 			int num = 0;
-			for (int i = 0; i < ((java.util.Vector<object>)members_).Size(); i++)
+			for (int i = 0; i < members_.Size(); i++)
 			{
-				Character chara = (Character)((java.util.Vector<object>)members_).ElementAt(i);
+				Character chara = (Character)members_.ElementAt(i);
 				if (chara != null && chara.IsMercenary())
 				{
 					num++;
@@ -1471,7 +1471,7 @@ namespace main
 			// Adds an entry only when scene, type and data are not already listed.
 			if (SearchRoomObjectEmphasis(scene, type, data) == -1)
 			{
-				((java.util.Vector<object>)roomObjectEmphasis_).AddElement(new object[]
+				roomObjectEmphasis_.AddElement(new object[]
 				{
 					new java.lang.JInteger(scene),
 					new java.lang.JInteger(type),
