@@ -56,13 +56,13 @@ namespace main
 		public const int SAVEI_CHALLENGE_WANTED = 17;
 		/// <summary> 使用中のツール (SubForm.TYPE_ADD_FLOOR。床の入手の画面の番号でもある) </summary>
 		public const int SAVEI_GET_USETOOL = 118;
-		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.3.cs の 0x77。お弁当の画面と依頼完了のイベントの番号でもある) </summary>
+		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.FrameUpdate.cs の 0x77。お弁当の画面と依頼完了のイベントの番号でもある) </summary>
 		public const int SAVEI_CHALLENGE_CLOSE = 119;
-		/// <summary> 挑戦の再開の回数 (SubForm.TYPE_AUTO_SAVE、GameForm.3.cs の 0x7d) </summary>
+		/// <summary> 挑戦の再開の回数 (SubForm.TYPE_AUTO_SAVE、GameForm.FrameUpdate.cs の 0x7d) </summary>
 		public const int SAVEI_CHALLENGE_MEDAL = 125;
 		/// <summary> 預かり所の拡張の回数 (SubForm.TYPE_EQUIP_ITEM) </summary>
 		public const int SAVEI_TRUNK_EXPAND = 150;
-		/// <summary> 挑戦券 (SubForm.TYPE_PARTS_LIST、GameForm.3.cs の 0x9f) </summary>
+		/// <summary> 挑戦券 (SubForm.TYPE_PARTS_LIST、GameForm.FrameUpdate.cs の 0x9f) </summary>
 		public const int SAVEI_CHALLENGE_TICKET = 159;
 		/// <summary> 闘技場の戦いの回数 (GameForm.cs が戦いのあと ints[161]++) </summary>
 		public const int SAVEI_ARENA_COUNT = 161;

@@ -46,7 +46,7 @@ namespace form {
 		public const int TYPE_TOWN_SHOP = 66;
 		public const int TYPE_MEDAL_SHOP2 = 67;
 		public const int TYPE_PLANE_SHOP = 68;
-		public const int TYPE_SALE_PLANE_SELECT = 69; // also the hangar-full screen (GameForm.3.cs 0x45)
+		public const int TYPE_SALE_PLANE_SELECT = 69; // also the hangar-full screen (GameForm.FrameUpdate.cs 0x45)
 		public const int TYPE_LOTTERY = 70;
 		public const int TYPE_REPAIR_FINISH = 71;
 		public const int TYPE_TOWN = 72; // also save slot of the pupil
@@ -97,7 +97,7 @@ namespace form {
 		public const int TYPE_TOWN_INFO = 122;
 		public const int TYPE_ADV_SPECIAL_BONUS = 123; // also save slot of the chosen challenge level
 		public const int TYPE_NEW_TRAINING = 124;
-		public const int TYPE_AUTO_SAVE = 125; // also save slot of the challenge restarts (GameForm.3.cs 0x7d)
+		public const int TYPE_AUTO_SAVE = 125; // also save slot of the challenge restarts (GameForm.FrameUpdate.cs 0x7d)
 		public const int TYPE_GIFT = 126;
 		public const int TYPE_BELL_FIELD = 127;
 		public const int TYPE_DECORATION_INFO = 128; // also 128 (grey, half alpha)
@@ -131,7 +131,7 @@ namespace form {
 		public const int TYPE_BELL_STAGE = 156;
 		public const int TYPE_CREATE_PC = 157;
 		public const int TYPE_USE_TOOL_CHARA = 158;
-		public const int TYPE_PARTS_LIST = 159; // also save slot of the challenge tickets (GameForm.3.cs 0x9f)
+		public const int TYPE_PARTS_LIST = 159; // also save slot of the challenge tickets (GameForm.FrameUpdate.cs 0x9f)
 		public const int TYPE_IMPROVE_CONFIRM = 160;
 		public const int TYPE_DIALOG_MEDAL = 161;
 		public const int TYPE_ACQUIRE_SKILL_TRY = 162;
