@@ -245,7 +245,7 @@ namespace form
 					}
 					else if (thMode_ == 1)
 					{
-						IApplication.GetCurrentApp().RunOnUiThread(ml, true);
+						IApplication.GetCurrentApp().RunOnUiThread(RunInit, true);
 						
 						try
 						{
@@ -830,12 +830,12 @@ namespace form
 			}
 		}
 
-		private void mk()
+		private void MakeOffscreen()
 		{
 			offscreen_ = Offscreen.CreateOffscreen(DynamicRender, null, GetLayoutMethod, 0);
 		}
 
-		private void ml()
+		private void RunInit()
 		{
 			_init();
 		}

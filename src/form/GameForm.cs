@@ -923,7 +923,7 @@ namespace form
 				p_atlasManager.GetAtlas(0).Compaction();
 			}
 
-			IApplication.GetCurrentApp().RunOnUiThread(mk,true);
+			IApplication.GetCurrentApp().RunOnUiThread(MakeOffscreen,true);
 
 			errFunc_ = -1;
 		}

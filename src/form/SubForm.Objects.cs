@@ -653,7 +653,7 @@ namespace form
 				/// <summary>
 				/// Empty or null input only stores the value and starts no thread.
 				/// </summary>
-				void lx (string password)
+				void OnPasswordInput (string password)
 				{
 						this.password_ = password;
 						if (this.password_ != null && StringEx.Length (this.password_) > 0) {
@@ -661,7 +661,7 @@ namespace form
 						}
 				}
 
-				void ly (string name)
+				void OnTextInput (string name)
 				{
 						// A null name keeps the old text but still redraws the forms.
 						if (name != null) {
@@ -675,7 +675,7 @@ namespace form
 				/// units and depends on the first character in Japanese (5 for single-width, 4
 				/// otherwise); other languages allow 8.
 				/// </summary>
-				void lz (string name)
+				void OnCharaNameInput (string name)
 				{
 						// An unchanged or null name leaves both name_ and omit_ as they were.
 						if (name != null && !chara_.name_.Equals (name)) {
@@ -717,7 +717,7 @@ namespace form
 				/// <summary>
 				/// Sets the short name directly, with no length limit. A null name is ignored.
 				/// </summary>
-				void ma (string name)
+				void OnCharaOmitInput (string name)
 				{
 						if (name != null) {
 								chara_.omit_ = name;
