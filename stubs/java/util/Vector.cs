@@ -1,5 +1,4 @@
-// Stand-in for java.util.Vector (raw): a Vector of objects. It is a Vector<object>, so the
-// game's casts from Vector to java.util.Vector<object> work on any Vector.
+// Stand-in for java.util.Vector (raw): the generic Vector of objects.
 namespace java.util
 {
     public class Vector : Vector<object>
