@@ -89,7 +89,7 @@ namespace form
 
             // While a background task is running (state 1), pressing this soft label interrupts
             // the HTTP request; any exception from the interrupt is ignored.
-            if (thState_ == 1 && apdat_.IsPushSoftLabel(TYPE_DYMMY2)) {
+            if (thState_ == 1 && apdat_.IsPushSoftLabel(58)) {
                 try {
                     kairo.unity.io.Http.Interrupt();
                 } catch (Exception) {
@@ -159,16 +159,16 @@ namespace form
                             }
 
                             //バトル関連情報のリセット
-                            apdat_.save_.ints[TYPE_BELL_EXEC] = 0;
-                            apdat_.save_.ints[TYPE_NEW_AIRPLANE] = 0;
-                            apdat_.save_.ints[TYPE_CHARA_COMMAND_MENU] = 0;
+                            apdat_.save_.ints[133] = 0;
+                            apdat_.save_.ints[134] = 0;
+                            apdat_.save_.ints[143] = 0;
 
                             //コマンドアイテム関連
                             long departCost = 0L;
                             // Command items and the lunch are only paid for when the inventory was
                             // usable on this plan.
                             if (enableInventory_) {
-                                apdat_.save_.ints[TYPE_REINFORCE_CONFIRM] = (itemData_ != null ? itemData_.id_ : -1);
+                                apdat_.save_.ints[63] = (itemData_ != null ? itemData_.id_ : -1);
                                 departCost = stage_ == null ? 0L : stage_.GetDepartCost();
                                 if (itemData_ != null) {
                                     // value3_ 0 means the lunch is bought with money; any other
@@ -229,11 +229,11 @@ namespace form
                             // last one resets the challenge cost flag and records the time in
                             // lngs[36].
                             if (area_ != null && area_.IsChallenge()) {
-                                apdat_.save_.ints[TYPE_CARD_REPAINT] = 0;
-                                apdat_.save_.ints[TYPE_PARTS_LIST] = main.AppData.ClampMin((int)apdat_.save_.ints[TYPE_PARTS_LIST] - 1, 0); //挑戦券消費
-                                if ((int)apdat_.save_.ints[TYPE_PARTS_LIST] <= 0) {
+                                apdat_.save_.ints[121] = 0;
+                                apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET] = main.AppData.ClampMin((int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET] - 1, 0); //挑戦券消費
+                                if ((int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET] <= 0) {
                                     //挑戦費用リセット
-                                    apdat_.save_.ints[TYPE_NEW_LUNCH] = 1;
+                                    apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_CLOSE] = 1;
                                     apdat_.save_.lngs[36] = main.AppData.GetTimeMillis();
                                 }
                             }
@@ -241,14 +241,14 @@ namespace form
                             // The stage and area are only recorded for plain stages, not quests;
                             // area_ is dereferenced here without a null check.
                             if (quest_ == null && stage_ != null) {
-                                apdat_.save_.ints[TYPE_RATING_UP] = stage_.GetArea().id_;
-                                apdat_.save_.ints[TYPE_ACQUIRE_DECORATION] = stage_.id_;
+                                apdat_.save_.ints[129] = stage_.GetArea().id_;
+                                apdat_.save_.ints[130] = stage_.id_;
                                 if (area_.IsChallenge()) {
-                                    apdat_.save_.ints[TYPE_BELL_FIELD] = apdat_.save_.ints[TYPE_ADV_SPECIAL_BONUS];
+                                    apdat_.save_.ints[127] = apdat_.save_.ints[123];
                                 }
                             }
 
-                            apdat_.save_.ints[TYPE_PUPIL_DELETE_LIST] = 0;
+                            apdat_.save_.ints[146] = 0;
                             // GameForm reads the sortie's area, stage and quest back from ints[26..28].
                             if (stage_ != null) {
                                 apdat_.save_.ints[26] = stage_.area_;
@@ -262,8 +262,8 @@ namespace form
 
                             // Stamina and money spent on departure are saved so they can be known
                             // after the battle.
-                            apdat_.save_.ints[TYPE_PLANE_SORT_MENU] = useMp;
-                            apdat_.save_.ints[TYPE_SALEPLANE_LIST] = (int)departCost;
+                            apdat_.save_.ints[144] = useMp;
+                            apdat_.save_.ints[145] = (int)departCost;
 
                             // Saved before the runway form is pushed, so a crash during the flight
                             // does not give back the spent stamina or money.
@@ -328,16 +328,16 @@ namespace form
 
                         } else if (thMode_ == 3) {
                             apdat_.save_.strs[0] = text_;
-                            apdat_.save_.ints[TYPE_SKILL_SELECT] = list1_[0];
-                            apdat_.save_.ints[TYPE_SKILL_CHARA] = list1_[1];
-                            apdat_.ExecEvent(TYPE_JOB_TEST);
+                            apdat_.save_.ints[51] = list1_[0];
+                            apdat_.save_.ints[52] = list1_[1];
+                            apdat_.ExecEvent(91);
                             apdat_.AutoSave();
                             return base.Pop();
 
                         } else if (thMode_ == 4) {
                             apdat_.recruitRun_ = true;
                             apdat_.recruitTimeMax_ = main.AppData.GetRandomTime(new int[] { 1, 2 }); //募集は1～2時間
-                            apdat_.ExecEvent(TYPE_METHODLOAD);
+                            apdat_.ExecEvent(92);
                             int requireCost = GetMercenaryRequireCost();
                             apdat_.SubMoney(requireCost);
                             apdat_.AutoSave();
@@ -360,8 +360,8 @@ namespace form
                                 SubForm employForm = new SubForm(TYPE_EMPLOY);
                                 employForm.chara_ = chara;
                                 base.Push(employForm);
-                                if (!apdat_.CheckAlreadyEvent(TYPE_BILLING_ERR)) {
-                                    apdat_.ExecEvent(TYPE_BILLING_ERR, chara.name_);
+                                if (!apdat_.CheckAlreadyEvent(82)) {
+                                    apdat_.ExecEvent(82, chara.name_);
                                 }
                                 // Only mercenaries that belong to another team, where
                                 // belongTeamId_ is not -1, are written to the mercenary log.
@@ -434,7 +434,7 @@ namespace form
 
                         } else if (thMode_ == 14) {
                             apdat_.challengeStage_ = stage_.id_;
-                            apdat_.challengeStart_ = (int)apdat_.save_.ints[TYPE_ADV_SPECIAL_BONUS];
+                            apdat_.challengeStart_ = (int)apdat_.save_.ints[123];
                             apdat_.challengeLunch_ = itemData_ == null ? -1 : itemData_.id_;
                             apdat_.challengeLunchTicket_ = value3_ == 1;
                             apdat_.challengeItems_ = new int[adventureInventory_.Length];
@@ -475,8 +475,8 @@ namespace form
                             ScrollUpdate(lobbyList_.Length, 7);
 
                         } else if (thMode_ == 16) {
-                            apdat_.save_.ints[TYPE_CARD_REPAINT] = 1;
-                            apdat_.save_.ints[TYPE_TOWN_GROWTH] = -1;
+                            apdat_.save_.ints[121] = 1;
+                            apdat_.save_.ints[131] = -1;
                             lobbyCoop_ = null;
                             lobbyCoopFrame_ = 0;
                             focus_ = 0;
@@ -485,8 +485,8 @@ namespace form
                             lobbyCoopUpdateTime_ = main.AppData.GetTimeMillis();
 
                         } else if (thMode_ == 17) {
-                            apdat_.save_.ints[TYPE_CARD_REPAINT] = 0;
-                            apdat_.save_.ints[TYPE_TOWN_GROWTH] = -1;
+                            apdat_.save_.ints[121] = 0;
+                            apdat_.save_.ints[131] = -1;
                             lobbyCoop_ = null;
                             lobbyCoopFrame_ = 0;
                             apdat_.AutoSave();
@@ -494,13 +494,13 @@ namespace form
 
                         } else if (thMode_ == 18 || thMode_ == 19) {
                             if (thResult_ == null) {
-                                apdat_.save_.ints[TYPE_TOWN_GROWTH] = -1;
+                                apdat_.save_.ints[131] = -1;
                                 lobbyCoop_ = null;
                                 lobbyCoopFrame_ = 0;
                             } else {
                                 LobbyPlayer oldLobbyCoop = lobbyCoop_;
                                 lobbyCoop_ = new LobbyPlayer((kairo.unity.system.GameDataRecord)thResult_);
-                                apdat_.save_.ints[TYPE_TOWN_GROWTH] = lobbyCoop_.friendId_;
+                                apdat_.save_.ints[131] = lobbyCoop_.friendId_;
 
                                 // The partner animation restarts only when a partner appears where
                                 // there was none before.
@@ -614,7 +614,7 @@ namespace form
                             }
                         }
                         // Mode 22 errors with this code show the server's own error text.
-                        if (thMode_ == 22 && kairo.unity.io.Http.PopErrorCode() == TYPE_ARENA_EXPLAIN) {
+                        if (thMode_ == 22 && kairo.unity.io.Http.PopErrorCode() == 97) {
                             return base.Push(MakeDialog(kairo.unity.io.Http.PopErrorText()));
                         }
                         if (thMode_ == 20 && type_ != TYPE_MEDAL_SHOP && type_ != TYPE_MEDAL_SHOP2) {
@@ -700,9 +700,9 @@ namespace form
                                     // A permanent raise adds a fixed amount worked from the base
                                     // cost; the other case scales the current cost. Both add or
                                     // keep at least 1.
-                                    itemData.medalCost_ += main.AppData.ClampMin(itemData.medalshopBaseCost_ * 50 * itemData.medalshopRaiseRevise_ / TYPE_PAWN_SHOP / TYPE_PAWN_SHOP, 1);
+                                    itemData.medalCost_ += main.AppData.ClampMin(itemData.medalshopBaseCost_ * 50 * itemData.medalshopRaiseRevise_ / 100 / 100, 1);
                                 } else {
-                                    itemData.medalCost_ = main.AppData.ClampMin(itemData.medalCost_ * TYPE_TRIAL_LIST * itemData.medalshopRaiseRevise_ / TYPE_PAWN_SHOP / TYPE_PAWN_SHOP, 1);
+                                    itemData.medalCost_ = main.AppData.ClampMin(itemData.medalCost_ * 200 * itemData.medalshopRaiseRevise_ / 100 / 100, 1);
                                 }
                             }
 
@@ -725,7 +725,7 @@ namespace form
                     select_ = (select_ + 1) % selectButtons_.Length;
                 } else if (canvas_.CheckKeyRepeat(65536)) {
                     select_ = (select_ - 1 + selectButtons_.Length) % selectButtons_.Length;
-                } else if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                } else if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     // Choosing the second button on the stamina dialog checks for full stamina and
                     // enough medals before asking to confirm.
                     if (type_ == TYPE_DIALOG_STAMINA && select_ == 1) {
@@ -769,11 +769,11 @@ namespace form
                     }
                 }
 
-                int menuX = TYPE_BELONGINGS;
-                // Flag TYPE_PUPIL_SELECT_LIST clears itself once 115,200,000 ms, that is 32 hours,
+                int menuX = 81;
+                // Flag ints[136] clears itself once 115,200,000 ms, that is 32 hours,
                 // have passed since lngs[27].
-                if ((int)apdat_.save_.ints[TYPE_PUPIL_SELECT_LIST] == 1 && main.AppData.GetTimeMillis() - (long)apdat_.save_.lngs[27] >= 115200000L) {
-                    apdat_.save_.ints[TYPE_PUPIL_SELECT_LIST] = 0;
+                if ((int)apdat_.save_.ints[136] == 1 && main.AppData.GetTimeMillis() - (long)apdat_.save_.lngs[27] >= 115200000L) {
+                    apdat_.save_.ints[136] = 0;
                 }
                 int[] selectIds = this.FrameMenu();
                 if (selectIds != null) {
@@ -786,7 +786,7 @@ namespace form
                         // With no planes (planes left in the trunk count: the list opens the
                         // trunk) and the floor-edit flag at 0, an event explains this instead of
                         // opening the list.
-                        if (apdat_.airplanes_.Size() + apdat_.trunkAirplanes_.Size() == 0 && (int)apdat_.save_.ints[TYPE_FLOOR_EDIT] == 0) {
+                        if (apdat_.airplanes_.Size() + apdat_.trunkAirplanes_.Size() == 0 && (int)apdat_.save_.ints[148] == 0) {
                             apdat_.ExecEvent(391);
                             return true;
                         }
@@ -795,7 +795,7 @@ namespace form
                         return base.Push(new SubForm(TYPE_COMPOSE_MENU, this.x_ + menuX, this.y_ + 25 * select_));
                     } else if (select1 == 11) {
                         if (apdat_.airplanes_.Size() == 0) {
-                            apdat_.ExecEvent(TYPE_DEBUG_TIMEADVANCE);
+                            apdat_.ExecEvent(94);
                             // Returns false when the player has no planes, after the event has
                             // run.
                             return false;
@@ -818,7 +818,7 @@ namespace form
                 if (canvas_.CheckKeyPulse(33554432)) {
                     // Guest 19 cannot be talked to while the pupil list flag is set; an event
                     // explains this.
-                    if (select2_ == 19 && (int)apdat_.save_.ints[TYPE_PUPIL_SELECT_LIST] == 1) {
+                    if (select2_ == 19 && (int)apdat_.save_.ints[136] == 1) {
                         apdat_.ExecEvent(550, apdat_.characters_[select2_].name_);
                         return true;
                     }
@@ -1044,7 +1044,7 @@ namespace form
                     }
                     return true;
 
-                } else if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                } else if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     // A press first completes the text being typed, and only then moves to the
                     // next page.
                     if (textLay_.IsEnd()) {
@@ -1094,13 +1094,13 @@ namespace form
                 }
 
             } else if (type_ == 7) {
-                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     frame_ = 17;
                 }
 
                 if (frame_ >= 17) {
                     apdat_.resCom_.seb[42].Frame(); //ボタンアニメーション
-                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                         page_++;
                         if (page_ < eventIds_.Length) {
                             try {
@@ -1251,15 +1251,15 @@ namespace form
                 if (canvas_.CheckKeyRepeat(262144)) { //次のページに
                     page_ = (page_ + 1 + pagesNum_) % pagesNum_;
                 }
-                if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     page_++;
                     if (page_ >= pagesNum_) {
-                        apdat_.save_.ints[TYPE_PAINT_COLOR]++;
+                        apdat_.save_.ints[151]++;
                         return base.Pop();
                     }
                 }
                 if (apdat_.IsPushSoftLabel(3)) {
-                    apdat_.save_.ints[TYPE_PAINT_COLOR]++;
+                    apdat_.save_.ints[151]++;
                     return base.Pop();
                 }
 
@@ -1579,19 +1579,19 @@ namespace form
                         }
 
                         List<int[]> qlist = new List<int[]>();
-                        // Card kinds 0 to 5: 10 out of TYPE_PAWN_SHOP draws give the minimum and
-                        // draws from TYPE_POWERUP_CHARA_PLAN up give the maximum; the rest are
+                        // Card kinds 0 to 5: 10 out of 100 draws give the minimum and
+                        // draws from 90 up give the maximum; the rest are
                         // spread linearly between them.
                         if (0 <= command && command <= 5) { //カード系
                             int card = work[0];
                             if (2 < work.Length) {
-                                int random = main.Util.Random(TYPE_PAWN_SHOP);
+                                int random = main.Util.Random(100);
                                 if (random < 10) {
                                     value = work[1];
-                                } else if (random >= TYPE_POWERUP_CHARA_PLAN) {
+                                } else if (random >= 90) {
                                     value = work[2];
                                 } else {
-                                    value = work[1] + (random - 10) * (work[2] - work[1]) / TYPE_LVUP_TECHNOLOGY_CONFIRM;
+                                    value = work[1] + (random - 10) * (work[2] - work[1]) / 80;
                                 }
                             }
                             qlist.Add(new int[] { card, value, value });
@@ -1853,7 +1853,7 @@ namespace form
                         }
                         newPupil.energy_ = 0;
                         apdat_.Employ(newPupil);
-                        apdat_.save_.ints[TYPE_TOWN] = newPupil.id_;
+                        apdat_.save_.ints[72] = newPupil.id_;
                         if (pupilOver) {
                             SubForm subForm = new SubForm(TYPE_EMPLOY);
                             subForm.arg1_ = 1;
@@ -1992,9 +1992,9 @@ namespace form
                     } else if (dialog_.type_ == TYPE_COMPOSE_MATERIAL) {
                         java.util.Vector ary = new java.util.Vector();
                         for (int i = 0; i < apdat_.salvageAirplanes_.Size(); i++) {
-                            // Salvage planes are listed with index TYPE_PAWN_SHOP + i, so they
+                            // Salvage planes are listed with index 100 + i, so they
                             // stay apart from owned plane indexes.
-                            ary.AddElement(new java.lang.JInteger(TYPE_PAWN_SHOP + i));
+                            ary.AddElement(new java.lang.JInteger(100 + i));
                         }
                         for (int i = 0; i < apdat_.airplanes_.Size(); i++) {
                             ary.AddElement(new java.lang.JInteger(i));
@@ -2026,14 +2026,14 @@ namespace form
                                 // the count.
                                 List<Airplane> losts = new List<Airplane>();
                                 for (int i = 0; i < list1_.Length; i++) {
-                                    losts.Add((Airplane)apdat_.salvageAirplanes_.ElementAt(list1_[i] - TYPE_PAWN_SHOP));
+                                    losts.Add((Airplane)apdat_.salvageAirplanes_.ElementAt(list1_[i] - 100));
                                 }
                                 for (int i = 0; i < losts.Count; i++) {
                                     Airplane lost = losts[i];
                                     lost.ChangeState(2);
                                     apdat_.salvageAirplanes_.RemoveElement(lost);
                                 }
-                                apdat_.ExecEvent(TYPE_MARKET_RIREKI, losts.Count.ToString());
+                                apdat_.ExecEvent(153, losts.Count.ToString());
                                 dialog_ = null;
                                 return base.Pop();
 
@@ -2057,7 +2057,7 @@ namespace form
                                     for (int i = 0; i < list1_.Length; i++) {
                                         // Entries in the same group above the sold one move down
                                         // by one, since its removal shifts later indexes.
-                                        if (list1_[page_] / TYPE_PAWN_SHOP == list1_[i] / TYPE_PAWN_SHOP && list1_[page_] < list1_[i]) {
+                                        if (list1_[page_] / 100 == list1_[i] / 100 && list1_[page_] < list1_[i]) {
                                             list1_[i]--;
                                         }
                                     }
@@ -2071,7 +2071,7 @@ namespace form
                                         apdat_.RemoveAirplane(plane);
                                     }
                                     apdat_.frmGame_.ResetOffscreen();
-                                    apdat_.ExecEvent(TYPE_DIALOG_STAMINA, plane.GetName() + "\t" + MyFormBase.YEN(price));
+                                    apdat_.ExecEvent(76, plane.GetName() + "\t" + MyFormBase.YEN(price));
                                     list1_ = main.Util.ArrayRemove(list1_, page_);
                                     if (arg1_ == 0 || arg1_ == 2) {
                                         page_ = main.AppData.ClampMax(page_, list1_.Length - 1);
@@ -2103,7 +2103,7 @@ namespace form
                                     // The trunk expansion is paid in medals before the plane is
                                     // moved to the trunk.
                                     apdat_.SubMedal(apdat_.GetTrunkExpandCost(), 4, new int[0]);
-                                    apdat_.save_.ints[TYPE_EQUIP_ITEM]++; //預かり所開放回数
+                                    apdat_.save_.ints[main.AppData.SAVEI_TRUNK_EXPAND]++; //預かり所開放回数
                                     apdat_.ExecEvent(591);
                                     main.Counter.CountUp(main.Counter.Type.Trunk, 1, null);
                                     bool check = TrunkSalePale(plane);
@@ -2152,7 +2152,7 @@ namespace form
                                         for (int i = 0; i < oldSalvageAirplanes.Length; i++) {
                                             int find = apdat_.salvageAirplanes_.IndexOf(oldSalvageAirplanes[i]);
                                             if (find == -1) { continue; }
-                                            remains.Add(TYPE_PAWN_SHOP + find);
+                                            remains.Add(100 + find);
                                         }
                                         list1_ = remains.ToArray();
                                         if (list1_.Length == 0) {
@@ -2260,7 +2260,7 @@ namespace form
                                             return base.Pop();
                                         }
                                     } else {
-                                        if ((int)apdat_.save_.ints[TYPE_EQUIP_ITEM] < apdat_.GetTrunkExpandMax()) {
+                                        if ((int)apdat_.save_.ints[main.AppData.SAVEI_TRUNK_EXPAND] < apdat_.GetTrunkExpandMax()) {
                                             int cost = apdat_.GetTrunkExpandCost();
                                             // While expansions remain, the player is offered more
                                             // trunk space for medals.
@@ -2364,7 +2364,7 @@ namespace form
                                 if (floors.Length == 0) {
                                     apdat_.ExecEvent(321); //ラボ増築案内
                                 } else {
-                                    apdat_.ExecEvent(TYPE_AUTO_SAVE); //ラボ作業中案内
+                                    apdat_.ExecEvent(125); //ラボ作業中案内
                                 }
                             } else {
                                 dialog_ = new SubForm(35);
@@ -2392,11 +2392,11 @@ namespace form
                         }
                         airplane_ = selectPlane;
                         return base.Push(dialog_);
-                    } else if (apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT)) {
+                    } else if (apdat_.IsPushSoftLabel(53)) {
                         SubForm subForm = new SubForm(TYPE_SALE_PLANE_SELECT2);
                         subForm.list1_ = new int[apdat_.trunkAirplanes_.Size()];
                         for (int i = 0; i < subForm.list1_.Length; i++) {
-                            subForm.list1_[i] = TYPE_TRIAL_LIST + i;
+                            subForm.list1_[i] = 200 + i;
                         }
                         return base.Push(subForm);
                     } else if (canvas_.CheckKeyPulse(33554432)) {
@@ -3080,7 +3080,7 @@ namespace form
                 }
 
             } else if (type_ == 22 || type_ == TYPE_NEW_FLOOR || type_ == TYPE_ADD_FLOOR || type_ == TYPE_NEW_LUNCH || type_ == TYPE_NEW_TRAINING || type_ == TYPE_GIFT || type_ == TYPE_PHOTO_BONUS || type_ == TYPE_WAIRO_GIFT || type_ == TYPE_NEW_AIRPLANE || type_ == TYPE_NEW_PARTS || type_ == TYPE_GUEST) {
-                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     frame_ = 17;
                 }
 
@@ -3100,7 +3100,7 @@ namespace form
                 }
                 if (frame_ >= 17) {
                     apdat_.resCom_.seb[42].Frame(); //ボタンアニメーション
-                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                         if (type_ == 22 && arg1_ == 1) {
                             airplane_.GetData().new_ = false;
                         }
@@ -3142,13 +3142,13 @@ namespace form
                 }
 
             } else if (type_ == TYPE_ARENA_RESULT) {
-                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                     frame_ = 17;
                 }
 
                 if (frame_ >= 17) {
                     apdat_.resCom_.seb[42].Frame(); //ボタンアニメーション
-                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+                    if (canvas_.CheckKeyPulse(1048576) || cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
                         return base.Pop();
                     }
                 }
@@ -3248,10 +3248,10 @@ namespace form
                             int cost = apdat_.GetChallengeMedal();
                             main.Counter.CountUp(main.Counter.Type.Challenge, cost, null);
                             apdat_.SubMedal(cost, 4, new int[0]);
-                            apdat_.save_.ints[TYPE_NEW_LUNCH] = 0;
-                            apdat_.save_.ints[TYPE_AUTO_SAVE]++;
-                            apdat_.save_.ints[TYPE_PARTS_LIST]++;
-                            if ((int)apdat_.save_.ints[TYPE_PARTS_LIST] >= apdat_.GetChallengeTicketMax()) {
+                            apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_CLOSE] = 0;
+                            apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_MEDAL]++;
+                            apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET]++;
+                            if ((int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET] >= apdat_.GetChallengeTicketMax()) {
                                 apdat_.save_.lngs[36] = main.AppData.GetTimeMillis();
                             }
                             mode_ = 1;
@@ -3284,9 +3284,9 @@ namespace form
                     if (type_ == 26) { //（挑戦フォーム）
                         apdat_.UpdateChallengeTicket();
                         // Once a ticket has come back the restart cost is no longer needed.
-                        if ((int)apdat_.save_.ints[TYPE_NEW_LUNCH] == 1 && (int)apdat_.save_.ints[TYPE_PARTS_LIST] > 0) {
-                            apdat_.save_.ints[TYPE_NEW_LUNCH] = 0;
-                            apdat_.save_.ints[TYPE_AUTO_SAVE] = 0;
+                        if ((int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_CLOSE] == 1 && (int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_TICKET] > 0) {
+                            apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_CLOSE] = 0;
+                            apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_MEDAL] = 0;
                         }
                     }
 
@@ -3311,7 +3311,7 @@ namespace form
                             AreaData area = apdat_.areaData_[list[select_]];
                             if (type_ == 26) {
                                 if (area.IsChallenge()) {
-                                    if ((int)apdat_.save_.ints[TYPE_NEW_LUNCH] == 1) {
+                                    if ((int)apdat_.save_.ints[main.AppData.SAVEI_CHALLENGE_CLOSE] == 1) {
                                         int cost = apdat_.GetChallengeMedal();
                                         dialog_ = MakeMedalDialogYesNo(MyFormBase.LT("<0>を <co=60,100,200><1>枚</co>使って、\nすぐに再開しますか？", "青空ﾒﾀﾞﾙ\t" + cost), cost, -1);
                                         return base.Push(dialog_);
@@ -3335,10 +3335,10 @@ namespace form
                         }
                         return base.Pop();
 
-                    } else if (apdat_.IsPushSoftLabel(TYPE_SKILL_CHARA)) {
+                    } else if (apdat_.IsPushSoftLabel(52)) {
                         apdat_.ExecEvent(559);
 
-                    } else if (apdat_.IsPushSoftLabel(TYPE_TARGET_SELECT)) {
+                    } else if (apdat_.IsPushSoftLabel(54)) {
                         RankForm rankForm = new RankForm();
                         rankForm.arg_ = new object[] { new java.lang.JInteger(2) };
 
@@ -3379,13 +3379,13 @@ namespace form
                 if (mode_ == 1) {
                     frame_++;
                     // The reveal animation raises every value by 15 per frame until all reach
-                    // TYPE_PAWN_SHOP.
+                    // 100.
                     if (qlist1_ != null && frame_ >= 40) {
                         bool clear = true;
                         for (int i = 0; i < qlist1_.Length; i++) {
                             for (int j = 0; j < qlist1_[i].Length; j++) {
                                 qlist1_[i][j] += 15;
-                                if (qlist1_[i][j] < TYPE_PAWN_SHOP) {
+                                if (qlist1_[i][j] < 100) {
                                     clear = false;
                                 }
                             }
@@ -3458,7 +3458,7 @@ namespace form
                                 return Push(MyFormBase.LT("<0>支払い、\nベルを鳴らします", MyFormBase.YEN(stage_.GetBellCost())), MyFormBase.LT(BUTTONSTR_HAI_IIE));
                             } else if (type_ == TYPE_CHALLENGE_AREA) {
                                 // The chosen challenge level is saved before the plan opens.
-                                apdat_.save_.ints[TYPE_ADV_SPECIAL_BONUS] = clist2_[page_][list3_[page_]][0];
+                                apdat_.save_.ints[123] = clist2_[page_][list3_[page_]][0];
                                 dialog_ = new SubForm(TYPE_ADVENTURE_PLAN);
                                 dialog_.area_ = area_;
                                 dialog_.stage_ = stage_;
@@ -3584,7 +3584,7 @@ namespace form
                     subForm.list1_ = list1_;
                     return base.Push(subForm);
 
-                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(TYPE_ARMS_SELECT))) { //預かり所 (この一覧と入れ替わる)
+                } else if (type_ == 28 && (apdat_.IsPushSoftLabel(52) || apdat_.IsPushSoftLabel(53))) { //預かり所 (この一覧と入れ替わる)
                     SubForm trunk = new SubForm(apdat_.IsPushSoftLabel(52) ? TYPE_TRUNK_PUSH_LIST : TYPE_TRUNK_POP_LIST);
                     base.Pop();
                     return base.Push(trunk);
@@ -3681,7 +3681,7 @@ namespace form
                             if (quest.data_.failureScript_.Length > 0) {
                                 apdat_.ExecuteScript(quest.data_.failureScript_, true, quest.GetScriptArgument(), null, 0);
                             } else {
-                                apdat_.ExecEvent(TYPE_AIRPLANE_BOOKLIST, quest.GetScriptArgument());
+                                apdat_.ExecEvent(101, quest.GetScriptArgument());
                             }
 
                             quest.ChangeState(0);
@@ -3716,7 +3716,7 @@ namespace form
                             if (quest.data_.execsScript_.Length > 0) {
                                 apdat_.ExecuteScript(quest.data_.execsScript_, true, quest.GetScriptArgument(), null, 0);
                             } else {
-                                apdat_.ExecEvent(TYPE_NEW_FLOOR, quest.GetScriptArgument());
+                                apdat_.ExecEvent(117, quest.GetScriptArgument());
                             }
                             quest.ChangeState(2);
 
@@ -3736,7 +3736,7 @@ namespace form
                         ary1_.RemoveElement(quest);
                         if (!quest.IsRandomQuest()) { //通常のクエスト
                             aryList_[2].AddElement(quest.data_);
-                        } else if ((int)apdat_.save_.ints[TYPE_CREATE_PC] == 1) {
+                        } else if ((int)apdat_.save_.ints[157] == 1) {
                             aryList_[2].AddElement(null);
                         }
                         page_ = main.AppData.ClampMax(page_, ary1_.Size() - 1);
@@ -3781,7 +3781,7 @@ namespace form
                             if (quest.data_.execsScript_.Length > 0 && quest.data_.questType_ != 3) {
                                 apdat_.ExecuteScript(quest.data_.execsScript_, true, quest.GetScriptArgument(), null, 0);
                             }
-                            apdat_.ExecEvent(TYPE_WAIRO_GIFT, quest.GetScriptArgument());
+                            apdat_.ExecEvent(170, quest.GetScriptArgument());
                             quest.ChangeState(1);
                             ary1_.RemoveElement(quest);
                             aryList_[0].AddElement(quest);
@@ -4282,7 +4282,7 @@ namespace form
                             frame_ = 0;
                             next = true;
 
-                        } else if (taskType == TYPE_PAWN_SHOP) {
+                        } else if (taskType == 100) {
                             if (point < 9 && quick) {
                                 point = 9;
                             }
@@ -4314,7 +4314,7 @@ namespace form
                                 next = true;
                             }
 
-                        } else if (taskType == TYPE_FLOOR_EDIT) {
+                        } else if (taskType == 148) {
                             int reinNo = task[2];
                             if (point < 14 && quick) {
                                 point = 14;
@@ -4740,7 +4740,7 @@ namespace form
                     apdat_.battleTeam_[3] = consort;
                     if (consort.type_ == 2) {
                         apdat_.AddNewCharacter(consort);
-                        apdat_.save_.ints[TYPE_PAINT_PLANE] = consort.id_;
+                        apdat_.save_.ints[109] = consort.id_;
                     }
                     apdat_.save_.ints[6] = consort.id_;
 
@@ -4820,7 +4820,7 @@ namespace form
                         pressFrame_ = 0;
                     } else {
                         pressFrame_ += 1;
-                        if (pressFrame_ > TYPE_NEW_FIELD) {
+                        if (pressFrame_ > 60) {
                             upDown *= 5;
                         } else if (pressFrame_ > 10) {
                             upDown *= 2;
@@ -4842,8 +4842,8 @@ namespace form
                         mode_ = 1;
                         frame_ = 0;
                         value1_ = 0;
-                        // ratio[1] out of TYPE_PAWN_SHOP is the success chance.
-                        if (main.Util.Random(TYPE_PAWN_SHOP) < ratio[1]) {
+                        // ratio[1] out of 100 is the success chance.
+                        if (main.Util.Random(100) < ratio[1]) {
                             value1_ = 1;
                         }
                         if (value3_ > 0) {
@@ -4854,7 +4854,7 @@ namespace form
                         value3_ = 0;
 
                         // A sure success jumps to frame 120.
-                        if (ratio[0] >= TYPE_PAWN_SHOP) {
+                        if (ratio[0] >= 100) {
                             frame_ = 120;
                         }
                     } else if (apdat_.IsPushSoftLabel(3)) {
@@ -4890,8 +4890,8 @@ namespace form
                         // failure and rises with the medals spent.
                         if (value1_ == 0) {
                             int ratio = kairo.unity.graph.Graph.Easing(50, 5, 10, (int)chara_.failedAcquireBonus_, 0);
-                            ratio = ratio * kairo.unity.graph.Graph.Easing(TYPE_TRIAL_LIST, 400, 10, acquireSKillMedal_, 0) / TYPE_PAWN_SHOP;
-                            if (main.Util.Random(TYPE_PAWN_SHOP) < ratio) {
+                            ratio = ratio * kairo.unity.graph.Graph.Easing(200, 400, 10, acquireSKillMedal_, 0) / 100;
+                            if (main.Util.Random(100) < ratio) {
                                 int stIndex = Character.MAIN_STATUS[main.Util.Random(Character.MAIN_STATUS.Length)];
                                 int value = 3 + main.Util.Random(4);
                                 chara_.status_[stIndex] += (short)value;
@@ -4965,7 +4965,7 @@ namespace form
                         return base.Pop();
                     }
                 } else {
-                    if (mode_ == 1 && frame_ >= TYPE_TEAM_INFO) {
+                    if (mode_ == 1 && frame_ >= 55) {
                         mode_ = 2;
                         frame_ = 0;
                     }
@@ -4977,7 +4977,7 @@ namespace form
                             qlist1_[i][2] = qlist1_[i][1] - qlist1_[i][0];
                         }
                     }
-                    if (mode_ == 2 && TYPE_SALE_PLANE_SELECT < frame_ && canvas_.CheckKeyPulse(1048576)) {
+                    if (mode_ == 2 && 69 < frame_ && canvas_.CheckKeyPulse(1048576)) {
                         return Pop(1);
                     }
                 }
@@ -5004,7 +5004,7 @@ namespace form
                     if (dialog_.type_ == 120 && dialog_.result_ != -1) {
                         CommandBox cb = CommandBox.GetInstance();
                         skill_ = dialog_.skill_;
-                        if (skill_.id_ == TYPE_CARD_REPAINT) {
+                        if (skill_.id_ == 121) {
                             cb.AddScriptActive(false);
                             if (cb.scene_ == 0) {
                                 cb.AddScriptMode(2);
