@@ -635,7 +635,7 @@ namespace form {
 			} else if (type_ == TYPE_MERCENARY_REQUIRE) {
 				list1_ = new int[MERCENARYREQUIRETABLES.Length];
 			} else if (type_ == TYPE_TEAM_REGIST) {
-				list1_ = new int[] { (int)apdat_.save_.ints[TYPE_SKILL_SELECT], (int)apdat_.save_.ints[TYPE_SKILL_CHARA] };
+				list1_ = new int[] { (int)apdat_.save_.ints[51], (int)apdat_.save_.ints[52] };
 				if (text_ == null) {
 					text_ = apdat_.save_.strs[0];
 				}
@@ -996,7 +996,7 @@ namespace form {
 					}
 				} else if (type_ == TYPE_SALE_PLANE_SELECT2 || type_ == TYPE_TRUNK_POP_SELECT) {
 					for (int i = 0; i < apdat_.trunkAirplanes_.Size(); i++) {
-						ids.Add(TYPE_TRIAL_LIST + i);
+						ids.Add(200 + i);
 					}
 				} else {
 					for (int i = 0; i < apdat_.airplanes_.Size(); i++) {
@@ -1005,7 +1005,7 @@ namespace form {
 					if (type_ == 19) {
 						// The crashed planes still to be salvaged follow the owned ones.
 						for (int i = 0; i < apdat_.salvageAirplanes_.Size(); i++) {
-							ids.Add(TYPE_PAWN_SHOP + i);
+							ids.Add(100 + i);
 						}
 					}
 				}
@@ -1036,7 +1036,7 @@ namespace form {
 				}
 				if (type_ == TYPE_TRUNK_POP_LIST) {
 					for (int i = 0; i < apdat_.trunkAirplanes_.Size(); i++) {
-						ids.Add(TYPE_TRIAL_LIST + i);
+						ids.Add(200 + i);
 					}
 				} else {
 					for (int i = 0; i < apdat_.airplanes_.Size(); i++) {
@@ -1285,7 +1285,7 @@ namespace form {
 				task_ = new java.util.Vector();
 				task_.AddElement(new int[] { 0, 0, value1_ });
 				qlist1_ = new int[parts_.reinforceSlot_.Length][];
-				List<int> cleared = new List<int> { TYPE_PAWN_SHOP, 0 };
+				List<int> cleared = new List<int> { 100, 0 };
 				for (int i = 0; i < qlist1_.Length; i++) {
 					qlist1_[i] = new int[] { apdat_.GetItemIndex(parts_.reinforceSlot_[i].itemId_, parts_.reinforceSlot_[i].quality_), -1 };
 				}
@@ -1295,7 +1295,7 @@ namespace form {
 						cleared.Add(pack.GetInteger().IntValue());
 					} else {
 						qlist1_[pack.opt_[0]][1] = pack.GetItem().id_;
-						task_.AddElement(new int[] { TYPE_FLOOR_EDIT, 0, pack.opt_[0] });
+						task_.AddElement(new int[] { 148, 0, pack.opt_[0] });
 					}
 				}
 				if (cleared.Count > 2) {
@@ -1880,11 +1880,11 @@ namespace form {
 			if (id == -1) {
 				return null;
 			}
-			if (id >= TYPE_TRIAL_LIST) {
-				return (Airplane)apdat_.trunkAirplanes_.ElementAt(id - TYPE_TRIAL_LIST);
+			if (id >= 200) {
+				return (Airplane)apdat_.trunkAirplanes_.ElementAt(id - 200);
 			}
-			if (id >= TYPE_PAWN_SHOP) {
-				return (Airplane)apdat_.salvageAirplanes_.ElementAt(id - TYPE_PAWN_SHOP);
+			if (id >= 100) {
+				return (Airplane)apdat_.salvageAirplanes_.ElementAt(id - 100);
 			}
 			return (Airplane)apdat_.airplanes_.ElementAt(id);
 		}
@@ -1900,11 +1900,11 @@ namespace form {
 			}
 			find = apdat_.salvageAirplanes_.IndexOf(plane);
 			if (find != -1) {
-				return TYPE_PAWN_SHOP + find;
+				return 100 + find;
 			}
 			find = apdat_.trunkAirplanes_.IndexOf(plane);
 			if (find != -1) {
-				return TYPE_TRIAL_LIST + find;
+				return 200 + find;
 			}
 			return -1;
 		}
@@ -2349,7 +2349,7 @@ namespace form {
 			int center = -1;
 			int extra = -1;
 			if (thState_ == 1) {
-				right = TYPE_DYMMY2;
+				right = 58;
 			} else if (type_ == 0 || type_ == 7 || type_ == 12 || type_ == 32 || type_ == 10 && saveState_ != 2
 				|| type_ == TYPE_AUTO_SAVE || type_ == TYPE_ADVENTURE_RESULT || type_ == TYPE_SALVAGE || type_ == 43
 				|| type_ == TYPE_LOGIN || type_ == TYPE_REPAIR_FINISH || type_ == TYPE_ANALYZE_FINISH || type_ == 41
@@ -2369,7 +2369,7 @@ namespace form {
 				if (type_ == 28) {
 					// The trunk: planes to leave there (52) and those left there (53).
 					left = 52;
-					extra = TYPE_ARMS_SELECT;
+					extra = 53;
 				}
 			} else if (type_ == TYPE_TRUNK_PUSH_LIST || type_ == TYPE_TRUNK_POP_LIST) {
 				center = 14;
@@ -2387,8 +2387,8 @@ namespace form {
 				center = 47;
 				extra = 50;
 			} else if (type_ == 26) {
-				center = TYPE_SKILL_CHARA;
-				extra = TYPE_TARGET_SELECT;
+				center = 52;
+				extra = 54;
 			} else if (type_ == 45) {
 				center = 16;
 			}
@@ -2509,7 +2509,7 @@ namespace form {
 		//------------------------------
 		// Starts task mode in the background (Run); Update handles the end (thState_ 2 or 3).
 		public void ThreadStart(int mode, object arg) {
-			SetSoftLabel(0, TYPE_DYMMY2, -1, -1);
+			SetSoftLabel(0, 58, -1, -1);
 			thExp_ = null;
 			thResult_ = null;
 			thInterrupt_ = false;
@@ -2815,7 +2815,7 @@ namespace form {
 				|| type_ == TYPE_KIYAKU || type_ == TYPE_CONTACT || type_ == TYPE_ARENA_EXPLAIN) {
 				return UpdateNotice();
 
-			} else if (type_ == 52 || type_ == 13 || type_ == 20 || type_ == 42 || type_ == 48 || type_ == 49) {
+			} else if (type_ == TYPE_SKILL_CHARA || type_ == 13 || type_ == 20 || type_ == 42 || type_ == TYPE_PUPIL_SELECT || type_ == TYPE_PUPIL_DELETE) {
 				// Numbered screens with no input of their own close on confirm or back.
 				if (canvas_.CheckKeyPulse(1048576) || apdat_.IsPushSoftLabel(3)) {
 					return base.Pop();
@@ -3031,7 +3031,7 @@ namespace form {
 		// A notice: it opens over 17 frames, then confirm closes it (some pay out first).
 		private bool UpdateNotice() {
 			frame_++;
-			if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+			if (cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 				frame_ = 17;
 			}
 			if (frame_ < 17) {
@@ -3145,7 +3145,7 @@ namespace form {
 			item.AddStock(-1L);
 			long useTime = item.GetUseItemTime(0);
 			if (useTime > 0L) {
-				apdat_.save_.ints[TYPE_ADD_FLOOR] = item.id_;
+				apdat_.save_.ints[AppData.SAVEI_GET_USETOOL] = item.id_;
 				apdat_.AddUsingItem(item.id_);
 			}
 			try {
@@ -3322,7 +3322,7 @@ namespace form {
 				dialog_ = null;
 				int slot = selects_[0];
 				if (work.type_ == 29 && work.result_ != -1) {
-					qlist1_[slot][1] = work.result_ == -99 || work.result_ >= TYPE_PAWN_SHOP ? -1 : work.result_;
+					qlist1_[slot][1] = work.result_ == -99 || work.result_ >= 100 ? -1 : work.result_;
 				} else if (work.type_ == 44 && work.result_ != -1) {
 					qlist1_[slot][0] = work.result_ == -99 ? -1 : work.result_;
 					for (int i = 0; i < qlist1_.Length; i++) {
@@ -3671,8 +3671,8 @@ namespace form {
 		// The plane a list id names to draw, null for -1 or a plane gone since (a screen under a
 		// sale draws once before it rebuilds its list).
 		private Airplane ListedPlane(int id) {
-			java.util.Vector list = id >= TYPE_TRIAL_LIST ? apdat_.trunkAirplanes_ : id >= TYPE_PAWN_SHOP ? apdat_.salvageAirplanes_ : apdat_.airplanes_;
-			int index = id >= TYPE_TRIAL_LIST ? id - TYPE_TRIAL_LIST : id >= TYPE_PAWN_SHOP ? id - TYPE_PAWN_SHOP : id;
+			java.util.Vector list = id >= 200 ? apdat_.trunkAirplanes_ : id >= 100 ? apdat_.salvageAirplanes_ : apdat_.airplanes_;
+			int index = id >= 200 ? id - 200 : id >= 100 ? id - 100 : id;
 			return 0 <= index && index < list.Size() ? (Airplane)list.ElementAt(index) : null;
 		}
 
@@ -4153,9 +4153,9 @@ namespace form {
 				}
 				string title = type_ == TYPE_BELL_FIELD ? LT("subform text 99") : LT("subform text 100");
 				int[] pos = DrawList(g, title, qlist1_.Length > 1 ? LT("<0>/<1>", (page_ + 1) + "\t" + qlist1_.Length) : null, rows, null, 4);
-				if (type_ == 26 && (int)apdat_.save_.ints[TYPE_NEW_LUNCH] == 1) {
+				if (type_ == 26 && (int)apdat_.save_.ints[AppData.SAVEI_CHALLENGE_CLOSE] == 1) {
 					g.SetColor(COLOR_HINT);
-					g.DrawString(LT("subform text 101 <0>", "" + (int)apdat_.save_.ints[TYPE_PARTS_LIST]), pos[9], pos[8] + 4);
+					g.DrawString(LT("subform text 101 <0>", "" + (int)apdat_.save_.ints[AppData.SAVEI_CHALLENGE_TICKET]), pos[9], pos[8] + 4);
 				}
 			} else if (type_ == 27 || type_ == TYPE_BELL_STAGE || type_ == TYPE_CHALLENGE_AREA) {
 				DrawStage(g);
@@ -4291,7 +4291,7 @@ namespace form {
 					}
 					int[] pos = DrawWindow(g, 218, 60 + lines.Count * 14, LT("subform text 41"), 8, 8, 21, 0);
 					DrawLines(g, pos, lines.ToArray(), 0);
-					if (mode_ == 2 && frame_ > TYPE_SALE_PLANE_SELECT) {
+					if (mode_ == 2 && frame_ > 69) {
 						DrawOkButton(g, pos, LT("OK"));
 					}
 				}
