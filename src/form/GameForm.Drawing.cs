@@ -590,7 +590,7 @@ namespace form
 				if (form2.GetId() == 6)
 				{
 					SubForm subForm = (SubForm)form2;
-					if (subForm.type_ == 166 || subForm.type_ == 71)
+					if (subForm.type_ == SubForm.TYPE_SWEEP_ITEM || subForm.type_ == SubForm.TYPE_REPAIR_FINISH)
 					{
 						flag = false;
 					}
@@ -707,7 +707,7 @@ namespace form
 				// the drag keeps tracking outside the view.
 				if (this.view_.CheckFirstTouch(20))
 				{
-					GameView.AddTouch(g, 20, -1000, -1000, 2000, 2000, 0, TouchOption.Drag(1, 1).Flag(CURSOR_HIDE_WAIT));
+					GameView.AddTouch(g, 20, -1000, -1000, 2000, 2000, 0, TouchOption.Drag(1, 1).Flag(40));
 				}
 				else
 				{

@@ -97,7 +97,7 @@ namespace form
                             transfer.AddStock(-transfer.GetStock());
                             ItemData recipe = this.apdat_.itemData_[transfer.data_[0][0]];
                             recipe.Find();
-                            SubForm recipeForm = new SubForm(0x77);
+                            SubForm recipeForm = new SubForm(SubForm.TYPE_NEW_LUNCH);
                             recipeForm.itemData_ = recipe;
                             base.Push(recipeForm);
                         }
@@ -126,7 +126,7 @@ namespace form
                             AirplaneData plane = this.apdat_.airplaneData_[transfer.data_[0][0]];
                             plane.Find();
                             plane.StartShopSale(true);
-                            SubForm planeForm = new SubForm(0x86);
+                            SubForm planeForm = new SubForm(SubForm.TYPE_NEW_AIRPLANE);
                             planeForm.data_ = new DataPack(plane);
                             base.Push(planeForm);
                         }
@@ -166,7 +166,7 @@ namespace form
                             PartsData parts = this.apdat_.partsData_[transfer.data_[0][0]];
                             parts.Find();
                             parts.StartShopSale(true);
-                            SubForm partsForm = new SubForm(0x87);
+                            SubForm partsForm = new SubForm(SubForm.TYPE_NEW_PARTS);
                             partsForm.data_ = new DataPack(parts);
                             base.Push(partsForm);
                         }
@@ -320,7 +320,7 @@ namespace form
                 if (days != this.apdat_.save_.lngs[0x15])
                 {
                     this.apdat_.save_.lngs[0x15] = days;
-                    this.apdat_.save_.strs[2] = this.apdat_.save_.strs[2] + MyFormBase.LT("<0>日 <1>時 <2>\n", Format(days, 2) + "\t" + Format(hours, 2) + "\t" + Format(this.apdat_.save_.ints[BOTTOM_INFO_BAR], 2));
+                    this.apdat_.save_.strs[2] = this.apdat_.save_.strs[2] + MyFormBase.LT("<0>日 <1>時 <2>\n", Format(days, 2) + "\t" + Format(hours, 2) + "\t" + Format(this.apdat_.save_.ints[24], 2));
                 }
             }
             this.apdat_.UpdateEffect();
@@ -376,7 +376,7 @@ namespace form
                             }
                             if (hasPupilReward)
                             {
-                                base.Push(new SubForm(0x59));
+                                base.Push(new SubForm(SubForm.TYPE_LOGIN));
                             }
                         }
                         bool showNews = false;
@@ -402,7 +402,7 @@ namespace form
                         {
                             int[] calendar = this.apdat_.GetCalendar(now, false);
                             this.loginNewsDate_ = now;
-                            SubForm newsForm = new SubForm(0x60);
+                            SubForm newsForm = new SubForm(SubForm.TYPE_LOGIN_NEWS);
                             newsForm.list1_ = Util.ArrayCopy(calendar);
                             base.Push(newsForm);
                         }
@@ -479,11 +479,11 @@ namespace form
                 // Two checks use the same counter at different remainders, 10 and 30, so the arena
                 // challenge event and the guerrilla refresh fall on different frames of each
                 // cycle.
-                if (((this.guerrillaCheckFrame_ % CURSOR_HIDE_WAIT) == 10) && this.apdat_.Check(0x1000000000000L) && !this.apdat_.CheckAlreadyEvent(0x268) && (this.apdat_.GetArenaChallenger() != null))
+                if (((this.guerrillaCheckFrame_ % 40) == 10) && this.apdat_.Check(0x1000000000000L) && !this.apdat_.CheckAlreadyEvent(0x268) && (this.apdat_.GetArenaChallenger() != null))
                 {
                     this.apdat_.ExecEvent(0x268);
                 }
-                if ((this.guerrillaCheckFrame_ % CURSOR_HIDE_WAIT) == 30)
+                if ((this.guerrillaCheckFrame_ % 40) == 30)
                 {
                     this.apdat_.UpdateGuerrillaField(true);
                 }
@@ -508,9 +508,9 @@ namespace form
                 }
                 // Returning false after starting these events ends the normal update for this
                 // frame.
-                if (!this.apdat_.CheckAlreadyEvent(DLGID_TESTLIMIT) && (this.state_ == 1))
+                if (!this.apdat_.CheckAlreadyEvent(100) && (this.state_ == 1))
                 {
-                    this.apdat_.ExecEvent(DLGID_TESTLIMIT, (string)this.apdat_.save_.strs[0], null);
+                    this.apdat_.ExecEvent(100, (string)this.apdat_.save_.strs[0], null);
                     return false;
                 }
                 if ((this.state_ == 2) && !this.apdat_.CheckAlreadyEvent(0x15a))
@@ -644,9 +644,9 @@ namespace form
                                 // Challenge stages raise the challenge progress only when the
                                 // highest stage reached so far is cleared, so replaying an older
                                 // stage changes nothing.
-                                if (stage.stageNo_ >= this.apdat_.save_.ints[120])
+                                if (stage.stageNo_ >= this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_STAGE])
                                 {
-                                    this.apdat_.save_.ints[120]++;
+                                    this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_STAGE]++;
                                     this.apdat_.save_.ints[130] = -1;
                                 }
                             }
@@ -668,7 +668,7 @@ namespace form
                                 int hours = elements[3];
                                 if (Config.DEBUG)
                                 {
-                                    this.apdat_.save_.strs[2] = this.apdat_.save_.strs[2] + MyFormBase.LT("<0>日 <1>時 <2> <3>\n", Format(days, 2) + "\t" + Format(hours, 2) + "\t" + Format(this.apdat_.save_.ints[BOTTOM_INFO_BAR], 2) + "\t" + area.name_);
+                                    this.apdat_.save_.strs[2] = this.apdat_.save_.strs[2] + MyFormBase.LT("<0>日 <1>時 <2> <3>\n", Format(days, 2) + "\t" + Format(hours, 2) + "\t" + Format(this.apdat_.save_.ints[24], 2) + "\t" + area.name_);
                                 }
                                 // An empty clearScript_ is skipped, but the area-clear event runs
                                 // either way.
@@ -690,7 +690,7 @@ namespace form
                 // it.
                 if (this.apdat_.Check(0x2000000000L))
                 {
-                    return base.Push(new SubForm(0x95));
+                    return base.Push(new SubForm(SubForm.TYPE_ENDING));
                 }
                 if (!this.apdat_.CheckAlreadyEvent(0x228) && this.apdat_.wappenData_[0].HasGet())
                 {
@@ -764,7 +764,7 @@ namespace form
                 if (this.apdat_.airplanes_.Size() > this.apdat_.GetAirplaneMax())
                 {
                     this.apdat_.ExecEvent(0x227);
-                    SubForm overflowForm = new SubForm(0x45);
+                    SubForm overflowForm = new SubForm(SubForm.TYPE_SALE_PLANE_SELECT);
                     overflowForm.arg1_ = 1;
                     return base.Push(overflowForm);
                 }
@@ -801,7 +801,7 @@ namespace form
                     for (int i = 0; i < this.apdat_.airplanes_.Size(); i++)
                     {
                         Airplane plane = (Airplane) this.apdat_.airplanes_.ElementAt(i);
-                        if ((1 < plane.durability_) && (plane.durability_ < ((plane.GetDurabilityMax(false) * 0x4b) / DLGID_TESTLIMIT)))
+                        if ((1 < plane.durability_) && (plane.durability_ < ((plane.GetDurabilityMax(false) * 0x4b) / 100)))
                         {
                             this.apdat_.ExecEvent(0xbb, plane.GetName(), new int[] { plane.GetRepairCost() });
                             return true;
@@ -864,7 +864,7 @@ namespace form
                         if (member.mercenaryExpireWait_ >= 15)
                         {
                             this.apdat_.ExecEvent(0xda, member.name_);
-                            SubForm expireForm = new SubForm(0x57);
+                            SubForm expireForm = new SubForm(SubForm.TYPE_MERCENARY_EXPIRED);
                             expireForm.chara_ = member;
                             base.Push(expireForm);
                             return true;
@@ -884,7 +884,7 @@ namespace form
                         }
                     }
                 }
-                if (!this.apdat_.CheckAlreadyEvent(0x202) && ((this.apdat_.save_.ints[0x76] == 1) && this.apdat_.Check(4L)))
+                if (!this.apdat_.CheckAlreadyEvent(0x202) && ((this.apdat_.save_.ints[AppData.SAVEI_GET_USETOOL] == 1) && this.apdat_.Check(4L)))
                 {
                     for (int i = 0; i < this.apdat_.itemData_.Length; i++)
                     {
@@ -910,7 +910,7 @@ namespace form
                         if (this.apdat_.save_.lngs[0x17] <= elapsed)
                         {
                             this.apdat_.ExecEvent(0x205, cafeItem.GetName());
-                            SubForm cafeForm = new SubForm(0x9e);
+                            SubForm cafeForm = new SubForm(SubForm.TYPE_USE_TOOL_CHARA);
                             cafeForm.mode_ = 1;
                             cafeForm.itemData_ = cafeItem;
                             cafeForm.arg1_ = 1;
@@ -921,7 +921,7 @@ namespace form
                 Vector lostAirplanes = this.apdat_.GetSalvageLostAirplanes();
                 if (lostAirplanes != null)
                 {
-                    SubForm lostForm = new SubForm(0xb5);
+                    SubForm lostForm = new SubForm(SubForm.TYPE_LOST_PLANE);
                     lostForm.ary1_ = lostAirplanes;
                     return base.Push(lostForm);
                 }
@@ -939,10 +939,10 @@ namespace form
                     }
                 }
                 this.apdat_.UpdateChallengeTicket();
-                if ((this.apdat_.save_.ints[0x77] == 1) && (this.apdat_.save_.ints[0x9f] > 0))
+                if ((this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_CLOSE] == 1) && (this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_TICKET] > 0))
                 {
-                    this.apdat_.save_.ints[0x77] = 0;
-                    this.apdat_.save_.ints[0x7d] = 0;
+                    this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_CLOSE] = 0;
+                    this.apdat_.save_.ints[AppData.SAVEI_CHALLENGE_MEDAL] = 0;
                     this.apdat_.AddPopupMessage(0, MyFormBase.LT("<co=60,100,200><0></co>の通行許可が下りました", this.apdat_.challengeArea_.name_));
                 }
                 this.keyInvalidWait_--;
@@ -1025,14 +1025,14 @@ namespace form
                             // and the bar stays at 0.
                             gain = AppData.ClampMin(nextRankPoint / 30, 1);
                         }
-                        this.apdat_.save_.ints[CURSOR_HIDE_WAIT] += gain;
+                        this.apdat_.save_.ints[40] += gain;
                         this.apdat_.save_.ints[0x29] -= gain;
                         if (nextRankPoint == -1)
                         {
-                            this.apdat_.save_.ints[CURSOR_HIDE_WAIT] = 0;
+                            this.apdat_.save_.ints[40] = 0;
                         }
                     }
-                    int oldRank = this.apdat_.save_.ints[BOTTOM_INFO_BAR];
+                    int oldRank = this.apdat_.save_.ints[24];
                     // The loop allows several rank-ups from one large gain. Each step pays that
                     // rank's cost out of the bar before RankUp changes the next cost.
                     while (true)
@@ -1042,20 +1042,20 @@ namespace form
                         {
                             break;
                         }
-                        if (requiredPoint <= this.apdat_.save_.ints[CURSOR_HIDE_WAIT])
+                        if (requiredPoint <= this.apdat_.save_.ints[40])
                         {
-                            this.apdat_.save_.ints[CURSOR_HIDE_WAIT] -= requiredPoint;
+                            this.apdat_.save_.ints[40] -= requiredPoint;
                             this.apdat_.RankUp();
                             continue;
                         }
                         break;
                     }
                     // One form reports the whole jump from the old rank to the new rank.
-                    if (oldRank < this.apdat_.save_.ints[BOTTOM_INFO_BAR])
+                    if (oldRank < this.apdat_.save_.ints[24])
                     {
-                        SubForm rankUpForm = new SubForm(0x3b);
+                        SubForm rankUpForm = new SubForm(SubForm.TYPE_RANKUP);
                         rankUpForm.value1_ = oldRank;
-                        rankUpForm.value2_ = this.apdat_.save_.ints[BOTTOM_INFO_BAR];
+                        rankUpForm.value2_ = this.apdat_.save_.ints[24];
                         return base.Push(rankUpForm);
                     }
                 }
@@ -1101,7 +1101,7 @@ namespace form
                 if (finishedFloors != null)
                 {
                     this.apdat_.ExecEvent(0x221);
-                    SubForm floorForm = new SubForm(0xba);
+                    SubForm floorForm = new SubForm(SubForm.TYPE_BUILD_FINISH);
                     floorForm.ary1_ = finishedFloors;
                     return base.Push(floorForm);
                 }
@@ -1197,8 +1197,8 @@ namespace form
                     int[] scriptIndex = this.apdat_.checkScriptIndex_;
                     bool scriptFound = false;
                     // The scan stops at the first script that is due. If that script added popups
-                    // or covered this form, scanning pauses for a random CURSOR_HIDE_WAIT to
-                    // 2*CURSOR_HIDE_WAIT-1 frames.
+                    // or covered this form, scanning pauses for a random 40 to
+                    // 79 frames.
                     for (int i = 1; (i < this.apdat_.checkScriptData_.Length) && !scriptFound; i++)
                     {
                         BaseData[] scripts = this.apdat_.checkScriptData_[i];
@@ -1209,7 +1209,7 @@ namespace form
                             {
                                 if ((popupCount != this.apdat_.popupMessages_.Size()) || !this.apdat_.IsTopForm(this))
                                 {
-                                    this.apdat_.checkScriptWait_ = CURSOR_HIDE_WAIT + Util.Random(CURSOR_HIDE_WAIT);
+                                    this.apdat_.checkScriptWait_ = 40 + Util.Random(40);
                                 }
                                 scriptFound = true;
                                 break;

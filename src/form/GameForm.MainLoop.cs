@@ -428,7 +428,7 @@ public partial class GameForm : MyFormBase, JRunnable {
 				}
 				else if (canvas_.CheckKeyPulse(33554432)) {
 					if (select_ == 0) {
-						return base.Push(new SubForm(81));
+						return base.Push(new SubForm(SubForm.TYPE_BELONGINGS));
 					}
 					if (select_ == 1 && (apdat_.airplanes_.Size() + apdat_.save_.ints[101] > 0)) {
 						return base.Push(new SubForm(19));
@@ -446,7 +446,7 @@ public partial class GameForm : MyFormBase, JRunnable {
 							floorList.Add(typeThreeFloors[j]);
 						}
 						if (floorList.Size() > 0) {
-							SubForm subForm = new SubForm(102);
+							SubForm subForm = new SubForm(SubForm.TYPE_FLOOR_INFO);
 							subForm.ary1_ = floorList;
 							return base.Push(subForm);
 						}

@@ -162,7 +162,7 @@ namespace form
 				&& distViewPlane_.state_ == 1) {
 				distViewPlane_ = null;
 			}
-			if( Util.Random(DLGID_TESTLIMIT)==0 ) {
+			if( Util.Random(100)==0 ) {
 				int okuya = -1;
 				// okuya 0 sends a plane taking off from x -20. okuya 1 lands one from x 260. With
 				// a plane already flying under script 10 or 9 and state[9] >= 6, there is a 1 in 5

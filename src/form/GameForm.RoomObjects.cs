@@ -178,7 +178,7 @@ namespace form
 				long num12 = apdat_.recruitTimeMax_ - (AppData.GetTimeMillis() - apdat_.recruitBegin_);
 				if (num12 <= 0L)
 				{
-					base.Push(new SubForm(86));
+					base.Push(new SubForm(SubForm.TYPE_RECRUIT_LIST));
 					return;
 				}
 			}

@@ -500,7 +500,7 @@ namespace form
 
 			if ((int) apdat_.save_.ints[100] >= 2 || warMedalTotal > 0)
 			{
-				SubForm s = new SubForm(140);
+				SubForm s = new SubForm(SubForm.TYPE_LOGIN_BONUS);
 				Push(s);
 			}
 
@@ -562,7 +562,7 @@ namespace form
 				if (e.type == 1)
 				{
 					apdat_.ClearTouchGuide(30);
-					Push(new SubForm(206));
+					Push(new SubForm(SubForm.TYPE_ARENA));
 				}
 				return false;
 			}

@@ -887,7 +887,7 @@ namespace form
 					// 防衛戦ダイアログ
 					if (apdat_.battleArenaResult_ != -1 && apdat_.battleArenaTeam_ != null)
 					{
-						dialogArenaResult_ = new SubForm(205);
+						dialogArenaResult_ = new SubForm(SubForm.TYPE_ARENA_RESULT);
 						dialogArenaResult_.arenaLog_ = log;
 						dialogArenaResult_.arenaTeam_ = apdat_.battleArenaTeam_;
 					}
@@ -901,7 +901,7 @@ namespace form
 			apdat_.battleArenaResult_ = -1;
 			if ((int) apdat_.save_.ints[163] == 1)
 			{
-				apdat_.save_.ints[161]++;
+				apdat_.save_.ints[AppData.SAVEI_ARENA_COUNT]++;
 			}
 			apdat_.save_.ints[163] = (SecureInt) 0;
 			if (disableArenaAutoSave)

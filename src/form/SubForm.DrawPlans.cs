@@ -19,28 +19,28 @@ namespace form {
 	/// </summary>
 	private void _draw4b(Graphics g) {
 		if (type_ == TYPE_POWERUP_CHARA_PLAN) {
-			int[] pos = DrawWindow(g, 218, TYPE_DIALOG_MEDAL + data.Character.MAIN_STATUS.Length * 2,
+			int[] pos = DrawWindow(g, 218, 161 + data.Character.MAIN_STATUS.Length * 2,
 				LT("特別指導"), 8, 24, 21, 4);
 			int x = pos[9] + 10;
 			int my = GetBoxHeaderY(pos[6]);
 			my = GetBoxHeaderY(pos[6]);
 			x = pos[9] + 8;
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			g.SetColor(60, 100, 200);
 			g.DrawString(LT("鍛えたい能力へ割り振りましょう"), 120, my, 2);
 			int tx = pos[6] + 8;
 			int ox = pos[9] + 10;
 			int h = 21;
-			int sx = TYPE_LOGIN_BONUS;
+			int sx = 140;
 			g.SetColor(AppData.COLOR_LINE);
 			g.DrawLine(sx, pos[6] + 4, sx, pos[8] - 5, 1);
 			for (int i = 0; i < data.Character.MAIN_STATUS.Length; ++i) {
 				int item = data.Character.MAIN_STATUS[i];
 				apdat_.DrawPowerupGauge(g, ox, tx + 12 + 1, sx - 8 - ox, chara_, item);
-				apdat_.resCom_.DrawSeb(g, (float)ox, (float)(tx - 1), TYPE_RECRUIT_LIST, data.Character.STATUSICONS[item]);
-				g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+				apdat_.resCom_.DrawSeb(g, (float)ox, (float)(tx - 1), 86, data.Character.STATUSICONS[item]);
+				g.SetColor(60, 100, 200);
 				g.DrawString(data.Character.STATUSNAME[item], ox + 18, tx);
-				apdat_.DrawNumImage(g, 35, chara_.GetStatus(item), ox + TYPE_ANALYZE, tx + 1, 0, 4);
-				apdat_.DrawNumImage(g, TYPE_CONTACT, chara_.powerupStatus_[item], sx - 8, tx + 4, 0, 4);
+				apdat_.DrawNumImage(g, 35, chara_.GetStatus(item), ox + 77, tx + 1, 0, 4);
+				apdat_.DrawNumImage(g, 167, chara_.powerupStatus_[item], sx - 8, tx + 4, 0, 4);
 				int x2 = 28;
 				// The allotment counter sits at the window's right edge; px is its left side and
 				// x2 its width, so the decrease arrow goes left of it and the increase arrow right
@@ -52,7 +52,7 @@ namespace form {
 					g.SetColor(AppData.COLOR_SELECT_BG);
 					g.FillRect(px, py - 1, x2, 14);
 				}
-				apdat_.resCom_.DrawSebAnchor(g, sx + 8, py, TYPE_CHOOSE_PARTS_SE, 0);
+				apdat_.resCom_.DrawSebAnchor(g, sx + 8, py, 106, 0);
 				// The decrease arrow is only offered while this status already holds at least one
 				// allotted point, so the count cannot be taken below zero.
 				if (0 < list1_[item]) {
@@ -79,7 +79,7 @@ namespace form {
 				sum += list1_[i];
 			}
 			if (sum == 0) {
-				g.SetColor(TYPE_DECORATION_INFO, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+				g.SetColor(128, 128, 128);
 			} else {
 				g.SetColor(30, 30, 30);
 			}
@@ -97,7 +97,7 @@ namespace form {
 				return;
 			}
 
-			int[] pos = DrawWindow(g, 218, TYPE_BUILD_FINISH, LT("特別指導"), 8, 8, 8, 0);
+			int[] pos = DrawWindow(g, 218, 186, LT("特別指導"), 8, 8, 8, 0);
 			int x = pos[9] + 10;
 			int my = GetBoxHeaderY(pos[6]);
 			my = GetBoxHeaderY(pos[6]);
@@ -107,9 +107,9 @@ namespace form {
 			int bgX = pos[9];
 			int bgY = pos[6];
 			int bgW = pos[10];
-			int bgH = TYPE_LVUP_TECHNOLOGY_CONFIRM;
+			int bgH = 80;
 			g.SetClip(bgX, bgY, bgW, bgH);
-			int groundY = bgY + bgH + TYPE_PHOTO_BONUS;
+			int groundY = bgY + bgH + 176;
 			// list1_[0] is the scroll distance shared by every parallax layer. Each layer draws
 			// its sprites starting one sprite width left of the box so that no gap shows at the
 			// left edge while scrolling.
@@ -121,21 +121,21 @@ namespace form {
 				apdat_.resRunway_.DrawSeb(g, dx, bgY + bgH, 0, 0);
 			}
 			sebW = apdat_.resRunway_.seb[3].GetBoundingRect(0)[2];
-			int layerBase = TYPE_MEDAL_SHOP2;
+			int layerBase = 67;
 			// scroll % sebW wraps the ground tile offset; for example, with scroll 130 and sebW 64
 			// the first tile starts at bgX - 2 - 64.
 			for (dx = bgX - scroll % sebW - sebW; dx < bgX + bgW; dx += sebW) {
 				apdat_.resRunway_.DrawSeb(g, dx, groundY, 3, 0);
 			}
-			// Layers further back move slower. The offset is scroll * speed / TYPE_PAWN_SHOP, so a
-			// layer with speed 50 moves at half the ground rate when TYPE_PAWN_SHOP is 100, and
+			// Layers further back move slower. The offset is scroll * speed / 100, so a
+			// layer with speed 50 moves at half the ground rate, and
 			// layers 0 to 2 are also raised to sit higher in the scene.
 			for (int layer = 0; layer < 5; ++layer) {
-				int speed = TYPE_PAWN_SHOP;
+				int speed = 100;
 				dy = groundY - layerBase;
 				if (layer == 0) {
 					speed = 20;
-					dy -= TYPE_SKILL_CHARA;
+					dy -= 52;
 				} else if (layer == 1) {
 					speed = 25;
 					dy -= 40;
@@ -146,7 +146,7 @@ namespace form {
 					speed = 50;
 					dy -= 20;
 				} else if (layer == 4) {
-					speed = TYPE_PAWN_SHOP;
+					speed = 100;
 				}
 				sebW = apdat_.resRunway_.seb[4].GetBoundingRect(layer)[2];
 				// Layer 3 tiles are spaced 40 pixels wider than the sprite, which leaves gaps
@@ -154,7 +154,7 @@ namespace form {
 				if (layer == 3) {
 					sebW += 40;
 				}
-				for (dx = bgX - scroll * speed / TYPE_PAWN_SHOP % sebW - sebW; dx < bgX + bgW; dx += sebW) {
+				for (dx = bgX - scroll * speed / 100 % sebW - sebW; dx < bgX + bgW; dx += sebW) {
 					apdat_.resRunway_.DrawSeb(g, dx, dy, 4, layer);
 				}
 			}
@@ -185,7 +185,7 @@ namespace form {
 			// The scene is clipped to the background box; the clip must be cleared before the
 			// frame and the overlay are drawn outside it.
 			g.ClearClip();
-			g.SetColor(TYPE_REPAIR_FINISH, 19, 21);
+			g.SetColor(71, 19, 21);
 			g.DrawRect2(bgX - 1, bgY - 1, bgW + 2, bgH + 2);
 			if (mode_ >= 1) {
 				dy = bgY + 7;
@@ -194,7 +194,7 @@ namespace form {
 						// In mode 1 the gain label rises from 40 pixels below its resting place,
 						// overshoots by 10 during the first 10 frames, then settles over the next
 						// 5.
-						dy = Graph.Easing(dy + 40, dy - 10, 10, frame_, TYPE_LVUP_TECHNOLOGY_CONFIRM);
+						dy = Graph.Easing(dy + 40, dy - 10, 10, frame_, 80);
 					} else {
 						dy = Graph.Easing(dy - 10, dy, 5, frame_ - 10, -80);
 					}
@@ -206,13 +206,13 @@ namespace form {
 					if (mode_ == 2 && frame_ >= 5 && list1_[4] != list1_[3]) {
 						gy -= frame_ % 2 * 2;
 					}
-					apdat_.resCom_.DrawSebAnchor(g, charaX - 2, gy, TYPE_CHOOSE_PARTS_SE, 0, 4);
+					apdat_.resCom_.DrawSebAnchor(g, charaX - 2, gy, 106, 0, 4);
 					apdat_.DrawNumImage(g, 38, gain, charaX, gy, 0, 0);
 				}
 				if (mode_ == 3) {
 					int effectFrame = frame_ / 2;
-					if (effectFrame < apdat_.resEffect_.seb[TYPE_BELL_FIELD].GetMaxFrame()) {
-						apdat_.resEffect_.DrawSeb(g, charaX, dy + 5, TYPE_BELL_FIELD, effectFrame);
+					if (effectFrame < apdat_.resEffect_.seb[127].GetMaxFrame()) {
+						apdat_.resEffect_.DrawSeb(g, charaX, dy + 5, 127, effectFrame);
 					}
 				}
 				// qlist2_[8] stores where the gain label sits, and qlist2_[item] stores each
@@ -229,7 +229,7 @@ namespace form {
 				int item = data.Character.MAIN_STATUS[i];
 				int[] area = apdat_.GetEvenlyDivisionArea(pos[9] + 5, pos[7] - 5, 0, i, data.Character.MAIN_STATUS.Length);
 				int iy = dy;
-				apdat_.resCom_.DrawSebAnchor(g, area[2], iy - 1, TYPE_RECRUIT_LIST, data.Character.STATUSICONS[item], 2);
+				apdat_.resCom_.DrawSebAnchor(g, area[2], iy - 1, 86, data.Character.STATUSICONS[item], 2);
 				qlist2_[item][0] = area[2];
 				qlist2_[item][1] = iy + 5;
 				iy += 16;
@@ -259,21 +259,21 @@ namespace form {
 				// effect sprite stops once its last frame has passed.
 				if (qlist1_[item][1] != 0) {
 					int effectFrame = qlist1_[item][1] - 1;
-					if (effectFrame < apdat_.resCom_.seb[TYPE_INVENTORY_SELECT].GetMaxFrame()) {
-						apdat_.resCom_.DrawSeb(g, qlist2_[item][0], qlist2_[item][1], TYPE_INVENTORY_SELECT, effectFrame);
+					if (effectFrame < apdat_.resCom_.seb[78].GetMaxFrame()) {
+						apdat_.resCom_.DrawSeb(g, qlist2_[item][0], qlist2_[item][1], 78, effectFrame);
 					}
 				}
 				if (qlist1_[item][3] != 0 && qlist1_[item][3] < 5) {
 					apdat_.resCom_.DrawSebAnchor(g, area[2],
-						pos[8] - 20 - AppData.ClampMax(qlist1_[item][3] - 1, 2), TYPE_TARGET_SELECT, 0, 2);
+						pos[8] - 20 - AppData.ClampMax(qlist1_[item][3] - 1, 2), 54, 0, 2);
 				}
 			}
 			// Each ary1_ entry is an int[] whose elements [1] and [2] are the screen x and y of a
 			// flying sprite that animates in step with loopCounter_.
 			for (int i = 0; i < ary1_.Size(); ++i) {
 				int[] bullet = (int[])ary1_.ElementAt(i);
-				apdat_.resBullet_.DrawSebAnchor(g, bullet[1], bullet[2], TYPE_DYMMY2,
-					loopCounter_ % apdat_.resBullet_.seb[TYPE_DYMMY2].GetMaxFrame(), 34);
+				apdat_.resBullet_.DrawSebAnchor(g, bullet[1], bullet[2], 58,
+					loopCounter_ % apdat_.resBullet_.seb[58].GetMaxFrame(), 34);
 			}
 			my = pos[8] - 20;
 			if (mode_ == 5) {
@@ -288,7 +288,7 @@ namespace form {
 				} else {
 					message = LT("能力が大幅にアップしました!!");
 				}
-				g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+				g.SetColor(60, 100, 200);
 				g.DrawString(message, 120, my, 2);
 				apdat_.resCom_.seb[42].Frame();
 				apdat_.resCom_.seb[42].Draw(g, pos[7] - 5, pos[8] + 5, apdat_.resCom_.img, -1);
@@ -297,13 +297,13 @@ namespace form {
 			// closes it.
 			surface.GameView.AddTouch(2);
 		} else if (type_ == TYPE_LUNCH_SELECT) {
-			int[] pos = DrawWindow(g, 218, TYPE_DIALOG_INSTALL, LT("お弁当の選択"), 8, 24, 21, 4);
+			int[] pos = DrawWindow(g, 218, 192, LT("お弁当の選択"), 8, 24, 21, 4);
 			int x = pos[9] + 10;
 			int my = GetBoxHeaderY(pos[6]);
 			DrawScroll(g, pos, list1_.Length, 5, 0, 0x20000);
 			int h = 17;
 			apdat_.DrawResident(g, pos[9] + 8, my + 14, 1, 1, apdat_.characters_[5]);
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			g.SetColor(60, 100, 200);
 			g.DrawString(LT("どれを持っていきますか？"), 120, my, 2);
 			my = pos[6] + 8;
 			// Five rows are shown starting at scrollValue_; the loop stops early at the end of the
@@ -342,7 +342,7 @@ namespace form {
 						}
 						g.DrawString(LT("選択中"), pos[7] - 10, my, 4);
 					} else if (item.state_ == 4) {
-						g.SetColor(TYPE_DECORATION_INFO, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+						g.SetColor(128, 128, 128);
 						g.DrawString(LT("準備中"), pos[7] - 10, my, 4);
 					} else if (value3_ == 0) {
 						long price = item.GetPrice();
@@ -383,23 +383,23 @@ namespace form {
 					Graphics.GetColorOfRGB(30, 30, 30), 4, 34);
 			}
 			my = GetBoxFooterY(pos[8]);
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			g.SetColor(60, 100, 200);
 			g.DrawString(LT("タッチで設定します"), 120, my, 2);
 		} else if (type_ == TYPE_FIGHTER_STATUS) {
-			int[] pos = DrawWindow(g, 218, TYPE_BUILD_FINISH, LT("機体の状態"), 8, 24, 21, 4, page_, fighters_.Length);
+			int[] pos = DrawWindow(g, 218, 186, LT("機体の状態"), 8, 24, 21, 4, page_, fighters_.Length);
 			int my = GetBoxHeaderY(pos[6]);
 			// The name, parts, plane header and pilot come from fighters_[page_], while the 3D
 			// view uses fighter_.
 			Fighter fighter = fighters_[page_];
 			Airplane airplane = fighter.airplane_;
 			data.Character pilot = fighter.pilot_;
-			apdat_.resCom_.DrawSeb(g, pos[9], my - 1, TYPE_ADD_FLOOR, airplane.GetPlaneType());
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			apdat_.resCom_.DrawSeb(g, pos[9], my - 1, 118, airplane.GetPlaneType());
+			g.SetColor(60, 100, 200);
 			g.DrawText(airplane.GetName(), pos[9] + 20, my, 95, 0);
 			if (fighter != null) {
 				for (int i = 0; i < fighter.airplane_.parts_[1].Length; ++i) {
 					Parts parts = fighter.airplane_.parts_[1][i];
-					int px = TYPE_EQUIP_ITEM + i * 23;
+					int px = 150 + i * 23;
 					apdat_.DrawIconMagazine(g, px, my - 2, parts, true, true, true, null);
 				}
 			}
@@ -409,7 +409,7 @@ namespace form {
 			// 機体表示
 			int vx = pos[9] + 3;
 			int vy = pos[6] + 3;
-			int vw = TYPE_PAWN_SHOP;
+			int vw = 100;
 			int vh = 46;
 			viewport_.SetViewportRect(vx, vy, vw, vh);
 			int[] view = viewport_.GetViewRect();
@@ -435,7 +435,7 @@ namespace form {
 			int sx = vx + vw + 8;
 			int sy = vy + 8;
 			apdat_.DrawHuman(g, sx + 8, sy + 12, 1, 2, pilot, 0, 0, -1);
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			g.SetColor(60, 100, 200);
 			g.DrawText(pilot.name_, sx + 20, sy, 72, 0);
 			sy += 18;
 			for (int i = 0; i < 2; ++i) {
@@ -458,9 +458,9 @@ namespace form {
 			sx = pos[9] + 10;
 			sy = vy + vh + 8;
 			if (fighter.enchants_.Size() == 0) {
-				g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+				g.SetColor(60, 100, 200);
 				TextLayout.Draw(g, LT("強化・弱体化の情報が\nここには表示されます"), pos[9], sy, pos[10], 28,
-					Graphics.GetColorOfRGB(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST), 4, 2);
+					Graphics.GetColorOfRGB(60, 100, 200), 4, 2);
 			}
 			for (int i = scrollValue_; i < scrollValue_ + 4; ++i) {
 				if (i >= fighter.enchants_.Size()) {
@@ -493,7 +493,7 @@ namespace form {
 				g.DrawString(name, sx + 20, sy);
 				if (enchant.turn_ != -1) {
 					if (select_ != i) {
-						g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+						g.SetColor(60, 100, 200);
 					}
 					// Remaining turns are hidden for harmful skill enchants. The Japanese-only
 					// "残り" prefix is placed 34 pixels to the left of the turn label.
@@ -513,7 +513,7 @@ namespace form {
 			}
 			my = GetBoxFooterY(pos[8]);
 			if (select_ < fighter.enchants_.Size()) {
-				g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+				g.SetColor(60, 100, 200);
 				// 選択中の効果を外した時との差分
 				Fighter.Enchant enchant = (Fighter.Enchant)fighter.enchants_.ElementAt(select_);
 				fighter.enchants_.RemoveElementAt(select_);
@@ -564,20 +564,20 @@ namespace form {
 			// pixels taller instead.
 			if (type_ == TYPE_ARENA_PLAN) {
 				winW = 248;
-				winH = TYPE_BUILD_FINISH;
+				winH = 186;
 				title = LT("対戦準備");
 				titleOffset = 0;
 				if (enableInventory_) {
-					winH += TYPE_ADVENTURE_RESULT;
+					winH += 64;
 				}
 			}
 			int[] pos = DrawWindow(g, winW, winH - 1, title, titleOffset, 17, 21, 4);
 			int x = pos[9] + 10;
 			int chU = GetBoxHeaderY(pos[6]);
-			g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+			g.SetColor(60, 100, 200);
 			g.DrawString(LT("機体・ﾊﾟｲﾛｯﾄをﾀｯﾁして編成しましょう"), 120, chU + 3, 2);
 			chU = pos[6] + 5;
-			int hangerH = TYPE_POWERUP_CHARA_PLAN;
+			int hangerH = 90;
 			if (type_ == TYPE_ARENA_PLAN && !enableInventory_) {
 				hangerH += 13;
 			}
@@ -611,9 +611,9 @@ namespace form {
 				int cT = chU;
 				int hy = chU + hangerH;
 				g.SetClip(iX + 1, cT + 1, ibX - iX - 2, hy - cT - 2);
-				int scale = TYPE_LVUP_TECHNOLOGY_CONFIRM;
+				int scale = 80;
 				if (columns <= 2) {
-					scale = TYPE_PAWN_SHOP;
+					scale = 100;
 				}
 				int hs2 = hy - 25;
 				DrawHanger(g, iX, cT, ibX - iX, hy - cT, hs2, scale / 100f, false);
@@ -621,7 +621,7 @@ namespace form {
 					apdat_.DrawAirplane(g, iX + (ibX - iX) / 2 + 4, hs2, 0, 2, j, 0, (data.Character)null, 3, scale, true, 0, false);
 				}
 				if (selects_[0] == i && selects_[1] == 0) {
-					g.SetRenderMode(1, TYPE_ADVENTURE_RESULT, TYPE_DIALOG_MONEY);
+					g.SetRenderMode(1, 64, 191);
 					g.SetColor(AppData.COLOR_SELECT_BG);
 					g.FillRect(iX, cT, ibX - iX, hy - cT);
 					g.SetRenderMode();
@@ -636,19 +636,19 @@ namespace form {
 				// status
 				int px = iX;
 				int py = cT;
-				g.SetRenderMode(1, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+				g.SetRenderMode(1, 128, 128);
 				g.SetColor(0, 0, 0);
 				g.FillRect(px, py, pw, ph);
 				g.SetRenderMode();
 				g.SetColor(255, 255, 240);
 				g.DrawRect2(px, py, pw, ph);
 				if (j != null) {
-					apdat_.resCom_.DrawSeb(g, px + 1, py + 1, TYPE_ADD_FLOOR, j.GetPlaneType());
+					apdat_.resCom_.DrawSeb(g, px + 1, py + 1, 118, j.GetPlaneType());
 					apdat_.DrawDurabilityGauge(g, px + pw + 1, cT + 2, ibX - 2 - (px + pw + 1), j, true);
 				}
 
 				if (selects_[0] == i && selects_[1] == 0) {
-					g.SetRenderMode(1, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+					g.SetRenderMode(1, 128, 128);
 					g.SetColor(AppData.COLOR_SELECT_BG);
 					g.FillRect(px + 1, py + 1, pw - 2, ph - 2);
 					g.SetRenderMode();
@@ -660,7 +660,7 @@ namespace form {
 				int ci = 26;
 				int cx = iX;
 				int cy = hy - ci;
-				g.SetRenderMode(1, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+				g.SetRenderMode(1, 128, 128);
 				g.SetColor(0, 0, 0);
 				g.FillRect(cx, cy, cw, ci);
 				g.SetRenderMode();
@@ -672,7 +672,7 @@ namespace form {
 					g.PopClip();
 				}
 				if (selects_[0] == i && selects_[1] == 1) {
-					g.SetRenderMode(1, TYPE_DECORATION_INFO, TYPE_DECORATION_INFO);
+					g.SetRenderMode(1, 128, 128);
 					g.SetColor(AppData.COLOR_SELECT_BG);
 					g.FillRect(cx + 1, cy + 1, cw - 2, ci - 2);
 					g.SetRenderMode();
@@ -709,7 +709,7 @@ namespace form {
 						j == null || j2 >= j.parts_[1].Length ? null : j.parts_[1][j2], true, true, true, null);
 				}
 				if (j != null) {
-					surface.GameView.AddTouch(g, 3, rx + 2 - 1, ry + 2 - 1, TYPE_REINFORCE_CONFIRM, 19, 0xF0000 | BitUtil.Join((sbyte)i, (sbyte)0), TouchOption.Create(0x800).Margin(0, 0, 0, 0).Keys(33554432));
+					surface.GameView.AddTouch(g, 3, rx + 2 - 1, ry + 2 - 1, 63, 19, 0xF0000 | BitUtil.Join((sbyte)i, (sbyte)0), TouchOption.Create(0x800).Margin(0, 0, 0, 0).Keys(33554432));
 				}
 				// The top-centre of each slot is saved so the warning bubbles can be drawn in a
 				// second pass above every slot.
@@ -734,11 +734,11 @@ namespace form {
 			}
 			if (pilotGuide != null) {
 				apdat_.resCom_.DrawSeb(g, pilotGuide[0], pilotGuide[1],
-					TYPE_ARENA_RESULT, 0);
+					205, 0);
 			}
 			if (hangerGuide != null) {
 				apdat_.resCom_.DrawSeb(g, hangerGuide[0], hangerGuide[1],
-					TYPE_ARENA_RESULT, 1);
+					205, 1);
 			}
 			chU += hangerH + 8 + 12 + 14;
 			if (enableInventory_) {
@@ -746,8 +746,8 @@ namespace form {
 				// サイズ
 				int w50 = (int)(14 * sc + 0.01f);
 				int w51 = w50 + 5;
-				int w52 = apdat_.resGame_.seb[TYPE_LOGIN_NEWS].GetBoundingRect(0)[2] / 2;
-				int w53 = apdat_.resGame_.seb[TYPE_LOGIN_NEWS].GetBoundingRect(1)[2] / 2;
+				int w52 = apdat_.resGame_.seb[96].GetBoundingRect(0)[2] / 2;
+				int w53 = apdat_.resGame_.seb[96].GetBoundingRect(1)[2] / 2;
 				// The two half-scale labels divide the leftover width into three equal gaps: left,
 				// between, and right.
 				int w54 = (pos[10] - (w52 + w53)) / 3;
@@ -764,7 +764,7 @@ namespace form {
 						w58 = pos[7] - w54 - w57;
 					}
 					g.PushMatrix(Matrix.Scale(0.5f, 0.5f, 0, 0));
-					apdat_.resGame_.DrawSebAnchor(g, w58 + w57 / 2, w55 - 5, TYPE_LOGIN_NEWS, wj, 2);
+					apdat_.resGame_.DrawSebAnchor(g, w58 + w57 / 2, w55 - 5, 96, wj, 2);
 					g.PopMatrix();
 					int w59 = w55 + 15;
 					if (wj == 0) {
@@ -871,7 +871,7 @@ namespace form {
 										(sbyte)2), TouchOption.Create(0x880));
 						} else {
 							g.PushFont(8);
-							g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+							g.SetColor(60, 100, 200);
 							g.DrawString(LT("準備中"), w62 + w50 / 2,
 								w59 + w50 / 2 + 1, 34);
 							g.PopFont();
@@ -905,10 +905,10 @@ namespace form {
 					g.SetColor(30, 30, 30);
 					g.DrawString("--", 85, chU, 4);
 				} else {
-					apdat_.DrawNumImage(g, depCost <= apdat_.save_.ints[25] ? TYPE_COMPOSE_EXECUTE : TYPE_CHALLENGE_AREA, depCost, 85, chU + 1, 0, 4);
+					apdat_.DrawNumImage(g, depCost <= apdat_.save_.ints[25] ? 164 : 165, depCost, 85, chU + 1, 0, 4);
 				}
 				// お金
-				g.SetColor(TYPE_NEW_FIELD, TYPE_PAWN_SHOP, TYPE_TRIAL_LIST);
+				g.SetColor(60, 100, 200);
 				g.DrawString(LT("費用"), 110, chU);
 				long cost = 0;
 				// The cost is the stage's departure fee, plus the lunch only when it is bought
@@ -958,9 +958,9 @@ namespace form {
 				| BitUtil.Join((sbyte)0, (sbyte)3), TouchOption.Create(2));
 		} else if (type_ == TYPE_LOGIN_NEWS) {
 			// value1_ 0 marks the first pass. The text is laid out once to measure it, and the
-			// window height is then set to 233 minus the unused space, capped at TYPE_LOTTERY_SELECT.
+			// window height is then set to 233 minus the unused space, capped at 73.
 			if (value1_ == 0) {
-				int[] sizePos = DrawWindow(g, TYPE_TECHNOLOGY_LVUP, 233, "", 8, 8, 21, 16);
+				int[] sizePos = DrawWindow(g, 222, 233, "", 8, 8, 21, 16);
 				int sizeW = sizePos[10] - 20;
 				int sizeH = sizePos[11] - 16;
 				// The text area is fitted to whole 14-pixel lines plus 10; for example, a height
@@ -981,7 +981,7 @@ namespace form {
 				if (lay > textLay_.GetRenderingHeight()) {
 					value1_ = value1_
 						- AppData.Clamp(lay
-							- textLay_.GetRenderingHeight(), 0, TYPE_LOTTERY_SELECT);
+							- textLay_.GetRenderingHeight(), 0, 73);
 				}
 				// The measuring layout is thrown away so that mode 1 builds a new one to fit the
 				// final, smaller window.
@@ -989,8 +989,8 @@ namespace form {
 			}
 			// The window opens over 5 frames, from width 18 and one tenth of the height up to full
 			// size.
-			int w = Graph.Easing(18, TYPE_TECHNOLOGY_LVUP, 5, frame_, TYPE_LVUP_TECHNOLOGY_CONFIRM);
-			int depH = Graph.Easing(value1_ / 10, value1_, 5, frame_, TYPE_LVUP_TECHNOLOGY_CONFIRM);
+			int w = Graph.Easing(18, 222, 5, frame_, 80);
+			int depH = Graph.Easing(value1_ / 10, value1_, 5, frame_, 80);
 			int[] depPos = DrawWindow(g, w, depH, LT("おしらせ"), 8, 8, 21, 4);
 			int depX = depPos[9] + 10;
 			int depU = GetBoxHeaderY(depPos[6]);
@@ -1006,7 +1006,7 @@ namespace form {
 					textLay_ = new kairo.unity.ui.TextLayout(false, false);
 					textLay_.SetSize(textW, textH);
 					textLay_
-						.SetColor(Graphics.GetColorOfRGB(37, 35, TYPE_TARGET_SELECT));
+						.SetColor(Graphics.GetColorOfRGB(37, 35, 54));
 					textLay_.SetFontSize(10);
 					textLay_.SetLineSpace(4);
 					textLay_.SetAnchor(2);

@@ -236,7 +236,7 @@ namespace form
 								StageData sd = apdat_.stageData_ [list1_ [page_]];
 								int w = 7;
 								int h = 6;
-								int x = TYPE_MARKET_RIREKI;
+								int x = 153;
 								int y = ((type_ == TYPE_CHALLENGE_AREA ? 14 : 5) * h + 4);
 								int base_left = -w / 2 + 2;
 								int base_top = -h + 3;
@@ -248,11 +248,11 @@ namespace form
 								if (type_ == TYPE_RATING_UP || type_ == TYPE_ENDING) {
 										int loser = 4;
 										kairo.unity.ui.ResourceManager res = resEvents_ [loser];
-										int wx = TYPE_TOWN_SHOP;
+										int wx = 66;
 										int baseX = 0;
 										int baseY = 0;
-										int w = TYPE_KIYAKU;
-										int h = TYPE_LVUP_TECHNOLOGY_CONFIRM + wx;
+										int w = 225;
+										int h = 80 + wx;
 										res.seb [0].DrawFrame (g, baseX, baseY + wx, resEvents_ [loser].img, 0, -1);
 										int cx = baseX + w / 2;
 										int cy = baseY + h - 19;
@@ -262,7 +262,7 @@ namespace form
 														// A negative frame in args[3] hides the effect. The
 														// effect frame advances at half the stored rate.
 														if (args [3] >= 0) {
-																apdat_.resEffect_.DrawSeb (g, baseX + w / 2 + args [1], baseY + args [2], TYPE_ARENA_CHARA_INFO + args [0], args [3] / 2);
+																apdat_.resEffect_.DrawSeb (g, baseX + w / 2 + args [1], baseY + args [2], 75 + args [0], args [3] / 2);
 														}
 												}
 										}
@@ -301,7 +301,7 @@ namespace form
 																		} else {
 																				if (mode == 1) {
 																						if (c.id_ == 0) {
-																								apdat_.resGame_.DrawSeb (g, px, py, TYPE_LOTTERY_SELECT, form / 3 % 2);
+																								apdat_.resGame_.DrawSeb (g, px, py, 73, form / 3 % 2);
 																						} else {
 																								if (c.id_ == 20) {
 																										res.DrawSeb (g, px, py, 5, 7 + form / 3 % 2);
@@ -361,7 +361,7 @@ namespace form
 														res.DrawSeb (g, baseX + w / 2, cy2, 1 + q [0], q [1]);
 												}
 										}
-										g.SetColor (TYPE_REPAIR_FINISH, 19, 21);
+										g.SetColor (71, 19, 21);
 										g.DrawRect2 (baseX, baseY, w, h);
 								} else {
 										if (type_ == TYPE_ACQUIRE_DECORATION) {
@@ -370,8 +370,8 @@ namespace form
 												kairo.unity.ui.ResourceManager res = resEvents_ [loser];
 												int baseX = 0;
 												int baseY = 0;
-												int w = TYPE_KIYAKU;
-												int h = TYPE_LVUP_TECHNOLOGY_CONFIRM;
+												int w = 225;
+												int h = 80;
 												// The offscreen image is drawn first as the
 												// background under the frame art.
 												g.DrawImage (offscreen_.Image, baseX, baseY, 0, 0, w, h);
@@ -399,7 +399,7 @@ namespace form
 																				apdat_.DrawResident (g, px, py, 2, form / 11 % 2, c);
 																		} else {
 																				if (type == 1) {
-																						apdat_.resGame_.DrawSeb (g, px, py, TYPE_LOTTERY_SELECT, form / 3 % 2);
+																						apdat_.resGame_.DrawSeb (g, px, py, 73, form / 3 % 2);
 																				}
 																		}
 																}
@@ -509,8 +509,8 @@ namespace form
 														int acqFrame = frame_ - 5;
 														if (acqFrame >= 0) {
 																int cx2 = baseX + w / 2;
-																int cy2 = baseY + h / 2 - 12 - Graph.Easing (0, 10, 5, acqFrame, TYPE_LVUP_TECHNOLOGY_CONFIRM);
-																int alpha = Graph.Easing (0, 255, 3, acqFrame, TYPE_LVUP_TECHNOLOGY_CONFIRM);
+																int cy2 = baseY + h / 2 - 12 - Graph.Easing (0, 10, 5, acqFrame, 80);
+																int alpha = Graph.Easing (0, 255, 3, acqFrame, 80);
 																// Blending is switched on only while partly
 																// transparent, and is always reset after drawing.
 																if (alpha < 255) {
@@ -535,17 +535,17 @@ namespace form
 																res.DrawSeb (g, baseX + w / 2, cy2, 1 + q [0], q [1]);
 														}
 												}
-												g.SetColor (TYPE_REPAIR_FINISH, 19, 21);
+												g.SetColor (71, 19, 21);
 												g.DrawRect2 (baseX, baseY, w, h);
 										} else {
 												if (type_ == TYPE_TECHNOLOGY_LVUP) {
-														int w = TYPE_GUEST;
-														int h = TYPE_ANALYZE_ITEM;
+														int w = 177;
+														int h = 152;
 														int baseX = w / 2;
-														int baseY = TYPE_TOWN_SHOP;
+														int baseY = 66;
 														FloorData fd = apdat_.floorData_ [3];
-														apdat_.resHangar_.DrawSeb (g, baseX - TYPE_ADVENTURE_PLAN, baseY - TYPE_LOTTERY - TYPE_LVUP_TECHNOLOGY_CONFIRM, 1, 0);
-														apdat_.resHangar_.DrawSeb (g, baseX - TYPE_ADVENTURE_PLAN, baseY - TYPE_LOTTERY, 1, 0);
+														apdat_.resHangar_.DrawSeb (g, baseX - 61, baseY - 70 - 80, 1, 0);
+														apdat_.resHangar_.DrawSeb (g, baseX - 61, baseY - 70, 1, 0);
 														// The floor animation is driven by loopCounter_ and
 														// steps every 10 loops, wrapping at its frame count.
 														int frame = loopCounter_ / 10 % apdat_.resHangar_.seb [fd.seb_].GetMaxFrame ();
@@ -558,7 +558,7 @@ namespace form
 														apdat_.DrawResident (g, baseX, py, 2, apdat_.GetResidentBodyFrame (0, sf), apdat_.characters_ [7]);
 														apdat_.DrawHuman (g, baseX + 40, py, 6, apdat_.GetBodyFrame (6, sf), apdat_.GetLeader ());
 														int td = Graph.Easing (0, 255, 3, frame_, 0);
-														int ty = py - 35 - Graph.Easing (0, 15, 8, frame_, TYPE_LVUP_TECHNOLOGY_CONFIRM);
+														int ty = py - 35 - Graph.Easing (0, 15, 8, frame_, 80);
 														g.SetRenderMode (1, td, 255 - td);
 														apdat_.resCom_.DrawSebAnchor (g, baseX, ty, 9, technology_.icon_, 2);
 														g.SetRenderMode ();
@@ -566,12 +566,12 @@ namespace form
 																frame = (frame_ - 10) / 2;
 																// The burst effect runs at half speed from frame 10
 																// and stops drawing after its last frame.
-																if (frame < apdat_.resEffect_.seb [TYPE_BELL_FIELD].GetMaxFrame ()) {
-																		apdat_.resEffect_.DrawSeb (g, baseX, ty + 8, TYPE_BELL_FIELD, frame);
+																if (frame < apdat_.resEffect_.seb [127].GetMaxFrame ()) {
+																		apdat_.resEffect_.DrawSeb (g, baseX, ty + 8, 127, frame);
 																}
 														}
 														if (frame_ > 19) {
-																apdat_.DrawSebShine (g, baseX, ty - 4 - Graph.Easing (0, 3, 3, frame_ - 19, TYPE_LVUP_TECHNOLOGY_CONFIRM), apdat_.resCom_.seb [11], 0, loopCounter_);
+																apdat_.DrawSebShine (g, baseX, ty - 4 - Graph.Easing (0, 3, 3, frame_ - 19, 80), apdat_.resCom_.seb [11], 0, loopCounter_);
 														}
 														if (ary1_ != (Vector)null) {
 																for (int i = 0; i < ary1_.Size (); i++) {

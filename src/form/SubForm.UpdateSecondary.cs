@@ -171,25 +171,25 @@ namespace form {
 				}
 			} else if (type_ == TYPE_SALVAGE) {
 				// サルベージ
-				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 					// The debug key jumps the salvage animation to its ready frame, 17.
 					frame_ = 17;
 				}
 				if (frame_ >= 17) {
 					apdat_.resCom_.seb[42].Frame();
-					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
+					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64))) {
 						select_++;
 						if (select_ >= ary1_.Size()) {
 							// Events 462 and 593 are each run only once, for the first salvaged
-							// plane. Which one runs depends on whether the TYPE_WORK_SPEEDUP event
+							// plane. Which one runs depends on whether event 98
 							// has already happened.
 							if (!apdat_.CheckAlreadyEvent(462) && !apdat_.CheckAlreadyEvent(593)) {
 								game.Airplane plane = (game.Airplane)ary1_.FirstElement();
-								if (apdat_.CheckAlreadyEvent(TYPE_WORK_SPEEDUP)) {
+								if (apdat_.CheckAlreadyEvent(98)) {
 									apdat_.ExecEvent(462, plane.GetName());
 								} else {
 									apdat_.ExecEvent(593, plane.GetName(), new int[] { plane.GetRepairCost() });
-									apdat_.EndEvent(TYPE_WORK_SPEEDUP);
+									apdat_.EndEvent(98);
 								}
 							}
 							return base.Pop();
@@ -249,7 +249,7 @@ namespace form {
 				}
 				if (apdat_.IsPushSoftLabel(3)) {
 					if (arg1_ == 0) {
-						apdat_.ExecEvent(TYPE_TRUNK_ROOM);
+						apdat_.ExecEvent(74);
 					}
 					apdat_.resLottery_.Dispose();
 					return base.Pop();
@@ -313,7 +313,7 @@ namespace form {
 					lotSampleFrame_ = (int)((java.lang.JSystem.CurrentTimeMillis() - lotSampleBegin_) / 50L);
 					// The sample cycle is timed in 50 ms steps from lotSampleBegin_. It starts at
 					// -5, which adds a 250 ms lead-in before the samples appear.
-					if (lotSampleFrame_ > TYPE_AIRPLANE_BOOK) {
+					if (lotSampleFrame_ > 88) {
 						lotSampleBegin_ = java.lang.JSystem.CurrentTimeMillis() + 250L;
 						lotSampleFrame_ = -5;
 						for (int i = 0; i < lotSampleIndices_.Length - 3; i++) {
@@ -375,7 +375,7 @@ namespace form {
 							mode_ = 99;
 							frame_ = 0;
 							apdat_.frmGame_.ResetOffscreen();
-							apdat_.ExecEvent(TYPE_TRUNK_ROOM);
+							apdat_.ExecEvent(74);
 						}
 					}
 					if (decide) {
@@ -393,7 +393,7 @@ namespace form {
 							mode_ = 99;
 							frame_ = 0;
 							apdat_.frmGame_.ResetOffscreen();
-							apdat_.ExecEvent(TYPE_TRUNK_ROOM);
+							apdat_.ExecEvent(74);
 						}
 					}
 				} else if (mode_ == 3) {
@@ -408,7 +408,7 @@ namespace form {
 							mode_ = 99;
 							frame_ = 0;
 							apdat_.frmGame_.ResetOffscreen();
-							apdat_.ExecEvent(TYPE_TRUNK_ROOM);
+							apdat_.ExecEvent(74);
 						}
 					} else {
 						// While waiting for input, list2_ is refilled every frame with distinct
@@ -461,7 +461,7 @@ namespace form {
 									anim[2] = 0;
 									// The start height grows with screen height beyond 240 so
 									// prizes drop from off-screen.
-									anim[3] = TYPE_TRIAL_LIST + (view_.GetGameHeight() - 240);
+									anim[3] = 200 + (view_.GetGameHeight() - 240);
 									anim[6] = 0;
 									if (pack.type_ == 10) {
 										anim[8] = 14;
@@ -554,12 +554,12 @@ namespace form {
 									anim[7] = 0;
 								}
 							} else if (anim[0] == 4) {
-								if (anim[7] >= TYPE_ESCAPE_SELECT) {
+								if (anim[7] >= 83) {
 									anim[0] = 3;
 									anim[7] = 0;
 								}
 							} else if (anim[0] == 5) {
-								if (anim[7] >= TYPE_PAWN_SHOP) {
+								if (anim[7] >= 100) {
 									anim[0] = 3;
 									anim[7] = 0;
 								}
@@ -619,11 +619,11 @@ namespace form {
 					for (int i = ary2_.Size() - 1; i >= 0; i--) {
 						int[] particle = (int[])ary2_.ElementAt(i);
 						if (particle[0] == 0) {
-							particle[2] += particle[5] / TYPE_PAWN_SHOP;
-							particle[3] += particle[6] / TYPE_PAWN_SHOP;
-							particle[4] += particle[7] / TYPE_PAWN_SHOP;
-							particle[5] = particle[5] * 99 / TYPE_PAWN_SHOP;
-							particle[6] = particle[6] * 99 / TYPE_PAWN_SHOP;
+							particle[2] += particle[5] / 100;
+							particle[3] += particle[6] / 100;
+							particle[4] += particle[7] / 100;
+							particle[5] = particle[5] * 99 / 100;
+							particle[6] = particle[6] * 99 / 100;
 							if (++particle[1] >= 10) {
 								ary2_.RemoveElementAt(i);
 							}
@@ -887,7 +887,7 @@ namespace form {
 							int time = slot[1] - 2;
 							slot[2] = -1;
 							slot[3] = 1;
-							slot[6] = main.Util.Easing2(0, 30, 12, time + 1, TYPE_LVUP_TECHNOLOGY_CONFIRM);
+							slot[6] = main.Util.Easing2(0, 30, 12, time + 1, 80);
 						}
 						if (slot[1] >= 20) {
 							slot[8] = 1;
@@ -909,7 +909,7 @@ namespace form {
 					effect[2]++;
 					// A success effect uses one sprite set and a failure effect another. Each
 					// effect is removed when its own animation has ended.
-					if (effect[1] == 0 && effect[2] >= apdat_.resCom_.seb[TYPE_INVENTORY_SELECT].GetMaxFrame()) {
+					if (effect[1] == 0 && effect[2] >= apdat_.resCom_.seb[78].GetMaxFrame()) {
 						ary1_.RemoveElementAt(i);
 					}
 					if (effect[1] == 1 && effect[2] >= apdat_.resEffect_.seb[38].GetMaxFrame()) {
@@ -1048,9 +1048,9 @@ namespace form {
 								return base.Push(dialog_);
 							}
 							// A timed item cannot be used while another timed item is active. save
-							// slot TYPE_ADD_FLOOR holds the active item id, or -1.
-							if (useTime > 0L && (int)apdat_.save_.ints[TYPE_ADD_FLOOR] != -1) {
-								apdat_.ExecEvent(516, apdat_.itemData_[(int)apdat_.save_.ints[TYPE_ADD_FLOOR]].GetName());
+							// slot SAVEI_GET_USETOOL holds the active item id, or -1.
+							if (useTime > 0L && (int)apdat_.save_.ints[main.AppData.SAVEI_GET_USETOOL] != -1) {
+								apdat_.ExecEvent(516, apdat_.itemData_[(int)apdat_.save_.ints[main.AppData.SAVEI_GET_USETOOL]].GetName());
 								return true;
 							}
 							dialog_ = new SubForm(TYPE_USE_TOOL);
@@ -1253,7 +1253,7 @@ namespace form {
 							apdat_.AddPoint(pack.opt_[0]);
 						} else if (bonus.id_ == 20) {
 							apdat_.AddMedal(pack.opt_[0], 2, new int[0]);
-							apdat_.save_.ints[TYPE_BELL_STAGE] = (kairo.unity.util.SecureInt)((int)apdat_.save_.ints[TYPE_BELL_STAGE] + pack.opt_[0]);
+							apdat_.save_.ints[156] = (kairo.unity.util.SecureInt)((int)apdat_.save_.ints[156] + pack.opt_[0]);
 						} else {
 							bonus.AddStock(pack.opt_[0]);
 						}
@@ -1263,12 +1263,12 @@ namespace form {
 				}
 			} else if (type_ == 43) {
 				// クエスト報酬
-				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT)) {
+				if (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64)) {
 					frame_ = 17;
 				}
 				if (frame_ >= 17) {
 					apdat_.resCom_.seb[42].Frame();
-					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(TYPE_ADVENTURE_RESULT))) {
+					if (canvas_.CheckKeyPulse(1048576) || (kairo.common.cfg.Config.DEBUG_CMD && canvas_.CheckKeyState(64))) {
 						// Only the first prize is granted, and only when the quest has no prize
 						// text.
 						if (java.lang.StringEx.Length(quest_.data_.prizeText_) == 0 && quest_.GetPrizeList().Length > 0) {
