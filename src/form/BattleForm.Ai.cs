@@ -65,7 +65,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 					if(Util.Random(3)==0){
 						isEscape=true;
 					}
-				}else if(percent<SCR_FUKIDASHI){
+				}else if(percent<30){
 					if(Util.Random(6)==0){
 						isEscape=true;
 					}
@@ -247,7 +247,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 										
 										//主砲、副砲（切り札じゃない場合、なのでの一斉射撃でひよかないつかうようです）
 										//パルスシールドの場合AIはひよらないでつかう（非常にへぼいから）
-										if(apdat_.battleArenaTeam_!=null && bt1.parts_.GetCategoryId()==SCR_EFFECT && d*100/estimateLast<=5){
+										if(apdat_.battleArenaTeam_!=null && bt1.parts_.GetCategoryId()==20 && d*100/estimateLast<=5){
 											refR=refR/2;
 										}
 										
@@ -267,7 +267,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 									}
 									
 									if(!isBattleModeAction){
-										refR=refR*graph.Easing(SCR_FUKIDASHI,100,3,bt1.parts_.useNum_-1,0)/100;
+										refR=refR*graph.Easing(30,100,3,bt1.parts_.useNum_-1,0)/100;
 									}
 									
 									
@@ -313,11 +313,11 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 															refR2=defR-(refR2-defR)/3;
 														}
 														
-														if(status<statusLimit[1]*SCR_STATE/100){
+														if(status<statusLimit[1]*15/100){
 															refR2=defR+refR2*2;
-														}else if(status<statusLimit[1]*SCR_FUKIDASHI/100){
+														}else if(status<statusLimit[1]*30/100){
 															refR2=defR+refR2;
-														}else if(status<statusLimit[1]*CMDBOX_HEIGHT/100){
+														}else if(status<statusLimit[1]*60/100){
 															refR2=defR/2+refR2;
 														}else{
 															refR2=refR2/2;
@@ -352,7 +352,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 														}
 													}
 												}
-											}else if(effect==SCR_TURNOBJ_PAUSE){
+											}else if(effect==Fighter.EFFECT_ENCHANT){
 												int[] param1=bt1.skill_.GetEnchant(fighter,(int)pilot.skillLevel_[bt1.skill_.id_],pilot.auraLevel_,bt1.item_);
 												int enchantId=param1[0];
 												SkillData enchantSkill=apdat_.skillData_[enchantId];
@@ -374,14 +374,14 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 													
 													int myHp=fighter.GetStatusLimit((int)CharacterConstant.status.unit)[1];
 													int enemyHp=enemyFighter.GetStatusLimit((int)CharacterConstant.status.unit)[1];
-													refR2=refR2*AppData.Clamp(enemyHp/2*100/myHp,SCR_BATTLE_MODE,120)/100;
+													refR2=refR2*AppData.Clamp(enemyHp/2*100/myHp,25,120)/100;
 													if(enchantSkill.groupId_!=-1 && enemyFighter.CheckEnchantGroup(enchantSkill.groupId_)){
 														refR2/=10;
 													}
 													
 												}
 												
-											}else if(effect==SCR_USE_CARD){
+											}else if(effect==Fighter.EFFECT_LOST_ENCHANT){
 												int[] param1=SkillData.GetPotentValue(fighter,param,1,bt1.skill_,(int)pilot.skillLevel_[bt1.skill_.id_],fighter.GetUseAuraLevel(2),bt1.item_);
 												
 												SkillData cardSkill=apdat_.skillData_[param1[0]];
@@ -397,7 +397,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 												}else{
 													int myHp=fighter.GetStatusLimit((int)CharacterConstant.status.unit)[1];
 													int enemyHp=enemyFighter.GetStatusLimit((int)CharacterConstant.status.unit)[1];
-													refR2=refR2*AppData.Clamp(enemyHp/2*100/myHp,SCR_BATTLE_MODE,120)/100;
+													refR2=refR2*AppData.Clamp(enemyHp/2*100/myHp,25,120)/100;
 												}
 												
 											}else if(effect==55 || effect==71){ //召喚状態で抵抗力が異常に高く、召喚兵抵抗がついた敵をバイバイは全然OKとなっていたが振る判定的には召喚兵抵抗で召喚できない場合もひふればONとしているので
@@ -418,7 +418,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 														if(parts==null) continue;
 														PartsData data=parts.GetData();
 														if(effect==71){
-															if(data.category_!=SCR_EFFECT){  continue;  }
+															if(data.category_!=20){  continue;  }
 														}
 														
 														
@@ -479,7 +479,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 									int fuelMax=fighter.GetStatusLimit((int)CharacterConstant.status.skill)[1];
 									
 									if(isBattleModeAction){
-										refR=refR*graph.Easing(0,100,SCR_EFFECT,fuelNow*100/fuelMax,0)/100;
+										refR=refR*graph.Easing(0,100,20,fuelNow*100/fuelMax,0)/100;
 									}else{
 										refR=refR*graph.Easing(0,100,80,fuelNow*100/fuelMax,0)/100;
 									}
@@ -599,13 +599,13 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 								btEn=(BattleTarget)bts.ElementAt(i);//10席兵器は出にくくする
 								int bestRate=100;
 								
-								bestRate=bestRate*graph.Easing(SCR_FUKIDASHI,100,9,btEn.parts_.useNum_,0)/100;
-								bestRate=bestRate*graph.Easing(SCR_FUKIDASHI,100,8,btEn.parts_.GetBulletTotal(),0)/100;
+								bestRate=bestRate*graph.Easing(30,100,9,btEn.parts_.useNum_,0)/100;
+								bestRate=bestRate*graph.Easing(30,100,8,btEn.parts_.GetBulletTotal(),0)/100;
 								
 								
 								if(btEn.skill_!=null && btEn.skill_.fuels_[0]>0){
 									int fuelMax=fighter.GetStatusLimit((int)CharacterConstant.status.skill)[1];
-									bestRate=bestRate*graph.Easing(100,SCR_FUKIDASHI,fuelMax,fighter.GetFuelConsumeSkill(btEn.skill_),80)/100;
+									bestRate=bestRate*graph.Easing(100,30,fuelMax,fighter.GetFuelConsumeSkill(btEn.skill_),80)/100;
 								}
 								
 								
@@ -785,7 +785,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 		if(fumidashi){
 			cmdBox_.SetMode(SkillData.target.INVALID);
 			AddScriptOpenSeed(activeUnit_);
-			AddScriptMessageWait(SCR_EFFECT);
+			AddScriptMessageWait(20);
 			AddScriptState(2);
 		}else if(!isEscape){
 			for(int i=0;i<creature.actionData_.Length;i++){
@@ -927,7 +927,7 @@ public void ActionAi(FieldUnit unit){//これが本来の仕事
 						}else{
 							int hp=enemyFighter.GetStatus((int)CharacterConstant.status.unit);
 							int hpLimit=enemyFighter.GetStatusLimit((int)CharacterConstant.status.unit)[1];
-							if(hp<hpLimit*SCR_FUKIDASHI/100){ 
+							if(hp<hpLimit*30/100){ 
 								kount=200;
 							}
 							// This check overrides the previous one, so below 10% the score is

@@ -128,7 +128,7 @@ namespace form {
 							fy = dstRect[1];
 							fh = dstRect2[1] + dstRect2[3];
 						}
-						sIndex = SCR_TURNOBJ_WAIT;
+						sIndex = 13;
 						int width = (int)(fw - fx);
 						int height = (int)(fh - fy);
 						for (;;) {
@@ -155,10 +155,10 @@ namespace form {
 								break;
 							}
 						}
-						sIndex = SCR_FOCUS;
+						sIndex = 14;
 					}
 					// 終着スクリプト
-					sIndex = SCR_STATE;
+					sIndex = 15;
 					float[] from = bullet.GetMoveVector();
 					Vector3D vector = new Vector3D(from[0], from[1], from[2]);
 					vector.Normalize();
@@ -167,12 +167,12 @@ namespace form {
 					if (passive.group_.area_ != 2) {
 						dist = 300;
 					}
-					sIndex = SCR_TURNOBJ_PAUSE;
+					sIndex = 17;
 					// Landing search: start dist back along the move direction, simulate a copy of
 					// the bullet, and step dist by 50 until the copy reaches the chosen point;
 					// each try costs 5 of the shared loop budget.
 					for (;; dist += 50) {
-						sIndex = SCR_USE_CARD;
+						sIndex = 18;
 						loopCnt += 5;
 						if (loopCnt > MAX_LOOP) {
 							return false;
@@ -186,7 +186,7 @@ namespace form {
 						preBullet.h_ = h2;
 						preBullet.AddScriptRotate(rotate, (int)preBullet.rotateZ_, rotateCnt);
 						preBullet.AddScriptRotate((Fighter)null, (int)x, (int)y, (int)h, 40);
-						sIndex = SCR_SKILL;
+						sIndex = 19;
 						// travel starts at -rotateCnt so the turning frames are not counted; -1
 						// marks a rejected distance.
 						int travel = -rotateCnt;
@@ -221,7 +221,7 @@ namespace form {
 								break;
 							}
 						}
-						sIndex = SCR_EFFECT;
+						sIndex = 20;
 						// スクリプトの進行具合で、次の処理に移行するか考える
 						if (travel == -1) {
 							continue;
@@ -238,7 +238,7 @@ namespace form {
 							};
 						}
 						bullet.hitPoint_ = new float[]{ x, y, h };
-						sIndex = SCR_THROW_CARD;
+						sIndex = 21;
 						// Wait count chosen so that waiting cnt frames, turning rotateCnt frames
 						// and travelling travel frames ends on hitFrame_; e.g. hitFrame_ 30,
 						// rotateCnt 5, travel 10 gives cnt 15, and the bullet starts cnt move
@@ -251,31 +251,31 @@ namespace form {
 						bullet.AddScriptWait(cnt);
 						bullet.AddScriptRotate(rotate, (int)bullet.rotateZ_, rotateCnt);
 						bullet.AddScriptRotate((Fighter)null, (int)x, (int)y, (int)h, travel);
-						sIndex = SCR_ENCHANT;
+						sIndex = 22;
 						break;
 					}
-					sIndex = SCR_LEAVE;
+					sIndex = 23;
 				} else {
-					sIndex = SCR_CHANGE_RESULT;
+					sIndex = 24;
 					float[] from = bullet.GetMoveVector();
-					sIndex = SCR_BATTLE_MODE;
+					sIndex = 25;
 					from = bullet.GetMoveVector();
 					// The domain is rotated by this angle so the bullet travels along the x axis;
 					// the smallest x crossing is then the first contact.
 					float transformAngle = 90f - KairoMath.VecToAngle(from[0], from[2]);
 					float sin = FastMath.Sin(transformAngle);
 					float cos = FastMath.Cos(transformAngle);
-					sIndex = SCR_PROCESS_BATTLE_SCRIPT;
+					sIndex = 26;
 					float[] dstRect = new float[4]; // ヒットオブジェクトの矩形領域を求める
 					float[][] hitPointList = this.TransformDomain(target, frameList[hitFrame][0], frameList[hitFrame][1], frameList[hitFrame][2], frameList[hitFrame][3], transformAngle, dstRect);
-					sIndex = SCR_CRASH_WAIT;
+					sIndex = 27;
 					// Shrink the depth range by 1 on each side so sampled h lies strictly inside;
 					// top 10 and height 20 become 11 and 18.
 					dstRect[1] ++; // 矩形内側
 					dstRect[3] -= 2; // 矩形内側
 					float x = float.NaN;
 					float h = float.NaN;
-					sIndex = SCR_USE_AURA;
+					sIndex = 28;
 					int frame2 = 0;
 					// A hit repeats until some edge crosses line h; a miss sets x on its first
 					// pass, so it runs once.
@@ -285,10 +285,10 @@ namespace form {
 							return false;
 						}
 						frame2++;
-						sIndex = SCR_ADD_AURAGAUGE;
+						sIndex = 29;
 						if (bullet.IsHit(target)) {
 							// 命中
-							sIndex = SCR_FUKIDASHI;
+							sIndex = 30;
 							if (target.IsMovable()) {
 								h = dstRect[1] + Util.Random(AppData.ClampMin((int)dstRect[3], 1));
 							} else {
@@ -299,7 +299,7 @@ namespace form {
 								int rate = Graph.Easing(100, 0, bulletNum, bulletIndex, 0) + Util.Random(waveCnt) - waveCnt / 2;
 								h = AppData.Clamp(dstRect[1] + dstRect[3] * rate / 100, dstRect[1], dstRect[1] + dstRect[3]);
 							}
-							sIndex = SCR_OPENSEED;
+							sIndex = 31;
 							for (int i = 0; i < hitPointList.Length; i++) {
 								float fromX = hitPointList[i][0];
 								float fromY = hitPointList[i][1];
@@ -320,7 +320,7 @@ namespace form {
 							sIndex = 32;
 						} else {
 							// 非命中
-							sIndex = SCR_STATUS_BOX;
+							sIndex = 33;
 							bool ignore = bullet.data_.Check(2); // 命中不進
 							int frame3 = AppData.ClampMin(hitFrame - 1, 0);
 							int frame4 = AppData.ClampMax(hitFrame + 1, frameList.Length - 1);
@@ -330,7 +330,7 @@ namespace form {
 							this.TransformDomain(target, frameList[frame4][0], frameList[frame4][1], frameList[frame4][2], frameList[frame4][3], transformAngle, dstRect3);
 							// 無命中拠点
 							x = dstRect[0];
-							sIndex = SCR_PARALLEL_SCRIPT;
+							sIndex = 34;
 							float fromY = dstRect[1];
 							float amp = dstRect[3];
 							if (passive.group_.action_ == 0) {
@@ -358,7 +358,7 @@ namespace form {
 								sIndex = 36;
 							} else {
 								// 重なり (無命中)
-								sIndex = TURNOBJWIDTH;
+								sIndex = 37;
 								if (dstRect2[1] < dstRect[1]) {
 									fromY = dstRect2[1];
 									amp = AppData.ClampMin(dstRect[1] + dstRect[3] - fromY, 0);

@@ -182,7 +182,7 @@ namespace form
 											if (rankIndex == 0) raKind = 0;
 											if (rankIndex == 1) raKind = 1;
 											if (rankIndex == 3) raKind = 3;
-											if (raKind != -1) apdat_.resCom_.DrawSebAnchor(g,rx + rw/2,ry + rh/2, 103,raKind, SCR_PARALLEL_SCRIPT);
+											if (raKind != -1) apdat_.resCom_.DrawSebAnchor(g,rx + rw/2,ry + rh/2, 103,raKind, 34);
 										
 											// 命中ゲージ
 												
@@ -213,7 +213,7 @@ namespace form
 											
 											// Ratios of 20 or less use number style 64, higher
 											// ratios use 65.
-											apdat_.DrawNumImage(g, ratio <= 20 ? 64 : 65,string.Empty,ratio,";",rx + rw/2,ry + rh/2 + 11,0,SCR_PARALLEL_SCRIPT);
+											apdat_.DrawNumImage(g, ratio <= 20 ? 64 : 65,string.Empty,ratio,";",rx + rw/2,ry + rh/2 + 11,0,34);
 											
 											fg.SetActionInfo();
 											activeUnit_.fighter_.SetActionInfo();
@@ -260,7 +260,7 @@ namespace form
 					}
 					
 					if (camera != null) {
-						int cameraX = view_.GetGameWidth() - SCR_FOCUS - 2;
+						int cameraX = view_.GetGameWidth() - 14 - 2;
 						int cameraY = VIEW_Y + 2;
 						apdat_.DrawIcon(g,cameraX,cameraY,camera,true);
 					
@@ -275,13 +275,13 @@ namespace form
 							}
 						}
 						if (cameraCount > 0) {
-							apdat_.DrawNumImage(g, 65, cameraCount, cameraX + SCR_FOCUS, cameraY + SCR_FOCUS, 0, 68);
+							apdat_.DrawNumImage(g, 65, cameraCount, cameraX + 14, cameraY + 14, 0, 68);
 						} else {
 							g.PushMatrix(Matrix.Scale(0.5f,0.5f,0,0));
-							apdat_.resCom_.DrawSebAnchor(g,cameraX + SCR_FOCUS,cameraY + SCR_FOCUS,145,0,68);
+							apdat_.resCom_.DrawSebAnchor(g,cameraX + 14,cameraY + 14,145,0,68);
 							g.PopMatrix();
 						}
-						GameView.AddTouch(g,2,cameraX,cameraY,SCR_FOCUS,SCR_FOCUS,0
+						GameView.AddTouch(g,2,cameraX,cameraY,14,14,0
 							,TouchOption.Create(0x100).Keys(0x2000000).Margin(10,10,5,10));
 					}
 				}
@@ -330,7 +330,7 @@ namespace form
 					if (photoMode_ != 2) {
 						int gaugeOurter = 5;
 						int gaugeMargin = 1;
-						int[] source = apdat_.resBattle_.seb[SCR_PARALLEL_SCRIPT].GetBoundingRect();
+						int[] source = apdat_.resBattle_.seb[34].GetBoundingRect();
 						int sx = source[2];
 						int sy = source[3];
 						int gaugeX = (view_.GetGameWidth() - sx) / 2;
@@ -346,7 +346,7 @@ namespace form
 						
 						int dx = (view_.GetGameWidth() - dw) / 2;
 						int dy = gaugeY;
-						apdat_.DrawSeb(g,dx,dy,apdat_.resBattle_.seb[SCR_PARALLEL_SCRIPT],apdat_.resBattle_.img,0,1000,1000,dw,dh);
+						apdat_.DrawSeb(g,dx,dy,apdat_.resBattle_.seb[34],apdat_.resBattle_.img,0,1000,1000,dw,dh);
 						
 						// elapsed cycles over interval plus margin and freezes at the key press
 						// time once one is recorded.
@@ -384,12 +384,12 @@ namespace form
 							// Lit segments use the sprite index plus 10.
 							if (in2 <= onTarget) common += 10;
 							if (photoTarget_ == i) {
-								short[] rect = apdat_.resBattle_.seb[SCR_STATUS_BOX].GetBoundingRect(common);
+								short[] rect = apdat_.resBattle_.seb[33].GetBoundingRect(common);
 								onX = x + rect[2] / 2;
 								onY = y1 + rect[3] / 2;
 							}
 							
-							apdat_.resBattle_.DrawSeb(g,x,y1,SCR_STATUS_BOX,common);
+							apdat_.resBattle_.DrawSeb(g,x,y1,33,common);
 						}
 						
 						if (photoMode_ == 0) {
@@ -597,7 +597,7 @@ namespace form
 					// gets the rest.
 					int w = AppData.ClampMax(100,(ab[1] - ab[0]) / 2);
 					int rx = ab[0];
-					int y = area[1] + area[3] - SCR_USE_CARD;
+					int y = area[1] + area[3] - 18;
 					apdat_.resBattle_.DrawSeb(g,rx,y,10,0);
 					apdat_.DrawSebRepeat(g,apdat_.resBattle_,rx + 5,y,10,1,w - 10);
 					apdat_.resBattle_.DrawSeb(g,rx + w - 5,y,10,2);
@@ -609,13 +609,13 @@ namespace form
 					int wid = g.GetFont(null).StringWidth(name);
 					int sp = AppData.ClampMin(rx + sw / 2 - wid / 2,rx + 3);
 					g.SetColor(255,255,0);
-					kairo.unity.ui.TextLayout.Draw(g,name,rx + 3,y + 1,sw,18,g.GetColor(),0,SCR_PARALLEL_SCRIPT);
+					kairo.unity.ui.TextLayout.Draw(g,name,rx + 3,y + 1,sw,18,g.GetColor(),0,34);
 					g.ClearClip();
 					g.PopFont();
 					
 					rx += w;
 					w = ab[1] - rx;
-					y = area[1] + area[3] - SCR_TURNOBJ_PAUSE;
+					y = area[1] + area[3] - 17;
 					
 					apdat_.DrawSebRepeat(g,apdat_.resBattle_,rx,y,11,0,w);
 					

@@ -125,7 +125,7 @@ namespace form {
 				int[][] sebt = apdat_.resBattle_.seb[3].GetSprites(0);
 
 				apdat_.resBattle_.DrawSebAnchor(g,
-					VIEW_X + CMDBOX_HEIGHT,
+					VIEW_X + 60,
 					VIEW_Y + VIEW_H - 70 - sebt[0][5] / 2, 3, 0, 2);
 
 				if(noticeText_ != null){
@@ -134,17 +134,17 @@ namespace form {
 					_y -= 6;
 
 					// Fades in from frame 0, then fades out from 255 once noticeFrame_ passes
-					// SCR_EFFECT.
+					// 20.
 					int alpha = Graph.Easing(0, 255, 2, noticeFrame_);
 
-					if(noticeFrame_ > SCR_EFFECT){
-						alpha = Graph.Easing(255, 0, 2, noticeFrame_ - SCR_EFFECT);
+					if(noticeFrame_ > 20){
+						alpha = Graph.Easing(255, 0, 2, noticeFrame_ - 20);
 					}
 
 					g.SetRenderMode(1, alpha, 255 - alpha);
 					apdat_.resField_.DrawSeb(g, 120, _y, 16, noticeWarn_ ? 1 : 0);
 
-					_y -= SCR_FOCUS;
+					_y -= 14;
 
 					// Text appears from frame 3 and settles by 2, 1, 0 px over frames 3–5.
 					if(noticeFrame_ >= 3){
@@ -159,7 +159,7 @@ namespace form {
 					if(noticeFrame_ >= 5){
 						apdat_.resCom_.seb[42].Frame();
 						apdat_.resCom_.DrawSeb(g,
-							210 - 5, _y + SCR_EFFECT, 42);
+							210 - 5, _y + 20, 42);
 					}
 
 					g.SetRenderMode();
@@ -352,20 +352,20 @@ namespace form {
 					// A length of 8 gives n = 3 and width = 2*11 + 7 = 29.
 					apdat_.auraGaugeUpCardInfo_[0] ++;
 
-					// The report is removed once the counter reaches SCR_FUKIDASHI.
-					if(apdat_.auraGaugeUpCardInfo_[0] >= SCR_FUKIDASHI){
+					// The report is removed once the counter reaches 30.
+					if(apdat_.auraGaugeUpCardInfo_[0] >= 30){
 						apdat_.auraGaugeUpCardInfo_ = null;
 					}else{
 						int frame = apdat_.auraGaugeUpCardInfo_[0];
 						int n = (apdat_.auraGaugeUpCardInfo_.Length - 2) / 2;
 
-						int x = VIEW_X + SCR_PROCESS_BATTLE_SCRIPT;
+						int x = VIEW_X + 26;
 						int y = VIEW_Y + 4;
 						int width = (n - 1) * 11 + 12 - 5;
 
 						if(0 <= frame && frame < apdat_.resCom_.seb[154].GetMaxFrame()){
 							apdat_.resCom_.DrawSeb(g,
-								VIEW_X + SCR_STATE, y, 154, frame);
+								VIEW_X + 15, y, 154, frame);
 						}
 
 						if(2 <= frame){
@@ -443,12 +443,12 @@ namespace form {
 				m.SetScale(mag, mag, 0, 0);
 				g.PushMatrix(m);
 
-				apdat_.resBattle_.DrawSeb(g, _x, _y, SCR_FUKIDASHI);
+				apdat_.resBattle_.DrawSeb(g, _x, _y, 30);
 
 				if(5 <= battleResultFrame_ && battleResultFrame_ <= 10){
 					int r = Util.Easing2(0, 255, 5, battleResultFrame_ - 5, -80);
 					g.SetRenderMode(1, r, 255);
-					Util.DrawSilhouette(g, _x, _y, apdat_.resBattle_.seb[SCR_FUKIDASHI], 0, Graphics.GetColorOfRGB(255, 255, 255));
+					Util.DrawSilhouette(g, _x, _y, apdat_.resBattle_.seb[30], 0, Graphics.GetColorOfRGB(255, 255, 255));
 					g.SetRenderMode();
 				}
 
@@ -667,7 +667,7 @@ namespace form {
 							this.photoMedal_ = this.dialog_.value1_;
 
 							this.dialog_
-								= new SubForm(155, 0, 40);
+								= new SubForm(SubForm.TYPE_USE_INVENTORY_SELECT, 0, 40);
 							this.dialog_.fighter_ = this.activeUnit_.fighter_;
 							this.card_ = null;
 							this.dialog_.itemData_ = this.shopCamera_;
@@ -691,7 +691,7 @@ namespace form {
 
 				if(kairo.common.cfg.Config.DEBUG){
 					if(canvas_.CheckKeyState(16)){
-						frameConversion = SCR_EFFECT;
+						frameConversion = 20;
 
 						if(canvas_.CheckKeyState(32)){
 							frameConversion = 400;
@@ -708,12 +708,12 @@ namespace form {
 
 				//画面遷移
 				if(fadeType_ != -1){
-					// While a fade runs, no game steps run. After SCR_EFFECT frames, type 1
+					// While a fade runs, no game steps run. After 20 frames, type 1
 					// switches state and continues as type 2; type 2 ends the fade and returns
 					// false.
 					fadeFrame_ ++;
 
-					if(fadeFrame_ > SCR_EFFECT)
+					if(fadeFrame_ > 20)
 					{
 						this.fadeFrame_ = 0;
 						if (this.fadeType_ == 1){

@@ -41,7 +41,7 @@ namespace form {
                 if (noticeFrame_ < 10) {
                     noticeFrame_++;
                 }
-                if (noticeFrame_ >= SCR_EFFECT) {
+                if (noticeFrame_ >= 20) {
                     noticeText_ = null;
                 }
             }
@@ -54,7 +54,7 @@ namespace form {
                         if (!apdat_.CheckAlreadyEvent(148)) {
                             apdat_.ExecEvent(148);
                         }
-                        dialog_ = new SubForm(53);
+                        dialog_ = new SubForm(SubForm.TYPE_ARMS_SELECT);
                         dialog_.fighter_ = activeUnit_.fighter_;
                         dialog_.card_ = card_;
                         return Push(dialog_);
@@ -62,7 +62,7 @@ namespace form {
                         if (!apdat_.CheckAlreadyEvent(149)) {
                             apdat_.ExecEvent(149);
                         }
-                        dialog_ = new SubForm(51, 0, 40);
+                        dialog_ = new SubForm(SubForm.TYPE_SKILL_SELECT, 0, 40);
                         dialog_.fighter_ = activeUnit_.fighter_;
                         dialog_.card_ = card_;
                         return Push(dialog_);
@@ -76,16 +76,16 @@ namespace form {
                             apdat_.AddAuraGauge(activeUnit_.fighter_.pilot_, (float)auraUp, false, card_);
                         }
                         card_.comboLevel_ = apdat_.GetCardComboLevel(card_.type_, card_.value_)[1];
-                        int skillId = SCR_EFFECT;
+                        int skillId = 20;
                         if (card_.type_ == 3) {
-                            skillId = SCR_THROW_CARD;
+                            skillId = 21;
                         }
                         data.SkillData skill = apdat_.skillData_[skillId];
                         game.field.BattleTarget battleTarget = new game.field.BattleTarget(null, groups_[0], skill, null, -1, null, activeUnit_);
                         game.field.FieldUnit firstUnit = (game.field.FieldUnit)battleTarget.units_.FirstElement();
                         int[] unitPosition = GetBattleMapUnitPosition(firstUnit);
                         int[] unitOffset = GetBattleMapUnitOffset(firstUnit);
-                        AddScriptThrowCard(card_.paintX_ + 16, card_.paintY_ + SCR_BATTLE_MODE, FRIENDVIEW_LEFT + (FRIENDVIEW_RIGHT - FRIENDVIEW_LEFT) / 2, unitPosition[1] - unitPosition[2] + unitOffset[1]);
+                        AddScriptThrowCard(card_.paintX_ + 16, card_.paintY_ + 25, FRIENDVIEW_LEFT + (FRIENDVIEW_RIGHT - FRIENDVIEW_LEFT) / 2, unitPosition[1] - unitPosition[2] + unitOffset[1]);
                         ExecuteSkill(null, skill, null, battleTarget, card_.value_ + card_.comboLevel_, null);
                         ChangeState(4);
                     }
@@ -94,7 +94,7 @@ namespace form {
                     UnitActionIdle();
                 } else if (commandType == 8) {
                     photoMedal_ = 0;
-                    dialog_ = new SubForm(155, 0, 40);
+                    dialog_ = new SubForm(SubForm.TYPE_USE_INVENTORY_SELECT, 0, 40);
                     dialog_.fighter_ = activeUnit_.fighter_;
                     card_ = null;
                     return Push(dialog_);
@@ -219,7 +219,7 @@ namespace form {
                         ChangeState(2);
                         if (fastMode_ == -1 && fpsCount_ > 0) {
                             int averageFps = fpsTotal_ / fpsCount_;
-                            if (averageFps <= SCR_STATE) {
+                            if (averageFps <= 15) {
                                 fastMode_ = 1;
                             } else {
                                 fastMode_ = 0;
@@ -235,7 +235,7 @@ namespace form {
                 if (reinforseMoveUnits_.Size() > 0) {
                     for (int i = reinforseMoveUnits_.Size() - 1; i >= 0; i--) {
                         int[] moveUnit = (int[])reinforseMoveUnits_.ElementAt(i);
-                        if (++moveUnit[1] >= SCR_PROCESS_BATTLE_SCRIPT) {
+                        if (++moveUnit[1] >= 26) {
                             reinforseMoveUnits_.RemoveElementAt(i);
                         }
                     }
@@ -288,7 +288,7 @@ namespace form {
                         }
                         if (cameraItem != null) {
                             photoMedal_ = 0;
-                            dialog_ = new SubForm(155, 0, 40);
+                            dialog_ = new SubForm(SubForm.TYPE_USE_INVENTORY_SELECT, 0, 40);
                             dialog_.fighter_ = activeUnit_.fighter_;
                             card_ = null;
                             dialog_.itemData_ = cameraItem;
@@ -507,7 +507,7 @@ namespace form {
                                             resistRatio = main.AppData.Clamp(100 - damage * 100 / (bullet.damage_[t] / 2), 0, 100);
                                         }
                                         if (target == null || target.creature_ == null || target.creature_.id_ != 231 && target.creature_.id_ != 258) {
-                                            if (bullet.parts_ == null || bullet.parts_.GetCategoryId() != SCR_EFFECT) {
+                                            if (bullet.parts_ == null || bullet.parts_.GetCategoryId() != 20) {
                                                 int resistLimit = 90;
                                                 if (target.airplane_ != null) {
                                                     resistLimit = 95;
@@ -519,7 +519,7 @@ namespace form {
                                             if (hitSe == 9) {
                                                 apdat_.PlaySe(hitInfo[0][2]);
                                             }
-                                            hitSe = SCR_FUKIDASHI;
+                                            hitSe = 30;
                                         }
                                         if (hitSe != -1) {
                                             apdat_.PlaySe(hitInfo[0][2]);
@@ -616,7 +616,7 @@ namespace form {
                                                         lifeAfter = (target.airplane_.durability_ + remain) * 100 / target.airplane_.GetDurabilityMax(false);
                                                     }
                                                 }
-                                                if (lifeAfter <= SCR_FUKIDASHI && lifeBefore < SCR_FUKIDASHI) {
+                                                if (lifeAfter <= 30 && lifeBefore < 30) {
                                                     fukidashi[main.AppData.FUKIDASHI_YABAI] = 300;
                                                 }
                                                 int maxWeight = 0;
@@ -625,7 +625,7 @@ namespace form {
                                                         maxWeight = fukidashi[f];
                                                     }
                                                 }
-                                                int fukidashiChance = Graph.Easing(CMDBOX_HEIGHT, 100, 100, maxWeight - 100, 0);
+                                                int fukidashiChance = Graph.Easing(60, 100, 100, maxWeight - 100, 0);
                                                 if (main.Util.Random(100) < fukidashiChance) {
                                                     for (int f = 0; f < fukidashi.Length; f++) {
                                                         if (fukidashi[f] < maxWeight / 2) {
@@ -700,7 +700,7 @@ namespace form {
                                             AddPassiveUnitLog(targetUnit, 3, 0);
                                             int totalDamage = GetTotalDamage(targetUnit);
                                             cmdBox_.AddScriptMessage(StringUtil.Replace(LT("<0>に<co=255,0,0><1></co>のダメージ"), targetUnit.GetName() + "\t" + totalDamage));
-                                            cmdBox_.AddScriptMessageWait(SCR_EFFECT);
+                                            cmdBox_.AddScriptMessageWait(20);
                                             if (targetUnit.type_ == 2) {
                                                 cmdBox_.AddScriptMessage(StringUtil.Replace(LT("<0>を撃破!!"), targetUnit.GetNameP()));
                                             } else {
@@ -734,7 +734,7 @@ namespace form {
                 }
             } else if (state_ == 8) {
                 photoFrame_++;
-                formMan_.SetTargetFps(SCR_FUKIDASHI);
+                formMan_.SetTargetFps(30);
                 if (apdat_.IsPushSoftLabel(39)) {
                     cmdBox_.SetMode(2);
                     ChangeState(3);
@@ -781,17 +781,17 @@ namespace form {
                         if (photoElapsed == 0) {
                             photoSpeed_ = 4f;
                         }
-                        if (5 <= photoElapsed && photoElapsed < SCR_STATE) {
-                            photoSpeed_ = Graph.Easing(4, SCR_USE_CARD, 10, photoElapsed - 5, -80);
+                        if (5 <= photoElapsed && photoElapsed < 15) {
+                            photoSpeed_ = Graph.Easing(4, 18, 10, photoElapsed - 5, -80);
                         }
-                        if (SCR_EFFECT <= photoElapsed) {
-                            photoSpeed_ = Graph.Easing(SCR_USE_CARD, 0, 5, photoElapsed - SCR_EFFECT, 80);
+                        if (20 <= photoElapsed) {
+                            photoSpeed_ = Graph.Easing(18, 0, 5, photoElapsed - 20, 80);
                         }
                     }
                     photoY_ += photoSpeed_;
                     data.CreatureData creature = photoUnit_.fighter_.creature_;
                     if (photoElapsed == 45) {
-                        apdat_.PlaySe(SCR_LEAVE);
+                        apdat_.PlaySe(23);
                     }
                     if (photoRank_ == -1) {
                         if (photoElapsed == 45) {
@@ -892,12 +892,12 @@ namespace form {
             UpdateViewportPosition();
             if (battleResult_ != -1) {
                 battleResultFrame_++;
-                int resultWait = SCR_FUKIDASHI;
+                int resultWait = 30;
                 if (battleResult_ == 1 || battleResult_ == 2 || battleResult_ == 3 || battleResult_ == 4) {
                     resultWait = 2;
                     if (battleResultFrame_ == 1) {
                         int[] viewScreen = GetViewScreen();
-                        SubForm banner = new SubForm(32, 0, viewScreen[1] + (viewScreen[3] - SCR_PROCESS_BATTLE_SCRIPT) / 2);
+                        SubForm banner = new SubForm(32, 0, viewScreen[1] + (viewScreen[3] - 26) / 2);
                         if (battleResult_ == 1) {
                             banner.arg1_ = 1;
                             banner.arg2_ = 1;

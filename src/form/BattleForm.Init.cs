@@ -813,7 +813,7 @@ namespace form {
 							if (fighter.enchants_.Size() > 0) {
 								int n5 = f.GetFrontDepth() + 600 + 100;
 								pos = f.GetFukidashiPosition();
-								apdat_.InsertGameObject(4, SCR_STATUS_BOX, apdat_.fighters_.IndexOf(f), n5, 0, fighter.enchantSlideFrame_ / 2, cx + pos[0], cy + pos[1] - pos[2] + 4 + Graph.Easing(5, 0, 5, fighter.enchantFrame_, 80), 0);
+								apdat_.InsertGameObject(4, 33, apdat_.fighters_.IndexOf(f), n5, 0, fighter.enchantSlideFrame_ / 2, cx + pos[0], cy + pos[1] - pos[2] + 4 + Graph.Easing(5, 0, 5, fighter.enchantFrame_, 80), 0);
 							}
 						}
 					}

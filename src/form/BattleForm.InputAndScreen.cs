@@ -85,9 +85,9 @@ namespace form {
             token.scale_ = 100;
             // セルに収まる大きさを取得
             int[] rect = token.GetRenderRect(100);
-            // Target width is CELL_W * SCR_BATTLE_MODE / 100 plus half the token width, never
+            // Target width is CELL_W * 25 / 100 plus half the token width, never
             // wider than CELL_W - 2.
-            int w = main.AppData.ClampMax(CELL_W * SCR_BATTLE_MODE / 100 + rect[2] / 2, CELL_W - 2);
+            int w = main.AppData.ClampMax(CELL_W * 25 / 100 + rect[2] / 2, CELL_W - 2);
             // The scale is kept within 5..100, so tokens are only ever shrunk. rect[2] must be
             // nonzero. Example: rect[2] = 60 and w = 30 give scale 50.
             int scale = main.AppData.Clamp(w * 100 / rect[2], 5, 100);

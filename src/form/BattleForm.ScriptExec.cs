@@ -265,10 +265,10 @@ namespace form
 							}
 							if(activeUnit_.GetGroupType()==0)
 							{
-								// Player turns add SCR_BATTLE_MODE to turnDecimal_. Once the sum
+								// Player turns add 25 to turnDecimal_. Once the sum
 								// would reach 100, PassageTurn decides instead, and a false return
 								// queues a wait and result 4 and drops this step.
-								int nextTurnDecimal=field_.turnDecimal_+SCR_BATTLE_MODE;
+								int nextTurnDecimal=field_.turnDecimal_+25;
 								if(nextTurnDecimal<100)
 								{
 									field_.turnDecimal_=nextTurnDecimal;
@@ -349,11 +349,11 @@ namespace form
 										apdat_.ExecEvent(147,fighter1.GetNameP());
 										apdat_.eventNum_[146]=1;
 									}
-									else if(!apdat_.CheckAlreadyEvent(146) && fighter1.GetStatus(1)>0 && fighter1.GetStatus(1)<fighter1.GetStatusLimit(1)[1]*SCR_FUKIDASHI/100)
+									else if(!apdat_.CheckAlreadyEvent(146) && fighter1.GetStatus(1)>0 && fighter1.GetStatus(1)<fighter1.GetStatusLimit(1)[1]*30/100)
 									{
 										apdat_.ExecEvent(146,fighter1.GetNameP());
 									}
-									else if(!apdat_.CheckAlreadyEvent(275) && fighter1.status_[0]<=fighter1.GetStatusLimit(0)[1]*SCR_FUKIDASHI/100 && activeUnit_.type_==0 && !fighter1.unit_.IsCompanion() && !fighter1.unit_.IsCompanion())
+									else if(!apdat_.CheckAlreadyEvent(275) && fighter1.status_[0]<=fighter1.GetStatusLimit(0)[1]*30/100 && activeUnit_.type_==0 && !fighter1.unit_.IsCompanion() && !fighter1.unit_.IsCompanion())
 									{
 										apdat_.ExecEvent(275,fighter1.GetNameP());
 									}
@@ -478,7 +478,7 @@ namespace form
 							}
 							if(skillData.effectUser_!=-1)
 							{
-								AddScriptEffect(masterUnit,0,0,0,skillData.effectUser_,SCR_PARALLEL_SCRIPT,0,skillData);
+								AddScriptEffect(masterUnit,0,0,0,skillData.effectUser_,34,0,skillData);
 							}
 							else
 							{
@@ -508,11 +508,11 @@ namespace form
 								{
 									if(sb)
 									{
-										AddScriptEffectSb(targetUnit,0,0,0,skillData.enchantEffectApply_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffectSb(targetUnit,0,0,0,skillData.enchantEffectApply_,34,0,skillData);
 									}
 									else
 									{
-										AddScriptEffect(targetUnit,0,0,0,skillData.enchantEffectApply_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffect(targetUnit,0,0,0,skillData.enchantEffectApply_,34,0,skillData);
 									}
 									// The step is kept with its phase already set to 1, so it
 									// waits behind the queued effect. Without an effect, phase 1
@@ -530,11 +530,11 @@ namespace form
 								{
 									if(sb)
 									{
-										AddScriptEffectSb(targetUnit,0,0,0,skillData.effectTarget_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffectSb(targetUnit,0,0,0,skillData.effectTarget_,34,0,skillData);
 									}
 									else
 									{
-										AddScriptEffect(targetUnit,0,0,0,skillData.effectTarget_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffect(targetUnit,0,0,0,skillData.effectTarget_,34,0,skillData);
 									}
 									continue;
 								}
@@ -596,11 +596,11 @@ namespace form
 								{
 									spell.AddElement(effects[n]);
 								}
-								if(effectType==SCR_TURNOBJ_PAUSE)
+								if(effectType==Fighter.EFFECT_ENCHANT)
 								{
 									crash.AddElement(effects[n]);
 								}
-								if(effectType==SCR_USE_CARD)
+								if(effectType==Fighter.EFFECT_LOST_ENCHANT)
 								{
 									lost.AddElement(effects[n]);
 								}
@@ -612,7 +612,7 @@ namespace form
 								{
 									damage=effects[n][1];
 								}
-								if(effectType==SCR_EFFECT)
+								if(effectType==Fighter.EFFECT_EXPIRE)
 								{
 									expire=true;
 								}
@@ -808,11 +808,11 @@ namespace form
 								{
 									if(sb)
 									{
-										AddScriptEffectSb(targetUnit,0,0,0,skill.enchantEffectGive_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffectSb(targetUnit,0,0,0,skill.enchantEffectGive_,34,0,skillData);
 									}
 									else
 									{
-										AddScriptEffect(targetUnit,0,0,0,skill.enchantEffectGive_,SCR_PARALLEL_SCRIPT,0,skillData);
+										AddScriptEffect(targetUnit,0,0,0,skill.enchantEffectGive_,34,0,skillData);
 									}
 								}
 								for(int n=0;n<skillData.textEnchant_.Length;n++)
@@ -908,7 +908,7 @@ namespace form
 						// Eases the thrown card from (status[4],status[5]) to
 						// (status[6],status[7]) over 8 passes.
 						scriptStatus[2]=Graph.Easing(fromX,toX,8,scriptExecCount,0);
-						scriptStatus[3]=Graph.Easing(fromY,toY,8,scriptExecCount,CMDBOX_HEIGHT);
+						scriptStatus[3]=Graph.Easing(fromY,toY,8,scriptExecCount,60);
 						if(scriptExecCount>=throwTimeMax)
 						{
 							script_.RemoveElementAt(0);
@@ -957,7 +957,7 @@ namespace form
 						if(activeUnit_.GetGroupType()==0)
 						{
 							activeUnit_.fighter_.speed_=Graph.Easing(-1,-10,5,scriptExecCount,-80);
-							if(scriptExecCount>=SCR_STATE)
+							if(scriptExecCount>=15)
 							{
 								activeUnit_.fighter_.ChangeState(4);
 								script_.RemoveElementAt(0);
@@ -970,13 +970,13 @@ namespace form
 							if(scriptExecCount==0)
 							{
 								token.SetDirection(0);
-								apdat_.PlaySe(SCR_OPENSEED);
+								apdat_.PlaySe(31);
 							}
 							if(scriptExecCount>=2)
 							{
 								activeUnit_.token_.frame_+=2;
 							}
-							if(scriptExecCount>=SCR_STATE)
+							if(scriptExecCount>=15)
 							{
 								activeUnit_.fighter_.ChangeState(4);
 								activeUnit_.group_.RemoveUnit(activeUnit_);
@@ -1099,15 +1099,15 @@ namespace form
 											scrollAiLock[6]=1;
 											scrollAiLock[7]=5;
 											scrollAiLock[8]=1;
-											// The redirected end point is pulled SCR_STATE toward
+											// The redirected end point is pulled 15 toward
 											// the current lock-on point.
 											if(scrollAiLock[4]<scrollAiLock[0])
 											{
-												scrollAiLock[4]+=SCR_STATE;
+												scrollAiLock[4]+=15;
 											}
 											else
 											{
-												scrollAiLock[4]-=SCR_STATE;
+												scrollAiLock[4]-=15;
 											}
 											if(scriptStatus[2]==0)
 											{
@@ -1137,12 +1137,12 @@ namespace form
 								}
 							}
 						}
-						// A redirect lengthens the wait from SCR_USE_CARD to SCR_BATTLE_MODE
+						// A redirect lengthens the wait from 18 to 25
 						// passes before BattleMode runs. A status[2] of 0 skips the wait.
-						int moveTime=SCR_USE_CARD;
+						int moveTime=18;
 						if(scriptStatus[4]==1)
 						{
-							moveTime=SCR_BATTLE_MODE;
+							moveTime=25;
 						}
 						if(scriptExecCount>=moveTime || scriptStatus[2]==0)
 						{
@@ -1204,8 +1204,7 @@ namespace form
 					}
 					else if(scriptMode==SCR_OPENSEED)
 					{
-						// Pass numbers reuse the mode constants. The phases run in order only
-						// while SCR_USE_CARD < SCR_EFFECT < SCR_BATTLE_MODE.
+						// The phases run in order at passes 18, 20 and 25.
 						FieldUnit unit1=(FieldUnit)scriptArgument[0];
 						AreaData area=field_.data_;
 						FieldGroup enemy=groups_[1];
@@ -1314,9 +1313,9 @@ namespace form
 						}
 						if(scriptExecCount==0)
 						{
-							unit1.token_.SetSilhouette(kairo.unity.ui.Graphics.GetColorOfRGB(0xff,0xff,0xff),SCR_EFFECT,new int[]{0,255},true);
+							unit1.token_.SetSilhouette(kairo.unity.ui.Graphics.GetColorOfRGB(0xff,0xff,0xff),20,new int[]{0,255},true);
 						}
-						if(scriptExecCount==SCR_USE_CARD)
+						if(scriptExecCount==18)
 						{
 							int[] target=GetEffectPosition(unit1);
 							apdat_.AddEffectObject(GetRenderView(unit1),unit1.token_,347,target[0],target[1],target[2],target[3],4);
@@ -1324,7 +1323,7 @@ namespace form
 							unit1.token_.silhouette_=false;
 							unit1.token_.alpha_=0;
 						}
-						if(scriptExecCount==SCR_EFFECT)
+						if(scriptExecCount==20)
 						{
 							data.CreatureData creatureData=(data.CreatureData)apdat_.creatureData_[scriptStatus[2]];
 							Fighter fighter=new Fighter();
@@ -1371,18 +1370,18 @@ namespace form
 							}
 							newEnemy.token_.SetSilhouette(kairo.unity.ui.Graphics.GetColorOfRGB(0xff,0xff,0xff),3,new int[]{0xff,0},true);
 						}
-						if(scriptExecCount>SCR_EFFECT)
+						if(scriptExecCount>20)
 						{
 							FieldUnit newEnemy=(FieldUnit)scriptArgument[1];
 							// The token grows from half to full scale over the passes after the
 							// swap.
-							newEnemy.token_.scale_=Graph.Easing(newEnemy.battleTokenScale_/2,newEnemy.battleTokenScale_,2,scriptExecCount-SCR_EFFECT,0);
+							newEnemy.token_.scale_=Graph.Easing(newEnemy.battleTokenScale_/2,newEnemy.battleTokenScale_,2,scriptExecCount-20,0);
 						}
-						if(scriptExecCount>=SCR_BATTLE_MODE)
+						if(scriptExecCount>=25)
 						{
 							FieldUnit newEnemy=(FieldUnit)scriptArgument[1];
 							AddScriptMessage(LT("<co=60,100,200><0></co>が誕生した!!",newEnemy.GetName()),32);
-							AddScriptMessageWait(SCR_BATTLE_MODE);
+							AddScriptMessageWait(25);
 							SetActiveUnit(null);
 							script_.RemoveElementAt(0);
 							continue;

@@ -42,27 +42,27 @@ public partial class BattleForm : MyFormBase {
 					}
 					bool done = false;
 
-					if (obj.id_ == 2) {
+					if (obj.id_ == ScriptObject.ID_WAIT) {
 						if (obj.frame_ >= obj.length_) done = true;
 
-					}else if (obj.id_ == 1) {
+					}else if (obj.id_ == ScriptObject.ID_ROTATE) {
 						obj.unit_.fighter_.rotate_ = Graph.Easing(obj.beginUnitRotate_, obj.values_[0], obj.length_, obj.frame_, 0);
 						if (obj.frame_ >= obj.length_) done = true;
 
-					}else if (obj.id_ == 0) {
+					}else if (obj.id_ == ScriptObject.ID_SPEED) {
 						obj.unit_.fighter_.speed_ = Graph.Easing(obj.beginUnitSpeed_, obj.values_[0], obj.length_, obj.frame_, 0);
 						if (obj.frame_ >= obj.length_) done = true;
 
-					}else if (obj.id_ == 3 || obj.id_ == 4 || obj.id_ == 5) {
+					}else if (obj.id_ == ScriptObject.ID_USE_PARTS || obj.id_ == ScriptObject.ID_USE_SKILL || obj.id_ == ScriptObject.ID_USE_CACTION) {
 						SkillData sdat = null;
 						Parts parts = null;
 						int[] caction = null;
 						ItemData idat = null;
-						if (obj.id_ == 3) {
+						if (obj.id_ == ScriptObject.ID_USE_PARTS) {
 							parts = (Parts)obj.objects_[0];
-						}else if (obj.id_ == 5) {
+						}else if (obj.id_ == ScriptObject.ID_USE_CACTION) {
 							caction = unit.creature_.actionData_[((JInteger)obj.objects_[0]).IntValue()];
-						}else if (obj.id_ == 4) {
+						}else if (obj.id_ == ScriptObject.ID_USE_SKILL) {
 							sdat = (SkillData)obj.objects_[0];
 							parts = (Parts)obj.objects_[1];
 							idat = (ItemData)obj.objects_[3];
@@ -90,15 +90,15 @@ public partial class BattleForm : MyFormBase {
 										target.SetActionInfo(null, -1, null, null, -1, unit, cat, 2);
 										unit.SetActionInfo(parts, cat, caction, sdat, unit.GetUseAuraLevel(2), target, -1, 1);
 
-										if (cat == SCR_EFFECT || cat == SCR_THROW_CARD) {
+										if (cat == 20 || cat == 21) {
 											fukidashiPoint[AppData.FUKIDASHI_HASSYA]	+= 100;
 											fukidashiPoint[AppData.FUKIDASHI_ATARE]		+= 100;
-										}else if (cat == SCR_ENCHANT || cat == SCR_CHANGE_RESULT) {
+										}else if (cat == 22 || cat == 24) {
 											fukidashiPoint[AppData.FUKIDASHI_HASSYA]	+= 100;
-											fukidashiPoint[AppData.FUKIDASHI_ATARE]		+= SCR_BATTLE_MODE;
+											fukidashiPoint[AppData.FUKIDASHI_ATARE]		+= 25;
 											fukidashiPoint[AppData.FUKIDASHI_FIRE]		+= 100;
 											fukidashiPoint[AppData.FUKIDASHI_POCHI]		+= 50;
-										}else if (cat == SCR_LEAVE) {
+										}else if (cat == 23) {
 											fukidashiPoint[AppData.FUKIDASHI_ATARE]		+= 50;
 											fukidashiPoint[AppData.FUKIDASHI_TOUKA]		+= 100;
 											fukidashiPoint[AppData.FUKIDASHI_POCHI]		+= 100;
@@ -115,7 +115,7 @@ public partial class BattleForm : MyFormBase {
 											fukidashiPoint[AppData.FUKIDASHI_ATATTE] += Graph.Easing(300, 100, 50, ratio, 0);
 										}
 										if (ratio > 80) {
-											fukidashiPoint[AppData.FUKIDASHI_OSOI] += Graph.Easing(50, 150, SCR_EFFECT, ratio - 80, 0);
+											fukidashiPoint[AppData.FUKIDASHI_OSOI] += Graph.Easing(50, 150, 20, ratio - 80, 0);
 										}
 
 										int status = target.status_[0];
@@ -154,7 +154,7 @@ public partial class BattleForm : MyFormBase {
 								fukidashiPoint[k] /= actTarget_.Length;
 								if (tempFukidashiPoint < fukidashiPoint[k]) tempFukidashiPoint = fukidashiPoint[k];
 							}
-							int randomPoint = Graph.Easing(CMDBOX_HEIGHT, 100, 100, tempFukidashiPoint - 100, 0);
+							int randomPoint = Graph.Easing(60, 100, 100, tempFukidashiPoint - 100, 0);
 							if (Util.Random(100) < randomPoint) {
 								for (int k = 0; k < fukidashiPoint.Length; k++) {
 									// Only candidates at least half the top weight stay in the
@@ -229,7 +229,7 @@ public partial class BattleForm : MyFormBase {
 							done = unit.ExecuteShotScript(sdat, parts, caction, obj.frame_);
 						}
 
-					}else if (obj.id_ == 8) {
+					}else if (obj.id_ == ScriptObject.ID_CAMERA) {
 						Viewport port = (Viewport)obj.objects_[0];
 						float x = obj.values_[0];
 						float y = obj.values_[1];
@@ -247,12 +247,12 @@ public partial class BattleForm : MyFormBase {
 						port.SetCamera(x, y, h);
 						done = obj.frame_ >= obj.length_;
 
-					}else if (obj.id_ == 9) {
+					}else if (obj.id_ == ScriptObject.ID_CAMERA_FOLLOW) {
 						Viewport port = (Viewport)obj.objects_[0];
 						port.SetCameraFollow((obj.unit_ != null) ? obj.unit_.fighter_ : null, obj.values_[0], obj.values_[1], obj.values_[2], Graph.Easing(obj.values_[3], obj.values_[4], obj.length_, obj.frame_, 0));
 						done = obj.frame_ >= obj.length_;
 
-					}else if (obj.id_ == 10) {
+					}else if (obj.id_ == ScriptObject.ID_CAMERA_FOLLOW_BULLET) {
 						Viewport port = (Viewport)obj.objects_[0];
 						Bullet bullet = null;
 						// Takes the newest bullet drawn in this viewport, searching from the end.
@@ -277,17 +277,17 @@ public partial class BattleForm : MyFormBase {
 							// origin is not in area 2.
 							if (bdat != null && obj.length_ == -1) {
 								if (traject == 2) {
-									obj.length_ = SCR_FUKIDASHI;
+									obj.length_ = 30;
 								}else if (traject == 1) {
-									obj.length_ = SCR_EFFECT;
+									obj.length_ = 20;
 								}else if (traject == 6) {
-									obj.length_ = SCR_EFFECT;
+									obj.length_ = 20;
 								}else if (traject == 3) {
-									obj.length_ = SCR_EFFECT;
+									obj.length_ = 20;
 								}else if (traject == 4) {
-									obj.length_ = SCR_EFFECT;
+									obj.length_ = 20;
 								}else {
-									obj.length_ = SCR_STATE;
+									obj.length_ = 15;
 								}
 								if (bullet.from_.GetArea() != 2) obj.length_ /= 2;
 							}
@@ -328,7 +328,7 @@ public partial class BattleForm : MyFormBase {
 							done = (obj.length_ != 0 && obj.frame_ >= obj.length_) || bullet == null;
 						}
 
-					}else if (obj.id_ == 11) {
+					}else if (obj.id_ == ScriptObject.ID_VIEW_CHANGE) {
 						int index = obj.values_[0];
 						PassiveActionGroup passiveGroup = (PassiveActionGroup)passiveActionGroups_.ElementAt(index);
 						if (actTarget_.Length == 1 && actUnit_ == actTarget_[0]) {
@@ -369,7 +369,7 @@ public partial class BattleForm : MyFormBase {
 							viewChange_ = null;
 						}
 
-					}else if (obj.id_ == 6) {
+					}else if (obj.id_ == ScriptObject.ID_PASSIVE) {
 						int index = obj.values_[0];
 
 						// An index of -1 sets up the passive scene. Each passive group then gets a
@@ -439,7 +439,7 @@ public partial class BattleForm : MyFormBase {
 							}
 						}
 
-					}else if (obj.id_ == 7) {
+					}else if (obj.id_ == ScriptObject.ID_PASSIVE_FAST) {
 						//弾をぜんぶ消す。
 						if (obj.frame_ == 0) {
 							InitPassiveScene(true);
@@ -522,7 +522,7 @@ public partial class BattleForm : MyFormBase {
 							}
 						}
 
-					}else if (obj.id_ == 12) {
+					}else if (obj.id_ == ScriptObject.ID_BATTLE_END) {
 						if (obj.frame_ == 0) {
 							for (int j = 0; j < groups_.Length; j++) {
 								for (int k = 0; k < groups_[j].unitList_.Size(); k++) {
@@ -564,8 +564,8 @@ public partial class BattleForm : MyFormBase {
 							done = true;
 						}
 
-					}else if (obj.id_ == SCR_TURNOBJ_WAIT) {
-						float final = (unit.dir_ == 0) ? unit.GetBaseRotate() + SCR_BATTLE_MODE : unit.GetBaseRotate() - SCR_BATTLE_MODE;
+					}else if (obj.id_ == ScriptObject.ID_DIVE) {
+						float final = (unit.dir_ == 0) ? unit.GetBaseRotate() + 25 : unit.GetBaseRotate() - 25;
 						float mid = final - obj.beginUnitRotate_;
 						// Turns in two halves of length_/2 frames: the first eases toward the
 						// midpoint, the second on to the target. A length of 20 gives 10 + 10
@@ -577,7 +577,7 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = obj.frame_ >= obj.length_;
 
-					}else if (obj.id_ == SCR_FOCUS) {
+					}else if (obj.id_ == ScriptObject.ID_SURGE) {
 						float final = unit.GetBaseRotate();
 						float mid = final - obj.beginUnitRotate_;
 						// The factor is applied to the current speed every frame, so the slowdowns
@@ -590,26 +590,26 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = obj.frame_ >= obj.length_;
 
-					}else if (obj.id_ == SCR_STATE) {
+					}else if (obj.id_ == ScriptObject.ID_CHANGE_STATE) {
 						// This step takes its fighter from objects_[0], not from unit_.
 						unit = (Fighter)obj.objects_[0];
 						unit.ChangeState(obj.values_[0]);
 						unit.frame_ = obj.values_[1];
 						done = true;
 
-					}else if (obj.id_ == 16) {
+					}else if (obj.id_ == ScriptObject.ID_MESSAGE) {
 						cmdBox_.AddScriptMessage((string)obj.objects_[0], obj.values_[0]);
 						done = true;
 
-					}else if (obj.id_ == SCR_TURNOBJ_PAUSE) {
+					}else if (obj.id_ == ScriptObject.ID_CLEAR_MESSAGE) {
 						cmdBox_.AddScriptClearMessage();
 						done = true;
 
-					}else if (obj.id_ == SCR_USE_CARD) {
+					}else if (obj.id_ == ScriptObject.ID_MESSAGE_WAIT) {
 						//例外的。
 						if (1 < script.Size()) {
 							ScriptObject next = (ScriptObject)script.ElementAt(1);
-							if (next.id_ == 4) {
+							if (next.id_ == ScriptObject.ID_USE_SKILL) {
 								done = true;	/* スキル発動はカードのメッセージスクリプトより手前に発生する */
 							}
 						}
@@ -628,7 +628,7 @@ public partial class BattleForm : MyFormBase {
 							}
 						}
 
-					}else if (obj.id_ == SCR_SKILL) {
+					}else if (obj.id_ == ScriptObject.ID_MESSAGE_PUSH) {
 						if (obj.frame_ == 0) {
 							cmdBox_.AddScriptMessagePush();
 						}
@@ -636,7 +636,7 @@ public partial class BattleForm : MyFormBase {
 							done = true;
 						}
 
-					}else if (obj.id_ == SCR_EFFECT) {
+					}else if (obj.id_ == ScriptObject.ID_PASSIVE_MESSAGE) {
 						for (int k = 0; k < passiveUnit_.Length; k++) {
 							if (passiveUnit_[k].IsExistFront() == false) {
 								continue;
@@ -673,7 +673,7 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = true;
 
-					}else if (obj.id_ == SCR_THROW_CARD) {
+					}else if (obj.id_ == ScriptObject.ID_SKILL) {
 						bool first		= obj.values_[0] == 1;
 						int point		= obj.values_[1];
 						FieldUnit source= obj.unit_;
@@ -708,7 +708,7 @@ public partial class BattleForm : MyFormBase {
 									script.AddElement(ScriptObject.Se(source, sdat.seUser_));
 								}
 								if (sdat.effectUser_ != -1) {
-									script.AddElement(ScriptObject.Effect(source, 0, 0, 0, sdat.effectUser_, SCR_PARALLEL_SCRIPT, 0, 0, sdat));
+									script.AddElement(ScriptObject.Effect(source, 0, 0, 0, sdat.effectUser_, 34, 0, 0, sdat));
 								}else {
 									if (sdat.Check(128) == false) {
 										script.AddElement(ScriptObject.MessageWait());
@@ -732,7 +732,7 @@ public partial class BattleForm : MyFormBase {
 							}
 						}
 
-					}else if (obj.id_ == SCR_ENCHANT) {
+					}else if (obj.id_ == ScriptObject.ID_EFFECT) {
 						//指定した座標の上に出る。
 						if (obj.frame_ == 0) {
 							int x		= obj.values_[0];
@@ -778,7 +778,7 @@ public partial class BattleForm : MyFormBase {
 							done = true;
 						}
 
-					}else if (obj.id_ == SCR_LEAVE) {
+					}else if (obj.id_ == ScriptObject.ID_ACTION_INFO) {
 						// Null values_ resets the action info instead.
 						if (obj.values_ != null) {
 							obj.unit_.fighter_.SetActionInfo((Parts)obj.objects_[2], obj.values_[0], (int[])obj.objects_[3], (SkillData)obj.objects_[0], obj.values_[3], (Fighter)obj.objects_[1], obj.values_[1], obj.values_[2]);
@@ -787,7 +787,7 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = true;
 
-					}else if (obj.id_ == SCR_CHANGE_RESULT) {
+					}else if (obj.id_ == ScriptObject.ID_AFTER_ENCHANT) {
 						int partsCount = 0;
 						for (int k = 0; k < actTarget_.Length; k++) {
 							if (actTarget_[k].IsExistFront() == false) {
@@ -852,7 +852,7 @@ public partial class BattleForm : MyFormBase {
 									script.AddElement(ScriptObject.StatusBox(target, enc.enchantStatusBoxGive_));
 								}
 								if (enc.enchantEffectGive_ != -1) {
-									script.AddElement(ScriptObject.Effect(target, 0, 0, 0, enc.enchantEffectGive_, SCR_PARALLEL_SCRIPT, -1, 0, enc));
+									script.AddElement(ScriptObject.Effect(target, 0, 0, 0, enc.enchantEffectGive_, 34, -1, 0, enc));
 								}
 								partsCount++;
 							}
@@ -862,16 +862,16 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = true;
 
-					}else if (obj.id_ == SCR_BATTLE_MODE) {
+					}else if (obj.id_ == ScriptObject.ID_SET_DIRECTION) {
 						Fighter f = (Fighter)obj.objects_[0];
 						f.SetDirection(obj.values_[0], true);
 						done = true;
 
-					}else if (obj.id_ == SCR_PROCESS_BATTLE_SCRIPT) {
+					}else if (obj.id_ == ScriptObject.ID_USE_AURA) {
 						obj.unit_.fighter_.pilot_.UseAura(2);
 						done = true;
 
-					}else if (obj.id_ == SCR_CRASH_WAIT) {
+					}else if (obj.id_ == ScriptObject.ID_FUKIDASHI) {
 						if (obj.values_[1] == -1) {
 							obj.unit_.SetFukidashi(obj.values_[0]);
 						}else {
@@ -879,18 +879,18 @@ public partial class BattleForm : MyFormBase {
 						}
 						done = true;
 
-					}else if (obj.id_ == SCR_USE_AURA) {
+					}else if (obj.id_ == ScriptObject.ID_SE) {
 						apdat_.PlaySe(obj.values_[0]);
 						done = true;
 
-					}else if (obj.id_ == SCR_ADD_AURAGAUGE) {
+					}else if (obj.id_ == ScriptObject.ID_STATUS_BOX) {
 						StatusBox box = obj.unit_.GetStatusBox();
 						if (box != null) {
 							box.Effect(obj.values_[0], null);
 						}
 						done = true;
 
-					}else if (obj.id_ == SCR_FUKIDASHI) {
+					}else if (obj.id_ == ScriptObject.ID_CASKET_WAIT) {
 						done = true;
 						for (int k = 0; k < apdat_.objects_.Size(); k++) {	//吹き出しを優先させる。
 							int[] d = (int[])apdat_.objects_.ElementAt(k);

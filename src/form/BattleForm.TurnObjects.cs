@@ -243,7 +243,7 @@ namespace form
 				}
 				if(unit.GetGroupType()==1 && live!=null) {
 					Image screen = AppData.GetInstance().resCom_.img[176];
-					apdat_.DrawNumImage(g, 167, unit.fighter_.GetLevel(), p[0]+SCR_FUKIDASHI, p[1]+live.GetHeight(), 0, 68);
+					apdat_.DrawNumImage(g, 167, unit.fighter_.GetLevel(), p[0]+30, p[1]+live.GetHeight(), 0, 68);
 				}
 				if(alpha!=255) g.SetRenderMode();
 			}
@@ -289,15 +289,15 @@ namespace form
 		private int[] GetTurnOrderPosition(int order) {
 			// Returns one shared buffer that the next call overwrites, so read both values before
 			// calling again. Slots 0 to 3 step 8 left and 16 down. Later slots keep the slot-3
-			// height and move left by SCR_FUKIDASHI each. Example: order 5 is base x - 24 -
-			// 2*SCR_FUKIDASHI, base y + 48.
+			// height and move left by 30 each. Example: order 5 is base x - 24 -
+			// 2*30, base y + 48.
 			getTurnOrderPosition_result[0] = VIEW_X+35;
 			getTurnOrderPosition_result[1] = VIEW_Y+VIEW_H-64;
 			int add = AppData.ClampMax(order, 3);
 			getTurnOrderPosition_result[0] -= add*8;
 			getTurnOrderPosition_result[1] += add*16;
 			add = AppData.ClampMin(order-3, 0);
-			getTurnOrderPosition_result[0] -= add*SCR_FUKIDASHI;
+			getTurnOrderPosition_result[0] -= add*30;
 			
 			return getTurnOrderPosition_result;
 		}
@@ -700,11 +700,11 @@ namespace form
 				}
 			}
 			AddScriptMessage(LT(format, activeUnit_.GetNameP()), 32);
-			// The default idle message waits for SCR_STATE; a custom one waits until the player
+			// The default idle message waits for 15; a custom one waits until the player
 			// closes it.
 			if(msg==null) {
 				// メッセージを読むクイックスキップ待ち 
-				AddScriptMessageWait(SCR_STATE);
+				AddScriptMessageWait(15);
 			}else{
 				// メッセージを読んで閉じるクイックスキップ待ち 
 				AddScriptMessageWait();
@@ -717,8 +717,8 @@ namespace form
 			// The tab separates the values for <0> and <1>.
 			AddScriptMessage(LT("<0>は<co=255,0,0><1></co>で動けない!!", activeUnit_.GetName()+"\t"+apdat_.skillData_[skillId].name_), 32);
 			AddScriptSe(36);
-			AddScriptEffect(activeUnit_, 0, 0,0, 348, SCR_PARALLEL_SCRIPT, 0,null);
-			AddScriptWait(SCR_STATE);
+			AddScriptEffect(activeUnit_, 0, 0,0, 348, 34, 0,null);
+			AddScriptWait(15);
 			ChangeState(4);
 		}
 		
@@ -739,7 +739,7 @@ namespace form
 			// The unit leaves before the turn ends, and the message wait comes last.
 			AddScriptLeave();
 			AddScriptTurnEnd();
-			AddScriptMessageWait(SCR_EFFECT);
+			AddScriptMessageWait(20);
 		}
 		
 		public void OnPutPotence(FieldUnit unit, Vector skills, int[] impactPoint) {
@@ -852,7 +852,7 @@ namespace form
 				int baseY = cells[1];
 				int mapX = cells[0]+CELL_W/2+((view_.GetGameWidth()-240));
 				int mapY = cells[1]+CELL_H+((view_.GetGameHeight()-240));
-				int height = ((fighter.GetArea()!=2)&&fighter.IsFlying())?SCR_EFFECT:0; // ファイターの浮き高度としても使う 
+				int height = ((fighter.GetArea()!=2)&&fighter.IsFlying())?20:0; // ファイターの浮き高度としても使う 
 				if(state_==1 && startMoveUnit_ && fighter.GetBattleMoveSpeedRevise()>0) {
 					// 移動init
 					int mapMoveOffset = mapX+220;
@@ -863,7 +863,7 @@ namespace form
 						if(alpha<0) {
 							mapX += 300;
 						}else{
-							mapX = Graph.Easing(mapMoveOffset, mapX, SCR_BATTLE_MODE, alpha, 80);
+							mapX = Graph.Easing(mapMoveOffset, mapX, 25, alpha, 80);
 						}
 					}else{
 						if(alpha<0) {
@@ -895,7 +895,7 @@ namespace form
 							if(alpha<0) {
 								mapX += 300;
 							}else{
-								mapX = Graph.Easing(mapMoveOffset, mapX-8, SCR_BATTLE_MODE, alpha, 80);
+								mapX = Graph.Easing(mapMoveOffset, mapX-8, 25, alpha, 80);
 							}
 						}else{
 							if(alpha<0) {

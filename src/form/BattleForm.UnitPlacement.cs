@@ -30,22 +30,22 @@ public partial class BattleForm : MyFormBase {
 		lastKeyTime_=t;
 		
 		if(noticeText_!=null){
-			// The notice can be skipped only from frame 5 onward. Jumping to SCR_EFFECT ends that
+			// The notice can be skipped only from frame 5 onward. Jumping to 20 ends that
 			// window.
-			if(5<=noticeFrame_ && noticeFrame_<SCR_EFFECT){
+			if(5<=noticeFrame_ && noticeFrame_<20){
 				if(canvas_.CheckKeyPulse(1<<20)){
-					noticeFrame_=SCR_EFFECT;
+					noticeFrame_=20;
 				}
 			}
 		}
 		
 		
-		if(apdat_.IsPushSoftLabel(TURNOBJWIDTH)){
-			SubForm f=new SubForm(93); f.unit_=activeUnit_;
+		if(apdat_.IsPushSoftLabel(37)){
+			SubForm f=new SubForm(SubForm.TYPE_FIGHTER_STATUS); f.unit_=activeUnit_;
 			return Push(f);
 		}
 
-		if(apdat_.IsPushSoftLabel(SCR_ADD_AURAGAUGE)){
+		if(apdat_.IsPushSoftLabel(29)){
 			card_=null;
 			int partners=0;
 			for(int i=0; i<groups_[0].units_.Length; ++i){
@@ -162,14 +162,14 @@ public partial class BattleForm : MyFormBase {
 				}
 				if(units.Size()>1) {
 					// size is the unit count in this row: 2, or 1 for a last odd unit. With 3
-					// units, i=0 gets x=-70, i=1 gets x=30, and i=2 gets x=-20+SCR_EFFECT and
+					// units, i=0 gets x=-70, i=1 gets x=30, and i=2 gets x=0 and
 					// y=-70.
 					int size=AppData.ClampMax((units.Size()-i/2*2),2);
 					int k=i%2;
 
 					int m = (units.Size()+1)/2;
 					int n = i/2;
-					x = -20 + (-(size-1)/2f+k)*100 + n*SCR_EFFECT;
+					x = -20 + (-(size-1)/2f+k)*100 + n*20;
 					y += -70*n;
 	
 					if(bClause) {
@@ -308,7 +308,7 @@ public partial class BattleForm : MyFormBase {
 				if(battleFrame_>=8){
 					img=imgBuffer_;
 				}
-				int size=Util.Easing2(3,CMDBOX_HEIGHT,16,battleFrame_,0);
+				int size=Util.Easing2(3,60,16,battleFrame_,0);
 				// The bounds run one block past the edge so partial blocks at the right and bottom
 				// are filled. Sample points are clamped to the image.
 				for(int y=0; y<view_.GetGameHeight()+size-1; y+=size){
@@ -353,9 +353,9 @@ public partial class BattleForm : MyFormBase {
 		if(fadeType_!=-1){
 			int alpha=0;
 			if(fadeType_==1){
-				alpha=Graph.Easing(0,255,SCR_EFFECT,fadeFrame_,0);
+				alpha=Graph.Easing(0,255,20,fadeFrame_,0);
 			}else{
-				alpha=Graph.Easing(255,0,SCR_EFFECT,fadeFrame_,0);
+				alpha=Graph.Easing(255,0,20,fadeFrame_,0);
 			}
 			if(alpha!=0){
 				g.SetRenderMode(1,alpha,255-alpha);

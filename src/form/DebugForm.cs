@@ -1645,7 +1645,7 @@ namespace form
 							apdat_.sysSave_.strs[14] = "dummy";
 							apdat_.save_.ints[124] = apdat_.photoBonusData_[apdat_.photoBonusData_.Length - 1].points_;
 							if(!system.friend.MyFriend.GetInstance().CheckRegistFriend()) {
-								base.Push(new SubForm(84));
+								base.Push(new SubForm(SubForm.TYPE_TEAM_REGIST));
 							}
 							ShowText(texts[select_][0]);
 						}
@@ -1850,7 +1850,7 @@ namespace form
 							apdat_.decorationData_[0].acquireRank_ = 0;
 							apdat_.decorationData_[0].acquireOk_ = true;
 							apdat_.save_.ints[76] = 10000;
-							base.Push(new SubForm(130));
+							base.Push(new SubForm(SubForm.TYPE_ACQUIRE_DECORATION));
 						}
 					}
 					if (itemNum++ == select_)
@@ -1877,7 +1877,7 @@ namespace form
 							{
 								apdat_.pupilLoginInfo_[4] = 100;
 							}
-							base.Push(new SubForm(89));
+							base.Push(new SubForm(SubForm.TYPE_LOGIN));
 						}
 					}
 					if (itemNum++ == select_)
@@ -1929,7 +1929,7 @@ namespace form
 					{
 						if (canvas_.CheckKeyPulse(1048576))
 						{
-							SubForm subform = new SubForm(177);
+							SubForm subform = new SubForm(SubForm.TYPE_GUEST);
 							subform.chara_ = apdat_.characters_[4];
 							base.Push(subform);
 						}
@@ -1949,33 +1949,33 @@ namespace form
 							SubForm subform = null;
 							if (eventIndex_ == 0)
 							{
-								subform = new SubForm(124);
+								subform = new SubForm(SubForm.TYPE_NEW_TRAINING);
 								subform.training_ = apdat_.trainingData_[0];
 							}
 							if (eventIndex_ == 1)
 							{
-								subform = new SubForm(117);
+								subform = new SubForm(SubForm.TYPE_NEW_FLOOR);
 								subform.floorData_ = apdat_.floorData_[6];
 							}
 							if (eventIndex_ == 2)
 							{
-								subform = new SubForm(118);
+								subform = new SubForm(SubForm.TYPE_ADD_FLOOR);
 								subform.floorData_ = apdat_.floorData_[6];
 							}
 							if (eventIndex_ == 3)
 							{
-								subform = new SubForm(119);
+								subform = new SubForm(SubForm.TYPE_NEW_LUNCH);
 								subform.itemData_ = apdat_.itemData_[259];
 							}
 							if (eventIndex_ == 4)
 							{
-								subform = new SubForm(170);
+								subform = new SubForm(SubForm.TYPE_WAIRO_GIFT);
 								subform.chara_ = apdat_.characters_[30];
 								subform.data_ = new game.DataPack(apdat_.GetItem(92, 0));
 							}
 							if (eventIndex_ == 5)
 							{
-								subform = new SubForm(126);
+								subform = new SubForm(SubForm.TYPE_GIFT);
 								subform.chara_ = apdat_.characters_[30];
 								subform.data_ = new game.DataPack(apdat_.GetItem(92, 0));
 							}
@@ -1993,7 +1993,7 @@ namespace form
 							}
 							if (eventIndex_ == 8)
 							{
-								return base.Push(new SubForm(149));
+								return base.Push(new SubForm(SubForm.TYPE_ENDING));
 							}
 							if (eventIndex_ == 9)
 							{
@@ -2010,7 +2010,7 @@ namespace form
 								if (enchant != null)
 								{
 									enchant.attribute_ = 1;
-									subform = new SubForm(107);
+									subform = new SubForm(SubForm.TYPE_CHOOSE_PARTS_ATTRIBUTE);
 									subform.list1_ = new int[]{ 3, 2 };
 									subform.parts_ = enchant;
 								}
@@ -2030,7 +2030,7 @@ namespace form
 								if (enchant != null)
 								{
 									enchant.attribute_ = 1;
-									subform = new SubForm(106);
+									subform = new SubForm(SubForm.TYPE_CHOOSE_PARTS_SE);
 									subform.qlist1_ = new int[2][];
 									subform.qlist1_[0] = new int[4];
 									subform.qlist1_[0][0] = 30;
@@ -2063,7 +2063,7 @@ namespace form
 					}
 					if (itemNum++ == select_ && canvas_.CheckKeyRepeat(1048576))
 					{
-						SubForm subform4 = new SubForm(59);
+						SubForm subform4 = new SubForm(SubForm.TYPE_RANKUP);
 						subform4.value1_ = 0;
 						subform4.value2_ = 0;
 						return base.Push(subform4);
@@ -2479,7 +2479,7 @@ namespace form
 						{
 							if (apdat_.save_.ints[84] + 1 < apdat_.teamRatingData_.Length)
 							{
-								base.Push(new SubForm(129));
+								base.Push(new SubForm(SubForm.TYPE_RATING_UP));
 								return false;
 							}
 						}
@@ -2550,7 +2550,7 @@ namespace form
 					{
 						if (canvas_.CheckKeyRepeat(1048576))
 						{
-							SubForm subform = new SubForm(149);
+							SubForm subform = new SubForm(SubForm.TYPE_ENDING);
 							return base.Push(subform);
 						}
 					}

@@ -509,10 +509,10 @@ public partial class FieldForm : MyFormBase {
 		diffKeyTime_ = AppData.Clamp(t - lastKeyTime_, 0, 1000);
 		lastKeyTime_ = t;
 
-		// The notice stops at frame SCR_BATTLE; from frame 5 the key lets it go.
+		// The notice stops at frame 19; from frame 5 the key lets it go.
 		if (noticeText_ != null) {
-			if (5 <= noticeFrame_ && noticeFrame_ <= SCR_BATTLE && canvas_.CheckKeyPulse(KEY_SELECT)) {
-				noticeFrame_ = SCR_BATTLE + 1;
+			if (5 <= noticeFrame_ && noticeFrame_ <= 19 && canvas_.CheckKeyPulse(KEY_SELECT)) {
+				noticeFrame_ = 19 + 1;
 			}
 			return true;
 		}
@@ -534,7 +534,7 @@ public partial class FieldForm : MyFormBase {
 		if (state_ == STATE_COMMAND && frame_ > 0 && script_.Size() == 0 && IsCmdBoxEnable() && Active()) {
 			// The labels are those of softLabels_[STATE_COMMAND]: the party, and leaving the field.
 			if (apdat_.IsPushSoftLabel(softLabels_[STATE_COMMAND][0])) {
-				SubForm f = new SubForm(93);
+				SubForm f = new SubForm(SubForm.TYPE_FIGHTER_STATUS);
 				f.unit_ = myGroup_.GetLeader();
 				return Push(f);
 			}
@@ -1858,15 +1858,15 @@ public partial class FieldForm : MyFormBase {
 		}
 	}
 
-	// The notice band: fades in, waits at frame SCR_BATTLE for the key, then fades out.
+	// The notice band: fades in, waits at frame 19 for the key, then fades out.
 	private void DrawNotice(Graphics g) {
 		if (noticeText_ == null) return;
 		int _y = VIEW_Y + VIEW_H / 2 - 6;
 		int alpha = Graph.Easing(0, 255, 2, noticeFrame_);
-		if (noticeFrame_ > SCR_BATTLE) alpha = Graph.Easing(255, 0, 3, noticeFrame_ - SCR_BATTLE);
+		if (noticeFrame_ > 19) alpha = Graph.Easing(255, 0, 3, noticeFrame_ - 19);
 		g.SetRenderMode(1, alpha, 255 - alpha);
 		apdat_.resField_.DrawSeb(g, 120, _y, 16, noticeWarn_ ? 1 : 0);
-		_y -= SCR_FOCUS;
+		_y -= 34;
 		// Text appears from frame 3 and settles by 2, 1, 0 px over frames 3-5.
 		if (noticeFrame_ >= 3) {
 			int _a = noticeFrame_ - 3;
@@ -1877,7 +1877,7 @@ public partial class FieldForm : MyFormBase {
 		}
 		if (noticeFrame_ >= 5) {
 			apdat_.resCom_.seb[42].Frame();
-			apdat_.resCom_.DrawSeb(g, 210 - 5, _y + SCR_EFFECT, 42);
+			apdat_.resCom_.DrawSeb(g, 210 - 5, _y + 10, 42);
 		}
 		g.SetRenderMode();
 		if (g.IsGUI() && noticeFrame_ >= 5) {

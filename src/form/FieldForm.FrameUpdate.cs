@@ -26,8 +26,8 @@ public partial class FieldForm : MyFormBase {
 
 		// 場内通知更新
 		if (noticeText_ != null) {
-			if (noticeFrame_ != SCR_BATTLE) noticeFrame_++;
-			if (noticeFrame_ > SCR_COMMAND_BOX) noticeText_ = null;
+			if (noticeFrame_ != 19) noticeFrame_++;
+			if (noticeFrame_ > 22) noticeText_ = null;
 		}
 		
 		// コマンドボックス更新
@@ -62,12 +62,12 @@ public partial class FieldForm : MyFormBase {
 					}
 					
 					if (v.Size() == 1) {
-						dialog_ = new SubForm(51);
+						dialog_ = new SubForm(SubForm.TYPE_SKILL_SELECT);
 						dialog_.fighter_ = (Fighter)v.FirstElement();
 						return base.Push(dialog_);
 					}
 					else {
-						dialog_ = new SubForm(52);
+						dialog_ = new SubForm(SubForm.TYPE_SKILL_CHARA);
 						dialog_.fighters_ = new Fighter[v.Size()];
 						for (int ii = 0; ii < v.Size(); ii++) dialog_.fighters_[ii] = (Fighter)v.ElementAt(ii);
 						return base.Push(dialog_);
@@ -82,7 +82,7 @@ public partial class FieldForm : MyFormBase {
 					}			
 					// FirstElement is taken without a size check, so this path expects at least
 					// one front unit.
-					dialog_ = new SubForm(155);
+					dialog_ = new SubForm(SubForm.TYPE_USE_INVENTORY_SELECT);
 					dialog_.fighter_ = (Fighter)v.FirstElement();
 					return base.Push(dialog_);
 				}
@@ -98,7 +98,7 @@ public partial class FieldForm : MyFormBase {
 			// of 100 marks a hidden cell and stays until the cell is opened by movement or
 			// scouting.
 			if (0 <= cell.blind_ && cell.blind_ < 100) {
-				cell.blind_ =AppData.ClampMin(cell.blind_-SCR_SCREEN_EFFECT, 0);
+				cell.blind_ =AppData.ClampMin(cell.blind_-25, 0);
 			}
 		}
 
@@ -132,7 +132,7 @@ public partial class FieldForm : MyFormBase {
 			
 			var lunch = apdat_.GetUsingLunch();
 			if (lunch != null) {
-				if (frame_ == SCR_EVENTMODE) {
+				if (frame_ == 15) {
 					for (int ii = 0; ii < myGroup_.units_.Length; ii++) {
 						FieldUnit u = myGroup_.units_[ii];
 						if (u == null) continue;
@@ -145,7 +145,7 @@ public partial class FieldForm : MyFormBase {
 					}
 				}
 
-				if (frame_ == SCR_CELL_JUMP) {
+				if (frame_ == 44) {
 					if (lunch.lunchTargetRange_ == 2) field_.AddEnchant(null, -1, lunch);
 					else if (lunch.lunchTargetRange_ == 0) {
 						FieldUnit u = myGroup_.GetLeader();
@@ -166,7 +166,7 @@ public partial class FieldForm : MyFormBase {
 			}
 			
 			// カードオープン演出
-			if (frame_ == CMDBOX_HEIGHT) {
+			if (frame_ == 60) {
 				cmdBox_.SetParallelScriptMode(true);
 				// Parallel script mode is on while the cards are queued, so each card's open runs
 				// concurrently, staggered by a delay of ii * 2.
@@ -180,7 +180,7 @@ public partial class FieldForm : MyFormBase {
 
 			// Leaving the opening needs both conditions: the card reveal has started and the
 			// camera has reached the start cell.
-			if (frame_ >= CMDBOX_HEIGHT && unitX_ == point[0]) {
+			if (frame_ >= 60 && unitX_ == point[0]) {
 				ChangeState(1);
 				
 				// 最初からオーラ保持しているキャラは解放
@@ -301,7 +301,7 @@ public partial class FieldForm : MyFormBase {
 				int dirBits = 0;
 				for (int ii = 0; ii < chip.link_.Length; ii++) {
 					int dir = chip.link_[ii];
-					dirBits |= 1 << (dir & SCR_ENCHANT);
+					dirBits |= 1 << (dir & 31);
 					if (dir == 0 && canvas_.CheckKeyState(131072)) move = dir;
 					if (dir == 1 && canvas_.CheckKeyState(262144)) move = dir;
 					if (dir == 2 && canvas_.CheckKeyState(524288)) move = dir;
@@ -375,7 +375,7 @@ public partial class FieldForm : MyFormBase {
 							}
 						}
 					
-						apdat_.PlaySe(SCR_CONTACT);
+						apdat_.PlaySe(46);
 						
 						// ターゲット
 						moveTargetPosition_ = main.Util.ArrayCopy(game.field.Field.GetCellLocation(unitX_, unitY_));
@@ -480,7 +480,7 @@ public partial class FieldForm : MyFormBase {
 			
 			resultFrame_++;
 			if (result_ == 0) {
-				int eventSkipFrame = CMDBOX_HEIGHT;
+				int eventSkipFrame = 60;
 				for (int ii = resultFireworks_.Size() - 1; ii >= 0; ii--) {
 					int[] fw = (int[])resultFireworks_.ElementAt(ii);
 					fw[3]++;
@@ -490,8 +490,8 @@ public partial class FieldForm : MyFormBase {
 				// 花火が増えた瞬間にSEを再生
 				int lastTotal = resultFireworks_.Size();
 				if (resultFrame_ == 20) resultFireworks_.AddElement(new int[]{0, -85, -10, 0});
-				if (resultFrame_ == SCR_COMMAND_BOX) resultFireworks_.AddElement(new int[]{1, 83, -20, 0});
-				if (resultFrame_ == SCR_FIGHTER_STATE) resultFireworks_.AddElement(new int[]{2, -53, SCR_FOCUS, 0});
+				if (resultFrame_ == 22) resultFireworks_.AddElement(new int[]{1, 83, -20, 0});
+				if (resultFrame_ == 24) resultFireworks_.AddElement(new int[]{2, -53, 34, 0});
 				if (lastTotal != resultFireworks_.Size()) apdat_.PlaySe(9);
 
 				if (resultFrame_ == eventSkipFrame - 2) eventSkip = true;
@@ -521,7 +521,7 @@ public partial class FieldForm : MyFormBase {
 						text = LT("時間切れ…");
 					}
 					if (text != null) {
-						var fukidashi = new SubForm(32, 0, VIEW_Y + (VIEW_H - SCR_ADD_ENCHANT)/ 2);
+						var fukidashi = new SubForm(32, 0, VIEW_Y + (VIEW_H - 26)/ 2);
 						fukidashi.arg1_ = status;
 						fukidashi.text_ = text;
 						base.Push(fukidashi);
@@ -540,7 +540,7 @@ public partial class FieldForm : MyFormBase {
 			}
 
 			if (eventSkip && result_ == 0) {
-				var subform = new SubForm(64);
+				var subform = new SubForm(SubForm.TYPE_ADVENTURE_RESULT);
 				subform.arg1_ = 0;
 				subform.object_ = myGroup_;
 				return base.Push(subform);
@@ -564,7 +564,7 @@ public partial class FieldForm : MyFormBase {
 			}
 		}
 		else if (state_ == 6) {
-			if (frame_ == SCR_EVENTMODE) {
+			if (frame_ == 15) {
 				FieldUnit companion = null;
 				for (int ii = 0; ii < myGroup_.unitList_.Size(); ii++) {							
 					FieldUnit unit = (FieldUnit)myGroup_.unitList_.ElementAt(ii);
@@ -574,13 +574,13 @@ public partial class FieldForm : MyFormBase {
 					}
 				}
 				
-				var subform = new SubForm(115);
+				var subform = new SubForm(SubForm.TYPE_CONSORT_RESULT);
 				subform.unit_ = companion;
 				return base.Push(subform);
 			}
 			
 			// 終了
-			if (frame_ > SCR_EVENTMODE) return ReturnToGameForm();
+			if (frame_ > 15) return ReturnToGameForm();
 		}
 		else if (state_ == 5) {
 			if (script_.Size() > 0) ExecFieldScript();
@@ -661,7 +661,7 @@ public partial class FieldForm : MyFormBase {
 				if (diceState_ == 3) {
 					RandomEventData data = apdat_.randomEventData_[eventDiceTable_[diceNumber_][0]];				
 					if (data.Check(4)) {
-						if (diceFrame_ == SCR_ALTITUDE) {
+						if (diceFrame_ == 14) {
 							if (data.Check(2)) {
 								if (!apdat_.CheckAlreadyEvent(145)) {
 									apdat_.ExecEvent(145, data.name_);
@@ -673,10 +673,10 @@ public partial class FieldForm : MyFormBase {
 								}
 							}
 						}
-						if (diceFrame_ >= SCR_EVENTMODE) ChangeEventMode(3);
+						if (diceFrame_ >= 15) ChangeEventMode(3);
 					}
 					else {
-						if (diceFrame_ >= SCR_EVENTMODE) ChangeEventMode(4);
+						if (diceFrame_ >= 15) ChangeEventMode(4);
 					}
 				}
 			}
@@ -710,7 +710,7 @@ public partial class FieldForm : MyFormBase {
 					}
 				}
 				else if (eventState_ == 2) {
-					if (frame_ >= SCR_EVENTMODE) ChangeEventMode(4);
+					if (frame_ >= 15) ChangeEventMode(4);
 				}
 			}
 			else if (eventMode_ == 4) {
@@ -733,7 +733,7 @@ public partial class FieldForm : MyFormBase {
 						employLight = eventTargetGauge_[eventTarget_];
 					}
 					
-					if (data.id_ == SCR_ADD_ENCHANT) {
+					if (data.id_ == 26) {
 						eventChip_.group_ = field_.MakeEnemyGroup(eventChip_);
 						AddScriptNotice(NOTICE_ENCOUNT1, true, 32);
 						AddScriptBattle(eventChip_, null);
@@ -810,7 +810,7 @@ public partial class FieldForm : MyFormBase {
 
 							// 宝箱開放時はカウントアップ
 							if (mapEvent.type_ == 1) {
-								apdat_.PlaySe(SCR_RAID_ENEMY);
+								apdat_.PlaySe(30);
 								apdat_.TrialCountUp(3);
 							}
 						}
@@ -819,7 +819,7 @@ public partial class FieldForm : MyFormBase {
 							AddScriptGoal();				
 						}
 						else if (eventId == 7) {
-							var subform = new SubForm(72);
+							var subform = new SubForm(SubForm.TYPE_TOWN);
 							subform.area_ = field_.data_;
 							subform.stage_ = field_.stage_;
 							subform.town_ = field_.GetTown();
@@ -841,7 +841,7 @@ public partial class FieldForm : MyFormBase {
 								AddScriptGetItem(item, item.opt_[0], eventChip_);
 								AddScriptMapEventState(2);
 								field_.stage_.acquireDropItem_++;								
-								apdat_.PlaySe(SCR_RAID_ENEMY);
+								apdat_.PlaySe(30);
 								apdat_.TrialCountUp(3);
 							}
 						}

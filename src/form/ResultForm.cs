@@ -492,7 +492,7 @@ namespace form {
 			// Debug fast-forward: holding one key runs 20 updates per frame, and adding a second
 			// runs 400.
 			if (Config.DEBUG && canvas_.CheckKeyState(16)) {
-				frameCount = LINESCROLL_STEP;
+				frameCount = 20;
 				if (canvas_.CheckKeyState(32)) {
 					frameCount = 400;
 				}
@@ -501,7 +501,7 @@ namespace form {
 			// While fading, normal updates are paused. Phase 1 fades out and then switches state;
 			// phase 2 fades back in and returns false when it ends.
 			if (fadeType_ != -1) {
-				if (++fadeFrame_ > LINESCROLL_STEP) {
+				if (++fadeFrame_ > 20) {
 					fadeFrame_ = 0;
 					if (fadeType_ == 1) {
 						fadeType_ = 2;
@@ -971,8 +971,8 @@ namespace form {
 				// The notice fades in over its first frames and, after frame 20, fades out over 2
 				// frames.
 				alpha = Graph.Easing(0, 255, 2, notice.Frame, 0);
-				if (notice.Frame > LINESCROLL_STEP) {
-					alpha = Graph.Easing(255, 0, 2, notice.Frame - LINESCROLL_STEP, 0);
+				if (notice.Frame > 20) {
+					alpha = Graph.Easing(255, 0, 2, notice.Frame - 20, 0);
 				}
 				g.SetRenderMode(1, alpha, 255 - alpha);
 				if (notice.Data != null) {
@@ -1029,7 +1029,7 @@ namespace form {
 					}
 					if (notice.Frame >= 5) {
 						apdat_.resCom_.seb[42].Frame();
-						apdat_.resCom_.DrawSeb(g, 205f, y + LINESCROLL_STEP, 42);
+						apdat_.resCom_.DrawSeb(g, 205f, y + 20, 42);
 					}
 				}
 				g.SetRenderMode();
