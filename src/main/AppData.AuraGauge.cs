@@ -573,7 +573,7 @@ namespace main
 				// postHour_ holds {min, max} hours. The length is min hours in ms plus a random
 				// whole number of minutes below the range. For example, {2,4} gives 2 h plus 0 to
 				// 119 minutes.
-				quest.postTimeLength_=data.postHour_[0] * 60 * 60 * MONEY_MEDAL_RATE;
+				quest.postTimeLength_=data.postHour_[0] * 60 * 60 * 1000;
 				int num=0;
 				if (1 < data.postHour_.Length)
 				{
@@ -581,13 +581,13 @@ namespace main
 				}
 				if (num > 0)
 				{
-					quest.postTimeLength_=quest.postTimeLength_ + Util.Random(num) * 60 * MONEY_MEDAL_RATE;
+					quest.postTimeLength_=quest.postTimeLength_ + Util.Random(num) * 60 * 1000;
 				}
 			}
 			if (quest.IsRandomQuest())
 			{
 				// Random quests always get a fixed 36-hour posting window, overriding postHour_.
-				quest.postTimeLength_=36 * 60 * 60 * MONEY_MEDAL_RATE;
+				quest.postTimeLength_=36 * 60 * 60 * 1000;
 			}
 			if (src != null)
 			{
@@ -597,12 +597,12 @@ namespace main
 				quest.prizeItems_=src.prizeItems_;
 				quest.questData_=src.questData_;
 			}
-			// A client value of MONEY_MEDAL_RATE or above encodes a group index as client %
-			// MONEY_MEDAL_RATE. It is replaced by a weighted pick of group members: weight 100, or
+			// A client value of 1000 or above encodes a group index as client %
+			// 1000. It is replaced by a weighted pick of group members: weight 100, or
 			// 1 for characters who are already a client of a listed quest.
-			if (quest.client_ >= MONEY_MEDAL_RATE)
+			if (quest.client_ >= 1000)
 			{
-				int num2=quest.client_ % MONEY_MEDAL_RATE;
+				int num2=quest.client_ % 1000;
 				int[] array=new int[characters_.Length];
 				for (int i=0; i < characters_.Length; i++)
 				{
@@ -756,9 +756,9 @@ namespace main
 					g.SetRenderMode(1, 50, 255);
 				}
 				resCom_.DrawSeb(g, (float)(x + 5), (float)(y + 2), 158);
-				// ints[59] is the fill on a 0 to 10000 scale; it is rescaled to MONEY_MEDAL_RATE
+				// ints[59] is the fill on a 0 to 10000 scale; it is rescaled to 1000
 				// units for drawing.
-				DrawSeb(g, num3, y + 4, resourceManager.seb[num], resourceManager.img, 1, save_.ints[59] * MONEY_MEDAL_RATE / 10000, MONEY_MEDAL_RATE);
+				DrawSeb(g, num3, y + 4, resourceManager.seb[num], resourceManager.img, 1, save_.ints[59] * 1000 / 10000, 1000);
 				if (i != 0)
 				{
 					g.SetRenderMode();
@@ -1148,7 +1148,7 @@ namespace main
 				if (enchant.skillId_ >= 10 && enchant.skillId_ <= 14)
 				{
 					string[] array3=new string[5] { "攻", "速", "命", "回", "防" };
-					array=resCom_.seb[70].GetSprites(skillData_[enchant.skillId_].icon_ - 10 + SAVEI_FRIEND_BONUS_COUNT);
+					array=resCom_.seb[70].GetSprites(skillData_[enchant.skillId_].icon_ - 10 + 22);
 					if (!skillData_[enchant.skillId_].IsBadEnchant())
 					{
 						// Good enchants skip the first sprite part.

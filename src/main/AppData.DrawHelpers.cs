@@ -45,10 +45,10 @@ namespace main
                     g.PushRenderMode(0, 96, 0);
                 }
                 else if (p[14] != 255) {
-                    // p[14] packs a blend operator and an alpha as op * MONEY_MEDAL_RATE + a. The
+                    // p[14] packs a blend operator and an alpha as op * 1000 + a. The
                     // value 255 means no override.
-                    int op = p[14] / MONEY_MEDAL_RATE;
-                    int a = p[14] % MONEY_MEDAL_RATE;
+                    int op = p[14] / 1000;
+                    int a = p[14] % 1000;
                     if (op == 0) {                                                  // 緩急半減
                         g.PushRenderMode(1, a, 255 - a);
                     }
@@ -383,8 +383,8 @@ namespace main
                         int progress100 = hangar_.floors_[room][floor].laboTask_.GetProgressRatio();
                         resGame_.DrawSeb(g, p[5] - 40, p[6] - 8, 73, 0);
                         // The bar width scales the 0 to 100 percentage onto a range of
-                        // MONEY_MEDAL_RATE.
-                        DrawSeb(g, p[5] - 40 + 1, p[6] - 8 + 1, resGame_.seb[73], resGame_.img, 1, progress100 * MONEY_MEDAL_RATE / 100, MONEY_MEDAL_RATE);
+                        // 1000.
+                        DrawSeb(g, p[5] - 40 + 1, p[6] - 8 + 1, resGame_.seb[73], resGame_.img, 1, progress100 * 1000 / 100, 1000);
                         DrawNumTime(g, (p[5] + 5 + 4 + 10), p[6] - 8, hangar_.floors_[room][floor].laboTask_.GetRemainingTime(), 4);
                         break;
 

@@ -21,7 +21,7 @@ namespace main
 		//------------------------------
 		// 定数
 		//------------------------------
-		/// <summary> メダル1枚の金額 (スクリプトのカテゴリ番号の桁、描画パラメータの桁にも使う) </summary>
+		/// <summary> メダル1枚の金額 </summary>
 		public const int MONEY_MEDAL_RATE = 1000;
 		/// <summary> 1時間の秒数 (ゲーム内時刻は秒) </summary>
 		public const int TIME_HOUR = 3600;
@@ -54,9 +54,9 @@ namespace main
 		public const int SAVEI_LEVELCAP = 4;
 		public const int SAVEI_RECOVERY_COUNT = 7;
 		public const int SAVEI_CHALLENGE_WANTED = 17;
-		/// <summary> 使用中のツール (SubForm.TYPE_ADD_FLOOR。床の入手の画面の番号でもある) </summary>
+		/// <summary> 使用中のツール (SubForm.TYPE_ADD_FLOOR) </summary>
 		public const int SAVEI_GET_USETOOL = 118;
-		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.FrameUpdate.cs の 0x77。お弁当の画面と依頼完了のイベントの番号でもある) </summary>
+		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.FrameUpdate.cs の 0x77) </summary>
 		public const int SAVEI_CHALLENGE_CLOSE = 119;
 		/// <summary> 挑戦の再開の回数 (SubForm.TYPE_AUTO_SAVE、GameForm.FrameUpdate.cs の 0x7d) </summary>
 		public const int SAVEI_CHALLENGE_MEDAL = 125;
@@ -88,11 +88,10 @@ namespace main
 		public const int RESCOM_SAVE = 242;
 		public const int RESCOM_ARENA_SCORE = 243;
 		public const int RESCOM_PHOTO_NUM = 244;
-		/// <summary> スクリプトが画面の番号に使う (賄賂の品 SubForm.TYPE_WAIRO_GIFT、来客 TYPE_GUEST、技術のレベルアップ TYPE_TECHNOLOGY_LVUP) </summary>
 		public const int RESCOM_NUM_DURABILITY1 = 170;
 		public const int RESCOM_NUM_HANGAR_R = 177;
 		public const int RESCOM_FACILITY_BG = 222;
-		/// <summary> 評価の星 (これより前の番号は記号つきの名前) </summary>
+		/// <summary> 評価の星 </summary>
 		public const int RESCOM_ESTIMATE_STAR = 180;
 
 		/// <summary> 吹き出し (resCom_.seb[4] のフレーム) </summary>

@@ -222,7 +222,7 @@ namespace main
                 int num = 1;
                 // If a right-side cursor would sit left of x 120, the cursor moves to the left of
                 // the box and uses sprite set 2.
-                if(curx < AppData.SAVEI_CHALLENGE_STAGE){
+                if(curx < 120){
                     curx = x - 7;
                     num = 2;
                 }
@@ -552,11 +552,11 @@ namespace main
             DrawFukidashiWindow2(g, x, y, width, tail, fukiX);
             // The text is drawn twice. This first pass, one pixel lower in a light colour, sits
             // under the second as a shadow.
-            g.SetColor(Graphics.GetColorOfRGB(208, RESCOM_MARK_ATTRIBUTE, RESCOM_NUM_WEIGHT1));
+            g.SetColor(Graphics.GetColorOfRGB(208, 214, 192));
             g.DrawString(str, x + width / 2, y - 15 + 1, 2);
             // Warn selects the red-toned text, otherwise green.
             if(warn){
-                g.SetColor(Graphics.GetColorOfRGB(RESCOM_LEVEL_CN, 55, 75));
+                g.SetColor(Graphics.GetColorOfRGB(225, 55, 75));
             }else{
                 g.SetColor(Graphics.GetColorOfRGB(55, 164, 75));
             }
@@ -769,7 +769,7 @@ namespace main
                 i += numImgX;
             }
             this.resCom_.DrawSeb(g, x, y, 3, 3);
-            g.SetColor(208, RESCOM_MARK_ATTRIBUTE, RESCOM_NUM_WEIGHT1);
+            g.SetColor(208, 214, 192);
             g.DrawString(msg, left + (right - left) / 2, y - 15 + 1, 2);
             g.SetColor(34, 78, 87);
             g.DrawString(msg, left + (right - left) / 2, y - 15, 2);

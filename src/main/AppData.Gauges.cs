@@ -203,10 +203,10 @@ namespace main {
       this.resCom_.DrawSeb(g, x, y, 8, 0);
       this.resCom_.DrawSeb(g, x + w - 2, y, 8, 1);
       if (w - 4 > 0) {
-        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 4, -1);
+        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, 1000, 1000, w - 4, -1);
       }
       if (gaugeValue > 0) {
-        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3 + color, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, gaugeValue, -1);
+        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3 + color, 1000, 1000, gaugeValue, -1);
       }
     }
 
@@ -225,10 +225,10 @@ namespace main {
       this.resCom_.DrawSeb(g, x, y, 8, 0);
       this.resCom_.DrawSeb(g, x + w - 2, y, 8, 1);
       if (w - 4 > 0) {
-        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 4, -1);
+        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, 1000, 1000, w - 4, -1);
       }
       if (gaugeValue > 0) {
-        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3 + color, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, gaugeValue, -1);
+        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3 + color, 1000, 1000, gaugeValue, -1);
       }
     }
 
@@ -248,10 +248,10 @@ namespace main {
       this.resCom_.DrawSeb(g, x, y, 57, 0);
       this.resCom_.DrawSeb(g, x + w - 1, y, 57, 1);
       if (w - 2 > 0) {
-        DrawSeb(g, x + 1, y, this.resCom_.seb[57], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 2, -1);
+        DrawSeb(g, x + 1, y, this.resCom_.seb[57], this.resCom_.img, 2, 1000, 1000, w - 2, -1);
       }
       if (value2 > 0) {
-        DrawSeb(g, x + 1, y + 1, this.resCom_.seb[57], this.resCom_.img, 3, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, value2, -1);
+        DrawSeb(g, x + 1, y + 1, this.resCom_.seb[57], this.resCom_.img, 3, 1000, 1000, value2, -1);
       }
       g.EndLocalCoordination();
     }
@@ -280,10 +280,10 @@ namespace main {
       this.resCom_.DrawSeb(g, x, y, 8, 0);
       this.resCom_.DrawSeb(g, x + w - 2, y, 8, 1);
       if (w - 4 > 0) {
-        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 4, -1);
+        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, 1000, 1000, w - 4, -1);
       }
       if (gaugeValue > 0) {
-        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, gaugeValue, -1);
+        DrawSeb(g, x + 2, y + 1, this.resCom_.seb[8], this.resCom_.img, 3, 1000, 1000, gaugeValue, -1);
       }
     }
 
@@ -599,7 +599,7 @@ namespace main {
       this.resCom_.DrawSeb(g, x, y, 8, 0);
       this.resCom_.DrawSeb(g, x + w - 2, y, 8, 1);
       if (w - 4 > 0) {
-        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w - 4, -1);
+        DrawSeb(g, x + 2, y, this.resCom_.seb[8], this.resCom_.img, 2, 1000, 1000, w - 4, -1);
       }
       w -= 4;
       int fullW = w;
@@ -616,7 +616,7 @@ namespace main {
           const int frame = 5;
           int alpha      = Util.Easing2(255, 55, 14, FormManager.GetInstance().loopCounter_ % 14);
           g.SetRenderMode(1, alpha, 255 - alpha);
-          DrawSeb(g, x + 2, y + 1, resCom2.seb[8], resCom2.img, frame, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w, -1);
+          DrawSeb(g, x + 2, y + 1, resCom2.seb[8], resCom2.img, frame, 1000, 1000, w, -1);
           g.SetRenderMode();
         }
       }
@@ -624,7 +624,7 @@ namespace main {
       if (w > 0) {
         ResourceManager resCom2 = this.resCom_;
         const int frame = 4;
-        DrawSeb(g, x + 2, y + 1, resCom2.seb[8], resCom2.img, frame, MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, w, -1);
+        DrawSeb(g, x + 2, y + 1, resCom2.seb[8], resCom2.img, frame, 1000, 1000, w, -1);
       }
     }
 

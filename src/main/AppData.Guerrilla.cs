@@ -136,10 +136,10 @@ namespace main
 		/** アブ・ファラコラボの表示 */
 		public void DrawAbfaraBanner (Graphics g)
 		{
-			if (!CheckAlreadyEvent (RESCOM_MEDAL_BG)) return;
+			if (!CheckAlreadyEvent (238)) return;
 			surface.GameView view = surface.GameView.GetInstance ();
 			g.PushOrigin (0, 0, false);
-			int x = SAVEI_CHALLENGE_STAGE, y = view.GetGameHeight () - 25;
+			int x = 120, y = view.GetGameHeight () - 25;
 			float scale = 0.5f;
 			g.PushMatrix (Matrix.Scale (scale, scale, 0, 0));
 			resCom_.DrawSeb (g, x, y, 210, form.FormManager.GetInstance ().loopCounter_ / 10 % 2);
@@ -166,7 +166,7 @@ namespace main
 		/** 受付可能なゴールドを取得 */
 		public int GetLoginGoldMax ()
 		{
-			return MONEY_MEDAL_RATE + (save_.ints[24] - 1) * 100;
+			return 1000 + (save_.ints[24] - 1) * 100;
 		}
 		/** 受付可能なメダルを取得 */
 		public int GetLoginMedalMax ()

@@ -487,10 +487,10 @@ namespace main {
 						ExecuteScript(quest.data_.successScript_, true, scriptArg, null, 0);
 					}
 					else {
-						ExecEvent(SAVEI_CHALLENGE_WANTED, quest.GetName());
+						ExecEvent(17, quest.GetName());
 					}
 
-					ExecEvent(SAVEI_CHALLENGE_CLOSE, scriptArg, new int[] {
+					ExecEvent(119, scriptArg, new int[] {
 						quest.id_,
 					});
 
@@ -511,7 +511,7 @@ namespace main {
 						ExecEvent(113, quest.GetName());
 					}
 
-					ExecEvent(SAVEI_CHALLENGE_CLOSE, quest.GetName(), new int[] {
+					ExecEvent(119, quest.GetName(), new int[] {
 						quest.id_,
 					});
 				}
@@ -524,7 +524,7 @@ namespace main {
 						ExecEvent(113, quest.GetName());
 					}
 
-					ExecEvent(SAVEI_CHALLENGE_CLOSE, scriptArg, new int[] {
+					ExecEvent(119, scriptArg, new int[] {
 						quest.id_,
 					});
 				}
@@ -557,7 +557,7 @@ namespace main {
 				if(wait) {
 					Push(SubForm.MakeWait(5, 1));
 				}
-				ExecEvent(SAVEI_LASTUSE_CARD_VALUE3, quest.GetName());
+				ExecEvent(114, quest.GetName());
 				if(quest.data_.failureScript_.Length > 0) {
 					ExecuteScript(quest.data_.failureScript_, true, scriptArg, null, 0);
 				}

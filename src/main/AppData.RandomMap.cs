@@ -22,7 +22,7 @@ namespace main
 		public DataPack MakeCashBoxItem(int rank)
 		{
 			DataPack pack = null;
-			for (int z = 0; z < MONEY_MEDAL_RATE; z++)
+			for (int z = 0; z < 1000; z++)
 			{
 				// Each row is {type, weight, quality flag, min quality, max quality, count
 				// percent}. Missing fields fall back to 0, 0, 0 and 100. rank indexes this array
@@ -198,11 +198,11 @@ namespace main
 					{
 						if (1 <= cnt2 && cnt2 <= 7)
 						{
-							cell[y] = MONEY_MEDAL_RATE;
+							cell[y] = 1000;
 						}
 						if (7 < cnt2)
 						{
-							cell[y] = MONEY_MEDAL_RATE - (cnt2 - 7) * 250;
+							cell[y] = 1000 - (cnt2 - 7) * 250;
 						}
 					}
 				}
@@ -954,7 +954,7 @@ namespace main
 			g.DrawRect(x, y, drawW, drawH);
 			drawW = ClampMin(w - 1 - 2, 0);
 			drawH = ClampMin(h - 1 - 2, 0);
-			g.SetColor(RESCOM_ARENA_SCORE, 0xf5, 0xff);
+			g.SetColor(243, 0xf5, 0xff);
 			g.DrawRect(x + 1, y + 1, drawW, drawH);
 		}
 		/// <summary>
@@ -1306,23 +1306,23 @@ namespace main
 			{
 				return null;
 			}
-			if (id < SAVEI_CHALLENGE_STAGE)
+			if (id < 120)
 			{
 				return "j" + StringUtil.FormatString(JString.ValueOf(id - 100 + 1), 2, '0');
 			}
 			if (id < 140)
 			{
-				return "f" + StringUtil.FormatString(JString.ValueOf(id - SAVEI_CHALLENGE_STAGE + 1), 2, '0');
+				return "f" + StringUtil.FormatString(JString.ValueOf(id - 120 + 1), 2, '0');
 			}
 			if (id < 160)
 			{
 				return "a" + StringUtil.FormatString(JString.ValueOf(id - 140 + 1), 2, '0');
 			}
-			if (id < RESCOM_ESTIMATE_STAR)
+			if (id < 180)
 			{
 				return "b" + StringUtil.FormatString(JString.ValueOf(id - 160 + 1), 2, '0');
 			}
-			return "x" + StringUtil.FormatString(JString.ValueOf(id - RESCOM_ESTIMATE_STAR + 1), 2, '0');
+			return "x" + StringUtil.FormatString(JString.ValueOf(id - 180 + 1), 2, '0');
 		}
 	}
 }

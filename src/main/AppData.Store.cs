@@ -214,7 +214,7 @@ namespace main
 			if (labo != null && labo.laboTask_.type_ != -1) {
 				int rate = labo.laboTask_.GetProgressRatio();
 				resGame_.DrawSeb(g, x - 40, y - 46, 73, 0);
-				DrawSeb(g, x - 40 + 1, y - 46 + 1, resGame_.seb[73], resGame_.img, 1, rate * MONEY_MEDAL_RATE / 100, MONEY_MEDAL_RATE);
+				DrawSeb(g, x - 40 + 1, y - 46 + 1, resGame_.seb[73], resGame_.img, 1, rate * 1000 / 100, 1000);
 				DrawNumTime(g, x + 5 + 4 + 10, y - 46, labo.laboTask_.GetRemainingTime(), 4);
 				resHangar_.DrawSeb(g, x, y - 35, 22);
 
@@ -238,7 +238,7 @@ namespace main
 				// buildTimeLength_ must be nonzero.
 				int rate = (int) (100L - remainingTime * 100L / floor.buildTimeLength_);
 				resGame_.DrawSeb(g, x - 40, y - 46, 73, 0);
-				DrawSeb(g, x - 40 + 1, y - 46 + 1, resGame_.seb[73], resGame_.img, 1, rate * MONEY_MEDAL_RATE / 100, MONEY_MEDAL_RATE);
+				DrawSeb(g, x - 40 + 1, y - 46 + 1, resGame_.seb[73], resGame_.img, 1, rate * 1000 / 100, 1000);
 				DrawNumTime(g, x + 5 + 4 + 10, y - 46, remainingTime, 4);
 				resHangar_.DrawSeb(g, x, y - 35, 22);
 				string str = floor.GetData().name_;
@@ -337,9 +337,9 @@ namespace main
 							}
 						}
 					}
-					// Parts are keyed MONEY_MEDAL_RATE + index to tell them from item ids, so item
-					// ids must stay below MONEY_MEDAL_RATE.
-					v.AddElement(new int[] {MONEY_MEDAL_RATE + i, point});
+					// Parts are keyed 1000 + index to tell them from item ids, so item
+					// ids must stay below 1000.
+					v.AddElement(new int[] {1000 + i, point});
 				}
 				// Bubble sort, ascending by key; equal keys keep their order.
 				for (int i = 0; i < v.Size() - 1; i++) {
@@ -359,10 +359,10 @@ namespace main
 					int[] data = (int[]) v.ElementAt(i);
 					Item w = null;
 					Parts x = null;
-					if (data[0] < MONEY_MEDAL_RATE) {
+					if (data[0] < 1000) {
 						w = items_[data[0]];
 					} else {
-						x = (Parts) parts_.ElementAt(data[0] - MONEY_MEDAL_RATE);
+						x = (Parts) parts_.ElementAt(data[0] - 1000);
 					}
 					int count = 0;
 					if (w != null) {
@@ -487,14 +487,14 @@ namespace main
 
 		public static long GetRandomTime(int[] hours) {
 			// hours[0] hours plus, when a second bound is given, a random number of minutes drawn
-			// over the span ({2, 4} draws over 120), all scaled by MONEY_MEDAL_RATE.
-			long time = hours[0] * 60 * 60 * MONEY_MEDAL_RATE;
+			// over the span ({2, 4} draws over 120), all scaled by 1000.
+			long time = hours[0] * 60 * 60 * 1000;
 			int rnd = 0;
 			if (1 < hours.Length) {
 				rnd = (hours[1] - hours[0]) * 60;
 			}
 			if (rnd > 0) {
-				time += Util.Random(rnd) * 60 * MONEY_MEDAL_RATE;
+				time += Util.Random(rnd) * 60 * 1000;
 			}
 			return time;
 		}

@@ -431,13 +431,13 @@ namespace main
 		 */
 		public void AddNewCharacter(Character chara)
 		{
-			// The array grows by one but never below RESCOM_PHOTO_NUM. The new character always
+			// The array grows by one but never below 244. The new character always
 			// takes the last index, and its id equals that index. Slots skipped by that padding
 			// stay null.
 			int newNum = characters_.Length + 1;
-			if (newNum < RESCOM_PHOTO_NUM)
+			if (newNum < 244)
 			{
-				newNum = RESCOM_PHOTO_NUM;
+				newNum = 244;
 			}
 			Character[] newCharacters = new Character[newNum];
 			JSystem.Arraycopy(characters_, 0, newCharacters, 0, characters_.Length);
@@ -538,14 +538,14 @@ namespace main
 			{
 				DrawSeb(g, x + 1, y, resCom_.seb[56],
 					resCom_.img, 1,
-					MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, width - 2, -1);
+					1000, 1000, width - 2, -1);
 			}
 
 			if (width__ > 0)
 			{
 				DrawSeb(g, x + 1, y + 1, resCom_.seb[56],
 					resCom_.img, 3,
-					MONEY_MEDAL_RATE, MONEY_MEDAL_RATE, width__, -1);
+					1000, 1000, width__, -1);
 			}
 		}
 
@@ -613,11 +613,11 @@ namespace main
 				if (parts.attribute_ == 1)
 				{
 					if (Check(4L)
-						&& CheckAlreadyEvent(RESCOM_LEVEL_CN) == false)
+						&& CheckAlreadyEvent(225) == false)
 					{
 						try
 						{
-							ExecEvent(RESCOM_LEVEL_CN, parts.GetName());
+							ExecEvent(225, parts.GetName());
 						}
 						catch (Exception) { }//コンバート対策
 					}

@@ -172,7 +172,7 @@ namespace main
 				}
 				item.AddStock(1);
 				if (item.category_ == 8) {
-					form = new SubForm(SAVEI_CHALLENGE_CLOSE);
+					form = new SubForm(SubForm.TYPE_NEW_LUNCH);
 					((SubForm)form).itemData_ = item;
 					Push(form);
 				}
@@ -223,7 +223,7 @@ namespace main
 				Employ(chara);
 
 				chara.mercenarySortieMax_ = 12;
-				form = new SubForm(57);
+				form = new SubForm(SubForm.TYPE_EMPLOY);
 				((SubForm)form).chara_ = characters_ [scr [1]];
 				if (form != null) {
 					Push(form);
@@ -308,7 +308,7 @@ namespace main
 				if (1 < scr.Length) {
 					value = scr [1];
 				}
-				form = new SubForm(59);
+				form = new SubForm(SubForm.TYPE_RANKUP);
 				((SubForm)form).value1_ = (int)save_.ints[24];
 				((SubForm)form).value2_ = (int)save_.ints[24] + value;
 				Push(form);
@@ -325,7 +325,7 @@ namespace main
 			case 18:
 				if (areaData_ [scr [1]].state_ == 0) {
 					areaData_ [scr [1]].Find(popup);
-					form = new SubForm(60);
+					form = new SubForm(SubForm.TYPE_NEW_FIELD);
 					((SubForm)form).area_ = areaData_ [scr [1]];
 					Push(form);
 				}
@@ -340,8 +340,8 @@ namespace main
 				break;
 			case 20:
 			{
-				int category = scr [1] / MONEY_MEDAL_RATE;
-				int dataid = scr [1] % MONEY_MEDAL_RATE;
+				int category = scr [1] / 1000;
+				int dataid = scr [1] % 1000;
 				int num = 1;
 				if (2 < scr.Length) {
 					num = scr [2];
@@ -366,8 +366,8 @@ namespace main
 			}
 			case 21:
 			{
-				int category = scr [1] / MONEY_MEDAL_RATE;
-				int dataid = scr [1] % MONEY_MEDAL_RATE;
+				int category = scr [1] / 1000;
+				int dataid = scr [1] % 1000;
 				if (category == 0 && itemData_[dataid].state_ == 0) {
 					itemData_ [dataid].Find(popup);
 					itemData_ [dataid].StartShopSale(popup);
@@ -392,10 +392,10 @@ namespace main
 					hangar_.BuildFloor((int)scr [1], null, true, 0);
 					num--;
 				} else if (floorData.state_ == 0) {
-					form = new SubForm(SAVEI_GET_USETOOL);
+					form = new SubForm(SubForm.TYPE_ADD_FLOOR);
 					((SubForm)form).floorData_ = floorData;
 				} else {
-					form = new SubForm(117);
+					form = new SubForm(SubForm.TYPE_NEW_FLOOR);
 					((SubForm)form).floorData_ = floorData;
 				}
 				if (floorData.state_ == 0) {
@@ -456,7 +456,7 @@ namespace main
 		{
 			TechnologyData technology = technologyData_ [scr [1]];
 			technology.level_++;
-			form = new SubForm(RESCOM_FACILITY_BG);
+			form = new SubForm(SubForm.TYPE_TECHNOLOGY_LVUP);
 			((SubForm)form).technology_ = technology;
 			Push(form);
 			StartUpdateGuildRankOrTechnology();
@@ -493,7 +493,7 @@ namespace main
 		{
 			TrainingData training = trainingData_ [scr [1]];
 			training.Find();
-			form = new SubForm(124);
+			form = new SubForm(SubForm.TYPE_NEW_TRAINING);
 			((SubForm)form).training_ = training;
 			Push(form);
 			break;
@@ -519,13 +519,13 @@ namespace main
 			} else {
 				SubForm sub = null;
 				if (scrId == 34) {
-					sub = new SubForm(126);
+					sub = new SubForm(SubForm.TYPE_GIFT);
 				} else if (scrId == 43) {
-					sub = new SubForm(RESCOM_NUM_DURABILITY1);
+					sub = new SubForm(SubForm.TYPE_WAIRO_GIFT);
 				} else if (scrId == 38) {
-					sub = new SubForm(176);
+					sub = new SubForm(SubForm.TYPE_PHOTO_BONUS);
 				} else if (scrId == 47) {
-					sub = new SubForm(126);
+					sub = new SubForm(SubForm.TYPE_GIFT);
 				}
 				sub.data_ = UnpackElements(dataid);
 				if (scrId == 47) {
@@ -555,20 +555,20 @@ namespace main
 				dData.acquireOk_ = true;
 			} else {
 				dData.acquireOk_ = true;
-				form = new SubForm(130);
+				form = new SubForm(SubForm.TYPE_ACQUIRE_DECORATION);
 				((SubForm)form).decoration_ = dData;
 				Push(form);
 			}
 			break;
 		}
 		case 36:
-			form = new SubForm(129);
+			form = new SubForm(SubForm.TYPE_RATING_UP);
 			Push(form);
 			break;
 		case 37:
 			SetGuestChara((int)scr [1], true);
 			if (2 < scr.Length && scr [2] == 1) {
-				form = new SubForm(RESCOM_NUM_HANGAR_R);
+				form = new SubForm(SubForm.TYPE_GUEST);
 				((SubForm)form).chara_ = characters_ [scr [1]];
 				Push(form);
 			}
@@ -679,7 +679,7 @@ namespace main
                 ((RunwayForm)form).airplane_ = plane;
                 Push(form);
             } else if (scr[1] == 3) {
-                form = new SubForm(84);
+                form = new SubForm(SubForm.TYPE_TEAM_REGIST);
                 Push(form);
             } else if (scr[1] == 4) {
                 int[] rate = new int[airplanes_.Size()];
