@@ -614,7 +614,7 @@ namespace form
                             }
                         }
                         // Mode 22 errors with this code show the server's own error text.
-                        if (thMode_ == 22 && kairo.unity.io.Http.PopErrorCode() == 97) {
+                        if (thMode_ == 22 && kairo.unity.io.Http.PopErrorCode() == TYPE_ARENA_EXPLAIN) {
                             return base.Push(MakeDialog(kairo.unity.io.Http.PopErrorText()));
                         }
                         if (thMode_ == 20 && type_ != TYPE_MEDAL_SHOP && type_ != TYPE_MEDAL_SHOP2) {
