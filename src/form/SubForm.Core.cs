@@ -25,7 +25,7 @@ namespace form {
 		// 画面種別 (type_)
 		//------------------------------
 		// The codes 0 to 47 (and 50, 99, 120) are used by number in the update; the named ones
-		// follow. Several names also stand for the same number elsewhere (sizes, save slots).
+		// follow.
 		public const int TYPE_PUPIL_SELECT = 48;
 		public const int TYPE_PUPIL_DELETE = 49;
 		public const int TYPE_SKILL_SELECT = 51;
@@ -35,21 +35,21 @@ namespace form {
 		public const int TYPE_TEAM_INFO = 55;
 		public const int TYPE_BUY_BILLING_ITEM = 56;
 		public const int TYPE_EMPLOY = 57;
-		public const int TYPE_DYMMY2 = 58; // also the soft label that stops a task
+		public const int TYPE_DYMMY2 = 58;
 		public const int TYPE_RANKUP = 59;
-		public const int TYPE_NEW_FIELD = 60; // also 60
+		public const int TYPE_NEW_FIELD = 60;
 		public const int TYPE_ADVENTURE_PLAN = 61;
 		public const int TYPE_ARENA_PLAN = 62;
-		public const int TYPE_REINFORCE_CONFIRM = 63; // also save slot of the lunch in use
-		public const int TYPE_ADVENTURE_RESULT = 64; // also the debug skip key
+		public const int TYPE_REINFORCE_CONFIRM = 63;
+		public const int TYPE_ADVENTURE_RESULT = 64;
 		public const int TYPE_SALE_PLANE_SELECT2 = 65;
 		public const int TYPE_TOWN_SHOP = 66;
 		public const int TYPE_MEDAL_SHOP2 = 67;
 		public const int TYPE_PLANE_SHOP = 68;
-		public const int TYPE_SALE_PLANE_SELECT = 69; // also the hangar-full screen (GameForm.FrameUpdate.cs 0x45)
+		public const int TYPE_SALE_PLANE_SELECT = 69;
 		public const int TYPE_LOTTERY = 70;
 		public const int TYPE_REPAIR_FINISH = 71;
-		public const int TYPE_TOWN = 72; // also save slot of the pupil
+		public const int TYPE_TOWN = 72;
 		public const int TYPE_LOTTERY_SELECT = 73;
 		public const int TYPE_TRUNK_ROOM = 74;
 		public const int TYPE_ARENA_CHARA_INFO = 75;
@@ -57,7 +57,7 @@ namespace form {
 		public const int TYPE_ANALYZE = 77;
 		public const int TYPE_INVENTORY_SELECT = 78;
 		public const int TYPE_MEDAL_SHOP = 79;
-		public const int TYPE_LVUP_TECHNOLOGY_CONFIRM = 80; // also 80
+		public const int TYPE_LVUP_TECHNOLOGY_CONFIRM = 80;
 		public const int TYPE_BELONGINGS = 81;
 		public const int TYPE_BILLING_ERR = 82;
 		public const int TYPE_ESCAPE_SELECT = 83;
@@ -66,7 +66,7 @@ namespace form {
 		public const int TYPE_MERCENARY_EXPIRED = 87;
 		public const int TYPE_AIRPLANE_BOOK = 88;
 		public const int TYPE_LOGIN = 89;
-		public const int TYPE_POWERUP_CHARA_PLAN = 90; // also 90
+		public const int TYPE_POWERUP_CHARA_PLAN = 90;
 		public const int TYPE_JOB_TEST = 91;
 		public const int TYPE_METHODLOAD = 92;
 		public const int TYPE_FIGHTER_STATUS = 93;
@@ -74,7 +74,7 @@ namespace form {
 		public const int TYPE_LOGIN_NEWS = 96;
 		public const int TYPE_ARENA_EXPLAIN = 97;
 		public const int TYPE_WORK_SPEEDUP = 98;
-		public const int TYPE_PAWN_SHOP = 100; // also 100 (percent, salvage list base)
+		public const int TYPE_PAWN_SHOP = 100;
 		public const int TYPE_AIRPLANE_BOOKLIST = 101;
 		public const int TYPE_FLOOR_INFO = 102;
 		public const int TYPE_TRUNK_PUSH_SELECT = 103;
@@ -83,7 +83,7 @@ namespace form {
 		public const int TYPE_CHOOSE_PARTS_SE = 106;
 		public const int TYPE_CHOOSE_PARTS_ATTRIBUTE = 107;
 		public const int TYPE_WAPPEN_DETAIL = 108;
-		public const int TYPE_EMBLEM_SELECT = 110;
+		public const int TYPE_EMBLEM_SELECT = 109;
 		public const int TYPE_COMPOSE_PLANE_SELECT = 111;
 		public const int TYPE_CHARA_JOB = 112;
 		public const int TYPE_BUY_PLANE_SELECT = 113;
@@ -91,16 +91,16 @@ namespace form {
 		public const int TYPE_CONSORT_RESULT = 115;
 		public const int TYPE_TRUNK_POP_LIST = 116;
 		public const int TYPE_NEW_FLOOR = 117;
-		public const int TYPE_ADD_FLOOR = 118; // also save slot of the tool in use
-		public const int TYPE_NEW_LUNCH = 119; // also save slot: challenge closed
+		public const int TYPE_ADD_FLOOR = 118;
+		public const int TYPE_NEW_LUNCH = 119;
 		public const int TYPE_CARD_REPAINT = 121;
 		public const int TYPE_TOWN_INFO = 122;
-		public const int TYPE_ADV_SPECIAL_BONUS = 123; // also save slot of the chosen challenge level
+		public const int TYPE_ADV_SPECIAL_BONUS = 123;
 		public const int TYPE_NEW_TRAINING = 124;
-		public const int TYPE_AUTO_SAVE = 125; // also save slot of the challenge restarts (GameForm.FrameUpdate.cs 0x7d)
+		public const int TYPE_AUTO_SAVE = 125;
 		public const int TYPE_GIFT = 126;
 		public const int TYPE_BELL_FIELD = 127;
-		public const int TYPE_DECORATION_INFO = 128; // also 128 (grey, half alpha)
+		public const int TYPE_DECORATION_INFO = 128;
 		public const int TYPE_RATING_UP = 129;
 		public const int TYPE_ACQUIRE_DECORATION = 130;
 		public const int TYPE_TOWN_GROWTH = 131;
@@ -108,7 +108,7 @@ namespace form {
 		public const int TYPE_BELL_EXEC = 133;
 		public const int TYPE_NEW_AIRPLANE = 134;
 		public const int TYPE_NEW_PARTS = 135;
-		public const int TYPE_PUPIL_SELECT_LIST = 136; // also save slot of the pupil visit flag
+		public const int TYPE_PUPIL_SELECT_LIST = 136;
 		public const int TYPE_ANALYZE_CONFIRM = 137;
 		public const int TYPE_LVUP_TECHNOLOGY_LIST = 138;
 		public const int TYPE_COMPOSE_MENU = 139;
@@ -116,13 +116,13 @@ namespace form {
 		public const int TYPE_ATTRIBUTE_CHART = 141;
 		public const int TYPE_COMPOSE_PARTS_SELECT = 142;
 		public const int TYPE_CHARA_COMMAND_MENU = 143;
-		public const int TYPE_PLANE_SORT_MENU = 144; // also save slot of the stamina spent
-		public const int TYPE_SALEPLANE_LIST = 145; // also save slot of the money spent
+		public const int TYPE_PLANE_SORT_MENU = 144;
+		public const int TYPE_SALEPLANE_LIST = 145;
 		public const int TYPE_PUPIL_DELETE_LIST = 146;
-		public const int TYPE_PAINT_PLANE = 109; // also save slot of the consort, removed when the main screen comes back
+		public const int TYPE_PAINT_PLANE = 147;
 		public const int TYPE_FLOOR_EDIT = 148;
 		public const int TYPE_ENDING = 149;
-		public const int TYPE_EQUIP_ITEM = 150; // also save slot of the trunk expansions
+		public const int TYPE_EQUIP_ITEM = 150;
 		public const int TYPE_PAINT_COLOR = 151;
 		public const int TYPE_ANALYZE_ITEM = 152;
 		public const int TYPE_MARKET_RIREKI = 153;
@@ -131,7 +131,7 @@ namespace form {
 		public const int TYPE_BELL_STAGE = 156;
 		public const int TYPE_CREATE_PC = 157;
 		public const int TYPE_USE_TOOL_CHARA = 158;
-		public const int TYPE_PARTS_LIST = 159; // also save slot of the challenge tickets (GameForm.FrameUpdate.cs 0x9f)
+		public const int TYPE_PARTS_LIST = 159;
 		public const int TYPE_IMPROVE_CONFIRM = 160;
 		public const int TYPE_DIALOG_MEDAL = 161;
 		public const int TYPE_ACQUIRE_SKILL_TRY = 162;
@@ -161,9 +161,9 @@ namespace form {
 		public const int TYPE_BUILD_FINISH = 186;
 		public const int TYPE_MARKET_NOTES = 187;
 		public const int TYPE_FRIEND_INVITE = 188;
-		public const int TYPE_DIALOG_MONEY = 191; // also 191 (255 - 64)
+		public const int TYPE_DIALOG_MONEY = 191;
 		public const int TYPE_DIALOG_INSTALL = 192;
-		public const int TYPE_TRIAL_LIST = 200; // also 200 (trunk list base)
+		public const int TYPE_TRIAL_LIST = 200;
 		public const int TYPE_ARENA_RESULT = 205;
 		public const int TYPE_ARENA = 206;
 		public const int TYPE_TECHNOLOGY_LVUP = 222;

@@ -50,21 +50,21 @@ namespace main
 		public const long FLAG_DURABILITY_UP = 1L << 45;
 		public const long FLAG_ARENA = 1L << 48;
 
-		/// <summary> セーブの番号 (save_.ints。同じ番号を SubForm は TYPE_* の名で、GameForm は数で読み書きする) </summary>
+		/// <summary> セーブの番号 (save_.ints) </summary>
 		public const int SAVEI_LEVELCAP = 4;
 		public const int SAVEI_RECOVERY_COUNT = 7;
 		public const int SAVEI_CHALLENGE_WANTED = 17;
-		/// <summary> 使用中のツール (SubForm.TYPE_ADD_FLOOR) </summary>
+		/// <summary> 使用中のツール </summary>
 		public const int SAVEI_GET_USETOOL = 118;
-		/// <summary> 挑戦が閉じた (SubForm.TYPE_NEW_LUNCH、GameForm.FrameUpdate.cs の 0x77) </summary>
+		/// <summary> 挑戦が閉じた </summary>
 		public const int SAVEI_CHALLENGE_CLOSE = 119;
-		/// <summary> 挑戦の再開の回数 (SubForm.TYPE_AUTO_SAVE、GameForm.FrameUpdate.cs の 0x7d) </summary>
+		/// <summary> 挑戦の再開の回数 </summary>
 		public const int SAVEI_CHALLENGE_MEDAL = 125;
-		/// <summary> 預かり所の拡張の回数 (SubForm.TYPE_EQUIP_ITEM) </summary>
+		/// <summary> 預かり所の拡張の回数 </summary>
 		public const int SAVEI_TRUNK_EXPAND = 150;
-		/// <summary> 挑戦券 (SubForm.TYPE_PARTS_LIST、GameForm.FrameUpdate.cs の 0x9f) </summary>
+		/// <summary> 挑戦券 </summary>
 		public const int SAVEI_CHALLENGE_TICKET = 159;
-		/// <summary> 闘技場の戦いの回数 (GameForm.cs が戦いのあと ints[161]++) </summary>
+		/// <summary> 闘技場の戦いの回数 (GameForm.cs が戦いのあと数える) </summary>
 		public const int SAVEI_ARENA_COUNT = 161;
 		public const int SAVEI_FRIEND_BONUS_COUNT = 22;
 		/// <summary> 3枚前に使ったカードの値 (73/74, 111/112, 113/114 の並び) </summary>
