@@ -517,12 +517,12 @@ namespace form {
                                         }
                                         if (resistRatio >= 90) {
                                             if (hitSe == 9) {
-                                                apdat_.PlaySe(hitInfo[0][2]);
+                                                apdat_.PlaySe(hitSe);
                                             }
                                             hitSe = 30;
                                         }
                                         if (hitSe != -1) {
-                                            apdat_.PlaySe(hitInfo[0][2]);
+                                            apdat_.PlaySe(hitSe);
                                         }
                                         if (damage > 0) {
                                             damage = main.AppData.ClampMin(damage * bullet.influence_[t] / 100, 1);

@@ -104,6 +104,16 @@ namespace form {
 						Character c = members[j];
 						if (c == null || c.plane_ == null)
 							continue;
+						// Keeps the configured magazine counts before AdjustAllMagazines rewrites
+						// them. The adjusted value is moved into advUseMax_ and the configured one
+						// is put back into useMax_.
+						Parts[] mParts = c.plane_.parts_[1];
+						int[] mNum = new int[mParts.Length];
+						for (int k = 0; k < mParts.Length; k++) {
+							if (mParts[k] != null) {
+								mNum[k] = mParts[k].useMax_;
+							}
+						}
 						if (c.plane_.IsWeightOver()) {
 							c.plane_.AdjustAllMagazines();
 						}
@@ -120,16 +130,6 @@ namespace form {
 						fighter.SetShapeParts();
 						fighter.SetPosition(0, 0, 3000);
 
-						// Keeps the configured magazine counts before AdjustAllMagazines rewrites
-						// them. The adjusted value is moved into advUseMax_ and the configured one
-						// is put back into useMax_.
-						Parts[] mParts = c.plane_.parts_[1];
-						int[] mNum = new int[mParts.Length];
-						for (int k = 0; k < mParts.Length; k++) {
-							if (mParts[k] != null) {
-								mNum[k] = mParts[k].useMax_;
-							}
-						}
 						// This runs again even when the weight check above has already adjusted,
 						// so advUseMax_ always holds the adjusted count.
 						c.plane_.AdjustAllMagazines();
@@ -819,14 +819,14 @@ namespace form {
 					}
 					f.alpha_ = alpha;
 				}
-				// These effect and z-sort passes run once per cell index, inside the loop.
-				apdat_.RenderEffectObjects(commandView_[1], cx, cy);
-				apdat_.DrawEffect3D(commandView_[1], cx, cy);
-				apdat_.Zsort(0);
-				apdat_.DrawZSortObjects(g, 0, false);
-				apdat_.Zsort(4);
-				apdat_.DrawZSortObjects(g, 4, false);
 			}
+			// The effect and z-sort passes run once, after every cell has been rendered.
+			apdat_.RenderEffectObjects(commandView_[1], cx, cy);
+			apdat_.DrawEffect3D(commandView_[1], cx, cy);
+			apdat_.Zsort(0);
+			apdat_.DrawZSortObjects(g, 0, false);
+			apdat_.Zsort(4);
+			apdat_.DrawZSortObjects(g, 4, false);
 
 			return true;
 		}

@@ -388,8 +388,7 @@ namespace form {
 		} else if (type_ == TYPE_FIGHTER_STATUS) {
 			int[] pos = DrawWindow(g, 218, 186, LT("機体の状態"), 8, 24, 21, 4, page_, fighters_.Length);
 			int my = GetBoxHeaderY(pos[6]);
-			// The name, parts, plane header and pilot come from fighters_[page_], while the 3D
-			// view uses fighter_.
+			// The name, parts, plane header, pilot and 3D view come from fighters_[page_].
 			Fighter fighter = fighters_[page_];
 			Airplane airplane = fighter.airplane_;
 			data.Character pilot = fighter.pilot_;
@@ -421,8 +420,8 @@ namespace form {
 			g.SetClip(vx, vy, vw, vh);
 			apdat_.ClearZSortObjects();
 			apdat_.RenderZBackGround(viewport_, apdat_.field_, loopCounter_);
-			if (fighter_ != null) {
-				unit_.fighter_.Render(ox, oy);
+			if (fighter != null) {
+				fighter.Render(ox, oy);
 			}
 			apdat_.RenderVapour(viewport_, ox, oy);
 			apdat_.Zsort(0);

@@ -20,6 +20,10 @@ namespace main
 			int[] rect = null;
 			int shapePattern = flight ? 1 : 0;
 			
+			if (plane == null)
+			{
+				return;
+			}
 			rect = game.Fighter.GetRenderRect(plane.GetShapePattern(shapePattern), 2, 1.0f, 0.0f, false);
 		
 			//拡張座標で使用する行列情報の退避用

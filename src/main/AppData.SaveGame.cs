@@ -522,8 +522,8 @@ namespace main {
                 // sys save
                 sysSave_.ints[6+currentSaveSlot_] = (save_.ints[0]*100*100)
                         + (save_.ints[1]*100)+save_.ints[2];
-                sysSave_.strs[2+currentSaveSlot_] = java.lang.JString.ValueOf((long)save_.lngs[1]);
-                sysSave_.strs[1+currentSaveSlot_] = save_.strs[0];
+                sysSave_.strs[2+2*currentSaveSlot_] = java.lang.JString.ValueOf((long)save_.lngs[1]);
+                sysSave_.strs[1+2*currentSaveSlot_] = save_.strs[0];
                 sysSave_.strs[6] = save_.strs[0];
 
                 // Writes the same bytes to record 5 and to the "save" preference, so those two

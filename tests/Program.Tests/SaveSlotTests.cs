@@ -42,6 +42,14 @@ namespace Program.Tests
             Assert.Same(plan.area_, app.areaData_[(int)app.save_.ints[0x1a]]);
             Assert.Same(plan.stage_, app.stageData_[(int)app.save_.ints[0x1b]]);
             Assert.Equal(-1, (int)app.save_.ints[0x1c]);
+
+            // The slot summary: a save in the second slot leaves the first slot's entries.
+            app.SaveGame();
+            string money = app.sysSave_.strs[2];
+            app.currentSaveSlot_ = 1;
+            app.SaveGame();
+            app.currentSaveSlot_ = 0;
+            Assert.Equal(money, (string)app.sysSave_.strs[2]);
         }
 
     }

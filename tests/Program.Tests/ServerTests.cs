@@ -194,6 +194,11 @@ namespace Program.Tests
             plan.arenaTeam_ = Arena()[0];
             // The arena opens once an area is cleared: the last sortie's stage is kept.
             app.save_.ints[27] = 0;
+            // Arms too heavy for the plane: the battle fights with fewer, the plane keeps its setting.
+            Parts arms = new Parts(app.partsData_[1]);
+            arms.data_.speck_[Parts.SPECK_WEIGHT] = 1;
+            arms.useMax_ = 1000;
+            app.battleTeam_[0].plane_.parts_[1][0] = arms;
             // The departure, the runway, then the battle.
             Task(plan, 1);
             for (int i = 0; i < 30 && FormManager.GetInstance().GetTopForm() != app.frmBattle_; i++)
@@ -203,6 +208,8 @@ namespace Program.Tests
             Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
             Assert.Same(plan.arenaTeam_, app.battleArenaTeam_);
             Assert.Same(app.field_, app.frmBattle_.field_);
+            Assert.Equal(1000, arms.useMax_);
+            Assert.True(arms.advUseMax_ < 1000);
             Frames(10);
             Assert.Same(app.frmBattle_, FormManager.GetInstance().GetTopForm());
         }

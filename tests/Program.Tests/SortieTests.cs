@@ -36,6 +36,8 @@ namespace Program.Tests
         public void SortieReachesTheGoalAndRecordsTheClear()
         {
             AppData app = StartNewGame();
+            // The plane icon of no plane draws nothing.
+            app.DrawIcon(new Graphics(null), 0, 0, (Airplane)null);
             // A stage of a start and a goal.
             StageData stage = Sortie(app, "0\t0\t0\tstage0\t-1\t1\t0\t0\t0\t0\t\t\t-1\t-1\t\t0,0,0,0/0,-1,-1,0/0,0,2,4\t1");
 
